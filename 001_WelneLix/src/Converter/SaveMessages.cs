@@ -1,0 +1,13 @@
+using System;
+using Aspose.Email.Exchange;
+using WelneLix.Converter;
+namespace WelneLix.Converter
+{
+    /// <summary>
+    /// Declares no members, so instances hold no state.
+    /// </summary>
+    class SaveMessages
+
+    {
+    }
+}

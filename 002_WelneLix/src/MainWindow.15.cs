@@ -1,0 +1,780 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Aspose.Email.Storage.Pst;
+using System.IO;
+using System.Diagnostics;
+using NReco.PdfGenerator;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using Aspose.Email.Mapi;
+using Aspose.Email.Storage.Mbox;
+using Microsoft.Win32;
+using System.Net.Cache;
+using System.Net.Security;
+using Aspose.Email.Storage;
+using Chilkat;
+using Aspose.Email;
+using System.Security.Cryptography;
+using Google.Apis.Gmail.v1;
+using Google.Apis.Auth.OAuth2;
+using Google.Apis.Gmail.v1.Data;
+using Google.Apis.PeopleService.v1;
+
+using Google.Apis.PeopleService.v1.Data;
+using Google.Apis.Services;
+
+namespace WelneLix
+{
+    public partial class MainWindow : Form
+    {
+        private void btnExportMboxTxt() //MBOX
+        {
+            try
+            {
+                
+                string strLog = string.Empty;
+
+                bool blPrintLog = false;
+
+                // Length of the source root, used to cut each mailbox path down to the part
+                // relative to it.
+                int lStartLen = strSourceDirectory.Length;
+
+                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                {
+                    try
+                    {
+                        // Checked only between files, so a stop request lets the current mailbox
+                        // finish first.
+                        if (blForceStop == true)
+                            break;
+
+                        string filenameWithoutExtension = string.Empty;
+
+                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        if (index != -1)
+                        {
+                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+
+                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            if (index != -1)
+                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                        }
+
+                        string SaveFolderNameCreation = string.Empty;
+                        string finalFolder = string.Empty;
+
+                        // The last segment of the source folder becomes the top folder under the
+                        // destination; with no separator, output goes straight into the
+                        // destination.
+                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+
+
+                        if (index != -1)
+                        {
+                            finalFolder = strSourceDirectory.ToString().Substring(index + 1);
+
+                            SaveFolderNameCreation = finalFolder;
+                            try
+                            {
+                                SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
+                                if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
+                                {
+                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                }
+                            }
+                            catch { }
+                        }
+                        else
+                        {
+                            SaveFolderNameCreation = this.tsDestinationDirectory.Text;
+                        }
+
+                        string FolderName = string.Empty;
+
+                        try
+                        {
+                            // Relative path of the mailbox under the source folder; the +1 skips
+                            // the separator after strSourceDirectory. A file that does not start
+                            // with that path, or is shorter, throws here and leaves the name
+                            // empty.
+                            FolderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+
+                            // Only a trailing ".data" is checked, but Replace removes every
+                            // ".data" in the path, so a folder such as "x.data\y.data" loses both.
+                            if (FolderName.Length > 5)
+                            {
+                                string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
+                                if (strbkkk == ".data")
+                                    FolderName = FolderName.Replace(".data", "");
+                            }
+                        }
+                        catch
+                        {
+                            FolderName = string.Empty;
+                        }
+
+
+                        // This index only gates entry into the loop; inside, it is reused for the
+                        // separator position in FolderName, so the loop runs once per path segment
+                        // and stops at the last one.
+                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+
+                        if (index != -1)
+                        {
+                            while (index != -1)
+                            {
+                                index = FolderName.IndexOf('\\');
+                                if (index != -1)
+                                {
+                                    string fol = FolderName.Substring(0, index);
+
+                                    // Only intermediate folder segments pass through
+                                    // CorrectingFolderName; the final file-name segment is used as
+                                    // it stands.
+                                    CorrectingFolderName(ref fol);
+
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    {
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    }
+                                    else
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+
+                                    // Drops the segment just handled plus its separator, so
+                                    // "A\B\box.mbox" becomes "B\box.mbox" and then "box.mbox".
+                                    FolderName = FolderName.Remove(0, index + 1);
+                                }
+                                else
+                                {
+                                    // The mailbox file name itself becomes a folder only when it
+                                    // has one of these extensions; any other final segment adds no
+                                    // folder and messages land in the parent.
+                                    if (FolderName.ToLower().EndsWith(".pst") || 
+                                        FolderName.ToLower().EndsWith(".ost") || 
+                                        FolderName.ToLower().EndsWith(".msg") || 
+                                        FolderName.ToLower().EndsWith(".eml") || 
+                                        FolderName.ToLower().EndsWith(".edb") || 
+                                        FolderName.ToLower().EndsWith(".emlx") ||
+                                        FolderName.ToLower().EndsWith(".mbox") ||
+                                        FolderName.ToLower().EndsWith(".data") ||
+                                        FolderName.ToLower().EndsWith(".mbx") ||
+                                        FolderName.ToLower().EndsWith(".olm") ||
+                                        FolderName.ToLower().EndsWith(".nsf")
+                                        )
+                                    {
+                                        string finalFolderName = FolderName;
+
+                                        if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + finalFolderName))//dt:03-11-2016
+                                        {
+                                            SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
+                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        }
+                                        else
+                                            SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
+                                    }
+                                    break;
+                                }
+                            }//while ends
+                        }
+
+                        // The second argument selects the output format for ReadFolderStructure;
+                        // this method passes 4, the MSG method 9 and the PDF method 3.
+                        ReadFolderStructure(mboxs, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(),"",null,null,null,null);
+                    }
+                    catch 
+                    {
+                    }
+
+                }
+
+                // The shared mbox writer is disposed once after all files, so it stays open across
+                // iterations and is reset to null for the next run.
+                if (mboxStorageWriter != null)
+                {
+                    ((MboxStorageWriter)(mboxStorageWriter)).Dispose();
+                    mboxStorageWriter = null;
+                }
+
+
+                string strMessage;
+                
+                if (blForceStop == true)
+                    strMessage = "Convert process has been stopped by the user.";
+                else
+                    strMessage = "Convert process has been completed successfully.";
+
+                // The message points at the destination, although the log file is opened from
+                // strInstallationPath further down.
+                strMessage = strMessage + "\n\nThe log file (log.txt) is generated in \n" + tsDestinationDirectory.Text.Trim();
+
+                #region savelogfile
+
+                try
+                {
+                    string strSaveError1 = "Destination Path: " + tsDestinationDirectory.Text.Trim();
+
+                    AppendStringToLogFile(strSaveError1);
+                    if (blForceStop == true)
+                        AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    else
+                        AppendStringToLogFile("Convert process completed successfully.");
+                }
+                catch { }
+
+                #endregion
+
+                string finalDest = tsDestinationDirectory.Text;
+
+                AppendStrProductName();
+
+                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, strConverterName);
+
+                if (ForTrialVersion == true)
+                {
+                    if (blFullTrialSaving == true)
+                        strMessage = ("ss");
+                    else
+                        strMessage = ("ss");
+                    TopMostMessageBox.Show(strMessage, strConverterName);
+                }
+
+
+                // The log is read from the installation folder, not from the destination.
+                string strDestFileExplorer2 = strInstallationPath + @"\log.txt";
+
+                if (File.Exists(strDestFileExplorer2))
+                {
+                    Process.Start("notepad.exe", strDestFileExplorer2);
+                }
+
+
+                if (Directory.Exists(finalDest))
+                {
+                    Process.Start("notepad.exe", finalDest);
+                }
+
+                try
+                {
+                    // Opens the drive root of the destination; any failure is ignored so the run
+                    // still ends normally.
+                    Process.Start(ChangeToRootOfDrive(this.tsDestinationDirectory.Text.Trim()));
+                }
+                catch
+                {
+                }
+
+            }
+
+            catch (System.Exception ex)
+            {
+                // Any failure outside the per-file loop is only shown to the user; per-file
+                // failures are swallowed silently by the inner catch.
+                MessageBox.Show(ex.Message);
+            }
+
+        }
+
+
+        private void btnExportMboxMsg()  //MBOX
+        {
+            try
+            {
+
+                string strLog = string.Empty;
+
+                bool blPrintLog = false;
+
+                int lStartLen = strSourceDirectory.Length;
+
+                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                {
+                    try
+                    {
+                        if (blForceStop == true)
+                            break;
+
+                        string filenameWithoutExtension = string.Empty;
+
+                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        if (index != -1)
+                        {
+                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+
+                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            if (index != -1)
+                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                        }
+
+                        string SaveFolderNameCreation = string.Empty;
+                        string onlyTopFolderName = string.Empty;
+
+                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+
+                        if (index != -1)
+                        {
+                            onlyTopFolderName = strSourceDirectory.ToString().Substring(index + 1);
+
+                            SaveFolderNameCreation = onlyTopFolderName;
+                            try
+                            {
+                                SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
+                                if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
+                                {
+                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                }
+                            }
+                            catch { }
+                        }
+                        else
+                        {
+                            SaveFolderNameCreation = this.tsDestinationDirectory.Text;
+                        }
+
+                        string folderName = string.Empty;
+
+                        try
+                        {
+                            folderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+
+                            if (folderName.Length > 5)
+                            {
+                                string strbkkk = folderName.Substring(folderName.Length - 5, 5);
+                                if (strbkkk == ".data")
+                                    folderName = folderName.Replace(".data", "");
+                            }
+                        }
+                        catch
+                        {
+                            folderName = string.Empty;
+                        }
+
+
+                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        string strSet1 = folderName;//dt:04-12-2016
+                        try
+                        {
+                            // When the parent segment itself ends in a mailbox extension (for
+                            // example "Archive.mbox\messages" gives "Archive.mbox"), the file sits
+                            // inside a mailbox package and the package name is used as the folder
+                            // instead of the inner file.
+                            int lenLimitPath = strSet1.LastIndexOf('\\');
+                            if (lenLimitPath != -1)
+                            {
+                                strSet1 = strSet1.Substring(0, lenLimitPath);
+                            }
+
+                            if (strSet1.ToLower().EndsWith(".mbox") || strSet1.ToLower().EndsWith(".data") || strSet1.ToLower().EndsWith(".mbx") ||
+                                    strSet1.ToLower().EndsWith(".pst") || strSet1.ToLower().EndsWith(".ost") || strSet1.ToLower().EndsWith(".msg")
+                                    || strSet1.ToLower().EndsWith(".eml") || strSet1.ToLower().EndsWith(".edb") || strSet1.ToLower().EndsWith(".emlx")
+                                    || strSet1.ToLower().EndsWith(".olm") || strSet1.ToLower().EndsWith(".nsf"))
+                            {
+                                folderName = strSet1;
+                            }
+                        }
+                        catch
+                        {
+                        }//dt:04-12-2016
+
+                        // Captured before the loop strips leading segments, so it still holds the
+                        // full relative path (for example "Mail\Inbox.mbox") when the mbox branch
+                        // below rebuilds the target folder from it.
+                        string strOnlyTopFolder = folderName;//dt:06-12-2016
+                        if (index != -1)
+                        {
+                            while (index != -1)
+                            {
+                                index = folderName.IndexOf('\\');
+                                if (index != -1)
+                                {
+                                    string fol = folderName.Substring(0, index);
+
+                                    CorrectingFolderName(ref fol);
+
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    {
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    }
+                                    else
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+
+                                    folderName = folderName.Remove(0, index + 1);
+                                }
+                                else
+                                {
+                                    if (folderName.ToLower().EndsWith(".pst") || folderName.ToLower().EndsWith(".ost") || folderName.ToLower().EndsWith(".msg") ||
+                                        folderName.ToLower().EndsWith(".eml") || folderName.ToLower().EndsWith(".edb") || folderName.ToLower().EndsWith(".emlx") ||
+                                        folderName.ToLower().EndsWith(".olm") || folderName.ToLower().EndsWith(".nsf"))
+                                    {
+                                        string strOnlyTheFileName = folderName;
+                                        if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + strOnlyTheFileName))//dt:03-11-2016
+                                        {
+                                            SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTheFileName;
+                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        }
+                                        else
+                                            SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTheFileName;
+                                    }
+
+                                    if (folderName.ToLower().EndsWith(".mbox") || folderName.ToLower().EndsWith(".data") || folderName.ToLower().EndsWith(".mbx"))
+                                    {
+                                        // For .mbox, .data and .mbx sources the nested path built
+                                        // so far is discarded and output goes to a fixed
+                                        // "MBOX_export_No_2_Email" folder under the destination,
+                                        // keyed by the relative path captured before the loop
+                                        // trimmed it.
+                                        SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\MBOX_export_No_2_Email";
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTopFolder;
+                                        if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016
+                                        {
+                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        }
+                                    }
+
+                                    break;
+                                }
+                            }//while ends
+                        }
+
+                        // Format code 9 is passed to ReadFolderStructure here.
+                        ReadFolderStructure(mboxs, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
+                    }
+                    catch
+                    {
+                    }
+
+                }
+
+
+                try
+                {
+                    string pathSource = tsDestinationDirectory.Text;
+                    UpdateLabelStatus(-1);
+
+                    Chilkat.Tar myTar = new Chilkat.Tar();
+                    // The unlock call must succeed before any tar work; when it returns false the
+                    // archive step is skipped entirely and the exported folder is left in place.
+                    bool success = myTar.UnlockComponent("CHILKAT_UNLOCK_CODE");
+                    if (success == true)
+                    {
+                        myTar.WriteFormat = "gnutar";
+                        // AddDirRoot takes the whole destination folder, so everything under it,
+                        // including output from earlier runs, ends up in the archive.
+                        success = myTar.AddDirRoot(@pathSource);
+                        if (success == true)
+                        {
+                            // The archive goes to strFilePathToSaveTarGzFile, which must lie
+                            // outside pathSource, or the recursive delete that follows would
+                            // remove the archive along with the folder it was built from.
+                            success = myTar.WriteTarGz(@strFilePathToSaveTarGzFile);
+                            if (success == true)
+                            {
+                                UpdateLabelStatus(-2);
+                                // The whole destination tree is deleted only after WriteTarGz
+                                // reports success, so the .tar.gz becomes the sole copy of the
+                                // output; a failed write leaves the loose files untouched.
+                                System.IO.Directory.Delete(@pathSource, true);
+                            }
+                        }
+
+                    }
+                }
+                catch 
+                {
+                }
+
+                string finalDest = tsDestinationDirectory.Text;
+                // The parent of the destination is reported, since after a successful archive step
+                // the destination folder itself no longer exists.
+                int lastSlash = finalDest.LastIndexOf('\\');
+                if (lastSlash != -1)
+                {
+                    finalDest = finalDest.Substring(0, lastSlash);
+                }
+
+                string strMessage;
+
+                if (blForceStop == true)
+                    strMessage = "Convert process has been stopped by the user.";
+                else
+                    strMessage = "Convert process has been completed successfully.";
+
+                strMessage = strMessage + "\n\nThe log file (log.txt) is generated in \n" + finalDest;
+
+                #region savelogfile
+
+                try
+                {
+                    string strSaveError1 = "Destination Path: " + finalDest;
+
+                    AppendStringToLogFile(strSaveError1);
+                    if (blForceStop == true)
+                        AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    else
+                        AppendStringToLogFile("Convert process completed successfully.");
+
+                }
+                catch { }
+
+                #endregion
+
+                AppendStrProductName();
+
+                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, strConverterName);
+
+                if (ForTrialVersion == true)
+                {
+                    if (blFullTrialSaving == true)
+                        strMessage = ("ss");
+                    else
+                        strMessage = ("ss");
+
+                    TopMostMessageBox.Show(strMessage, strConverterName);
+                }
+
+                string strDestFileExplorer3 = strInstallationPath + @"\log.txt";
+
+                if (File.Exists(strDestFileExplorer3))
+                {
+                    Process.Start("notepad.exe", strDestFileExplorer3);
+                }
+
+
+                // Checked after the possible deletion above, so this branch runs only when
+                // archiving did not remove the destination.
+                if (Directory.Exists(finalDest))
+                {
+                    Process.Start("notepad.exe", finalDest);
+                }
+
+
+                try
+                {
+                    Process.Start(ChangeToRootOfDrive(this.tsDestinationDirectory.Text.Trim()));
+                }
+                catch
+                {
+                }
+
+            }
+
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+
+        }
+
+        private void btnExportMboxPdf()  //MBOX
+        {
+            try
+            {
+
+                string strLog = string.Empty;
+
+                bool blPrintLog = false;
+
+                int lStartLen = strSourceDirectory.Length;
+
+                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                {
+                    try
+                    {
+                        if (blForceStop == true)
+                            break;
+
+                        string filenameWithoutExtension = string.Empty;
+
+                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        if (index != -1)
+                        {
+                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+
+                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            if (index != -1)
+                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                        }
+
+                        string SaveFolderNameCreation = string.Empty;
+                        string finalFolder = string.Empty;
+
+                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+
+                        if (index != -1)
+                        {
+                            finalFolder = strSourceDirectory.ToString().Substring(index + 1);
+
+                            SaveFolderNameCreation = finalFolder;
+                            try
+                            {
+                                SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
+                                if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
+                                {
+                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                }
+                            }
+                            catch { }
+                        }
+                        else
+                        {
+                            SaveFolderNameCreation = this.tsDestinationDirectory.Text;
+                        }
+
+                        string FolderName = string.Empty;
+
+                        try
+                        {
+                            FolderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+
+                            if (FolderName.Length > 5)
+                            {
+                                string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
+                                if (strbkkk == ".data")
+                                    FolderName = FolderName.Replace(".data", "");
+                            }
+                        }
+                        catch
+                        {
+                            FolderName = string.Empty;
+                        }
+
+
+                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+
+                        if (index != -1)
+                        {
+                            while (index != -1)
+                            {
+                                index = FolderName.IndexOf('\\');
+                                if (index != -1)
+                                {
+                                    string fol = FolderName.Substring(0, index);
+
+                                    CorrectingFolderName(ref fol);
+
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    {
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    }
+                                    else
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+
+                                    FolderName = FolderName.Remove(0, index + 1);
+                                }
+                                else
+                                {
+                                    if (FolderName.ToLower().EndsWith(".pst") ||
+                                        FolderName.ToLower().EndsWith(".ost") ||
+                                        FolderName.ToLower().EndsWith(".msg") ||
+                                        FolderName.ToLower().EndsWith(".eml") ||
+                                        FolderName.ToLower().EndsWith(".edb") ||
+                                        FolderName.ToLower().EndsWith(".emlx") ||
+                                        FolderName.ToLower().EndsWith(".mbox") ||
+                                        FolderName.ToLower().EndsWith(".data") ||
+                                        FolderName.ToLower().EndsWith(".mbx") ||
+                                        FolderName.ToLower().EndsWith(".olm") ||
+                                        FolderName.ToLower().EndsWith(".nsf")
+                                        )
+                                    {
+                                        string finalFolderName = FolderName;
+
+                                        if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + finalFolderName))//dt:03-11-2016
+                                        {
+                                            SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
+                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        }
+                                        else
+                                            SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
+                                    }
+                                    break;
+                                }
+                            }//while ends
+                        }
+
+                        // Format code 3 is passed to ReadFolderStructure here.
+                        ReadFolderStructure(mboxs, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
+                    }
+                    catch 
+                    {
+                    }
+
+                }
+
+                string strMessage;
+
+                if (blForceStop == true)
+                    strMessage = "Convert process has been stopped by the user.";
+                else
+                    strMessage = "Convert process has been completed successfully.";
+
+                strMessage = strMessage + "\n\nThe log file (log.txt) is generated in \n" + tsDestinationDirectory.Text.Trim();
+
+
+                #region savelogfile
+
+                try
+                {
+                    string strSaveError1 = "Destination Path: " + tsDestinationDirectory.Text.Trim();
+
+                    AppendStringToLogFile(strSaveError1);
+                    if (blForceStop == true)
+                        AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    else
+                        AppendStringToLogFile("Convert process completed successfully.");
+
+                }
+                catch { }
+
+                #endregion
+
+                string finalDest = tsDestinationDirectory.Text;
+
+                AppendStrProductName();
+
+                TopMostMessageBox.Show(strMessage, strConverterName);
+
+                if (ForTrialVersion == true)
+                {
+                    if (blFullTrialSaving == true)
+                        strMessage = ("ss");
+                    else
+                        strMessage = ("ss");
+
+                    TopMostMessageBox.Show(strMessage, strConverterName);
+                }
+
+                string strDestFileExplorer1 = strInstallationPath + @"\log.txt";
+
+                if (File.Exists(strDestFileExplorer1))
+                {
+                    Process.Start("notepad.exe", strDestFileExplorer1);
+                }
+
+                if (Directory.Exists(finalDest))
+                {
+                    Process.Start("notepad.exe", finalDest);
+                }
+
+                try
+                {
+                    Process.Start(ChangeToRootOfDrive(this.tsDestinationDirectory.Text.Trim()));
+                }
+                catch
+                {
+                }
+
+            }
+
+            catch (System.Exception ex)
+            {
+                // The result of the dialog is unused; it only reports the exception text.
+                System.Windows.Forms.DialogResult dr = MessageBox.Show(ex.Message);
+            }
+
+        }
+    }
+}

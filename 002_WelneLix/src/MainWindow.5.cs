@@ -1,0 +1,504 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using Aspose.Email.Clients.Imap;
+namespace WelneLix
+{
+    public partial class MainWindow : Form
+    {
+    /// <summary>
+    /// Copies each source mailbox file to the destination over IMAP. When the per-mailbox option is
+    /// checked and visible, it reconnects whenever the mapped login changes. Otherwise one
+    /// connection opened up front serves every file. Errors inside the loop end the run through the
+    /// outer handler.
+    /// </summary>
+    private void MigrationFunction()
+    {
+      try
+      {
+        // This source-root length is kept so each file path can be cut down to its part below the
+        // root. Paths must start with the root plus one separator or the Substring below throws.
+        int num1 = strSourceDirectory.Length;
+        // Only one client is live at a time. The Chilkat client is used when its checkbox is
+        // ticked, otherwise the Aspose client. Cleanup at the end picks the same way.
+        Chilkat.Imap iMaps = (Chilkat.Imap) null;
+        ImapClient iMapClients = (ImapClient) null;
+        // Starts true so the Chilkat branch still tries ReadFolderStructure when no login was
+        // attempted. It becomes false only after a failed Login, and that skips every file until a
+        // later login succeeds.
+        bool flag1 = true;
+        // The single shared connection is opened only when not in per-mailbox mode. In that mode
+        // the loop opens one per distinct login.
+        if (!this.c72bfd81592253e8856cbb9c1788c1299.Checked || !this.c72bfd81592253e8856cbb9c1788c1299.Visible)
+        {
+          // Modes 24 and 25 with this option checked open no IMAP client here. ReadFolderStructure
+          // then gets only the folder info passed in.
+          if (!((this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24 || this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25) && this.c075e4861410278a025ad2337035b55c8.Checked))
+          {
+            if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+            {
+              try
+              {
+                iMaps = new Chilkat.Imap();
+                // Any exception here aborts the whole run before any file is touched, and the
+                // buttons are not reset.
+                iMaps.UnlockComponent("CHILKAT_UNLOCK_CODE");
+              }
+              catch
+              {
+                MessageBox.Show("Failed to use IMAP, please contact technical support.", cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+              }
+              // SSL is always on, and the port comes from settings.
+              iMaps.Ssl = true;
+              iMaps.Port = this.ced58b9132684de87f7efdec333505a8d;
+              if (iMaps.Connect(this.cb868377dde3d20fab521e708f46e2d03))
+              {
+                // A failed Login does not stop the run. It clears flag1, which makes the Chilkat
+                // branch skip the files.
+                flag1 = iMaps.Login(this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+                if (flag1)
+                {
+                  try
+                  {
+                    // Deleting the target folder first is best-effort. A missing folder throws,
+                    // and the catch swallows it.
+                    if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+                      iMaps.DeleteMailbox(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                  }
+                  catch
+                  {
+                  }
+                }
+              }
+            }
+            else
+            {
+              iMapClients = new ImapClient(this.cb868377dde3d20fab521e708f46e2d03, this.ced58b9132684de87f7efdec333505a8d, this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+              // The timeout is in milliseconds: 400000 ms is 6 min 40 s, long enough for large
+              // appends.
+              iMapClients.Timeout = 400000;
+              try
+              {
+                if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+                  iMapClients.DeleteFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+              }
+              catch
+              {
+              }
+            }
+          }
+          try
+          {
+            string str1 = string.Empty;
+            // Picks a domain suffix for the logged login name. For mode 27 the suffix is empty,
+            // and every string contains the empty string, so the name is logged unchanged.
+            if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24 || this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+              str1 = "@tempmail.com";
+            else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+              str1 = "@hotmail.com";
+            else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+              str1 = "";
+            string str3 = !this.c3bfe4293ea44cfb6cb6bb2c5e5251355.ToLower().Trim().Contains(str1) ? this.c3bfe4293ea44cfb6cb6bb2c5e5251355 + str1 : this.c3bfe4293ea44cfb6cb6bb2c5e5251355;
+            string log = "Temporary login used is" + Environment.NewLine + str3;
+            AddTab(log);
+          }
+          catch
+          {
+          }
+        }
+        // str5 holds the login of the current connection. Comparing against it means a reconnect
+        // happens only when consecutive files map to a different login. With files A, A, B, A the
+        // connection is made three times.
+        string str4 = string.Empty;
+        string str5 = string.Empty;
+        for (int num3 = 0; num3 < this.srcMboxFiles.Count; ++num3)
+        {
+          if (this.c72bfd81592253e8856cbb9c1788c1299.Checked && this.c72bfd81592253e8856cbb9c1788c1299.Visible)
+          {
+            SetImageIndex(-1);
+            if (this.c738ae715aa151d469d6ca77897ef5bc7)
+            {
+              try
+              {
+                string EmailID1 = string.Empty;
+                string tUserName = this.srcMboxFiles[num3].ToString();
+                // The first path segment below the root is taken as the mailbox user name.
+                // Root\john\Inbox\x gives "john". A file lying directly in the root gives its file
+                // name instead.
+                tUserName = tUserName.Substring(strSourceDirectory.Length + 1);
+                int num2 = tUserName.IndexOf('\\');
+                if (num2 != -1)
+                  tUserName = tUserName.Substring(0, num2);
+                // An empty segment means the path had a separator right after the root. The file
+                // is skipped.
+                if (tUserName == "")
+                  continue;
+                // The two lists are parallel. Index i in the first list, a user name, maps to
+                // index i in the second list, a login. The first match wins, and the match ignores
+                // case.
+                for (int index = 0; index < this.c07b54acfd69230b14c7218fc709e1852.Count; ++index)
+                {
+                  try
+                  {
+                    string email = this.c07b54acfd69230b14c7218fc709e1852[index];
+                    if (tUserName.ToLower().Equals(email.ToLower()))
+                    {
+                      EmailID1 = this.c1751c10fb441c55fcb73a4fc2e55c1fa[index];
+                      break;
+                    }
+                  }
+                  catch
+                  {
+                  }
+                }
+                // This marker value means the user has no usable login. The same marker is skipped
+                // for unmatched users only if it equals the empty string left in EmailID1.
+                if (EmailID1 == NoGlobalAdminInEmailID)
+                  continue;
+                try
+                {
+                  bool found = false;
+                  // The credential lists are parallel too. A matching login overwrites the fields
+                  // used for Connect and Login, so every later connection in this run uses these
+                  // credentials.
+                  for (int index = 0; index < this.c312b1cef77eeecce043934c2e6380979.Count; ++index)
+                  {
+                    if (EmailID1 == this.c312b1cef77eeecce043934c2e6380979[index])
+                    {
+                      found = true;
+                      this.c3bfe4293ea44cfb6cb6bb2c5e5251355 = this.c312b1cef77eeecce043934c2e6380979[index];
+                      this.cb826d8d3abc354e3bc0a2aff78f07f5c = this.cd36b7bf835706b4df658e46da8416de5[index];
+                      break;
+                    }
+                  }
+                  // Files whose login has no stored password are skipped with no log entry.
+                  if (!found)
+                    continue;
+                  string login = EmailID1;
+                  if (login != str5)
+                  {
+                    if (login.Length > 0)
+                    {
+                      try
+                      {
+                        string log = "Mailbox used is" + Environment.NewLine + tUserName;
+                        AddTab(log);
+                        log = "Temporary login used is" + Environment.NewLine + login;
+                        AddTab(log);
+                      }
+                      catch
+                      {
+                      }
+                    }
+                    str4 = tUserName;
+                    str5 = login;
+                    // The old connection is closed before a new one is made. Failures are ignored,
+                    // because the client may be null or already closed.
+                    if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+                    {
+                      try
+                      {
+                        iMaps.Disconnect();
+                      }
+                      catch
+                      {
+                      }
+                    }
+                    else
+                    {
+                      try
+                      {
+                        iMapClients.Dispose();
+                      }
+                      catch
+                      {
+                      }
+                    }
+                    if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+                    {
+                      try
+                      {
+                        iMaps = new Chilkat.Imap();
+                        iMaps.UnlockComponent("CHILKAT_UNLOCK_CODE");
+                      }
+                      catch
+                      {
+                        MessageBox.Show("Failed to use IMAP, please contact technical support.", cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        return;
+                      }
+                      iMaps.Ssl = true;
+                      iMaps.Port = this.ced58b9132684de87f7efdec333505a8d;
+                      if (iMaps.Connect(this.cb868377dde3d20fab521e708f46e2d03))
+                      {
+                        flag1 = iMaps.Login(this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+                        if (flag1)
+                        {
+                          try
+                          {
+                            if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+                              iMaps.DeleteMailbox(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                          }
+                          catch
+                          {
+                          }
+                        }
+                      }
+                    }
+                    else
+                    {
+                      iMapClients = new ImapClient(this.cb868377dde3d20fab521e708f46e2d03, this.ced58b9132684de87f7efdec333505a8d, this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+                      iMapClients.Timeout = 400000;
+                      try
+                      {
+                        if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+                          iMapClients.DeleteFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                      }
+                      catch
+                      {
+                      }
+                    }
+                  }
+                }
+                catch
+                {
+                }
+                // The folder info is refreshed after the target folder may have been deleted, so
+                // later writes do not use a stale folder reference.
+                if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+                  this.c00d83f58052113d2df4bcca08a812348 = this.Client.GetFolderInfo(this.c99bec98abdd98b1e6e4fa0134d91dafb.RootUri);
+              }
+              catch
+              {
+              }
+            }
+          }
+          try
+          {
+            string str1 = string.Empty;
+            int num2 = -1;
+            // When the delete option is checked, the folder path starts at the account root.
+            // Otherwise it starts under the target folder, followed by the source root's last
+            // folder name.
+            if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+            {
+              str1 = string.Empty;
+            }
+            else
+            {
+              string str2 = string.Empty;
+              num2 = strSourceDirectory.ToString().LastIndexOf('\\');
+              if (num2 != -1)
+              {
+                str2 = strSourceDirectory.ToString().Substring(num2 + 1);
+                str1 = str2;
+                try
+                {
+                  str1 = this.c777ef004c116f0ad953a9e968b69c9c8.Text + MainFolderDelimiter + str1;
+                  if (str1.Length > 5)
+                  {
+                    // A fixed five-character ending is stripped when present. Replace removes
+                    // every occurrence in the string, not only the trailing one.
+                    if (str1.Substring(str1.Length - 5, 5) == LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"))
+                      str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+                  }
+                }
+                catch
+                {
+                }
+              }
+              else
+                str1 = this.c777ef004c116f0ad953a9e968b69c9c8.Text;
+            }
+            string str3 = string.Empty;
+            try
+            {
+              str3 = this.srcMboxFiles[num3].ToString().Substring(num1 + 1);
+              // With exactly one mapped user in delete mode, the user segment is dropped, so that
+              // mailbox's folders land at the root.
+              if (this.c07b54acfd69230b14c7218fc709e1852.Count == 1 && this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+              {
+                num2 = str3.IndexOf('\\');
+                if (num2 != -1)
+                  str3 = str3.Substring(num2 + 1);
+              }
+              if (str3.Length > 5)
+              {
+                if (str3.Substring(str3.Length - 5, 5) == LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"))
+                  str3 = str3.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+              }
+            }
+            catch
+            {
+              str3 = string.Empty;
+            }
+            // This loop runs only when the source root contains a separator. Each directory
+            // segment below the root is cleaned and joined with MainFolderDelimiter. The final
+            // file name is appended only if it ends with one of the listed extensions.
+            num2 = strSourceDirectory.ToString().LastIndexOf('\\');
+            if (num2 != -1)
+            {
+              while (num2 != -1)
+              {
+                num2 = str3.IndexOf('\\');
+                if (num2 != -1)
+                {
+                  string s = str3.Substring(0, num2);
+                  CleanIndvFullFolderPath(ref s);
+                  if (str1.Length == 0)
+                    str1 += s;
+                  else
+                    str1 = str1 + MainFolderDelimiter + s;
+                  str3 = str3.Remove(0, num2 + 1);
+                }
+                else
+                {
+                  if (str3.ToLower().EndsWith(LicensingClass.H("80026be43e82e92e8386aa70ae67e044")) || str3.ToLower().EndsWith(LicensingClass.H("cf184fa597e28730e4e1ef15b68173a2")) || str3.ToLower().EndsWith(LicensingClass.H("b233abe056754f9653d4335f34186dfd")) || str3.ToLower().EndsWith(LicensingClass.H("527bce20fd95b55afcae100847642262")) || str3.ToLower().EndsWith(LicensingClass.H("2a21121b692265e3995dc61d7a03fb42")) || str3.ToLower().EndsWith(LicensingClass.H("4f9634b1c041f3f551bdb368c87cf06c")) || str3.ToLower().EndsWith(LicensingClass.H("5ba963ac6f69dbd5668b1ec2d6cdd25b")) || str3.ToLower().EndsWith(LicensingClass.H("8a099ab3aa33685054fa6082c839183f")) || str3.ToLower().EndsWith(LicensingClass.H("01eabe849c14c89f08ae4b81e7ff1822")) || str3.ToLower().EndsWith(LicensingClass.H("e3f33a6828c571a4c5ab0a7224a7e2d0")) || str3.ToLower().EndsWith(LicensingClass.H("6de0a930deee26b315adaee492ffe162")))
+                  {
+                    string str2 = str3;
+                    if (str1.Length == 0)
+                      str1 += str2;
+                    else
+                      str1 = str1 + MainFolderDelimiter + str2;
+                  }
+                  break;
+                }
+              }
+            }
+            // The cancel flag is checked before each file is handed off, so a cancel stops the run
+            // between files and does not break one off midway.
+            if (this.c759493f16d01bf89a856ac9b9a23c0c0)
+              break;
+            if ((this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24 || this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25) && this.c075e4861410278a025ad2337035b55c8.Checked)
+            {
+              str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.c00d83f58052113d2df4bcca08a812348, null, null, null);
+            }
+            else if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+            {
+              if (flag1)
+              {
+                if (this.c759493f16d01bf89a856ac9b9a23c0c0)
+                  break;
+                this.ca9662269625fe343432f13a42fdf4930 = iMaps;
+                str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+                ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", null, null, iMaps, null);
+              }
+            }
+            else
+            {
+              if (this.c759493f16d01bf89a856ac9b9a23c0c0)
+                break;
+              try
+              {
+                // In non-delete mode the target folder is created if missing. Errors are ignored,
+                // and ReadFolderStructure still runs.
+                if (!this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked && !iMapClients.ExistFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString()))
+                  iMapClients.CreateFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+              }
+              catch
+              {
+              }
+              this.c79953ff411ffddb3df80b143a0ffa3f1 = iMapClients;
+              this.c972b75727704e2aa102c3202d40d0f66 = this.srcMboxFiles[num3].ToString();
+              str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.c00d83f58052113d2df4bcca08a812348, iMapClients, null, null);
+            }
+          }
+          catch (Exception ex)
+          {
+            // Any error while building a path or during the hand-off stops the whole run. The
+            // connection is left open.
+            MessageBox.Show(ex.Message);
+            ResetMigrationButtons();
+            return;
+          }
+        }
+        // The final cleanup matches the client type chosen at the start. Errors are ignored
+        // because the client may be null.
+        if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+        {
+          try
+          {
+            iMaps.Disconnect();
+          }
+          catch
+          {
+          }
+        }
+        else
+        {
+          try
+          {
+            iMapClients.Dispose();
+          }
+          catch
+          {
+          }
+        }
+        string str6 = !this.c759493f16d01bf89a856ac9b9a23c0c0 ? "Migration completed" : "Migration canceled";
+        string str7 = this.c777ef004c116f0ad953a9e968b69c9c8.Text.Trim();
+        if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+        {
+          // In delete mode the target name is cleared, so the message ends right after its label.
+          str7 = "";
+          if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24)
+            str6 = str6 + " for profile " + str7;
+          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+            str6 = str6 + " for CSV file " + str7;
+          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+            str6 = str6 + " for PST file " + str7;
+          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+            str6 = str6 + " for office 365 english profile " + str7;
+        }
+        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24)
+          str6 = str6 + " for profile " + str7;
+        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+          str6 = str6 + " for CSV file " + str7;
+        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+          str6 = str6 + " for PST file " + str7;
+        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+          str6 = str6 + " for office 365 english profile " + str7;
+        try
+        {
+          string text = string.Empty;
+          if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24)
+            text = "Profile " + str7;
+          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+            text = "CSV " + str7;
+          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+            text = "PST " + str7;
+          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+            text = "Office 365 english Profile " + str7;
+          AddTab(text);
+          if (this.c759493f16d01bf89a856ac9b9a23c0c0)
+            AddTab("Migration canceled");
+          else
+            AddTab("Migration completed");
+        }
+        catch
+        {
+        }
+        ResetMigrationButtons();
+        TopMostMessageBox.Show(str6, cce82c8eeb5646a6c0b309c0520e11916);
+        // This extra notice is shown only for the restricted edition. The wording depends on
+        // whether per-folder saving was capped.
+        if (this.c169e499c7cc5fd8d7487bb26333a4ddc)
+        {
+          str6 = this.blFullTrialSaving ? "Your free version has been restricted to saving 100 items per folder only." : "Purchase full version to migrate all the items.";
+          TopMostMessageBox.Show(str6, cce82c8eeb5646a6c0b309c0520e11916);
+        }
+        string str8 = strInstallationPath + "\\" + AppBrowserExePath;
+        // The follow-up program starts only if its file exists under the installation path.
+        if (File.Exists(str8))
+          Process.Start(LicensingClass.H("7b25bea31fee67f41908169fc4fa0c29"), str8);
+      }
+      catch (Exception ex)
+      {
+        MessageBox.Show(ex.Message);
+        ResetMigrationButtons();
+      }
+    }
+  }
+}

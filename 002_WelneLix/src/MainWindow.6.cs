@@ -1,0 +1,1411 @@
+using Aspose.Email;
+using Aspose.Email.Clients;
+using Aspose.Email.Clients.Exchange;
+using Aspose.Email.Clients.Exchange.WebService;
+using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace WelneLix
+{
+    public partial class MainWindow : Form
+    {
+        private void MigrateMailboxesToExchange()
+        {
+            try
+            {
+                bool flag = false;
+                // Derives the migration folder name as "<migration name>/<last segment of source
+                // directory>". For example, "Batch1" with "C:\Export\Mail" gives "Batch1/Mail".
+                // With no backslash in the source path, the result ends in "/".
+                string text = "" + this.txtMigrationName.Text.ToString();
+                string text2 = string.Empty;
+                int num = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                if (num != -1)
+                {
+                    text2 = this.strSourceDirectory.ToString().Substring(num + 1);
+                }
+                text = text + "/" + text2;
+                this.migrationName = text;
+                // This length marks where each file's relative path starts inside srcMboxFiles
+                // entries. Every entry is expected to begin with strSourceDirectory.
+                int length = this.strSourceDirectory.Length;
+                // flag2 stays true only while every source file shares the first relative path
+                // segment of the first file. Impersonation in the non-duplicate branches depends
+                // on it.
+                bool flag2 = true;
+                string folderPath;
+                if (!this.rbDuplicateItems.Checked)
+                {
+                    // This branch is not duplicate mode, so one destination is prepared up front
+                    // using the current, non-impersonated client.
+                    IEWSClient exchangeClient = this.Client;
+                    string rootfolderUri = string.Empty;
+                    if (this.rbSelectCustomLocation.Checked)
+                    {
+                        rootfolderUri = this.mailboxInfo.RootUri;
+                    }
+                    else
+                    {
+                        rootfolderUri = "";
+                    }
+                    if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                    {
+                        try
+                        {
+                            folderPath = string.Empty;
+                            string text3 = string.Empty;
+                            // This is the consistency scan. The first file's leading segment, such
+                            // as "alice" from "alice\Inbox", becomes the reference, and any later
+                            // file whose relative path does not start with it clears flag2.
+                            // Failures are ignored and leave flag2 as it was.
+                            for (int i = 0; i < this.srcMboxFiles.Count; i++)
+                            {
+                                num = this.srcMboxFiles[i].ToString().IndexOf('\\', length);
+                                if (num != -1)
+                                {
+                                    folderPath = this.srcMboxFiles[i].ToString().Substring(num + 1);
+                                    if (i > 0)
+                                    {
+                                        if (folderPath.IndexOf(text3, 0) != 0)
+                                        {
+                                            flag2 = false;
+                                            break;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        text3 = folderPath;
+                                        num = text3.IndexOf("\\");
+                                        if (num != -1)
+                                        {
+                                            text3 = text3.Substring(0, num);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        catch
+                        {
+                        }
+                        // Merging reuses the root folder itself as the destination, so no
+                        // migration folder is created.
+                        this.destinationFolderInfo = exchangeClient.GetFolderInfo(rootfolderUri);
+                    }
+                    else
+                    {
+                        // Outside merge mode, a new folder named after the migration is created
+                        // under the chosen root.
+                        this.destinationFolderInfo = exchangeClient.CreateFolder(rootfolderUri, text);
+                    }
+                }
+                string text4 = string.Empty;
+                string left2 = string.Empty;
+                for (int j = 0; j < this.srcMboxFiles.Count; j++)
+                {
+                    bool impersonateUser = false;
+                    // Duplicate mode with multiple mailboxes impersonates the target user for each
+                    // file before creating folders.
+                    if (this.rbDuplicateItems.Checked)
+                    {
+                        if (this.blMultipleMailboxes)
+                        {
+                            try
+                            {
+                                impersonateUser = true;
+                                string mailId = string.Empty;
+                                string value = this.srcMboxFiles[j].ToString();
+                                // The first relative segment names the source mailbox. For
+                                // example, "C:\Export\alice\Inbox" with source "C:\Export" gives
+                                // "alice". An empty segment skips the file.
+                                value = value.Substring(this.strSourceDirectory.Length + 1);
+                                num = value.IndexOf('\\');
+                                if (num != -1)
+                                {
+                                    value = value.Substring(0, num);
+                                }
+                                if (value == "")
+                                {
+                                    continue;
+                                }
+                                int i = 0;
+                                while (i < this.srcMailboxNames.Count)
+                                {
+                                    try
+                                    {
+                                        // The length check combined with the prefix test amounts
+                                        // to a case-insensitive equality test. For example,
+                                        // "alice" matches "Alice" but not "Alice2". The first
+                                        // match wins, and destMailboxNames must be index-aligned
+                                        // with srcMailboxNames.
+                                        if ((value.IndexOf(this.srcMailboxNames[i], 0, value.Length, StringComparison.OrdinalIgnoreCase) == 0 || this.srcMailboxNames[i].IndexOf(value, 0, value.Length, StringComparison.OrdinalIgnoreCase) == 0) && this.srcMailboxNames[i].Length == value.Length)
+                                        {
+                                            mailId = this.destMailboxNames[i];
+                                            break;
+                                        }
+                                    }
+                                    catch
+                                    {
+                                    }
+                                    i++;
+                                }
+                                // Source mailboxes mapped to "Unknown" are skipped entirely.
+                                // mailId stays empty when no name matched at all.
+                                if (mailId == "Unknown")
+                                {
+                                    continue;
+                                }
+                                try
+                                {
+                                    ExchangeMailboxInfo exchangeMailboxInfo;
+                                    try
+                                    {
+                                        this.Client.ImpersonateUser(ItemChoice.SmtpAddress, mailId);
+                                        this.sImpersonatedUser = mailId;
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        // && binds tighter than ||, so any "(501)" message
+                                        // reconnects the client whatever the thread count, while
+                                        // "(504)" reconnects only when intThreadCount is 21. Every
+                                        // other failure just waits five seconds before the second
+                                        // attempt.
+                                        if (ex.Message.IndexOf("(501)", 0) != -1 || ex.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                        {
+                                            this.ReconnectClient();
+                                        }
+                                        else
+                                        {
+                                            Thread.Sleep(5000);
+                                        }
+                                        // This second impersonation attempt has no guard of its
+                                        // own. If it throws, control jumps to the catch below,
+                                        // which shows the Abort/Retry/Ignore dialog.
+                                        this.Client.ImpersonateUser(ItemChoice.SmtpAddress, mailId);
+                                        this.sImpersonatedUser = mailId;
+                                    }
+                                    exchangeMailboxInfo = null;
+                                    try
+                                    {
+                                        exchangeMailboxInfo = this.Client.GetMailboxInfo(mailId);
+                                    }
+                                    catch (Exception ex2)
+                                    {
+                                        // This uses the same precedence rule as the impersonation
+                                        // retry above. Impersonation is repeated before the second
+                                        // GetMailboxInfo, because a reconnect may have replaced
+                                        // the client state.
+                                        if (ex2.Message.IndexOf("(501)", 0) != -1 || ex2.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                        {
+                                            this.ReconnectClient();
+                                        }
+                                        else
+                                        {
+                                            Thread.Sleep(5000);
+                                        }
+                                        this.Client.ImpersonateUser(ItemChoice.SmtpAddress, mailId);
+                                        this.sImpersonatedUser = mailId;
+                                        exchangeMailboxInfo = this.Client.GetMailboxInfo(mailId);
+                                    }
+                                    this.mailboxInfo = exchangeMailboxInfo;
+                                    string left3 = mailId;
+                                    // The mailbox header is written to the log only when the
+                                    // destination mailbox changes from the previous file, so
+                                    // consecutive files of one user share a log section.
+                                    if (left3 != left2)
+                                    {
+                                        if (left3.Length > 0)
+                                        {
+                                            try
+                                            {
+                                                // This sets the per-mailbox log file prefix before
+                                                // the header lines are written. Log failures are
+                                                // swallowed so they cannot stop the migration.
+                                                this.strOutFileName = "Log_" + value + "_";
+                                                string logText = string.Empty;
+                                                logText = "\nSource mailbox" + " - " + value;
+                                                this.WriteLog(logText);
+                                                logText = "\nDestination mailbox" + " - " + left3;
+                                                this.WriteLog(logText);
+                                            }
+                                            catch
+                                            {
+                                            }
+                                        }
+                                        // text4 and left2 remember the current source mailbox and
+                                        // destination address across loop iterations.
+                                        text4 = value;
+                                        left2 = left3;
+                                    }
+                                }
+                                catch (Exception ex3)
+                                {
+                                    // Once the user picks Ignore, flag stays true for the rest of
+                                    // the run, so later impersonation failures skip their file
+                                    // silently without another dialog.
+                                    if (!flag)
+                                    {
+                                        MessageBoxButtons buttons = MessageBoxButtons.AbortRetryIgnore;
+                                        string text5 = "Unable to impersonated user - " + mailId + "\n" + "Error - " + ex3.Message + "\n\nPlease select the appropriate option ";
+                                        DialogResult dialogResult = MessageBox.Show(text5, MainWindow.str_Caption, buttons, MessageBoxIcon.Exclamation);
+                                        if (dialogResult == DialogResult.Retry)
+                                        {
+                                            // Retry continues the for loop, so processing resumes
+                                            // with the next source file (j + 1). The current file
+                                            // is not processed again.
+                                            continue;
+                                        }
+                                        if (dialogResult == DialogResult.Ignore)
+                                        {
+                                            flag = true;
+                                            continue;
+                                        }
+                                        // Abort sets blUserCancelled, so the summary and log
+                                        // report a cancelled migration.
+                                        this.blUserCancelled = true;
+                                        break;
+                                    }
+                                    else
+                                    {
+                                        continue;
+                                    }
+                                }
+                                IEWSClient exchangeClient2 = this.Client;
+                                string rootfolderUri2 = string.Empty;
+                                // The root is re-read from mailboxInfo here, because mailboxInfo
+                                // now belongs to the impersonated user.
+                                if (this.rbSelectCustomLocation.Checked)
+                                {
+                                    rootfolderUri2 = this.mailboxInfo.RootUri;
+                                }
+                                else
+                                {
+                                    rootfolderUri2 = "";
+                                }
+                                if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                                {
+                                    try
+                                    {
+                                        string text6 = string.Empty;
+                                        string text7 = string.Empty;
+                                        // This repeats the up-front consistency scan, so flag2 can
+                                        // also be cleared here for the current user.
+                                        for (int k = 0; k < this.srcMboxFiles.Count; k++)
+                                        {
+                                            num = this.srcMboxFiles[k].ToString().IndexOf('\\', length);
+                                            if (num != -1)
+                                            {
+                                                text6 = this.srcMboxFiles[k].ToString().Substring(num + 1);
+                                                if (k > 0)
+                                                {
+                                                    if (text6.IndexOf(text7, 0) != 0)
+                                                    {
+                                                        flag2 = false;
+                                                        break;
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    text7 = text6;
+                                                    num = text7.IndexOf("\\");
+                                                    if (num != -1)
+                                                    {
+                                                        text7 = text7.Substring(0, num);
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                    catch
+                                    {
+                                    }
+                                    this.destinationFolderInfo = exchangeClient2.GetFolderInfo(rootfolderUri2);
+                                }
+                                else
+                                {
+                                    // The existing folder is reused when FolderExists finds it. A
+                                    // null result means it is missing, so it is created. This
+                                    // keeps repeated runs from failing on duplicates.
+                                    bool flag3 = exchangeClient2.FolderExists(rootfolderUri2, text, out this.destinationFolderInfo);
+                                    bool flag4 = this.destinationFolderInfo == null;
+                                    if (flag4)
+                                    {
+                                        this.destinationFolderInfo = exchangeClient2.CreateFolder(rootfolderUri2, text);
+                                    }
+                                }
+                            }
+                            catch
+                            {
+                            }
+                        }
+                    }
+                    else if (this.blMultipleMailboxes & flag2)
+                    {
+                        string text8 = this.srcMboxFiles[j].ToString();
+                        text8 = text8.Substring(this.strSourceDirectory.Length + 1);
+                        num = text8.IndexOf('\\');
+                        if (num != -1)
+                        {
+                            text8 = text8.Substring(0, num);
+                            text4 = text8;
+                            impersonateUser = true;
+                        }
+                    }
+                    else if (!this.blMultipleMailboxes & flag2)
+                    {
+                        impersonateUser = true;
+                    }
+                    try
+                    {
+                        // This is checked per file, so an Abort from the impersonation dialog
+                        // stops before any further file is processed.
+                        if (this.blUserCancelled)
+                        {
+                            break;
+                        }
+                        string folderFullName = string.Empty;
+                        bool flag5 = false;
+                        string text10 = string.Empty;
+                        bool flag6 = false;
+                        bool flag7 = false;
+                        bool flag8 = false;
+                        bool flag9 = false;
+                        try
+                        {
+                            // This is the path relative to the source directory. It assumes the
+                            // file path starts with strSourceDirectory followed by one separator.
+                            // Any failure here leaves an empty string, which yields an empty
+                            // folder path.
+                            text10 = this.srcMboxFiles[j].ToString().Substring(length + 1);
+                            if (text10.Length > 5)
+                            {
+                                // The marker text is stripped only from relative paths longer than
+                                // five characters.
+                                text10 = text10.Replace("_FullTrialVersion", "");
+                            }
+                        }
+                        catch
+                        {
+                            text10 = string.Empty;
+                        }
+                        // A relative path starting with this prefix, in any case, marks the file
+                        // for the Lotus import placement under NonIPM in merge mode.
+                        if (text10.Length > 0 && text10.IndexOf("_LotusNotesImport-", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                        {
+                            flag5 = true;
+                        }
+                        // This loop runs only when the source directory contains a backslash. num
+                        // is reused as the loop variable, so the loop ends via break when no
+                        // separator remains.
+                        num = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (num != -1)
+                        {
+                            while (num != -1)
+                            {
+                                // Each pass peels one directory segment off text10 and normalizes
+                                // it. For example, "alice\Inbox\box.nsf" gives folderFullName
+                                // "alice\Inbox", and then "\box.nsf" is appended.
+                                num = text10.IndexOf('\\');
+                                if (num != -1)
+                                {
+                                    string text11 = text10.Substring(0, num);
+                                    this.NormalizeFolderName(ref text11);
+                                    if (folderFullName.Length == 0)
+                                    {
+                                        folderFullName += text11;
+                                    }
+                                    else
+                                    {
+                                        folderFullName = folderFullName + "\\" + text11;
+                                    }
+                                    text10 = text10.Remove(0, num + 1);
+                                    continue;
+                                }
+                                // The leaf segment is appended only when its name ends with one of
+                                // these suffixes. Any other leaf is dropped, so folderFullName
+                                // holds just its parent directories. Leaf names are appended
+                                // as-is, without NormalizeFolderName.
+                                if (text10.ToLower().EndsWith("contacts") || text10.ToLower().EndsWith(".archive.pst") || text10.ToLower().EndsWith(".nsf") || text10.ToLower().EndsWith(".npf") || text10.ToLower().EndsWith(".ntf") || text10.ToLower().EndsWith(".nd2") || text10.ToLower().EndsWith("calendar") || text10.ToLower().EndsWith(".ns2") || text10.ToLower().EndsWith(".nso") || text10.ToLower().EndsWith(".nsg") || text10.ToLower().EndsWith(".ndl"))
+                                {
+                                    string text12 = text10;
+                                    folderFullName = folderFullName + "\\" + text12;
+                                    // The suffix groups set mutually exclusive flags. flag9 covers
+                                    // contacts/.archive.pst/.nsf/.npf/.ntf/.nd2, flag6 covers
+                                    // calendar/.ns2/.nso, flag8 covers .ndl, and flag7 covers
+                                    // .nsg. They are stored at 457-460 under the names shown
+                                    // there.
+                                    if (text10.ToLower().EndsWith("contacts") || text10.ToLower().EndsWith(".archive.pst") || text10.ToLower().EndsWith(".nsf") || text10.ToLower().EndsWith(".npf") || text10.ToLower().EndsWith(".ntf") || text10.ToLower().EndsWith(".nd2"))
+                                    {
+                                        flag9 = true;
+                                    }
+                                    else if (text10.ToLower().EndsWith("calendar") || text10.ToLower().EndsWith(".ns2") || text10.ToLower().EndsWith(".nso"))
+                                    {
+                                        flag6 = true;
+                                    }
+                                    else if (text10.ToLower().EndsWith(".ndl"))
+                                    {
+                                        flag8 = true;
+                                    }
+                                    else if (text10.ToLower().EndsWith(".nsg"))
+                                    {
+                                        flag7 = true;
+                                    }
+                                }
+                                break;
+                            }
+                        }
+                        try
+                        {
+                            string text13 = this.srcMboxFiles[j].ToString();
+                            // Directory sources may carry a NoteStore subfolder. Its first one or
+                            // two files are inspected to re-derive the classification flags.
+                            text13 += "\\NoteStore";
+                            try
+                            {
+                                FileAttributes attributes = File.GetAttributes(text13);
+                                // Either test accepts a directory. The string test also accepts
+                                // combined attribute values such as "Directory, Archive". A
+                                // missing path throws, and the exception is swallowed here.
+                                if (attributes.ToString().IndexOf("Directory") != -1 || attributes == FileAttributes.Directory)
+                                {
+                                    string[] files = Directory.GetFiles(text13, "*.*", SearchOption.TopDirectoryOnly);
+                                    if (files.Length != 0)
+                                    {
+                                        string path2 = files[0];
+                                        // CheckFileRawLevel may set any of the four flags from the
+                                        // first file. If that file set any flag and a second file
+                                        // exists, the flags are cleared, and the second file's
+                                        // result replaces the first.
+                                        this.CheckFileRawLevel(folderFullName, path2, ref flag9, ref flag6, ref flag8, ref flag7);
+                                        if (flag6 | flag9 | flag8 | flag7)
+                                        {
+                                            if (files.Length >= 2)
+                                            {
+                                                flag6 = false;
+                                                flag9 = false;
+                                                flag8 = false;
+                                                flag7 = false;
+                                                path2 = files[1];
+                                                this.CheckFileRawLevel(folderFullName, path2, ref flag9, ref flag6, ref flag8, ref flag7);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            catch
+                            {
+                            }
+                        }
+                        catch
+                        {
+                        }
+                        // This is an optional filter. When the item-name option and at least one
+                        // category box are ticked, files whose classification matches no ticked
+                        // category are skipped.
+                        if (this.importItemNamesCheckBox.Checked)
+                        {
+                            try
+                            {
+                                if (this.journalCheckBox.Checked || this.inboxCheckBox.Checked || this.chatHistoryCheckBox.Checked || this.innab.Checked || this.callHistoryCheckBox.Checked)
+                                {
+                                    bool flag10 = false;
+                                    // The journal box admits only unclassified files, where no
+                                    // flag is set. Each other box admits exactly one
+                                    // classification.
+                                    if (this.journalCheckBox.Checked && !flag6 && !flag9 && !flag7 && !flag8)
+                                    {
+                                        flag10 = true;
+                                    }
+                                    if (this.inboxCheckBox.Checked && flag6)
+                                    {
+                                        flag10 = true;
+                                    }
+                                    if (this.chatHistoryCheckBox.Checked && flag9)
+                                    {
+                                        flag10 = true;
+                                    }
+                                    if (this.innab.Checked && flag7)
+                                    {
+                                        flag10 = true;
+                                    }
+                                    if (this.callHistoryCheckBox.Checked && flag8)
+                                    {
+                                        flag10 = true;
+                                    }
+                                    if (!flag10)
+                                    {
+                                        // This continue leaves the outer try and moves on to the
+                                        // next source file. The file is never passed to
+                                        // ReadFolderStructure.
+                                        continue;
+                                    }
+                                }
+                            }
+                            catch
+                            {
+                            }
+                        }
+                        this.NormalizeFolderName(ref folderFullName);
+                        // These fields snapshot the per-file state that
+                        // RetryCreateDestinationFolder reads back after a 501 or 504.
+                        this.folderPath = folderFullName;
+                        ExchangeFolderInfo exchangeFolderInfo = new ExchangeFolderInfo();
+                        ExchangeFolderInfo exchangeFolderInfo2 = new ExchangeFolderInfo();
+                        this.destionationFolderPath = folderFullName;
+                        this.sourceMailId = text4;
+                        this.impersonateUser = impersonateUser;
+                        this.importNameAndPath = flag5;
+                        this.isLotusMail = flag6;
+                        this.isLotusContacts = flag7;
+                        this.isLotusNotes = flag8;
+                        this.isLotusCalendar = flag9;
+                        // flag11 and num2 allow at most two attempts at resolving the destination
+                        // folder. A catch sets flag11 to request the second attempt, and the third
+                        // pass breaks out.
+                        bool flag11 = true;
+                        int num2 = 0;
+                        while (flag11)
+                        {
+                            flag11 = false;
+                            num2++;
+                            if (num2 > 2)
+                            {
+                                break;
+                            }
+                            try
+                            {
+                                string destionationFolderPath = folderFullName;
+                                if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                                {
+                                    // In merge mode, folders are mapped onto well-known mailbox
+                                    // folders only when impersonating or when the file was
+                                    // classified by extension. Otherwise the whole relative path
+                                    // is recreated under the mailbox root (1063).
+                                    if (impersonateUser || flag9 || flag6 || flag8 || flag7)
+                                    {
+                                        if (text4.Length > 0)
+                                        {
+                                            // This strips the source mailbox segment, so the path
+                                            // is relative to the impersonated mailbox. For
+                                            // example, text4 "alice" turns "alice\Inbox\Projects"
+                                            // into "Inbox\Projects". Replace removes every
+                                            // occurrence of "alice\", not only the leading one.
+                                            destionationFolderPath = destionationFolderPath.Replace(text4 + "\\", "");
+                                            folderFullName = destionationFolderPath;
+                                        }
+                                        string deletedItemsStr = "deleted items";
+                                        string inboxStr = "inbox";
+                                        string outboxStr = "outbox";
+                                        string draftsStr = "drafts";
+                                        string sentItemsStr = "sent items";
+                                        string calendarStr = "calendar";
+                                        string contactsStr = "contacts";
+                                        // Localized names replace the English defaults only when
+                                        // this checkbox is set. They are used only in the "name\"
+                                        // tests below, while the fixed English tokens are still
+                                        // checked too.
+                                        if (this.checkBoxChatHistoryDatesFolder.Checked)
+                                        {
+                                            this.LocalizeFolderNames(ref deletedItemsStr, ref inboxStr, ref outboxStr, ref draftsStr, ref sentItemsStr, ref calendarStr, ref contactsStr);
+                                        }
+                                        try
+                                        {
+                                            string text14 = folderFullName;
+                                            bool flag12 = false;
+                                            if (flag5)
+                                            {
+                                                try
+                                                {
+                                                    if (folderFullName.IndexOf("_LotusNotesImport-", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                                                    {
+                                                        // Remove(0, 8) drops only the first eight characters
+                                                        // of both the display path and the destination path.
+                                                        // Names of eight characters or fewer take the
+                                                        // continue below.
+                                                        if (folderFullName.Length > 8)
+                                                        {
+                                                            folderFullName = folderFullName.Remove(0, 8);
+                                                            destionationFolderPath = destionationFolderPath.Remove(0, 8);
+                                                        }
+                                                        else
+                                                        {
+                                                            // Inside the while loop, continue re-tests flag11,
+                                                            // which was cleared at the top of the pass. The loop
+                                                            // therefore ends, and the file reaches
+                                                            // ReadFolderStructure with the blank
+                                                            // ExchangeFolderInfo created above.
+                                                            continue;
+                                                        }
+                                                    }
+                                                    flag12 = true;
+                                                    // Lotus import folders are placed under the
+                                                    // mailbox's non-IPM subtree, not the visible folder
+                                                    // tree. A failure anywhere in this block clears
+                                                    // flag12, so the well-known folder mapping below
+                                                    // takes over.
+                                                    exchangeFolderInfo2 = this.Client.GetFolderInfo("dav:/NonIPM");
+                                                    if (!flag6 && !flag9 && !flag8 && !flag7)
+                                                    {
+                                                        string text15 = destionationFolderPath.Replace("\\", "/");
+                                                        try
+                                                        {
+                                                            bool flag13 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text15, out exchangeFolderInfo);
+                                                            bool flag14 = exchangeFolderInfo == null;
+                                                            if (flag14)
+                                                            {
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text15);
+                                                            }
+                                                        }
+                                                        catch (Exception)
+                                                        {
+                                                            // If the nested path cannot be created, items go to
+                                                            // one shared fallback folder under NonIPM. That
+                                                            // folder is reused if it already exists.
+                                                            bool flag15 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
+                                                            {
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName);
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (flag9)
+                                                    {
+                                                        string text16 = destionationFolderPath.Replace("\\", "/");
+                                                        try
+                                                        {
+                                                            bool flag16 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text16, out exchangeFolderInfo);
+                                                            bool flag17 = exchangeFolderInfo == null;
+                                                            if (flag17)
+                                                            {
+                                                                // Typed CreateFolder calls are bracketed by
+                                                                // switching the slash separator off and back on.
+                                                                // Every later call in this method assumes the
+                                                                // separator is true, so the restore must stay after
+                                                                // the create.
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text16, ExchangeFolderType.Contact);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                        catch
+                                                        {
+                                                            bool flag18 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag19 = exchangeFolderInfo == null;
+                                                            if (flag19)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (flag6)
+                                                    {
+                                                        string text17 = destionationFolderPath.Replace("\\", "/");
+                                                        try
+                                                        {
+                                                            bool flag20 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text17, out exchangeFolderInfo);
+                                                            bool flag21 = exchangeFolderInfo == null;
+                                                            if (flag21)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text17, ExchangeFolderType.Appointment);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                        catch
+                                                        {
+                                                            bool flag22 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag23 = exchangeFolderInfo == null;
+                                                            if (flag23)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (flag8)
+                                                    {
+                                                        string text18a = destionationFolderPath.Replace("\\", "/");
+                                                        try
+                                                        {
+                                                            bool flag24a = this.Client.FolderExists(exchangeFolderInfo2.Uri, text18a, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text18a, ExchangeFolderType.Note);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                        catch
+                                                        {
+                                                            bool flag25a = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (flag7)
+                                                    {
+                                                        string text18 = destionationFolderPath.Replace("\\", "/");
+                                                        try
+                                                        {
+                                                            this.Client.FolderExists(exchangeFolderInfo2.Uri, text18, out exchangeFolderInfo);
+                                                            bool flag24 = exchangeFolderInfo == null;
+                                                            if (flag24)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text18, ExchangeFolderType.Task);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                        catch
+                                                        {
+                                                            bool flag25 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag26 = exchangeFolderInfo == null;
+                                                            if (flag26)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                    }
+                                                }
+                                                catch
+                                                {
+                                                    flag12 = false;
+                                                }
+                                            }
+                                            // This runs when the Lotus import branch was not taken
+                                            // or failed. The suffix chain is ordered, and the
+                                            // first match wins, so "inbox" is tested before the
+                                            // path-based rules. A name ending in "sent" is also
+                                            // routed to Sent Items.
+                                            if (!flag12)
+                                            {
+                                                if (text14.ToLower().EndsWith(".ndl"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.NotesUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith(".nsg"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.TasksUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("inbox"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.InboxUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("deleted items"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.DeletedItemsUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("drafts"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.DraftsUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("sent items") || text14.ToLower().EndsWith("sent"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.SentItemsUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("outbox"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.OutboxUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("journal"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.JournalUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("junk e-mail"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.JunkeMailsUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("calendar") && !text14.ToLower().EndsWith(".archive.pst"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.CalendarUri);
+                                                }
+                                                else if (text14.ToLower().EndsWith("contacts") && !text14.ToLower().EndsWith(".archive.ost"))
+                                                {
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.ContactsUri);
+                                                }
+                                                else if (destionationFolderPath.IndexOf("/Outlook_Data", StringComparison.OrdinalIgnoreCase) == 0)
+                                                {
+                                                    int num3 = destionationFolderPath.IndexOf("undefined", StringComparison.OrdinalIgnoreCase);
+                                                    if (num3 != -1)
+                                                    {
+                                                        // Remove(num3, 8) deletes eight characters starting
+                                                        // at the match.
+                                                        destionationFolderPath = destionationFolderPath.Remove(num3, 8);
+                                                    }
+                                                    string text19 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag27 = this.Client.FolderExists("", text19, out exchangeFolderInfo);
+                                                    bool flag28 = exchangeFolderInfo == null;
+                                                    if (flag28)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder("", text19);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num4 = destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (num4 != -1)
+                                                    {
+                                                        // Six characters at the match are removed first. Any
+                                                        // remaining "/Notes_Archived_Data" text is then
+                                                        // stripped, and the rest is created under the Notes
+                                                        // folder.
+                                                        destionationFolderPath = destionationFolderPath.Remove(num4, 6);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("/Notes_Archived_Data", "");
+                                                    string text20 = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxInfo.NotesUri, text20, out exchangeFolderInfo);
+                                                    bool flag29 = exchangeFolderInfo == null;
+                                                    if (flag29)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.NotesUri, text20);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num5 = destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (num5 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num5, 6);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("/Tasks_Archived_Data", "");
+                                                    string text21 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag30 = this.Client.FolderExists(this.mailboxInfo.TasksUri, text21, out exchangeFolderInfo);
+                                                    bool flag31 = exchangeFolderInfo == null;
+                                                    if (flag31)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.TasksUri, text21);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num6 = destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (num6 != -1)
+                                                    {
+                                                        // This removes the first localized "inbox\" segment,
+                                                        // including its separator, so the remainder is
+                                                        // created beneath Inbox instead of as Inbox\Inbox\….
+                                                        // For example, "Inbox\Projects" becomes "Projects".
+                                                        destionationFolderPath = destionationFolderPath.Remove(num6, inboxStr.Length + 1);
+                                                    }
+                                                    num6 = destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (num6 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num6, 6);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("/Outlook_Offline_Data", "");
+                                                    string text22 = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxInfo.InboxUri, text22, out exchangeFolderInfo);
+                                                    bool flag32 = exchangeFolderInfo == null;
+                                                    if (flag32)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.InboxUri, text22);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num7 = destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (num7 != -1)
+                                                    {
+                                                        // The same prefix removal is applied for Deleted
+                                                        // Items. For example, "deleted items\Old" becomes
+                                                        // "Old" under DeletedItemsUri.
+                                                        destionationFolderPath = destionationFolderPath.Remove(num7, deletedItemsStr.Length + 1);
+                                                    }
+                                                    num7 = destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase);
+                                                    if (num7 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num7, 14);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("/Outlook_Do_Not_Sync", "");
+                                                    string text23 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag33 = this.Client.FolderExists(this.mailboxInfo.DeletedItemsUri, text23, out exchangeFolderInfo);
+                                                    bool flag34 = exchangeFolderInfo == null;
+                                                    if (flag34)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.DeletedItemsUri, text23);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num9 = destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (num9 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num9, draftsStr.Length + 1);
+                                                    }
+                                                    num9 = destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase);
+                                                    if (num9 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num9, 7);
+                                                    }
+                                                    // Replace is case-sensitive and removes every
+                                                    // "Draft" substring, including inside subfolder
+                                                    // names such as "MyDrafts".
+                                                    destionationFolderPath = destionationFolderPath.Replace("Draft", "");
+                                                    string text25 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag37 = this.Client.FolderExists(this.mailboxInfo.DraftsUri, text25, out exchangeFolderInfo);
+                                                    bool flag38 = exchangeFolderInfo == null;
+                                                    if (flag38)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.DraftsUri, text25);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num8 = destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (num8 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num8, sentItemsStr.Length + 1);
+                                                    }
+                                                    num8 = destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase);
+                                                    if (num8 != -1)
+                                                    {
+                                                        // Eleven characters are removed at the first
+                                                        // "Sent_Items" match, and five at the first "/Sent".
+                                                        // A later Replace then clears any remaining
+                                                        // "Sent_Items".
+                                                        destionationFolderPath = destionationFolderPath.Remove(num8, 11);
+                                                    }
+                                                    num8 = destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase);
+                                                    if (num8 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num8, 5);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("Sent_Items", "");
+                                                    string text24 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag35 = this.Client.FolderExists(this.mailboxInfo.SentItemsUri, text24, out exchangeFolderInfo);
+                                                    bool flag36 = exchangeFolderInfo == null;
+                                                    if (flag36)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.SentItemsUri, text24);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num10 = destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase);
+                                                    if (num10 != -1)
+                                                    {
+                                                        // Seven characters are removed at the first
+                                                        // case-insensitive "Outbox". Replace then removes
+                                                        // the remaining case-sensitive occurrences.
+                                                        destionationFolderPath = destionationFolderPath.Remove(num10, 7);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("Outbox", "");
+                                                    string text26 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag39 = this.Client.FolderExists(this.mailboxInfo.OutboxUri, text26, out exchangeFolderInfo);
+                                                    bool flag40 = exchangeFolderInfo == null;
+                                                    if (flag40)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.OutboxUri, text26);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num11 = destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase);
+                                                    if (num11 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num11, 8);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("Journal", "");
+                                                    string text27 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag41 = this.Client.FolderExists(this.mailboxInfo.JournalUri, text27, out exchangeFolderInfo);
+                                                    bool flag42 = exchangeFolderInfo == null;
+                                                    if (flag42)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.JournalUri, text27);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num12 = destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase);
+                                                    if (num12 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num12, 12);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("Junk_E-mail", "");
+                                                    string text28 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag43 = this.Client.FolderExists(this.mailboxInfo.JunkeMailsUri, text28, out exchangeFolderInfo);
+                                                    bool flag44 = exchangeFolderInfo == null;
+                                                    if (flag44)
+                                                    {
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.JunkeMailsUri, text28);
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num13 = destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (num13 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num13, calendarStr.Length + 1);
+                                                    }
+                                                    num13 = destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase);
+                                                    if (num13 != -1)
+                                                    {
+                                                        // Nine characters are removed at the first
+                                                        // "Calendar" match. The remainder is then created as
+                                                        // an Appointment folder under CalendarUri.
+                                                        destionationFolderPath = destionationFolderPath.Remove(num13, 9);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("Calendar", "");
+                                                    string text29 = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxInfo.CalendarUri, text29, out exchangeFolderInfo);
+                                                    bool flag45 = exchangeFolderInfo == null;
+                                                    if (flag45)
+                                                    {
+                                                        this.Client.UseSlashAsFolderSeparator = false;
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.CalendarUri, text29, ExchangeFolderType.Appointment);
+                                                        this.Client.UseSlashAsFolderSeparator = true;
+                                                    }
+                                                }
+                                                else if (destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
+                                                {
+                                                    int num14 = destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (num14 != -1)
+                                                    {
+                                                        destionationFolderPath = destionationFolderPath.Remove(num14, contactsStr.Length + 1);
+                                                    }
+                                                    num14 = destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase);
+                                                    if (num14 != -1)
+                                                    {
+                                                        // Nine characters are removed at the first
+                                                        // "Contacts" match. The remainder is then created as
+                                                        // a Contact folder under ContactsUri.
+                                                        destionationFolderPath = destionationFolderPath.Remove(num14, 9);
+                                                    }
+                                                    destionationFolderPath = destionationFolderPath.Replace("Contacts", "");
+                                                    string text30 = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag46 = this.Client.FolderExists(this.mailboxInfo.ContactsUri, text30, out exchangeFolderInfo);
+                                                    bool flag47 = exchangeFolderInfo == null;
+                                                    if (flag47)
+                                                    {
+                                                        this.Client.UseSlashAsFolderSeparator = false;
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.ContactsUri, text30, ExchangeFolderType.Contact);
+                                                        this.Client.UseSlashAsFolderSeparator = true;
+                                                    }
+                                                }
+                                                else if (!flag6 && !flag9 && !flag8 && !flag7)
+                                                {
+                                                    string text33 = destionationFolderPath.Replace("\\", "/");
+                                                    try
+                                                    {
+                                                        bool flag48 = this.Client.FolderExists(this.mailboxInfo.RootUri, text33, out exchangeFolderInfo);
+                                                        bool flag49 = exchangeFolderInfo == null;
+                                                        if (flag49)
+                                                        {
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text33);
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+                                                        bool flag50 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag51 = exchangeFolderInfo == null;
+                                                        if (flag51)
+                                                        {
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName);
+                                                        }
+                                                    }
+                                                }
+                                                else if (flag9)
+                                                {
+                                                    string text34 = destionationFolderPath.Replace("\\", "/");
+                                                    try
+                                                    {
+                                                        bool flag52 = this.Client.FolderExists(this.mailboxInfo.RootUri, text34, out exchangeFolderInfo);
+                                                        bool flag53 = exchangeFolderInfo == null;
+                                                        if (flag53)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text34, ExchangeFolderType.Contact);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+                                                        bool flag54 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag55 = exchangeFolderInfo == null;
+                                                        if (flag55)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                }
+                                                else if (flag6)
+                                                {
+                                                    string text35 = destionationFolderPath.Replace("\\", "/");
+                                                    try
+                                                    {
+                                                        this.Client.FolderExists(this.mailboxInfo.RootUri, text35, out exchangeFolderInfo);
+                                                        bool flag57 = exchangeFolderInfo == null;
+                                                        if (flag57)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text35, ExchangeFolderType.Appointment);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+                                                        bool flag58 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag59 = exchangeFolderInfo == null;
+                                                        if (flag59)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                }
+                                                else if (flag8)
+                                                {
+                                                    string text36a = destionationFolderPath.Replace("\\", "/");
+                                                    try
+                                                    {
+                                                        bool flag60a = this.Client.FolderExists(this.mailboxInfo.RootUri, text36a, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text36a, ExchangeFolderType.Note);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+                                                        bool flag61a = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                }
+                                                else if (flag7)
+                                                {
+                                                    string text36 = destionationFolderPath.Replace("\\", "/");
+                                                    try
+                                                    {
+                                                        this.Client.FolderExists(this.mailboxInfo.RootUri, text36, out exchangeFolderInfo);
+                                                        bool flag60 = exchangeFolderInfo == null;
+                                                        if (flag60)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text36, ExchangeFolderType.Task);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+                                                        bool flag61 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag62 = exchangeFolderInfo == null;
+                                                        if (flag62)
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = false;
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                        catch (Exception ex4)
+                                        {
+                                            if (ex4.Message.IndexOf("(501)", 0) != -1 || ex4.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                            {
+                                                flag11 = true;
+                                                // On a 501, or on a 504 at thread count 21, the
+                                                // retry helper receives the state saved in the
+                                                // fields at 450-460, not the locals. Those locals
+                                                // may have been edited since, for example by the
+                                                // mailbox prefix removal at 480. flag11 still forces
+                                                // one more pass.
+                                                this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                            }
+                                            else
+                                            {
+                                                flag11 = true;
+                                                Thread.Sleep(5000);
+                                            }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        // This covers merge mode for non-impersonated,
+                                        // unclassified files. The relative path is recreated under
+                                        // the mailbox root, with the shared fallback folder used
+                                        // if creation fails.
+                                        string text37 = destionationFolderPath.Replace("\\", "/");
+                                        try
+                                        {
+                                            bool flag63 = this.Client.FolderExists(this.mailboxInfo.RootUri, text37, out exchangeFolderInfo);
+                                            bool flag64 = exchangeFolderInfo == null;
+                                            if (flag64)
+                                            {
+                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text37);
+                                            }
+                                        }
+                                        catch
+                                        {
+                                            bool flag65 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                            bool flag66 = exchangeFolderInfo == null;
+                                            if (flag66)
+                                            {
+                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName);
+                                            }
+                                        }
+                                    }
+                                }
+                                else if (flag9)
+                                {
+                                    string text38 = destionationFolderPath.Replace("\\", "/");
+                                    string folderUri = this.migrationName + "/" + text38;
+                                    this.Client.UseSlashAsFolderSeparator = false;
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.ContactsUri, folderUri, ExchangeFolderType.Contact);
+                                    this.Client.UseSlashAsFolderSeparator = true;
+                                }
+                                else if (flag6)
+                                {
+                                    string text39 = destionationFolderPath.Replace("\\", "/");
+                                    string folderUri2 = this.migrationName + "/" + text39;
+                                    this.Client.UseSlashAsFolderSeparator = false;
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.CalendarUri, folderUri2, ExchangeFolderType.Appointment);
+                                    this.Client.UseSlashAsFolderSeparator = true;
+                                }
+                                else if (flag8)
+                                {
+                                    string text40 = destionationFolderPath.Replace("\\", "/");
+                                    string folderUri3 = this.migrationName + "/" + text40;
+                                    this.Client.UseSlashAsFolderSeparator = false;
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.NotesUri, folderUri3, ExchangeFolderType.Note);
+                                    this.Client.UseSlashAsFolderSeparator = true;
+                                }
+                                else if (flag7)
+                                {
+                                    string text41 = destionationFolderPath.Replace("\\", "/");
+                                    string folderUri4 = this.migrationName + "/" + text41;
+                                    this.Client.UseSlashAsFolderSeparator = false;
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.TasksUri, folderUri4, ExchangeFolderType.Task);
+                                    this.Client.UseSlashAsFolderSeparator = true;
+                                }
+                                else
+                                {
+                                    string text42 = destionationFolderPath.Replace("\\", "/");
+                                    string folderUri5 = this.migrationName + "/" + text42;
+                                    string rootFolderPath = string.Empty;
+                                    if (this.rbSelectCustomLocation.Checked)
+                                    {
+                                        rootFolderPath = this.mailboxInfo.RootUri;
+                                    }
+                                    else
+                                    {
+                                        rootFolderPath = "";
+                                    }
+                                    exchangeFolderInfo = this.Client.CreateFolder(rootFolderPath, folderUri5);
+                                }
+                            }
+                            catch (Exception ex5)
+                            {
+                                if (ex5.Message.IndexOf("(501)", 0) != -1 || ex5.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                {
+                                    flag11 = true;
+                                    // This mirrors the catch at 1049, but it covers the non-merge
+                                    // branches and the non-impersonated merge path.
+                                    this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                }
+                                else
+                                {
+                                    flag11 = true;
+                                    Thread.Sleep(5000);
+                                }
+                            }
+                        }
+                        // This runs after the retry loop however it ended. If no folder could be
+                        // resolved, it receives the blank ExchangeFolderInfo instance rather than
+                        // null.
+                        this.ReadFolderStructure(j, 11, null, null, null, folderFullName, this.srcMboxFiles[j].ToString(), "", null, null, null, exchangeFolderInfo);
+                    }
+                    catch
+                    {
+                    }
+                }
+                // The summary text is rebuilt from scratch, so the migration name held in text
+                // earlier is no longer used.
+                if (this.blUserCancelled)
+                {
+                    text = "\nMigration to Exchange was cancelled";
+                }
+                else
+                {
+                    text = "\nMigration to Exchange completed";
+                }
+                string createdFolderName = this.txtMigrationName.Text.Trim();
+                // In merge mode no migration folder was created, so the reported folder name is
+                // empty.
+                if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                {
+                    createdFolderName = string.Empty;
+                }
+                text = text + ".\n\nDestination folder created - " + createdFolderName;
+                try
+                {
+                    string text43 = "\nDestination folder created - " + createdFolderName;
+                    this.WriteLog(text43);
+                    if (this.blUserCancelled)
+                    {
+                        this.WriteLog("\nMigration to Exchange was cancelled");
+                    }
+                    else
+                    {
+                        this.WriteLog("\nMigration to Exchange completed\n");
+                    }
+                }
+                catch
+                {
+                }
+                // The log files are combined before the summary dialog, so the report exists when
+                // it is opened below.
+                this.CombinedLogFiles();
+                DialogResult dialogResult2 = MainWindow.TopMostMessageBox.Show(text, MainWindow.str_Caption);
+                if (this.flagRate)
+                {
+                    if (MainWindow.blFullTrialSaving)
+                    {
+                        text = "Thank you for using this software. Our competitors have denied access to export the statistics of the conversion.\n\nTo save your Reports in a text file you need to get the license.\n\nFor more information, please visit our website https://www.product.example/";
+                    }
+                    else
+                    {
+                        text = "Thank you for using this software. Our competitors have denied access to export the statistics of the conversion.\n\nIf you have any questions or feedback then please report to our support team at https://support.product.example/\n\nFor more information, please visit our website https://www.product.example/";
+                    }
+                    DialogResult dialogResult3 = MainWindow.TopMostMessageBox.Show(text, MainWindow.str_Caption);
+                }
+                // The statistics report opens in Notepad only when the log step produced the file.
+                string text44 = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
+                if (File.Exists(text44))
+                {
+                    Process process = Process.Start("notepad.exe", text44);
+                }
+            }
+            catch (Exception ex6)
+            {
+                // Any failure outside the per-file handlers ends the whole run. The message is
+                // shown, and the logs are still combined.
+                DialogResult dialogResult4 = MessageBox.Show(ex6.Message);
+                this.CombinedLogFiles();
+            }
+        }
+    }
+}

@@ -1,0 +1,745 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using Aspose.Email.Storage.Pst;
+
+namespace WelneLix
+{
+    public partial class MainWindow : Form
+    {
+        /// <summary>
+        /// Builds the PST output for every entry in srcMboxFiles. With the per-backup option
+        /// (c4f8307c8aa926e67f5c4cfbcefc0d681) unchecked, one store is written at the path typed in
+        /// c777ef004c116f0ad953a9e968b69c9c8. With it checked, a directory is created at that path
+        /// and each backup set found in the source paths gets its own ".bak.pst" store inside it.
+        /// Any exception escaping the loop is shown in a message box, and source resources are
+        /// still released.
+        /// </summary>
+        private void SaveMailFilesToPST()
+        {
+            try
+            {
+                // Length of the source prefix that is cut from each file path before the rest is
+                // turned into PST folders. The -1 start is replaced in both modes before it is
+                // used.
+                int intBasePathLength = -1;
+                string strOldSubName = string.Empty;
+                string mbxFileSaveSubName = string.Empty;
+                string msgFileName;
+                string bis;
+                string spcStrngToShow;
+                int lastSlshPos;
+                string newMboxFileSavePath;
+                DirectoryInfo objSourceDir;
+                // Single-store mode opens the store once here. In per-backup mode no store is
+                // opened yet; each one is opened when a new backup name first shows up in the
+                // loop.
+                if (c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == false)
+                {
+                    ce52c14d38eabbfe812638336bae7cc1d = c777ef004c116f0ad953a9e968b69c9c8.Text;
+                    c08cbe6da3ed86d98dd991546af3aeaa0 = ce52c14d38eabbfe812638336bae7cc1d;
+                    cdbe79479f111d234fc6eff1719fdbbd6 = c615a804e1920b69ab5a978f73bcf9019.FileName;
+                    c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(c777ef004c116f0ad953a9e968b69c9c8.Text.Trim(), FileFormatVersion.Unicode);
+                    c720bc5c886dc752d0d4c88885aa7a787.Store.ChangeDisplayName(cdbe79479f111d234fc6eff1719fdbbd6);
+                    // Relative paths start after strSourceDirectory. For example, "C:\Src" (6
+                    // characters) cut from "C:\Src\Inbox\a.eml" gives "Inbox\a.eml", because the
+                    // +1 later skips the separator.
+                    intBasePathLength = strSourceDirectory.Length;
+                }
+                else
+                {
+                    objSourceDir = System.IO.Directory.CreateDirectory(c777ef004c116f0ad953a9e968b69c9c8.Text.Trim());
+                }
+
+                msgFileName = string.Empty;
+                bool blBreakCondition = false;
+                // Set to false once a path fits none of the recognised backup layouts. From then
+                // on the per-backup block is skipped for every remaining file, and everything goes
+                // into the single fallback store opened there.
+                bool blIsValidBackUp = true;
+                bool blIsFullPath = false;
+
+                for (int i = 0; i < srcMboxFiles.Count; i++)
+                {
+                    try
+                    {
+                        // Cancellation is checked only between files. A file already being
+                        // converted is finished before the loop stops.
+                        if (c759493f16d01bf89a856ac9b9a23c0c0 == true)
+                            break;
+
+                        // Reset for each file. When it becomes true, folder building starts at the
+                        // store root and not at a predefined folder named after the source.
+                        blIsFullPath = false;
+                        string strTempPath = string.Empty;
+                        int slashPos;
+
+                        if ((c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == true) && (blIsValidBackUp))
+                        {
+                            // Reset for each file because the branches below may move the base
+                            // past a backup-name segment for this path only.
+                            intBasePathLength = strSourceDirectory.Length;
+                            bool bln2 = false;
+                            int backUpStartIndex = -1;
+                            // In this layout the first path segment after the source directory is
+                            // the backup name. If a second separator follows it, the base moves
+                            // past that segment so the backup name is not rebuilt as a folder.
+                            if (c738ae715aa151d469d6ca77897ef5bc7 == true)
+                            {
+                                backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
+                                int backUpStartIndex1 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
+                                if (backUpStartIndex1 != -1)
+                                {
+                                    blIsFullPath = true;
+                                    intBasePathLength = backUpStartIndex1;
+                                }
+                                if (backUpStartIndex != -1)
+                                    backUpStartIndex++;
+                            }
+                            else
+                            {
+                                // Otherwise, paths under an "Outlook files" or "Ost files" segment
+                                // are searched for. backUpStartIndex ends up on the separator
+                                // after the marker, or moves past it, so the next segment becomes
+                                // the backup name.
+                                backUpStartIndex = srcMboxFiles[i].ToString().IndexOf("Outlook files", 0, StringComparison.CurrentCultureIgnoreCase);
+                                if (backUpStartIndex != -1)
+                                {
+                                    backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex, StringComparison.CurrentCultureIgnoreCase);
+                                }
+                                if (backUpStartIndex == -1)
+                                {
+                                    backUpStartIndex = srcMboxFiles[i].ToString().IndexOf("Ost files", 0, StringComparison.CurrentCultureIgnoreCase);
+                                    if (backUpStartIndex == -1)
+                                        backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
+                                    else
+                                    {
+                                        backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex, StringComparison.CurrentCultureIgnoreCase);
+                                        if (backUpStartIndex != -1)
+                                        {
+                                            int backUpStartIndex2 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
+                                            if (backUpStartIndex2 != -1)
+                                            {
+                                                blIsFullPath = true;
+                                                intBasePathLength = backUpStartIndex2;
+                                            }
+                                        }
+                                    }
+                                    if (backUpStartIndex != -1)
+                                        backUpStartIndex++;
+                                    else
+                                    {
+                                        // Without a usable separator there is no backup name. The
+                                        // method then falls back to the single store for this file
+                                        // and all later ones.
+                                        blIsValidBackUp = false;
+
+                                        c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(c777ef004c116f0ad953a9e968b69c9c8.Text.Trim(), FileFormatVersion.Unicode);
+                                        c720bc5c886dc752d0d4c88885aa7a787.Store.ChangeDisplayName(c615a804e1920b69ab5a978f73bcf9019.FileName);
+                                        intBasePathLength = strSourceDirectory.Length;
+                                    }
+
+                                }
+                                else
+                                    bln2 = true;
+
+                            }
+                            if (backUpStartIndex != -1)
+                            {
+                                if (!bln2)
+                                {
+                                    var bckFilDrctAftrBaPath = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
+                                    if (bckFilDrctAftrBaPath != -1)
+                                    {
+                                        mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex, bckFilDrctAftrBaPath - backUpStartIndex);
+                                    }
+                                    else
+                                    {
+                                        mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex, srcMboxFiles[i].ToString().Length - backUpStartIndex);
+                                    }
+                                }
+                                else
+                                {
+
+                                    // Moves past the marker text before looking for the next
+                                    // separator. The segment after that separator becomes the
+                                    // backup name, and the base is set to the separator that ends
+                                    // it.
+                                    backUpStartIndex = backUpStartIndex + 8;
+                                    int backUpStartIndex1 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
+
+                                    if (backUpStartIndex1 != -1)
+                                    {
+                                        backUpStartIndex1++;
+
+                                        var backUpStartIndex2 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex1);
+
+
+                                        if (backUpStartIndex2 != -1)
+                                        {
+                                            blIsFullPath = true;
+                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex1, backUpStartIndex2 - backUpStartIndex1);
+                                            // This simplifies to backUpStartIndex2, the separator
+                                            // right after the backup name.
+                                            intBasePathLength = backUpStartIndex1 + backUpStartIndex2 - backUpStartIndex1;
+                                        }
+                                        else
+                                        {
+
+                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex1, srcMboxFiles[i].ToString().Length - backUpStartIndex1);
+                                        }
+                                    }
+                                }
+                            }
+
+                            // A new store is opened only when the backup name changes. Consecutive
+                            // files from the same backup share one store, and the previous store
+                            // is disposed first so its file is closed. If the same backup name
+                            // comes back later, not next to the earlier files, the same file name
+                            // is created again.
+                            if (strOldSubName != mbxFileSaveSubName && mbxFileSaveSubName.Length > 0)
+                            {
+                                if (c720bc5c886dc752d0d4c88885aa7a787 != null)
+                                    c720bc5c886dc752d0d4c88885aa7a787.Dispose();
+                                string strTemp = c777ef004c116f0ad953a9e968b69c9c8.Text.Substring(0, c777ef004c116f0ad953a9e968b69c9c8.Text.Length);
+                                strTemp = strTemp + @"\" + mbxFileSaveSubName + ".bak.pst";
+                                ce52c14d38eabbfe812638336bae7cc1d = strTemp;
+                                c08cbe6da3ed86d98dd991546af3aeaa0 = ce52c14d38eabbfe812638336bae7cc1d;
+                                // strTempPath is still empty at this point, because it is filled
+                                // two lines below.
+                                cdbe79479f111d234fc6eff1719fdbbd6 = strTempPath;
+                                c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(strTemp.Trim(), FileFormatVersion.Unicode);
+                                // The display name joins the source file name and the backup name,
+                                // for example "archive.olm - Set1".
+                                strTempPath = c615a804e1920b69ab5a978f73bcf9019.FileName + " - " + mbxFileSaveSubName;
+                                c720bc5c886dc752d0d4c88885aa7a787.Store.ChangeDisplayName(strTempPath);
+                                strOldSubName = mbxFileSaveSubName;
+                            }
+
+                        }
+
+                        FolderInfo fldrInfo = null;
+                        string strWizardType = string.Empty;
+                        c2d0b2a4ce4e282249dda78e5130a1656 = string.Empty;
+
+                        // Full-path files are placed under the store root. Any error while getting
+                        // the root leaves fldrInfo null, and the loop below then makes the first
+                        // path segment a predefined folder.
+                        if (blIsFullPath == true)
+                        {
+                            try
+                            {
+                                fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.RootFolder;
+                            }
+                            catch
+                            {
+
+                            }
+                        }
+                        else
+                        {
+                            // The top folder is named after the last segment of the source
+                            // directory, with a trailing ".olm" removed. Its file extension picks
+                            // the predefined folder type. Each create is wrapped in a try because
+                            // it can fail, for example when the folder already exists, and the
+                            // existing predefined folder is then used.
+                            slashPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                            if (slashPos != -1)
+                            {
+                                strWizardType = strSourceDirectory.ToString().Substring(slashPos + 1);
+                                try
+                                {
+                                    // Only ".olm" at the very end is matched, but Replace removes
+                                    // every ".olm" in the name.
+                                    if (strWizardType.Length > 5)
+                                    {
+                                        string extStr = strWizardType.Substring(strWizardType.Length - 5, 5);
+                                        if (extStr == ".olm")
+                                            strWizardType = strWizardType.Replace(".olm", "");
+                                    }
+                                    string strOriName = string.Empty;
+                                    if (c41859357fdcb0ba16484c22d37a632a9.Checked == true)
+                                    {
+                                        strOriName = rltdLshTtl(ref strWizardType);
+                                    }
+
+                                    // The extension is taken from the name before rltdLshTtl may
+                                    // swap it for strOriName. The substituted name is used only as
+                                    // the folder's display name.
+                                    string extStr1 = strWizardType;
+                                    if (strOriName.Length > 0)
+                                        strWizardType = strOriName;
+
+                                    if (extStr1.ToLower().EndsWith(".pab"))
+                                    {
+                                        try
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Contacts);
+                                        }
+                                        catch
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Contacts);
+                                        }
+                                    }
+                                    else if (extStr1.ToLower().EndsWith(".ost") || extStr1.ToLower().EndsWith(".nsf"))
+                                    {
+                                        try
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Notes);
+                                        }
+                                        catch
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Notes);
+                                        }
+                                    }
+                                    else if (extStr1.ToLower().EndsWith(".dir"))
+                                    {
+                                        try
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.SentItems);
+                                        }
+                                        catch
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.SentItems);
+                                        }
+                                    }
+                                    else if (extStr1.ToLower().EndsWith(".msg"))
+                                    {
+                                        try
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Unspecified);
+                                        }
+                                        catch
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Unspecified);
+                                        }
+                                    }
+                                    else if (extStr1.ToLower().EndsWith(".vcf") || extStr1.ToLower().EndsWith(".vcard") || extStr1.ToLower().EndsWith(".wab") || extStr1.ToLower().EndsWith(".mbox") || extStr1.ToLower().EndsWith(".eml") || (extStr1.ToLower().EndsWith(".ics") && c8866f28cdec8d1632538b465adeec73c == 1))
+                                    {
+                                        try
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
+                                        }
+                                        catch
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Inbox);
+                                        }
+
+                                    }
+                                    else if (extStr1.ToLower().EndsWith(".ics") || extStr1.ToLower().EndsWith(".ical") || extStr1.ToLower().EndsWith(".vcs"))
+                                    {
+                                        try
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Journal);
+                                        }
+                                        catch
+                                        {
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Journal);
+                                        }
+
+                                    }
+                                    else
+                                    {
+                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Appointments);
+                                    }
+                                }
+                                catch
+                                {
+                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Appointments);
+                                }
+                            }
+                            else
+                            {
+                                // A source directory with no separator still gets a placeholder
+                                // top folder, so fldrInfo is never null for the steps that follow.
+                                fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder("Temp", StandardIpmFolder.Appointments);
+                            }
+                        }
+
+                        string tempPortion;
+                        var fldrFnd = false;
+                        var contactsFnd = false;
+                        var calendarFnd = false;
+                        var taskFnd = false;
+
+                        try
+                        {
+                            // If the base runs past the end of the path, Substring throws.
+                            // tempPortion then becomes empty and no subfolders are built for this
+                            // entry.
+                            tempPortion = srcMboxFiles[i].ToString().Substring(intBasePathLength + 1);
+                            if (tempPortion.Length > 5)
+                            {
+                                string extStr1 = tempPortion.Substring(tempPortion.Length - 5, 5);
+                                if (extStr1 == ".olm")
+                                    tempPortion = tempPortion.Replace(".olm", "");
+                            }
+                        }
+                        catch
+                        {
+                            tempPortion = string.Empty;
+                        }
+
+                        try
+                        {
+                            var fldrPth = srcMboxFiles[i].ToString();
+                            // A trailing separator is added so GetAttributes and GetFiles treat
+                            // the entry as a directory. For a plain file the call fails, the error
+                            // is swallowed, and all type flags stay false.
+                            fldrPth += "\\";
+                            try
+                            {
+                                System.IO.FileAttributes fileAttr = System.IO.File.GetAttributes(fldrPth);
+
+                                if ((fileAttr.ToString().IndexOf("Directory") != -1) || (fileAttr == FileAttributes.Directory))
+                                {
+
+                                    string[] fileArray = System.IO.Directory.GetFiles(fldrPth, "*",
+                                                                                      System.IO.SearchOption.
+                                                                                          TopDirectoryOnly);
+                                    // Only the first file, or the second one when the first set a
+                                    // flag, decides the folder type. The flags are cleared before
+                                    // the second check, so the second file's result takes the
+                                    // place of the first.
+                                    if (fileArray.Length != 0)
+                                    {
+                                        string FileName = fileArray[0];
+                                        CheckFileRawLevel(tempPortion, FileName, ref calendarFnd, ref fldrFnd,
+                                                          ref contactsFnd, ref taskFnd);
+                                        if ((fldrFnd == true) || (calendarFnd == true) || (contactsFnd == true) ||
+                                            (taskFnd == true))
+                                        {
+
+                                            if (fileArray.Length >= 2)
+                                            {
+
+                                                fldrFnd = false;
+                                                calendarFnd = false;
+                                                contactsFnd = false;
+                                                taskFnd = false;
+                                                FileName = fileArray[1];
+                                                CheckFileRawLevel(tempPortion, FileName, ref calendarFnd, ref fldrFnd,
+                                                                  ref contactsFnd, ref taskFnd);
+                                            }
+                                        }
+                                    }
+                                }
+
+                            }
+                            catch
+                            {
+
+                            }
+                        }
+                        catch
+                        {
+                        }
+
+                        ValidateFolderNames(ref tempPortion);
+
+                        slashPos = strSourceDirectory.ToString().LastIndexOf('\\');
+
+                        if (slashPos != -1)
+                        {
+
+                            var soFCof = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                            if (soFCof != -1)
+                            {
+                                var newSoFName1 = srcMboxFiles[i].ToString().Substring(soFCof + 1);
+                            }
+
+                            // This loop takes one path segment at a time. Each segment reuses the
+                            // existing subfolder or creates a new one, then the segment is removed
+                            // from tempPortion. The last segment, which has no separator, is
+                            // handled once and ends the loop. The first pass runs because slashPos
+                            // is set from strSourceDirectory, which is not -1.
+                            while (slashPos != -1)
+                            {
+
+                                slashPos = tempPortion.IndexOf('\\');
+
+                                if (slashPos != -1)
+                                {
+                                    string folderName = tempPortion.Substring(0, slashPos);
+                                    string strTemp = string.Empty;
+                                    if (c41859357fdcb0ba16484c22d37a632a9.Checked == true)
+                                    {
+                                        strTemp = rltdLshTtl(ref folderName);
+                                    }
+
+                                    string extStr2 = folderName;
+                                    if (strTemp.Length > 0)
+                                        folderName = strTemp;
+                                    ValidateFolderNames(ref folderName);
+                                    // fldrInfo is null only when getting the root failed. The
+                                    // first segment then becomes a predefined folder typed by its
+                                    // extension.
+                                    if (fldrInfo == null)
+                                    {
+                                        if (extStr2.ToLower().EndsWith(".dir"))
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                  StandardIpmFolder.SentItems);
+                                        else if (extStr2.ToLower().EndsWith(".msg"))
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                  StandardIpmFolder.Unspecified);
+                                        else
+                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName, StandardIpmFolder.Appointments);
+                                    }
+                                    else
+                                    {
+                                        // Finding an existing subfolder first keeps folders from
+                                        // being duplicated when several files share a parent.
+                                        FolderInfo childFolder = fldrInfo.GetSubFolder(folderName, true);
+                                        if (childFolder == null)
+                                        {
+                                            // Type flags apply only to a segment that ends with
+                                            // the trailing separator. Otherwise the segment's
+                                            // extension decides. At the root a predefined folder
+                                            // is created, and elsewhere a subfolder with a
+                                            // container class.
+                                            if (calendarFnd == true && tempPortion.Length == slashPos + 1)
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.Inbox);
+                                                else
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Appointment");
+                                            }
+                                            else if (fldrFnd == true && tempPortion.Length == slashPos + 1)
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.Journal);
+                                                else
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
+                                            }
+                                            else if (contactsFnd == true && tempPortion.Length == slashPos + 1)
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.SentItems);
+                                                else
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Contact");
+                                            }
+                                            else if (taskFnd == true && tempPortion.Length == slashPos + 1)
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.
+                                                                                              Unspecified);
+                                                else
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Task");
+                                            }
+                                            else if (extStr2.ToLower().EndsWith(".eml"))
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.Appointments);
+                                                else
+                                                    fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                            }
+                                            else if (extStr2.ToLower().EndsWith(".pab"))
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                {
+                                                    try
+                                                    {
+                                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                              StandardIpmFolder.
+                                                                                                  Contacts);
+                                                    }
+                                                    catch
+                                                    {
+                                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.
+                                                                                               Contacts);
+                                                    }
+
+                                                }
+                                                else
+                                                    fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                            }
+                                            else if (extStr2.ToLower().EndsWith(".ics"))
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.DeletedItems);
+                                                else
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                            }
+                                            else if (extStr2.ToLower().EndsWith(".nsf") || extStr2.ToLower().EndsWith(".ost"))
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.Notes);
+                                                else
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                            }
+                                            else if (extStr2.ToLower().EndsWith(".vcf"))
+                                            {
+                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                                                          StandardIpmFolder.Tasks);
+                                                else
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                            }
+                                            else
+                                            fldrInfo = fldrInfo.AddSubFolder(folderName);
+
+                                        }
+                                        else
+                                            fldrInfo = childFolder;
+                                    }
+
+                                    // Removes the segment just handled, including its separator.
+                                    // For example, "A\B\c.eml" becomes "B\c.eml".
+                                    tempPortion = tempPortion.Remove(0, slashPos + 1);
+
+                                }
+                                else if (tempPortion.Length > 0)
+                                {
+                                    string extStr2 = string.Empty;
+                                    if (c41859357fdcb0ba16484c22d37a632a9.Checked == true)
+                                    {
+                                        extStr2 = rltdLshTtl(ref tempPortion);
+                                    }
+                                    // existingFolderOriginalName keeps the name from before any
+                                    // substitution.
+                                    string existingFolderOriginalName = tempPortion;
+                                    if ((extStr2.Length > 0))
+                                        tempPortion = extStr2;
+
+                                    // When none of the type flags is set, the last segment is not
+                                    // added and fldrInfo stays on its parent folder.
+                                    if (calendarFnd == true)
+                                    {
+                                        FolderInfo childFolder = fldrInfo.GetSubFolder(tempPortion, true);
+                                        if (childFolder == null)
+                                            fldrInfo = fldrInfo.AddSubFolder(tempPortion, "IPF.Appointment");
+                                        else
+                                            fldrInfo = childFolder;
+                                    }
+                                    else if (fldrFnd == true)
+                                    {
+                                        FolderInfo childFolder = fldrInfo.GetSubFolder(tempPortion, true);
+                                        if (childFolder == null)
+                                            fldrInfo = fldrInfo.AddSubFolder(tempPortion, "IPF.Note");
+                                        else
+                                            fldrInfo = childFolder;
+                                    }
+                                    else if (taskFnd == true)
+                                    {
+                                        FolderInfo childFolder = fldrInfo.GetSubFolder(tempPortion, true);
+                                        if (childFolder == null)
+                                            fldrInfo = fldrInfo.AddSubFolder(tempPortion, "IPF.Task");
+                                        else
+                                            fldrInfo = childFolder;
+                                    }
+                                    else if (contactsFnd == true)
+                                    {
+                                        FolderInfo childFolder = fldrInfo.GetSubFolder(tempPortion, true);
+                                        if (childFolder == null)
+                                            fldrInfo = fldrInfo.AddSubFolder(tempPortion, "IPF.Contact");
+                                        else
+                                            fldrInfo = childFolder;
+                                    }
+
+                                    break;
+                                }
+                            }
+                        }
+
+                        // The file's items go into the innermost folder reached above.
+                        ReadFolderStructure(i, 0, null, null, fldrInfo, "", srcMboxFiles[i].ToString(), "", null, null, null, null);
+
+                    }
+                    catch (System.Exception)
+                    {
+                    }
+                }
+
+                // Closes the last store opened so its file is written before the result is
+                // reported.
+                if (c720bc5c886dc752d0d4c88885aa7a787 != null)
+                    c720bc5c886dc752d0d4c88885aa7a787.Dispose();
+
+                if (c759493f16d01bf89a856ac9b9a23c0c0)
+                    bis = "Task Cancelled";
+                else
+                    bis = "Task Completed";
+
+                spcStrngToShow = c777ef004c116f0ad953a9e968b69c9c8.Text.Trim();
+                if ((c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == true))
+                {
+                    spcStrngToShow = spcStrngToShow.Substring(0, spcStrngToShow.Length);
+                    // In per-backup mode the reported location gets "\Password" added to the
+                    // output directory.
+                    spcStrngToShow = spcStrngToShow + @"\Password";
+                }
+                bis = bis + "  " + spcStrngToShow;
+
+                try
+                {
+                    string CreateUserNamePassText = @"" + spcStrngToShow;
+                    // The output location is written first, then the task status. Failures here
+                    // are ignored so the result is still shown.
+                    CreateMailAddressConfigFile(CreateUserNamePassText);
+                    if (c759493f16d01bf89a856ac9b9a23c0c0)
+                        CreateMailAddressConfigFile(@"Task Cancelled");
+                    else
+                        CreateMailAddressConfigFile(@"Task Completed");
+                }
+                catch
+                {
+                }
+
+                newMboxFileSavePath = string.Empty;
+                lastSlshPos = c777ef004c116f0ad953a9e968b69c9c8.Text.LastIndexOf('\\');
+                if (lastSlshPos != -1)
+                {
+                    if (c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == true)
+                    {
+                        // Substring(0) gives the whole text, which in per-backup mode is the
+                        // output directory. In single-store mode the text is cut after its last
+                        // separator, leaving the directory that holds the PST.
+                        newMboxFileSavePath = c777ef004c116f0ad953a9e968b69c9c8.Text.Substring(0);
+                    }
+                    else
+                    {
+                        newMboxFileSavePath = c777ef004c116f0ad953a9e968b69c9c8.Text.Substring(0);
+                        newMboxFileSavePath = newMboxFileSavePath.Remove(lastSlshPos + 1);
+                    }
+                }
+                // Source resources are released before the blocking message boxes.
+                ReleaseSourceResources();
+                DialogResult myPopResult = TopMostMessageBox.Show(bis, cce82c8eeb5646a6c0b309c0520e11916);
+                // The trial notices appear only when c169e499c7cc5fd8d7487bb26333a4ddc is true.
+                // blFullTrialSaving chooses between the record-limit text and the general upgrade
+                // text.
+                if (c169e499c7cc5fd8d7487bb26333a4ddc == true)
+                {
+                    if (blFullTrialSaving == true)
+                        bis = "Free trial edition!\n You can export up to 25 records per folder.\n To export more please get the full version";
+                    else
+                        bis = "Please consider taking the full version of this tool. It gives you complete access to remove all limits and save data also supports our continued development of this and other software";
+                    DialogResult trialPopResult = TopMostMessageBox.Show(bis, cce82c8eeb5646a6c0b309c0520e11916);
+                }
+                var configPath = strInstallationPath + "\\Configuration.ini";
+
+                // Each open step runs only when its target exists. A missing settings file or
+                // output directory is skipped without an error.
+                if (File.Exists(configPath))
+                    Process.Start("notepad.exe", configPath);
+                if (Directory.Exists(newMboxFileSavePath))
+                {
+                    var globalOpen = Process.Start("notepad.exe", newMboxFileSavePath);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                ReleaseSourceResources();
+            }
+        }
+    }
+}

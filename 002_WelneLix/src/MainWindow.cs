@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+
+namespace WelneLix
+{
+    public partial class MainWindow : Form
+    {
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            string message;
+            MessageBoxButtons buttons;
+            if (_migrationThread != null)
+            {
+                // The migration thread is paused while the confirmation box is open, then resumed
+                // after it closes. Suspend and Resume are called only while the thread is alive.
+                if (_migrationThread != null && _migrationThread.IsAlive)
+                {
+                    _migrationThread.Suspend();
+                }
+                message = "Are you sure you want to cancel the process?";
+                buttons = MessageBoxButtons.OK;
+                DialogResult dialogResult = MessageBox.Show(message, _appName, buttons, MessageBoxIcon.Exclamation);
+                if (_migrationThread != null && _migrationThread.IsAlive)
+                {
+                    _migrationThread.Resume();
+                }
+            }
+            else
+            {
+                string message2 = "You are running PST Migration, Are you sure you want to cancel it ?";
+                MessageBoxButtons buttons2 = MessageBoxButtons.YesNo;
+                DialogResult dialogResult = MessageBox.Show(message2, _appName, buttons2, MessageBoxIcon.Question);
+                if (dialogResult == DialogResult.Yes)
+                {
+                    // Confirming steps the migrated count back by one and refreshes the progress
+                    // display with the new value.
+                    _migratedCount--;
+                    UpdateProgress(_migratedCount);
+                }
+            }
+        }
+
+        private void linkLabel_LinkClicked(object sender, EventArgs e)
+        {
+            Process.Start(new ProcessStartInfo("https://www.vendor.example/pst-converter"));
+        }
+
+        private void selectFolder_Click()
+        {
+            // Rebuilds the root from scratch on each call, named after the machine, with the path
+            // in tbPST as its only child.
+            _rootNode = new TreeNode(Environment.MachineName, 0, 0);
+            TreeNode treeNode = new TreeNode(tbPST.Text, 2, 2)
+            {
+                Tag = tbPST.Text
+            };
+            treeNode.Text = tbPST.Text;
+            // The empty child makes the node show an expand marker before its real children are
+            // loaded.
+            treeNode.Nodes.Add("");
+            int num = _rootNode.Nodes.Add(treeNode);
+            // AddRootNodeToTreeView runs through Invoke so the tree is changed on the UI thread.
+            // This also lets the method be called from a worker thread.
+            object obj = Invoke(new MethodInvoker(AddRootNodeToTreeView));
+        }
+
+        /// <summary>
+        /// Walks the tree recursively and returns the paths of checked nodes that count as mail
+        /// sources. Children are visited whether or not their parent is checked, so a checked child
+        /// under an unchecked parent is still found. An empty or null collection yields an empty
+        /// list.
+        /// </summary>
+        private List<string> GetCheckedItems(TreeNodeCollection nodes)
+        {
+            List<string> list = new List<string>();
+            if (nodes != null)
+            {
+                foreach (object obj in nodes)
+                {
+                    TreeNode treeNode = (TreeNode)obj;
+                    if (treeNode.Checked)
+                    {
+                        FileAttributes normal = FileAttributes.Normal;
+                        string str;
+                        if (!_folderExportType)
+                        {
+                            // _paths is shared state and is cleared for each checked node. It
+                            // collects the node's Tag and then each ancestor's Tag, from the leaf
+                            // up to the root.
+                            _paths.Clear();
+                            _paths.Add(treeNode.Tag.ToString());
+                            TreeNode parent = treeNode.Parent;
+                            while (parent != null)
+                            {
+                                _paths.Add(parent.Tag.ToString());
+                                parent = parent.Parent;
+                            }
+                            str = string.Empty;
+                            // Joins the collected tags from the root down with backslashes. The
+                            // machine-name prefix from the root node is then stripped, so
+                            // "HOST\C:\Mail" becomes "C:\Mail".
+                            for (int i = _paths.Count - 1; i >= 0; i--)
+                            {
+                                string text = _paths[i];
+                                str += text;
+                                string path = str + "\\";
+                                // The leaf gets a trailing backslash only when it names an
+                                // existing directory. Every other segment always gets one as a
+                                // separator.
+                                if (Directory.Exists(path) && i == 0)
+                                {
+                                    str += "\\";
+                                }
+                                if (i != 0)
+                                {
+                                    str += "\\";
+                                }
+                                string oldValue = Environment.MachineName + "\\";
+                                str = str.Replace(oldValue, "");
+                            }
+                            if (Directory.Exists(str))
+                            {
+                                normal = File.GetAttributes(str);
+                            }
+                        }
+                        else
+                        {
+                            // In folder-export mode the display path is used instead of the Tags.
+                            // Only checked entries that are not directories are returned.
+                            string oldValue2 = Environment.MachineName + "\\";
+                            string text2 = treeNode.FullPath.Replace(oldValue2, "");
+                            normal = File.GetAttributes(text2);
+                            str = text2;
+                        }
+                        if (_folderExportType)
+                        {
+                            bool flag3 = (normal & FileAttributes.Directory) == FileAttributes.Directory;
+                            bool flag4 = !flag3;
+                            if (flag4)
+                            {
+                                list.Add(str);
+                            }
+                        }
+                        else
+                        {
+                            bool flag5 = false;
+                            // A .txt or .text entry goes through the same checks as a directory,
+                            // even though it may be a plain file.
+                            bool flag6 = str.ToLower().EndsWith(".txt") || str.ToLower().EndsWith(".text");
+                            if (flag6)
+                            {
+                                flag5 = true;
+                            }
+                            bool flag7 = Directory.Exists(str) || flag5;
+                            if (flag7)
+                            {
+                                bool flag8 = (normal & FileAttributes.Directory) == FileAttributes.Directory || flag5;
+                                if (flag8)
+                                {
+                                    string path2 = str + "\\" + "checkpoint.txt";
+                                    string path3 = str + "\\" + "information.txt";
+                                    // Known mail file extensions are accepted as they are, with no
+                                    // content check.
+                                    bool isMailFile = str.ToLower().EndsWith(".msg") || str.ToLower().EndsWith(".eml") || str.ToLower().EndsWith(".mbox") || str.ToLower().EndsWith(".pst") || str.ToLower().EndsWith(".ost") || str.ToLower().EndsWith(".csv");
+                                    if (isMailFile)
+                                    {
+                                        list.Add(str);
+                                    }
+                                    else
+                                    {
+                                        // A .lst path, or a folder containing checkpoint.txt, is
+                                        // treated as a list source.
+                                        bool isListSource = str.ToLower().EndsWith(".lst") || File.Exists(path2);
+                                        if (isListSource)
+                                        {
+                                            list.Add(str);
+                                        }
+                                        else
+                                        {
+                                            // A .json or .nsf path, or a folder containing
+                                            // information.txt, is treated as an export source.
+                                            bool isExportSource = str.ToLower().EndsWith(".json") || str.ToLower().EndsWith(".nsf") || File.Exists(path3);
+                                            if (isExportSource)
+                                            {
+                                                list.Add(str);
+                                            }
+                                            else
+                                            {
+                                                // For a .txt or .text entry the loop runs twice. The
+                                                // second pass checks the parent folder, cut at the
+                                                // last backslash, so "C:\a\b.txt" also checks
+                                                // "C:\a".
+                                                int num = 1;
+                                                if (flag5)
+                                                {
+                                                    num = 2;
+                                                }
+                                                for (int j = 0; j < num; j++)
+                                                {
+                                                    string text3 = str;
+                                                    if (j == 1)
+                                                    {
+                                                        int num2 = text3.LastIndexOf('\\');
+                                                        if (num2 != -1)
+                                                        {
+                                                            text3 = text3.Substring(0, num2);
+                                                        }
+                                                    }
+                                                    string[] files = new string[this.Controls.Count];
+                                                    if (Directory.Exists(text3))
+                                                    {
+                                                        files = Directory.GetFiles(text3, "*.txt", SearchOption.TopDirectoryOnly);
+                                                    }
+                                                    // A folder with no top-level .txt files is added
+                                                    // with a trailing backslash.
+                                                    if (files.Length == 0)
+                                                    {
+                                                        list.Add(text3 + "\\");
+                                                    }
+                                                    else
+                                                    {
+                                                        files = Directory.GetFiles(str, "*.info", SearchOption.TopDirectoryOnly);
+                                                        if (files.Length != 0)
+                                                        {
+                                                            list.Add(str + "\\");
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    list.AddRange(GetCheckedItems(treeNode.Nodes));
+                }
+            }
+            return list;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void cmbTypes_SelectedIndexChanged(object sender, EventArgs e)
+        {
+        }
+
+        public static void BypassCertificateError()
+        {
+            // The added callback approves a certificate only when there are no policy errors.
+            // Delegate.Combine appends it to any callback already set, and a multicast delegate
+            // returns the value of the last one invoked, so this callback decides the outcome.
+            ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(ServicePointManager.ServerCertificateValidationCallback, new RemoteCertificateValidationCallback((object obj, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors) => errors == SslPolicyErrors.None));
+        }
+
+        private void MigrationWindow_Load(object sender, EventArgs e)
+        {
+            _tempLocation = Path.GetTempPath();
+            try
+            {
+                DateTime now = DateTime.Now;
+                string futureMigrationDate = now.ToString("yyyyMMddHHmmss");
+                // The timestamp to the second keeps each run's working folder separate, for
+                // example "Data_20240131093005".
+                _tempLocation = _tempLocation + "Data_" + futureMigrationDate;
+                try
+                {
+                    if (!Directory.Exists(_tempLocation))
+                    {
+                        Directory.CreateDirectory(_tempLocation);
+                    }
+                    else
+                    {
+                        // If a folder with the same timestamp already exists, it is deleted and
+                        // recreated so the run starts empty.
+                        Directory.Delete(_tempLocation, true);
+                        DirectoryInfo directoryInfo = Directory.CreateDirectory(_tempLocation);
+                    }
+                }
+                catch
+                {
+                }
+                // A trailing backslash is added so callers can append file names directly.
+                _tempLocation += "\\";
+            }
+            catch
+            {
+            }
+            bool isMigratingToOffice365 = IsMigratingToOffice365();
+            InitializeMigrationSettings();
+            BypassCertificateError();
+        }
+    }
+}
