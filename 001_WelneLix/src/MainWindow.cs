@@ -2,7 +2,6 @@ using System.Linq;
 
 using System.Windows.Forms;
 
-using SautinSoft;
 
 using System.Text;
 

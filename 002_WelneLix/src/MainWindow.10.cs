@@ -101,13 +101,13 @@ namespace WelneLix
 
                             string sTestLine = String.Empty;
 
-                            // At most the first 9 characters are kept for the header comparisons
+                            // At most the first 10 characters are kept for the header comparisons
                             // below. Shorter lines, including empty ones, are taken whole, so
                             // Substring never runs past the end.
-                            if (sLine.Length < 9)
+                            if (sLine.Length < 10)
                                 sTestLine = sLine.Substring(0, sLine.Length);
                             else
-                                sTestLine = sLine.Substring(0, 9);
+                                sTestLine = sLine.Substring(0, 10);
 
                             try
                             {

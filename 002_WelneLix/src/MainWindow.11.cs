@@ -393,9 +393,9 @@ namespace WelneLix
                 StreamWriter file_out;
                 FileStream file_strm = null;
                 FileInfo fileinfo;
-                // strInstallationPath is joined directly, so it must end with a path separator for
-                // the log to land inside that folder.
-                string log_file_path = strInstallationPath + "Error.log";
+                // The log lands inside the installation folder, as every other use of
+                // strInstallationPath adds the separator.
+                string log_file_path = strInstallationPath + "\\Error.log";
                 fileinfo = new FileInfo(log_file_path);
                 // Create makes a new file; otherwise Append positions the stream at the end, so
                 // earlier entries are kept.

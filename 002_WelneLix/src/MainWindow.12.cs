@@ -6,7 +6,6 @@ using System.IO;
 using System.Runtime;
 using System.Text;
 using System.Windows.Forms;
-using UseOffice;
 
 namespace WelneLix
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Aspose.Email.Storage.Pst;
 using System.IO;
 using System.Diagnostics;
-using NReco.PdfGenerator;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using Aspose.Email.Mapi;
@@ -12,7 +11,6 @@ using Aspose.Email.Storage.Mbox;
 using Microsoft.Win32;
 using System.Net.Cache;
 using System.Net.Security;
-using Aspose.Email.Storage;
 using Chilkat;
 using Aspose.Email;
 using System.Security.Cryptography;
@@ -21,7 +19,6 @@ using Google.Apis.Auth.OAuth2;
 using Google.Apis.Gmail.v1.Data;
 using Google.Apis.PeopleService.v1;
 
-using Google.Apis.PeopleService.v1.Data;
 using Google.Apis.Services;
 
 namespace WelneLix

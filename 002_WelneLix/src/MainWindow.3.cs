@@ -6,7 +6,6 @@ using Aspose.Email.Mapi;
 using Aspose.Email.Clients;
 using Aspose.Email.Clients.Exchange;
 using Aspose.Email.Clients.Exchange.WebService;
-using Aspose.Email.Clients.Exchange.WebService.BaseClasses;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Microsoft.Win32;

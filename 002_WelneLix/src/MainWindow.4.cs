@@ -17,17 +17,12 @@ using Google.Apis.Util.Store;
 using Microsoft.Identity.Client;
 using System.Diagnostics;
 using Aspose.Email.Storage.Pst;
-using Aspose.Email.Outlook;
 using Aspose.Email.Mapi;
 using Aspose.Email.Clients.Exchange.WebService;
 using Aspose.Email.Clients.Exchange;
 using Aspose.Email.Clients;
-using Aspose.Email.Clients.Exchange.WebService.Meeting;
-using Aspose.Email.Mime;
 using Aspose.Email.Clients.Imap;
-using Aspose.Email.Clients.Pop3;
 using Aspose.Email;
-using NReco.PdfGenerator;
 using iTextSharp.text;
 
 #pragma warning disable CS0612

@@ -486,7 +486,7 @@ namespace WelneLix
         // whether per-folder saving was capped.
         if (this.c169e499c7cc5fd8d7487bb26333a4ddc)
         {
-          str6 = this.blFullTrialSaving ? "Your free version has been restricted to saving 100 items per folder only." : "Purchase full version to migrate all the items.";
+          str6 = blFullTrialSaving ? "Your free version has been restricted to saving 100 items per folder only." : "Purchase full version to migrate all the items.";
           TopMostMessageBox.Show(str6, cce82c8eeb5646a6c0b309c0520e11916);
         }
         string str8 = strInstallationPath + "\\" + AppBrowserExePath;

@@ -15,7 +15,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using Application = System.Windows.Forms.Application;
-using Aspose.Email.PersonalStorage;
 using Aspose.Email;
 
 namespace WelneLix

@@ -254,7 +254,7 @@ namespace WelneLix
                                     // every ".olm" in the name.
                                     if (strWizardType.Length > 5)
                                     {
-                                        string extStr = strWizardType.Substring(strWizardType.Length - 5, 5);
+                                        string extStr = strWizardType.Substring(strWizardType.Length - 4, 4);
                                         if (extStr == ".olm")
                                             strWizardType = strWizardType.Replace(".olm", "");
                                     }
@@ -371,7 +371,7 @@ namespace WelneLix
                             tempPortion = srcMboxFiles[i].ToString().Substring(intBasePathLength + 1);
                             if (tempPortion.Length > 5)
                             {
-                                string extStr1 = tempPortion.Substring(tempPortion.Length - 5, 5);
+                                string extStr1 = tempPortion.Substring(tempPortion.Length - 4, 4);
                                 if (extStr1 == ".olm")
                                     tempPortion = tempPortion.Replace(".olm", "");
                             }
@@ -405,8 +405,8 @@ namespace WelneLix
                                     if (fileArray.Length != 0)
                                     {
                                         string FileName = fileArray[0];
-                                        CheckFileRawLevel(tempPortion, FileName, ref calendarFnd, ref fldrFnd,
-                                                          ref contactsFnd, ref taskFnd);
+                                        CheckFileRawLevel(tempPortion, FileName, ref contactsFnd, ref calendarFnd,
+                                                          ref fldrFnd, ref taskFnd);
                                         if ((fldrFnd == true) || (calendarFnd == true) || (contactsFnd == true) ||
                                             (taskFnd == true))
                                         {
@@ -419,8 +419,8 @@ namespace WelneLix
                                                 contactsFnd = false;
                                                 taskFnd = false;
                                                 FileName = fileArray[1];
-                                                CheckFileRawLevel(tempPortion, FileName, ref calendarFnd, ref fldrFnd,
-                                                                  ref contactsFnd, ref taskFnd);
+                                                CheckFileRawLevel(tempPortion, FileName, ref contactsFnd, ref calendarFnd,
+                                                                  ref fldrFnd, ref taskFnd);
                                             }
                                         }
                                     }

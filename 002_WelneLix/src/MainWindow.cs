@@ -109,14 +109,7 @@ namespace WelneLix
                             {
                                 string text = _paths[i];
                                 str += text;
-                                string path = str + "\\";
-                                // The leaf gets a trailing backslash only when it names an
-                                // existing directory. Every other segment always gets one as a
-                                // separator.
-                                if (Directory.Exists(path) && i == 0)
-                                {
-                                    str += "\\";
-                                }
+                                // Every segment but the leaf gets a backslash as a separator.
                                 if (i != 0)
                                 {
                                     str += "\\";

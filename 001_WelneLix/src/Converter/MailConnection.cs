@@ -1,14 +1,11 @@
 using System;
 using Microsoft.Identity.Client;
-using WelneLix.Data;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.PeopleService.v1;
-using Google.Apis.PeopleService.v1.Data;
 using Google.Apis.Util.Store;
 using Google.Apis.Gmail.v1;
 using Google.Apis.Services;
 using WelneLix.Converter;
-using Aspose.Email.Exchange;
 using System.Windows.Forms;
 using Google.Apis.Gmail.v1.Data;
 

@@ -1,5 +1,4 @@
 using System;
-using Aspose.Email.Exchange;
 using WelneLix.Converter;
 namespace WelneLix.Converter
 {

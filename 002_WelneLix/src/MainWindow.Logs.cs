@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+
+namespace WelneLix
+{
+    public partial class MainWindow : Form
+    {
+        private readonly object objLogLock = new object();
+        // Lines logged since the last report; CombinedLogFiles writes them out.
+        private readonly List<string> lstRunLogLines = new List<string>();
+
+        /// <summary>
+        /// Appends one line to strInstallationPath\log.txt, the file the export jobs open.
+        /// </summary>
+        private void AppendStringToLogFile(string strLine)
+        {
+            try
+            {
+                lock (objLogLock)
+                {
+                    lstRunLogLines.Add(strLine);
+                    File.AppendAllText(strInstallationPath + "\\log.txt", strLine + Environment.NewLine);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void AddTab(string strLine)
+        {
+            AppendStringToLogFile(strLine);
+        }
+
+        private void AddLogInfo(string strLine)
+        {
+            AppendStringToLogFile(strLine);
+        }
+
+        private void WriteLog(string strLine)
+        {
+            AppendStringToLogFile(strLine);
+        }
+
+        /// <summary>
+        /// Writes the lines logged in this run as the run report, to strInstallationPath\Logs\
+        /// Statistical_Report.txt and to the report path of the resources (the two that 6.cs and
+        /// 7.cs open). A second call with nothing new logged keeps the report.
+        /// </summary>
+        private void CombinedLogFiles()
+        {
+            try
+            {
+                lock (objLogLock)
+                {
+                    if (lstRunLogLines.Count == 0)
+                        return;
+                    string strReport = string.Join(Environment.NewLine, lstRunLogLines.ToArray()) + Environment.NewLine;
+                    string strTextReport = strInstallationPath + "\\Logs\\Statistical_Report.txt";
+                    string strResReport = strInstallationPath + ArchiveMigratorHelper.Properties.Resources.HTMLReportPath;
+                    foreach (string strPath in new string[] { strTextReport, strResReport })
+                    {
+                        int iPos = strPath.LastIndexOf('\\');
+                        if (iPos > 0)
+                            Directory.CreateDirectory(strPath.Substring(0, iPos));
+                        File.WriteAllText(strPath, strReport);
+                    }
+                    lstRunLogLines.Clear();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void ForceLogOn()
+        {
+            CombinedLogFiles();
+        }
+
+        /// <summary>
+        /// Appends the product caption as a line of the log.
+        /// </summary>
+        private void AppendStrProductName()
+        {
+            AppendStringToLogFile(strProductName);
+        }
+
+        /// <summary>
+        /// Appends one line to strInstallationPath\Configuration.ini (opened after a PST run).
+        /// </summary>
+        private void CreateMailAddressConfigFile(string strLine)
+        {
+            try
+            {
+                File.AppendAllText(strInstallationPath + "\\Configuration.ini", strLine + Environment.NewLine);
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Closes the source readers the engine may still hold; safe to call more than once.
+        /// </summary>
+        private void ReleaseSourceResources()
+        {
+            try
+            {
+                if (objSourceMboxReader != null)
+                    objSourceMboxReader.Dispose();
+            }
+            catch
+            {
+            }
+            objSourceMboxReader = null;
+            try
+            {
+                if (objSourceCalendarReader != null)
+                    objSourceCalendarReader.Close();
+            }
+            catch
+            {
+            }
+            objSourceCalendarReader = null;
+        }
+
+        /// <summary>
+        /// The 8 bytes of a FILETIME (little-endian, UTC) for a PT_SYSTIME property such as
+        /// PR_CREATION_TIME; dtValue is local time.
+        /// </summary>
+        private byte[] GetDateTimeBytes(DateTime dtValue)
+        {
+            return BitConverter.GetBytes(dtValue.ToFileTime());
+        }
+    }
+}

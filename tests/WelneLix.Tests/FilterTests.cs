@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using Aspose.Email;
+using Aspose.Email.Mapi;
+using Xunit;
+
+namespace WelneLix.Tests
+{
+    public class FilterTests
+    {
+        // Ticks a filter box and fills its text box (or its date pickers)
+        private static void Filter(App app, string box, string field, string text)
+        {
+            app.Ui(() =>
+            {
+                app.Control<CheckBox>(box).Checked = true;
+                app.Control<Control>(field).Text = text;
+            });
+        }
+
+        private static void Dates(App app, DateTime from, DateTime to)
+        {
+            app.Ui(() =>
+            {
+                app.Control<CheckBox>("c22e11556b7a91189ebef8b7c330c0f5b").Checked = true;
+                app.Control<DateTimePicker>("c82f0336bb59b896f7329577305fc221b").Value = from;
+                app.Control<DateTimePicker>("c29b3869a1e51e3a95263b85e5d6bf3c8").Value = to;
+            });
+        }
+
+        private static IMapiMessageItem Item(string mime)
+        {
+            return MapiMessage.FromMailMessage(MailMessage.Load(new MemoryStream(Encoding.UTF8.GetBytes(mime)))).ToMapiMessageItem();
+        }
+
+        private static bool Keeps(App app, string mime)
+        {
+            IMapiMessageItem item = Item(mime);
+            if (item is MapiCalendar)
+                return (bool)app.CallHere("ApplyDateFilterAppointment", item);
+            if (item is MapiTask)
+                return (bool)app.CallHere("ApplyDateFilterTask", item);
+            MapiMessage msg = (MapiMessage)item;
+            return (bool)app.CallHere("ApplyFilter", msg, msg.SenderName + " " + msg.SenderEmailAddress, msg.ClientSubmitTime);
+        }
+
+        private static string Mail(string from, string to, string subject, int day)
+        {
+            return "From: " + from + "\nTo: " + to + "\nSubject: " + subject + "\nDate: " + day + " Mar 2024 10:00:00 +0000\n\nx\n";
+        }
+
+        private static string Calendar(string kind, string start, string end)
+        {
+            return "Content-Type: text/calendar\n\nBEGIN:VCALENDAR\nBEGIN:" + kind + "\nSUMMARY:s\nDTSTART:" + start + "\n" +
+                (kind == "VTODO" ? "DUE:" : "DTEND:") + end + "\nEND:" + kind + "\nEND:VCALENDAR\n";
+        }
+
+        // Job 11: a subject filter decides which messages a run writes
+        [Fact]
+        public void SubjectFilterKeepsTheMatchingMessage()
+        {
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                dir.Write(@"src\Inbox.mbox", Samples.Mbox("Quarterly report", "Lunch"));
+                Directory.CreateDirectory(dir["out"]);
+                Filter(app, "c096e7869182c39ccc4e9423e1ec7a70f", "c5a9fd956e294e89a7d0b773030312a56", "REPORT");
+                OutputTests.RunLocal(app, dir["src"], 2, dir["out"]);
+                string text = File.ReadAllText(dir[@"out\src\Inbox.mbox.txt"]);
+                Assert.Contains("Subject: Quarterly report", text);
+                Assert.DoesNotContain("Lunch", text);
+            }
+        }
+
+        // Subject, sender and recipient filters are case-blind substring tests, and every ticked
+        // filter must match
+        [Fact]
+        public void TextFiltersMustAllMatch()
+        {
+            using (App app = new App())
+            {
+                Filter(app, "c096e7869182c39ccc4e9423e1ec7a70f", "c5a9fd956e294e89a7d0b773030312a56", "budget");
+                Filter(app, "c5af37b8a6df9db125c5e4cff9aa3b7e5", "c09d2380e34dece6732cdbfaa95eb74b7", "ALICE");
+                Filter(app, "c76b2cb7ae2a8759f52cf827839b163a0", "ccbceadcb99e59958f919a259752c583b", "bob");
+                Assert.True(Keeps(app, Mail("Alice <a@x.test>", "Bob <b@x.test>", "Budget 2024", 4)));
+                Assert.False(Keeps(app, Mail("Carol <c@x.test>", "Bob <b@x.test>", "Budget 2024", 4)));
+                Assert.False(Keeps(app, Mail("Alice <a@x.test>", "Dan <d@x.test>", "Budget 2024", 4)));
+                Assert.False(Keeps(app, Mail("Alice <a@x.test>", "Bob <b@x.test>", "Lunch", 4)));
+            }
+        }
+
+        // Dates: the from day is kept, the to day is not
+        [Fact]
+        public void DateFilterKeepsFromDayUpToTheToDay()
+        {
+            using (App app = new App())
+            {
+                Dates(app, new DateTime(2024, 3, 4), new DateTime(2024, 3, 6));
+                Assert.False(Keeps(app, Mail("a@x.test", "b@x.test", "s", 3)));
+                Assert.True(Keeps(app, Mail("a@x.test", "b@x.test", "s", 4)));
+                Assert.True(Keeps(app, Mail("a@x.test", "b@x.test", "s", 5)));
+                Assert.False(Keeps(app, Mail("a@x.test", "b@x.test", "s", 6)));
+            }
+        }
+
+        // Appointments and tasks are kept only when their start and their end (due) day both lie
+        // in the range
+        [Fact]
+        public void AppointmentsAndTasksMustLieWhollyInTheRange()
+        {
+            using (App app = new App())
+            {
+                Dates(app, new DateTime(2024, 3, 4), new DateTime(2024, 3, 8));
+                Assert.True(Keeps(app, Calendar("VEVENT", "20240304T100000", "20240305T100000")));
+                Assert.False(Keeps(app, Calendar("VEVENT", "20240307T100000", "20240309T100000")));
+                Assert.True(Keeps(app, Calendar("VTODO", "20240305T100000", "20240307T100000")));
+                Assert.False(Keeps(app, Calendar("VTODO", "20240303T100000", "20240305T100000")));
+            }
+        }
+    }
+}

@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Aspose.Email.Clients.Exchange.WebService;
+using Xunit;
+
+namespace WelneLix.Tests
+{
+    public class UiTests
+    {
+        // Job 2: each type sets up its own work folder, file filter and export controls
+        [Fact]
+        public void PickingATypeSetsUpItsControls()
+        {
+            using (App app = new App())
+            {
+                app.Ui(() => app.Control<ComboBox>("cmbConversionType").SelectedIndex = 1);
+                Assert.True(app.Ui(() => app.Control<Button>("cmdexport").Enabled));
+                Assert.Matches(@"\\opath\\\d{14}$", app.Ui(() => app.Control<TextBox>("txtSourceFilePath").Text));
+                app.Ui(() => app.Control<ComboBox>("cmbConversionType").SelectedIndex = 5);
+                Assert.False(app.Ui(() => app.Control<Button>("cmdexport").Enabled));
+                app.Ui(() => app.Control<ComboBox>("cmbConversionType").SelectedIndex = 0);
+                Assert.Equal("PST|*.pst", app.Ui(() => app.Control<OpenFileDialog>("openFileDialog").Filter));
+                Assert.Equal("pstFiles", app["strFolderName"]);
+                Assert.Matches(@"\\opath\\\d{14}\\$", app.Ui(() => app.Control<TextBox>("txtSourceFilePath").Text));
+            }
+        }
+
+        // Job 2, type 19 (behind the licence check, so the test puts the full list back): the
+        // Thunderbird profile's Local Folders become the source, or a box says none is there
+        [Fact]
+        public void ThunderbirdTypeFindsTheProfileOrSaysItCannot()
+        {
+            string saved = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            using (Folder home = new Folder())
+            using (App app = new App())
+            {
+                try
+                {
+                    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home.Path);
+                    ComboBox types = app.Control<ComboBox>("cmbConversionType");
+                    app.Ui(() =>
+                    {
+                        while (types.Items.Count < 28)
+                            types.Items.Add("type " + types.Items.Count);
+                        types.SelectedIndex = 19;
+                    });
+                    Assert.Contains("Unable to locate Thunderbird Path", app.BoxText);
+                    Directory.CreateDirectory(home[@"Mozilla\Thunderbird\Profiles\ab12.default-default"]);
+                    app.Ui(() => { types.SelectedIndex = 1; types.SelectedIndex = 19; });
+                    Assert.EndsWith(@"ab12.default-default\Mail\Local Folders", app.Ui(() => app.Control<TextBox>("txtSourceFilePath").Text));
+                    Assert.Equal(true, app["SetThunderDBXPath"]);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", saved);
+                }
+            }
+        }
+
+        // Job 3: the chosen folder is a tree under the machine name, its children load on expand,
+        // and the ticked folders are the run's list
+        [Fact]
+        public void SourceTreeLoadsOnExpandAndGivesTheTickedFolders()
+        {
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                dir.Write(@"src\a.mbox", Samples.Mbox("A"));
+                dir.Write(@"src\b.mbox", Samples.Mbox("B"));
+                dir.Write(@"src\sub\c.mbox", Samples.Mbox("C"));
+                app.Ui(() => app.Control<TextBox>("tbPST").Text = dir["src"]);
+                app.Call("selectFolder_Click");
+                List<string> list = app.Ui(() =>
+                {
+                    TreeNode root = app.Control<TreeView>("tvSource").Nodes[0];
+                    Assert.Equal(Environment.MachineName, root.Text);
+                    TreeNode src = root.Nodes[0];
+                    Assert.Equal(new[] { "" }, src.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    src.Expand();
+                    Assert.Equal(new[] { "sub", "a.mbox", "b.mbox" }, src.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    src.Nodes[0].Checked = true;
+                    return (List<string>)app.CallHere("GetCheckedItems", app.Control<TreeView>("tvSource").Nodes);
+                });
+                Assert.Equal(new[] { dir[@"src\sub\"] }, list);
+            }
+        }
+
+        // Job 4: a .pst file for type 0, a dated folder made in the chosen folder for the others
+        [Fact]
+        public void OutputIsAPstFileOrADatedFolder()
+        {
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                string date = DateTime.Now.ToString("MMddyyyy");
+                app.Ui(() => app.Control<SaveFileDialog>("sfile").InitialDirectory = dir.Path);
+                app.Call("LocationSelection", null, EventArgs.Empty);
+                Assert.EndsWith("WelneLix_" + date + ".pst", app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text));
+                app.Ui(() =>
+                {
+                    app.Control<ComboBox>("cmbConversionType").SelectedIndex = 1;
+                    app.Control<FolderBrowserDialog>("fbd").SelectedPath = dir.Path.Replace('\\', '/');
+                });
+                app.Call("LocationSelection", null, EventArgs.Empty);
+                string output = app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text);
+                Assert.EndsWith("WelneLix_" + date, output);
+                Assert.True(Directory.Exists(dir["WelneLix_" + date]));
+            }
+        }
+
+        // Jobs 12 and 13: filter settings go to a file and come back from it; a file of another
+        // kind is refused
+        [Fact]
+        public void FilterSettingsAreSavedAndRestored()
+        {
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                const string subject = "c096e7869182c39ccc4e9423e1ec7a70f", subjectText = "c5a9fd956e294e89a7d0b773030312a56";
+                const string dates = "c22e11556b7a91189ebef8b7c330c0f5b", from = "c82f0336bb59b896f7329577305fc221b";
+                app.Ui(() =>
+                {
+                    app.Control<SaveFileDialog>("c93e87831b1963fe2bc2c5a77186d369d").InitialDirectory = dir.Path;
+                    app.Control<CheckBox>(subject).Checked = true;
+                    app.Control<TextBox>(subjectText).Text = "budget";
+                    app.Control<CheckBox>(dates).Checked = true;
+                    app.Control<DateTimePicker>(from).Value = new DateTime(2024, 3, 4);
+                });
+                app.Call("btnSaveSettings_Click", null, EventArgs.Empty);
+                Assert.Contains("Backup File Saved.", app.BoxText);
+                string saved = Directory.GetFiles(dir.Path, "*_SFDBSettings.cfg").Single();
+                app.Ui(() =>
+                {
+                    app.Control<CheckBox>(subject).Checked = false;
+                    app.Control<TextBox>(subjectText).Text = "";
+                    app.Control<CheckBox>(dates).Checked = false;
+                    app.Control<OpenFileDialog>("c7d871eecebf54c7f903a7a25397ffc28").FileName = saved;
+                });
+                app.Call("btnRestoreSettings_Click", null, EventArgs.Empty);
+                Assert.True(app.Ui(() => app.Control<CheckBox>(subject).Checked));
+                Assert.Equal("budget", app.Ui(() => app.Control<TextBox>(subjectText).Text));
+                Assert.True(app.Ui(() => app.Control<CheckBox>(dates).Checked));
+                Assert.Equal(new DateTime(2024, 3, 4), app.Ui(() => app.Control<DateTimePicker>(from).Value.Date));
+
+                string other = dir.Write("other.cfg", Convert.ToBase64String(new byte[] { 65, 66, 67 }));
+                app.Ui(() => app.Control<OpenFileDialog>("c7d871eecebf54c7f903a7a25397ffc28").FileName = other);
+                app.Call("btnRestoreSettings_Click", null, EventArgs.Empty);
+                Assert.Contains("Incorrect backup format.", app.BoxText);
+            }
+        }
+
+        // Job 14: the ticked accounts of the dialog become the choices of the mapping grid; a source
+        // user is matched to its account, and the context menu sets or clears a row
+        [Fact]
+        public void SourceUsersAreMappedToAccounts()
+        {
+            using (Folder ews = new Folder())
+            using (App app = new App())
+            {
+                // The destination's mailboxes, as the Exchange connect lists them
+                Environment.SetEnvironmentVariable("WELNELIX_EWS_ROOT", ews.Path);
+                EWSClient.GetEWSClient("https://ews.test/ews", "bob@dest.test", "pw");
+                app["oldContacts"] = EWSClient.GetEWSClient("https://ews.test/ews", "alice@dest.test", "pw").GetMailboxes();
+                app["c07b54acfd69230b14c7218fc709e1852"] = new List<string> { "alice", "carol" };
+                app.Answer = form =>
+                {
+                    ListView list = App.Find<ListView>(form, l => true);
+                    if (list != null)
+                        foreach (ListViewItem item in list.Items)
+                            item.Checked = true;
+                    App.Ok(form);
+                };
+                app.Ui(() => app.Control<CheckBox>("c1e9808f7099ddba6fa150885137d8602").Checked = true);
+                app.Call("btnMapAccounts_Click", null, EventArgs.Empty);
+                DataGridView grid = app.Control<DataGridView>("dataGrid1");
+                ContextMenuStrip menu = app.Control<ContextMenuStrip>("contextMenuStrip");
+                Assert.Equal("alice alice@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[0].Cells[1].Value));
+                Assert.Equal("Select", app.Ui(() => grid.Rows[1].Cells[1].Value));
+                Assert.Equal(2, app.Ui(() => menu.Items.Count));
+                app.Ui(() =>
+                {
+                    menu.Tag = 1;
+                    menu.Items[1].PerformClick();
+                });
+                Assert.Equal("bob bob@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[1].Cells[1].Value));
+                Assert.False(app.Ui(() => app.Control<CheckBox>("c1e9808f7099ddba6fa150885137d8602").Checked));
+            }
+        }
+
+        // Job 26: the source page shows the texts of wizard step 1 (hidden strings: their keys)
+        [Fact]
+        public void SourcePageShowsTheStepTexts()
+        {
+            using (App app = new App())
+            {
+                Assert.Equal("[29592]", app.Ui(() => app.Control<Label>("lblPageTitle").Text));
+                Assert.Equal("[29734]", app.Ui(() => app.Control<Label>("lblPageHint").Text));
+            }
+        }
+
+        // Job 22: the link hands the vendor page to the system. Mono looks a URL up as a program
+        // on PATH, so an opener put at that name records the call
+        [Fact]
+        public void LinkOpensTheVendorPage()
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            using (Folder bin = new Folder())
+            using (App app = new App())
+            {
+                try
+                {
+                    string opened = bin["opened.txt"].Replace('\\', '/');
+                    string opener = bin.Write(@"https:\www.vendor.example\pst-converter", "#!/bin/sh\necho \"$0\" > " + opened + "\n").Replace('\\', '/');
+                    System.Diagnostics.Process.Start("chmod", "+x " + opener).WaitForExit();
+                    Environment.SetEnvironmentVariable("PATH", bin.Path.Replace('\\', '/') + ":" + path);
+                    app.Call("linkLabel_LinkClicked", null, EventArgs.Empty);
+                    for (int i = 0; i < 50 && !File.Exists(opened); i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.EndsWith("https://www.vendor.example/pst-converter", File.ReadAllText(opened).Trim());
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
+            }
+        }
+    }
+}
