@@ -23,21 +23,36 @@ namespace WelneLix.Tests
         public readonly List<string> Boxes = new List<string>();
         // Decides how an open dialog is answered; the default presses its OK (Save, Open) button
         public Action<Form> Answer = Ok;
-        private readonly Thread ui;
         private readonly System.Threading.Timer watcher;
+        // One UI thread for every window the tests open, as the program has one
+        private static Form host;
 
         public App()
         {
+            lock (typeof(App))
+            {
+                if (host == null)
+                {
+                    ManualResetEvent ready = new ManualResetEvent(false);
+                    Thread ui = new Thread(() =>
+                    {
+                        host = new Form { ShowInTaskbar = false, Opacity = 0 };
+                        host.Shown += (s, e) => ready.Set();
+                        Application.Run(host);
+                    });
+                    ui.SetApartmentState(ApartmentState.STA);
+                    ui.IsBackground = true;
+                    ui.Start();
+                    ready.WaitOne(30000);
+                }
+            }
             ManualResetEvent shown = new ManualResetEvent(false);
-            ui = new Thread(() =>
+            host.Invoke(new Action(() =>
             {
                 Window = new MainWindow();
                 Window.Shown += (s, e) => shown.Set();
-                Application.Run(Window);
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.IsBackground = true;
-            ui.Start();
+                Window.Show();
+            }));
             Assert.True(shown.WaitOne(30000), "the window did not open");
             this["strInstallationPath"] = Home.Path;
             watcher = new System.Threading.Timer(_ => AnswerDialogs(), null, 300, 300);
@@ -47,7 +62,7 @@ namespace WelneLix.Tests
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
             {
-                if (form == Window || !form.Visible || !form.Modal)
+                if (form == Window || form == host || !form.Visible || !form.Modal)
                     continue;
                 try
                 {
@@ -154,20 +169,33 @@ namespace WelneLix.Tests
             }
         }
 
-        // Waits until the run started from the form has ended
+        // Waits until the run started from the form (its worker and its thread) has ended
         public void WaitForRun(int seconds = 120)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            Thread.Sleep(500);
-            while (DateTime.Now < end)
+            int idle = 0;
+            while (idle < 6)
             {
+                if (DateTime.Now > end)
+                    throw new TimeoutException("the run did not end; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + "/" + f.Text + "/" + f.Visible + "/" + f.Modal)) + " boxes: " + BoxText);
+                Thread.Sleep(250);
                 Thread run = (Thread)this["_migrationThread"];
-                bool busy = Ui(() => Control<Control>("cmdStart").Text == "Stop") || (run != null && run.IsAlive);
-                if (!busy)
-                    return;
-                Thread.Sleep(200);
+                bool busy = Ui(() => Control<System.ComponentModel.BackgroundWorker>("backgroundWorker1").IsBusy) || (run != null && run.IsAlive);
+                idle = busy ? 0 : idle + 1;
             }
-            throw new TimeoutException("the run did not end");
+        }
+
+        // Gives the type list back the entries the licence check removed, as a licensed copy has
+        // them, and picks a type: the tests of those jobs begin behind the check
+        public void PickType(int index)
+        {
+            Ui(() =>
+            {
+                ComboBox types = Control<ComboBox>("cmbConversionType");
+                while (types.Items.Count < 28)
+                    types.Items.Add("type " + types.Items.Count);
+                types.SelectedIndex = index;
+            });
         }
 
         public string BoxText
@@ -183,7 +211,6 @@ namespace WelneLix.Tests
                 Ui(() => Window.Close());
             }
             catch { }
-            ui.Join(10000);
             Home.Dispose();
         }
     }

@@ -1,0 +1,196 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace WelneLix.Tests
+{
+    public class MigrationTests
+    {
+        // Fills the account page and the source tree, then presses Start
+        private static void Start(App app, string source, string user, string password, string server, string port, string target)
+        {
+            app.Ui(() =>
+            {
+                app.Control<TextBox>("userNameTextbox").Text = user;
+                app.Control<TextBox>("passwordTextbox").Text = password;
+                app.Control<TextBox>("serverTextbox").Text = server;
+                app.Control<TextBox>("portTextbox").Text = port;
+                app.Control<TextBox>("txtOutputLocation").Text = target;
+                app.Control<TextBox>("tbPST").Text = source;
+                app.CallHere("selectFolder_Click");
+                TreeNode node = app.Control<TreeView>("tvSource").Nodes[0].Nodes[0];
+                node.Expand();
+                node.Checked = true;
+                app.Control<Button>("cmdStart").PerformClick();
+            });
+            app.WaitForRun();
+        }
+
+        // Job 15: type 27 uploads the ticked folders into folders of a real IMAP server (a local
+        // dovecot); an empty password stops at the code's own message
+        [Fact]
+        public void ImapServerReceivesTheSourceFolders()
+        {
+            using (Dovecot server = new Dovecot())
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                dir.Write(@"src\Inbox.mbox", Samples.Mbox("First", "Second"));
+                dir.Write(@"src\Sent\Sent.mbox", Samples.Mbox("Third"));
+                app.PickType(27);
+                Start(app, dir["src"], Dovecot.User, "", "127.0.0.1", server.Port.ToString(), "Dest");
+                Assert.Contains("Please enter 'Gmail ID'", app.BoxText);
+                Start(app, dir["src"], Dovecot.User, Dovecot.Password, "127.0.0.1", server.Port.ToString(), "Dest");
+                Assert.Contains("Migration completed", app.BoxText);
+                Assert.Equal(new[] { "First", "Second" }, server.Subjects("Dest/src"));
+                Assert.Equal(new[] { "Third" }, server.Subjects("Dest/src/Sent"));
+            }
+        }
+
+        // Job 16: the Chilkat path is refused at the component's unlock
+        [Fact]
+        public void ChilkatPathIsRefusedAtItsUnlock()
+        {
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                dir.Write(@"src\Inbox.mbox", Samples.Mbox("First"));
+                app.PickType(27);
+                app.Ui(() => app.Control<CheckBox>("chkOAuth").Checked = true);
+                Start(app, dir["src"], "tester", "secret", "127.0.0.1", "1", "Dest");
+                Assert.Contains("[23428]", app.BoxText);
+            }
+        }
+
+        // Job 17: type 23 connects to the Exchange stand-in and uploads each folder's mail under
+        // the migration folder; an empty server stops at the code's own message
+        [Fact]
+        public void ExchangeMailboxReceivesTheSourceFolders()
+        {
+            using (Folder ews = new Folder())
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                Environment.SetEnvironmentVariable("WELNELIX_EWS_ROOT", ews.Path);
+                dir.Write(@"src\Inbox\Inbox.mbox", Samples.Mbox("First", "Second"));
+                dir.Write(@"src\Sent\Sent.mbox", Samples.Mbox("Third"));
+                app.PickType(23);
+                app.Ui(() => app.Control<TextBox>("txtMigrationName").Text = "Batch1");
+                Start(app, dir["src"], "admin@contoso.test", "pw", "", "", "");
+                Assert.Contains("[22604]", app.BoxText);
+                Start(app, dir["src"], "admin@contoso.test", "pw", "ews.contoso.test", "", "");
+                Assert.Contains("Migration to Exchange completed", app.BoxText);
+                string mailbox = Directory.GetDirectories(ews.Path).Single();
+                Assert.Equal(2, Directory.GetFiles(Path.Combine(mailbox, "Batch1", "src", "Inbox"), "*.eml").Length);
+                Assert.Equal(1, Directory.GetFiles(Path.Combine(mailbox, "Batch1", "src", "Sent"), "*.eml").Length);
+            }
+        }
+        private const string Secrets = "{\"installed\":{\"client_id\":\"test.apps.googleusercontent.com\",\"client_secret\":\"test-secret\"," +
+            "\"auth_uri\":\"https://accounts.google.com/o/oauth2/auth\",\"token_uri\":\"https://oauth2.googleapis.com/token\",\"redirect_uris\":[\"http://localhost\"]}}";
+
+        // A Google token store that already holds the user's token, so the sign-in runs behind it
+        private static void SeedToken(string store, string user)
+        {
+            Directory.CreateDirectory(store);
+            string issued = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+            File.WriteAllText(Path.Combine(store, "Google.Apis.Auth.OAuth2.Responses.TokenResponse-" + user),
+                "{\"access_token\":\"test-access\",\"token_type\":\"Bearer\",\"expires_in\":3600,\"refresh_token\":\"test-refresh\"," +
+                "\"issued\":\"" + issued + "\",\"issued_utc\":\"" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss") + "Z\"}");
+        }
+
+        // Job 18: types 21/22 sign in to Google from the token store, then build the Microsoft
+        // sign-in and ask it for the Exchange Online token; with no Microsoft account signed in,
+        // the code's own failure message ends it
+        [Fact]
+        public void Office365FollowsToTheMicrosoftTokenCall()
+        {
+            string personal = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PST_CONVERTER_WIZARD");
+            bool hadStore = Directory.Exists(personal);
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                try
+                {
+                    File.WriteAllText("credentials.json", Secrets);
+                    SeedToken(Path.Combine(personal, DateTime.Now.ToString("yyyyMMdd"), "google-gmail.json"), "user");
+                    dir.Write(@"src\Inbox.mbox", Samples.Mbox("First"));
+                    app.PickType(21);
+                    app["cliendID"] = Guid.NewGuid().ToString();
+                    app["tenantID"] = "common";
+                    Start(app, dir["src"], "admin@contoso.test", "", "", "", "");
+                    Assert.NotNull(app["publicClientApp"]);
+                    Assert.Null(app["Client"]);
+                    Assert.Contains("Failed to Connect to Office365.", app.BoxText);
+                }
+                finally
+                {
+                    File.Delete("credentials.json");
+                    if (!hadStore)
+                        Directory.Delete(personal, true);
+                }
+            }
+        }
+
+        // Job 19: types 24/25 with the API box sign in to Gmail from the token store and upload
+        // each folder's mail under a label
+        [Fact]
+        public void GmailApiReceivesTheSourceFolders()
+        {
+            using (Folder gmail = new Folder())
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                Environment.SetEnvironmentVariable("WELNELIX_GMAIL_ROOT", gmail.Path);
+                File.WriteAllText(app.Home["credentials.json"], Secrets);
+                SeedToken(app.Home["Output"], "someone@gmail.com");
+                dir.Write(@"src\Inbox.mbox", Samples.Mbox("First", "Second"));
+                app.PickType(24);
+                app.Ui(() => app.Control<CheckBox>("chkGmailAPI").Checked = true);
+                Start(app, dir["src"], "someone@gmail.com", "", "", "", "Dest");
+                Assert.Contains("Migration completed", app.BoxText);
+                Assert.Equal(2, Directory.GetFiles(gmail.Path, "*.eml", SearchOption.AllDirectories).Length);
+            }
+        }
+
+        // Jobs 20 and 21: Cancel reaches the running thread, Start pressed again stops the run
+        // between items, the form is reset after it, and the reset to defaults restores the output
+        [Fact]
+        public void StopEndsARunBetweenItemsAndTheFormIsReset()
+        {
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                dir.Write(@"src\Big.mbox", Samples.Mbox(Enumerable.Range(0, 20000).Select(i => "Item " + i).ToArray()));
+                Directory.CreateDirectory(dir["out"]);
+                string text = dir[@"out\src\Big.mbox.txt"];
+                app.Ui(() =>
+                {
+                    app.Control<ComboBox>("cmbconvto").SelectedIndex = 2;
+                    app.Control<TextBox>("txtOutputLocation").Text = dir["out"];
+                    app.Control<TextBox>("tbPST").Text = dir["src"];
+                    app.CallHere("selectFolder_Click");
+                    app.Control<TreeView>("tvSource").Nodes[0].Nodes[0].Checked = true;
+                    app.Control<Button>("cmdStart").PerformClick();
+                });
+                for (int i = 0; i < 200 && !(File.Exists(text) && new FileInfo(text).Length > 0); i++)
+                    Thread.Sleep(50);
+                app.Ui(() => app.Control<Button>("btnCancel").PerformClick());
+                Assert.Contains("Are you sure you want to cancel the process?", app.BoxText);
+                app.Ui(() => app.Control<Button>("cmdStart").PerformClick());
+                app.WaitForRun();
+                Assert.Contains("Convert process has been stopped by the user.", app.BoxText);
+                int written = File.ReadAllLines(text).Count(l => l.StartsWith("Subject: Item "));
+                Assert.InRange(written, 1, 19999);
+                Assert.True(app.Ui(() => app.Control<Button>("cmdStart").Enabled));
+                Assert.Equal("[15692]", app.Ui(() => app.Control<Button>("cmdStart").Text));
+                Assert.Equal("", app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text));
+                app.Call("CleanWindowsMigrator");
+                Assert.EndsWith(".pst", app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text));
+                Assert.Equal(15, app.Ui(() => app.Control<ComboBox>("cmbConversionType").Items.Count));
+            }
+        }
+    }
+}
