@@ -45,9 +45,9 @@ namespace WelneLix
         }
 
         /// <summary>
-        /// Writes the lines logged in this run as the run report, to strInstallationPath\Logs\
-        /// Statistical_Report.txt and to the report path of the resources (the two that 6.cs and
-        /// 7.cs open). A second call with nothing new logged keeps the report.
+        /// Writes the lines logged in this run as the run report, to the report path of the
+        /// resources (strInstallationPath\Logs\Statistical_Report.txt, which 6.cs and 7.cs open).
+        /// A second call with nothing new logged keeps the report.
         /// </summary>
         private void CombinedLogFiles()
         {
@@ -57,16 +57,9 @@ namespace WelneLix
                 {
                     if (lstRunLogLines.Count == 0)
                         return;
-                    string strReport = string.Join(Environment.NewLine, lstRunLogLines.ToArray()) + Environment.NewLine;
-                    string strTextReport = strInstallationPath + "\\Logs\\Statistical_Report.txt";
-                    string strResReport = strInstallationPath + ArchiveMigratorHelper.Properties.Resources.HTMLReportPath;
-                    foreach (string strPath in new string[] { strTextReport, strResReport })
-                    {
-                        int iPos = strPath.LastIndexOf('\\');
-                        if (iPos > 0)
-                            Directory.CreateDirectory(strPath.Substring(0, iPos));
-                        File.WriteAllText(strPath, strReport);
-                    }
+                    string strReport = strInstallationPath + ArchiveMigratorHelper.Properties.Resources.HTMLReportPath;
+                    Directory.CreateDirectory(strReport.Substring(0, strReport.LastIndexOf('\\')));
+                    File.WriteAllText(strReport, string.Join(Environment.NewLine, lstRunLogLines.ToArray()) + Environment.NewLine);
                     lstRunLogLines.Clear();
                 }
             }
