@@ -189,5 +189,34 @@ namespace WelneLix.Tests
                 }
             }
         }
+        // Job 10: contacts bound for Exchange go to the CSV location through the CSV template (its
+        // path and markers are hidden strings, so the test puts a template where their keys point)
+        [Fact]
+        public void ContactsAreWrittenThroughTheCsvTemplate()
+        {
+            using (Folder ews = new Folder())
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                string template = app.Home.Path + "[3788][36033]";
+                try
+                {
+                    File.WriteAllText(template, "city=[36332][36387] last=[38318][38365]\n");
+                    Environment.SetEnvironmentVariable("WELNELIX_EWS_ROOT", ews.Path);
+                    IEWSClient client = EWSClient.GetEWSClient("https://ews.test/ews", "admin@contoso.test", "pw");
+                    ExchangeFolderInfo contacts = client.GetFolderInfo(client.GetMailboxInfo().ContactsUri);
+                    app["Client"] = client;
+                    app.Ui(() => app.Control<TextBox>("txtexportRecoveryPath").Text = dir.Path);
+                    app.CallHere("ReadFolderStructure", 0, 23, null, null, null, "Contacts", dir.Write("cards.vcf", Cards), "", null, null, null, contacts);
+                    Assert.Equal(new[] { "city=[36332][36181]Springfield[36387] last=[38318][36181]Example[38365]",
+                        "city=[36332][36387] last=[38318][36181]Builder[38365]" }, File.ReadAllLines(dir["cards.vcf.csv"]));
+                    Assert.Equal(2, app["cee00e2afd2e26501f8a7ca98dc6b1a9f"]);
+                }
+                finally
+                {
+                    File.Delete(template);
+                }
+            }
+        }
     }
 }
