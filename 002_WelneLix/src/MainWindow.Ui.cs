@@ -138,6 +138,17 @@ namespace WelneLix
             tvSource.Nodes.Add(_rootNode);
             _rootNode.Expand();
             tvSource.EndUpdate();
+            // The first folder level below the source root names the source users that the
+            // account mapping pairs with destination accounts
+            c07b54acfd69230b14c7218fc709e1852.Clear();
+            try
+            {
+                foreach (string dir in Directory.GetDirectories(tbPST.Text))
+                    c07b54acfd69230b14c7218fc709e1852.Add(dir.Substring(dir.LastIndexOfAny(new char[] { '\\', '/' }) + 1));
+            }
+            catch
+            {
+            }
         }
 
         // The path of a node: the Tags below the root joined with '\', as GetCheckedItems builds it

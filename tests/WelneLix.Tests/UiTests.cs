@@ -152,19 +152,24 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 14: the ticked accounts of the dialog become the choices of the mapping grid; a source
-        // user is matched to its account, and the context menu sets or clears a row
+        // Job 14: the source's user folders are the rows of the mapping grid, the ticked accounts of
+        // the dialog its choices; a user is matched to its account, and the context menu sets a row
         [Fact]
         public void SourceUsersAreMappedToAccounts()
         {
             using (Folder ews = new Folder())
+            using (Folder dir = new Folder())
             using (App app = new App())
             {
                 // The destination's mailboxes, as the Exchange connect lists them
                 Environment.SetEnvironmentVariable("WELNELIX_EWS_ROOT", ews.Path);
                 EWSClient.GetEWSClient("https://ews.test/ews", "bob@dest.test", "pw");
                 app["oldContacts"] = EWSClient.GetEWSClient("https://ews.test/ews", "alice@dest.test", "pw").GetMailboxes();
-                app["c07b54acfd69230b14c7218fc709e1852"] = new List<string> { "alice", "carol" };
+                // The source's user folders
+                dir.Write(@"src\alice\Inbox.mbox", Samples.Mbox("A"));
+                dir.Write(@"src\carol\Inbox.mbox", Samples.Mbox("C"));
+                app.Ui(() => app.Control<TextBox>("tbPST").Text = dir["src"]);
+                app.Call("selectFolder_Click");
                 app.Answer = form =>
                 {
                     ListView list = App.Find<ListView>(form, l => true);
@@ -177,15 +182,18 @@ namespace WelneLix.Tests
                 app.Call("btnMapAccounts_Click", null, EventArgs.Empty);
                 DataGridView grid = app.Control<DataGridView>("dataGrid1");
                 ContextMenuStrip menu = app.Control<ContextMenuStrip>("contextMenuStrip");
-                Assert.Equal("alice alice@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[0].Cells[1].Value));
-                Assert.Equal("Select", app.Ui(() => grid.Rows[1].Cells[1].Value));
+                int alice = app.Ui(() => grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == "alice").Index);
+                int carol = 1 - alice;
+                Assert.Equal("carol", app.Ui(() => grid.Rows[carol].Cells[0].Value));
+                Assert.Equal("alice alice@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[alice].Cells[1].Value));
+                Assert.Equal("Select", app.Ui(() => grid.Rows[carol].Cells[1].Value));
                 Assert.Equal(2, app.Ui(() => menu.Items.Count));
                 app.Ui(() =>
                 {
-                    menu.Tag = 1;
+                    menu.Tag = carol;
                     menu.Items[1].PerformClick();
                 });
-                Assert.Equal("bob bob@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[1].Cells[1].Value));
+                Assert.Equal("bob bob@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[carol].Cells[1].Value));
                 Assert.False(app.Ui(() => app.Control<CheckBox>("c1e9808f7099ddba6fa150885137d8602").Checked));
             }
         }
