@@ -185,6 +185,21 @@ namespace WelneLix.Tests
             }
         }
 
+        // Picks the source folder as the Browse button does, ticks it (and the sub-folders the tree
+        // shows under it) and presses Start; the run goes on
+        public void StartRun(string source)
+        {
+            Ui(() =>
+            {
+                Control<TextBox>("tbPST").Text = source;
+                CallHere("selectFolder_Click");
+                TreeNode node = Control<TreeView>("tvSource").Nodes[0].Nodes[0];
+                node.Expand();
+                node.Checked = true;
+                Control<Button>("cmdStart").PerformClick();
+            });
+        }
+
         // Gives the type list back the entries the licence check removed, as a licensed copy has
         // them, and picks a type: the tests of those jobs begin behind the check
         public void PickType(int index)

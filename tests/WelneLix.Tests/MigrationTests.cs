@@ -19,13 +19,8 @@ namespace WelneLix.Tests
                 app.Control<TextBox>("serverTextbox").Text = server;
                 app.Control<TextBox>("portTextbox").Text = port;
                 app.Control<TextBox>("txtOutputLocation").Text = target;
-                app.Control<TextBox>("tbPST").Text = source;
-                app.CallHere("selectFolder_Click");
-                TreeNode node = app.Control<TreeView>("tvSource").Nodes[0].Nodes[0];
-                node.Expand();
-                node.Checked = true;
-                app.Control<Button>("cmdStart").PerformClick();
             });
+            app.StartRun(source);
             app.WaitForRun();
         }
 
@@ -170,11 +165,8 @@ namespace WelneLix.Tests
                 {
                     app.Control<ComboBox>("cmbconvto").SelectedIndex = 2;
                     app.Control<TextBox>("txtOutputLocation").Text = dir["out"];
-                    app.Control<TextBox>("tbPST").Text = dir["src"];
-                    app.CallHere("selectFolder_Click");
-                    app.Control<TreeView>("tvSource").Nodes[0].Nodes[0].Checked = true;
-                    app.Control<Button>("cmdStart").PerformClick();
                 });
+                app.StartRun(dir["src"]);
                 for (int i = 0; i < 200 && !(File.Exists(text) && new FileInfo(text).Length > 0); i++)
                     Thread.Sleep(50);
                 app.Ui(() => app.Control<Button>("btnCancel").PerformClick());

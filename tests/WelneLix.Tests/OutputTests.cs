@@ -24,21 +24,15 @@ namespace WelneLix.Tests
             "ADR;TYPE=WORK:;;1 Main St;Springfield;IL;62701;USA\nEND:VCARD\n" +
             "BEGIN:VCARD\nVERSION:3.0\nN:Builder;Bob;;;\nFN:Bob Builder\nEMAIL:bob@example.test\nEND:VCARD\n";
 
-        // Picks the source folder as the Browse button does, ticks it (and the sub-folders the tree
-        // shows under it), picks the output and the format, and presses Start; returns at its end
+        // Picks the output and the format, then the source, presses Start and waits for the end
         internal static void RunLocal(App app, string source, int format, string output)
         {
             app.Ui(() =>
             {
-                app.Control<TextBox>("tbPST").Text = source;
-                app.CallHere("selectFolder_Click");
-                TreeNode node = app.Control<TreeView>("tvSource").Nodes[0].Nodes[0];
-                node.Expand();
-                node.Checked = true;
                 app.Control<ComboBox>("cmbconvto").SelectedIndex = format;
                 app.Control<TextBox>("txtOutputLocation").Text = output;
-                app.Control<Button>("cmdStart").PerformClick();
             });
+            app.StartRun(source);
             app.WaitForRun();
         }
 
