@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Aspose.Email.Clients.Exchange;
 using Microsoft.Identity.Client;
+using WelneLix.Stubs;
 
 namespace WelneLix
 {
@@ -125,12 +126,14 @@ namespace WelneLix
             }
             if (GMAILTYPE == 21 || GMAILTYPE == 22)
             {
-                // Office 365: MSAL app, EWS endpoint, then the mailbox through the token
+                // Office 365: MSAL app, EWS endpoint, the form's account signed in, then the
+                // mailbox through the token
                 try
                 {
                     if (publicClientApp == null)
-                        publicClientApp = PublicClientApplicationBuilder.Create(cliendID).WithTenantId(tenantID).WithDefaultRedirectUri().Build();
+                        publicClientApp = PublicClientApplicationBuilder.Create(cliendID).WithTenantId(tenantID).WithDefaultRedirectUri().WithHttpClientFactory(new MicrosoftSignIn()).Build();
                     ewsServiceUrl = "https://outlook.office365.com/EWS/Exchange.asmx";
+                    publicClientApp.AcquireTokenByUsernamePassword(new[] { "https://outlook.office.com/EWS.AccessAsUser.All" }, tbUploadFullUsername.Text, tbUploadPassword.Text).ExecuteAsync().Wait();
                     ConnectExchange0o365Online();
                 }
                 catch { }

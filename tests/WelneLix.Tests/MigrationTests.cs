@@ -96,29 +96,31 @@ namespace WelneLix.Tests
                 "\"issued\":\"" + issued + "\",\"issued_utc\":\"" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss") + "Z\"}");
         }
 
-        // Job 18: types 21/22 sign in to Google from the token store, then build the Microsoft
-        // sign-in and ask it for the Exchange Online token; with no Microsoft account signed in,
-        // the code's own failure message ends it
+        // Job 18: types 21/22 sign in to Google from the token store, then sign the form's account
+        // in to Microsoft (the sign-in stand-in) and upload the ticked folders into its mailbox; the
+        // migration name is left empty, so the code names the folder itself
         [Fact]
-        public void Office365FollowsToTheMicrosoftTokenCall()
+        public void Office365MailboxReceivesTheSourceFolders()
         {
             string personal = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PST_CONVERTER_WIZARD");
             bool hadStore = Directory.Exists(personal);
+            using (Folder ews = new Folder())
             using (Folder dir = new Folder())
             using (App app = new App())
             {
                 try
                 {
+                    Environment.SetEnvironmentVariable("WELNELIX_EWS_ROOT", ews.Path);
                     File.WriteAllText("credentials.json", Secrets);
                     SeedToken(Path.Combine(personal, DateTime.Now.ToString("yyyyMMdd"), "google-gmail.json"), "user");
-                    dir.Write(@"src\Inbox.mbox", Samples.Mbox("First"));
+                    dir.Write(@"src\Inbox.mbox", Samples.Mbox("First", "Second"));
                     app.PickType(21);
                     app["cliendID"] = Guid.NewGuid().ToString();
                     app["tenantID"] = "common";
-                    Start(app, dir["src"], "admin@contoso.test", "", "", "", "");
-                    Assert.NotNull(app["publicClientApp"]);
-                    Assert.Null(app["Client"]);
-                    Assert.Contains("Failed to Connect to Office365.", app.BoxText);
+                    Start(app, dir["src"], "admin@contoso.test", "pw", "", "", "");
+                    Assert.Contains("Migration to Exchange completed", app.BoxText);
+                    string[] items = Directory.GetFiles(Path.Combine(ews.Path, "admin@contoso.test"), "*.eml", SearchOption.AllDirectories);
+                    Assert.Equal(2, items.Length);
                 }
                 finally
                 {
