@@ -81,7 +81,7 @@ namespace Google.Apis.Gmail.v1
 
         /// <summary>
         /// Keeps the message (Raw: MIME in base64url) in the folder of each of its labels, or in
-        /// the user's folder when it has none; gives it back with its new id.
+        /// the user's folder when it has none.
         /// </summary>
         public GmailRequest<Message> Insert(Message body, string userId)
         {
@@ -96,7 +96,7 @@ namespace Google.Apis.Gmail.v1
                     Directory.CreateDirectory(folder);
                     File.WriteAllBytes(Path.Combine(folder, id + ".eml"), mime);
                 }
-                return new Message { Id = id, LabelIds = labels };
+                return body;
             });
         }
     }
@@ -142,7 +142,6 @@ namespace Google.Apis.Gmail.v1.Data
 {
     public class Message
     {
-        public string Id { get; set; }
         public string Raw { get; set; }
         public IList<string> LabelIds { get; set; }
     }

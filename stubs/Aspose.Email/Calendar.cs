@@ -12,7 +12,6 @@ namespace Aspose.Email.Calendar
 {
     public enum AppointmentStatus
     {
-        Tentative,
         Confirmed
     }
 

@@ -9,15 +9,9 @@ namespace Aspose.Email.Clients.Imap
 {
     public class ImapFolderInfo
     {
-        internal ImapFolderInfo(string name, int count)
+        internal ImapFolderInfo()
         {
-            Name = name;
-            Count = count;
         }
-
-        internal string Name { get; private set; }
-
-        internal int Count { get; private set; }
     }
 
     /// <summary>
@@ -43,15 +37,16 @@ namespace Aspose.Email.Clients.Imap
         /// </summary>
         public int Timeout
         {
-            get { return client.Timeout; }
             set { client.Timeout = value; }
         }
 
+        /// <summary>
+        /// Logs in and finds the folder; a missing one throws FolderNotFoundException.
+        /// </summary>
         public ImapFolderInfo GetFolderInfo(string folderName)
         {
-            IMailFolder folder = Folder(folderName);
-            folder.Status(StatusItems.Count);
-            return new ImapFolderInfo(folder.FullName, folder.Count);
+            Folder(folderName);
+            return new ImapFolderInfo();
         }
 
         public bool ExistFolder(string folderName)

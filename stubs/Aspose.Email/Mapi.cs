@@ -33,10 +33,6 @@ namespace Aspose.Email.Mapi
         public static MapiConversionOptions UnicodeFormat { get; } = new MapiConversionOptions();
     }
 
-    public class MailConversionOptions
-    {
-    }
-
     public class MapiMessage : IMapiMessageItem
     {
         private byte[] mimeBytes;
@@ -48,11 +44,9 @@ namespace Aspose.Email.Mapi
 
         public string Subject { get; private set; }
         public string Body { get; private set; }
-        public string BodyHtml { get; private set; }
         public string SenderName { get; private set; }
         public string SenderEmailAddress { get; private set; }
         public string DisplayTo { get; private set; }
-        public string DisplayCc { get; private set; }
         public string MessageClass { get; private set; }
         public DateTime ClientSubmitTime { get; private set; }
         public DateTime DeliveryTime { get; private set; }
@@ -71,11 +65,9 @@ namespace Aspose.Email.Mapi
             m.mimeBytes = ms.ToArray();
             m.Subject = msg.Subject;
             m.Body = msg.Body;
-            m.BodyHtml = msg.HtmlBody;
             m.SenderName = msg.From == null ? string.Empty : msg.From.DisplayName;
             m.SenderEmailAddress = msg.From == null ? string.Empty : msg.From.Address;
             m.DisplayTo = string.Join("; ", msg.To.Select(a => a.DisplayName.Length > 0 ? a.DisplayName : a.Address));
-            m.DisplayCc = string.Join("; ", msg.CC.Select(a => a.DisplayName.Length > 0 ? a.DisplayName : a.Address));
             m.ClientSubmitTime = m.DeliveryTime = msg.Date;
             m.MessageClass = "IPM.Note";
             // A calendar or vCard body (alone or as an alternative) makes the message that item.
@@ -124,11 +116,6 @@ namespace Aspose.Email.Mapi
         public MailMessage ToMailMessage()
         {
             return new MailMessage(MimeMessage.Load(new MemoryStream(mimeBytes)));
-        }
-
-        public MailMessage ToMailMessage(MailConversionOptions options)
-        {
-            return ToMailMessage();
         }
 
         /// <summary>
@@ -184,7 +171,7 @@ namespace Aspose.Email.Mapi
             catch
             {
             }
-            m.BodyHtml = html != null ? encoding.GetString(html).TrimEnd('\0') : Str(root, 0x1013);
+            string bodyHtml = html != null ? encoding.GetString(html).TrimEnd('\0') : Str(root, 0x1013);
             m.SenderName = Str(root, 0x0C1A);
             m.SenderEmailAddress = Str(root, 0x5D01).Length > 0 ? Str(root, 0x5D01) : Str(root, 0x0C1F);
             m.MessageClass = Str(root, 0x001A).Length > 0 ? Str(root, 0x001A) : "IPM.Note";
@@ -195,7 +182,7 @@ namespace Aspose.Email.Mapi
             mime.Subject = m.Subject;
             if (m.SenderEmailAddress.Contains("@"))
                 mime.From.Add(new MailboxAddress(m.SenderName, m.SenderEmailAddress));
-            List<string> to = new List<string>(), cc = new List<string>();
+            List<string> to = new List<string>();
             foreach (EntryInfo entry in root.EnumerateEntries().Where(e => e.Type == EntryType.Storage && e.Name.StartsWith("__recip_version1.0_")).ToList())
             {
                 OpenMcdf.Storage recip = root.OpenStorage(entry.Name);
@@ -203,17 +190,17 @@ namespace Aspose.Email.Mapi
                 string address = Str(recip, 0x39FE).Length > 0 ? Str(recip, 0x39FE) : Str(recip, 0x3003);
                 long type;
                 FixedProps(recip, 8).TryGetValue(0x0C15, out type);
-                (type == 2 ? cc : to).Add(name.Length > 0 ? name : address);
+                if (type != 2)
+                    to.Add(name.Length > 0 ? name : address);
                 if (address.Contains("@"))
                     (type == 3 ? mime.Bcc : type == 2 ? mime.Cc : mime.To).Add(new MailboxAddress(name, address));
             }
             m.DisplayTo = Str(root, 0x0E04).Length > 0 ? Str(root, 0x0E04) : string.Join("; ", to);
-            m.DisplayCc = Str(root, 0x0E03).Length > 0 ? Str(root, 0x0E03) : string.Join("; ", cc);
             if (m.ClientSubmitTime != DateTime.MinValue)
                 mime.Date = m.ClientSubmitTime;
             BodyBuilder builder = new BodyBuilder();
             builder.TextBody = m.Body.Length > 0 ? m.Body : null;
-            builder.HtmlBody = m.BodyHtml.Length > 0 ? m.BodyHtml : null;
+            builder.HtmlBody = bodyHtml.Length > 0 ? bodyHtml : null;
             mime.Body = builder.ToMessageBody();
             MemoryStream ms = new MemoryStream();
             mime.WriteTo(ms);
@@ -294,25 +281,22 @@ namespace Aspose.Email.Mapi
 
     public class MapiRecipient
     {
-        internal MapiRecipient(string emailAddress, string displayName, MapiRecipientType type)
+        internal MapiRecipient(string emailAddress)
         {
             EmailAddress = emailAddress;
-            DisplayName = displayName;
-            RecipientType = type;
         }
 
         internal string EmailAddress { get; private set; }
-
-        internal string DisplayName { get; private set; }
-
-        internal MapiRecipientType RecipientType { get; private set; }
     }
 
     public class MapiRecipientCollection : List<MapiRecipient>
     {
+        /// <summary>
+        /// Only the address is kept: the calendar item writes its attendees by address.
+        /// </summary>
         public void Add(string emailAddress, string displayName, MapiRecipientType type)
         {
-            Add(new MapiRecipient(emailAddress, displayName, type));
+            Add(new MapiRecipient(emailAddress));
         }
     }
 }

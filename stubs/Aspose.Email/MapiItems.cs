@@ -203,7 +203,6 @@ namespace Aspose.Email.Mapi
     public class MapiCalendar : IMapiMessageItem
     {
         private readonly CalendarData data;
-        private MapiCalendarTimeZone startZone, endZone;
 
         internal MapiCalendar(CalendarData data)
         {
@@ -224,16 +223,6 @@ namespace Aspose.Email.Mapi
             get { return "IPM.Appointment"; }
         }
 
-        public string Body
-        {
-            get { return data.Description; }
-        }
-
-        public string Location
-        {
-            get { return data.Location; }
-        }
-
         public DateTime StartDate
         {
             get { return data.Start; }
@@ -249,14 +238,12 @@ namespace Aspose.Email.Mapi
         /// </summary>
         public MapiCalendarTimeZone StartDateTimeZone
         {
-            get { return startZone; }
-            set { startZone = value; data.StartZone = value == null ? null : value.Zone; }
+            set { data.StartZone = value == null ? null : value.Zone; }
         }
 
         public MapiCalendarTimeZone EndDateTimeZone
         {
-            get { return endZone; }
-            set { endZone = value; data.EndZone = value == null ? null : value.Zone; }
+            set { data.EndZone = value == null ? null : value.Zone; }
         }
 
         public MapiCalendarAttendees Attendees { get; set; }
@@ -299,11 +286,6 @@ namespace Aspose.Email.Mapi
         public string MessageClass
         {
             get { return "IPM.Task"; }
-        }
-
-        public string Body
-        {
-            get { return data.Description; }
         }
 
         public DateTime StartDate

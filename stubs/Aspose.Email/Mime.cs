@@ -11,7 +11,7 @@ using MimeKit;
 
 namespace Aspose.Email
 {
-    public class MailMessage : IDisposable
+    public class MailMessage
     {
         private readonly MimeMessage mime;
         private readonly List<MimePart> views = new List<MimePart>();
@@ -53,7 +53,6 @@ namespace Aspose.Email
         public string Subject
         {
             get { return mime.Subject ?? string.Empty; }
-            set { mime.Subject = value; }
         }
 
         public MailAddress From
@@ -63,22 +62,15 @@ namespace Aspose.Email
                 MailboxAddress a = mime.From.Mailboxes.FirstOrDefault();
                 return a == null ? null : new MailAddress(a.Address, a.Name);
             }
-            set
-            {
-                mime.From.Clear();
-                if (value != null)
-                    mime.From.Add(new MailboxAddress(value.DisplayName, value.Address));
-            }
         }
 
-        public MailAddressCollection To { get; set; }
+        public MailAddressCollection To { get; }
 
-        public MailAddressCollection CC { get; set; }
+        public MailAddressCollection CC { get; }
 
         public DateTime Date
         {
             get { return mime.Date == DateTimeOffset.MinValue ? DateTime.MinValue : mime.Date.LocalDateTime; }
-            set { mime.Date = value; }
         }
 
         /// <summary>
@@ -96,18 +88,6 @@ namespace Aspose.Email
                 text = Regex.Replace(text, @"<br\s*/?>|</p>|</div>|</tr>", "\n", RegexOptions.IgnoreCase);
                 return WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", "")).Trim();
             }
-            set { Rebuild(value, mime.HtmlBody); }
-        }
-
-        public string HtmlBody
-        {
-            get { return mime.HtmlBody ?? string.Empty; }
-            set { Rebuild(mime.TextBody, value); }
-        }
-
-        public bool IsBodyHtml
-        {
-            get { return mime.HtmlBody != null; }
         }
 
         public void AddAlternateView(AlternateView view)
@@ -118,15 +98,7 @@ namespace Aspose.Email
 
         public void Save(string path, SaveOptions options)
         {
-            if (options.Msg)
-                MapiMessage.FromMailMessage(this).Save(path);
-            else
-                ToMime().WriteTo(path);
-        }
-
-        public void Dispose()
-        {
-            mime.Dispose();
+            ToMime().WriteTo(path);
         }
 
         /// <summary>
@@ -170,18 +142,6 @@ namespace Aspose.Email
 
     public class MailAddress
     {
-        /// <summary>
-        /// Takes "addr" or "Name &lt;addr&gt;"; anything without an address throws FormatException.
-        /// </summary>
-        public MailAddress(string address)
-        {
-            MailboxAddress a;
-            if (!MailboxAddress.TryParse(address ?? string.Empty, out a) || a.Address.IndexOf('@') < 1)
-                throw new FormatException("Not a mail address: " + address);
-            Address = a.Address;
-            DisplayName = a.Name ?? string.Empty;
-        }
-
         public MailAddress(string address, string displayName)
         {
             Address = address ?? string.Empty;
@@ -224,16 +184,11 @@ namespace Aspose.Email
 
     public class SaveOptions
     {
-        private SaveOptions(bool msg)
+        private SaveOptions()
         {
-            Msg = msg;
         }
 
-        public static SaveOptions DefaultEml { get; } = new SaveOptions(false);
-
-        public static SaveOptions DefaultMsgUnicode { get; } = new SaveOptions(true);
-
-        internal bool Msg { get; private set; }
+        public static SaveOptions DefaultEml { get; } = new SaveOptions();
     }
 
     /// <summary>

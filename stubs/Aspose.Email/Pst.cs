@@ -141,12 +141,6 @@ namespace Aspose.Email.Storage.Pst
             return folders.FirstOrDefault(f => f.Predefined == folder);
         }
 
-        public MapiMessage ExtractMessage(MessageInfo info)
-        {
-            using (Stream s = zip.GetEntry(info.Entry).Open())
-                return MapiMessage.Load(s);
-        }
-
         /// <summary>
         /// Writes the index and the file; later calls do nothing.
         /// </summary>
@@ -223,11 +217,6 @@ namespace Aspose.Email.Storage.Pst
         public string DisplayName { get; private set; }
 
         public string ContainerClass { get; private set; }
-
-        public int ContentCount
-        {
-            get { return Items.Count; }
-        }
 
         /// <summary>
         /// A new sub-folder for mail; an empty name or one the folder already has throws.
