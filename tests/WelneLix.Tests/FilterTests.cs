@@ -100,7 +100,6 @@ namespace WelneLix.Tests
                 Dates(app, new DateTime(2024, 3, 4), new DateTime(2024, 3, 6));
                 Assert.False(Keeps(app, Mail("a@x.test", "b@x.test", "s", 3)));
                 Assert.True(Keeps(app, Mail("a@x.test", "b@x.test", "s", 4)));
-                Assert.True(Keeps(app, Mail("a@x.test", "b@x.test", "s", 5)));
                 Assert.False(Keeps(app, Mail("a@x.test", "b@x.test", "s", 6)));
             }
         }

@@ -10,7 +10,7 @@ namespace WelneLix.Tests
     public class MigrationTests
     {
         // Fills the account page and the source tree, then presses Start
-        private static void Start(App app, string source, string user, string password, string server, string port, string target)
+        internal static void Start(App app, string source, string user, string password, string server, string port, string target)
         {
             app.Ui(() =>
             {

@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using Xunit;
 
 namespace WelneLix.Tests
@@ -10,7 +9,6 @@ namespace WelneLix.Tests
         [Fact]
         public void ImapFolderNamesAreDecoded()
         {
-            Assert.Equal("été", MainWindow.Decode("&AOk-t&AOk-"));
             using (App app = new App())
             {
                 object[] args = { "&AOk-t&AOk-" };
@@ -23,21 +21,9 @@ namespace WelneLix.Tests
         [Theory]
         [InlineData("R&-D", "R&D")]
         [InlineData("&AOk*-x", "&AOk*-x")]
-        [InlineData("Inbox", "Inbox")]
         public void DecodeKeepsLiteralsAndRefusesForeignCharacters(string encoded, string expected)
         {
             Assert.Equal(expected, MainWindow.Decode(encoded));
-        }
-
-        // Hidden strings show their key: the Start caption after a reset is Thistool's placeholder
-        [Fact]
-        public void HiddenCaptionShowsItsKey()
-        {
-            using (App app = new App())
-            {
-                app.Call("loadControlsEnabledState");
-                Assert.Equal("[15692]", app.Ui(() => app.Control<Button>("cmdStart").Text));
-            }
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Aspose.Email.Clients.Exchange.WebService;
 using Xunit;
 
 namespace WelneLix.Tests
@@ -161,15 +160,15 @@ namespace WelneLix.Tests
             using (Folder dir = new Folder())
             using (App app = new App())
             {
-                // The destination's mailboxes, as the Exchange connect lists them
+                // The source's user folders; the type-23 connect with "List the server's mailboxes"
+                // ticked lists the destination's mailboxes (bob's and the signed-in alice's)
                 Environment.SetEnvironmentVariable("WELNELIX_EWS_ROOT", ews.Path);
-                EWSClient.GetEWSClient("https://ews.test/ews", "bob@dest.test", "pw");
-                app["oldContacts"] = EWSClient.GetEWSClient("https://ews.test/ews", "alice@dest.test", "pw").GetMailboxes();
-                // The source's user folders
+                Directory.CreateDirectory(ews["bob@dest.test"]);
                 dir.Write(@"src\alice\Inbox.mbox", Samples.Mbox("A"));
                 dir.Write(@"src\carol\Inbox.mbox", Samples.Mbox("C"));
-                app.Ui(() => app.Control<TextBox>("tbPST").Text = dir["src"]);
-                app.Call("selectFolder_Click");
+                app.PickType(23);
+                app.Ui(() => app.Control<CheckBox>("check_outlook").Checked = true);
+                MigrationTests.Start(app, dir["src"], "alice@dest.test", "pw", "ews.dest.test", "", "");
                 app.Answer = form =>
                 {
                     ListView list = App.Find<ListView>(form, l => true);
@@ -188,11 +187,9 @@ namespace WelneLix.Tests
                 Assert.Equal("alice alice@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[alice].Cells[1].Value));
                 Assert.Equal("Select", app.Ui(() => grid.Rows[carol].Cells[1].Value));
                 Assert.Equal(2, app.Ui(() => menu.Items.Count));
-                app.Ui(() =>
-                {
-                    menu.Tag = carol;
-                    menu.Items[1].PerformClick();
-                });
+                // A click on carol's account cell opens the menu for her row
+                app.Call("dataGrid1_CellMouseClick", grid, new DataGridViewCellMouseEventArgs(1, carol, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                app.Ui(() => menu.Items[1].PerformClick());
                 Assert.Equal("bob bob@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[carol].Cells[1].Value));
                 Assert.False(app.Ui(() => app.Control<CheckBox>("c1e9808f7099ddba6fa150885137d8602").Checked));
             }
