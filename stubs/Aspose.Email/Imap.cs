@@ -37,6 +37,7 @@ namespace Aspose.Email.Clients.Imap
         /// </summary>
         public int Timeout
         {
+            get { return client.Timeout; }
             set { client.Timeout = value; }
         }
 

@@ -203,6 +203,7 @@ namespace Aspose.Email.Mapi
     public class MapiCalendar : IMapiMessageItem
     {
         private readonly CalendarData data;
+        private MapiCalendarTimeZone startZone, endZone;
 
         internal MapiCalendar(CalendarData data)
         {
@@ -238,12 +239,14 @@ namespace Aspose.Email.Mapi
         /// </summary>
         public MapiCalendarTimeZone StartDateTimeZone
         {
-            set { data.StartZone = value == null ? null : value.Zone; }
+            get { return startZone; }
+            set { startZone = value; data.StartZone = value == null ? null : value.Zone; }
         }
 
         public MapiCalendarTimeZone EndDateTimeZone
         {
-            set { data.EndZone = value == null ? null : value.Zone; }
+            get { return endZone; }
+            set { endZone = value; data.EndZone = value == null ? null : value.Zone; }
         }
 
         public MapiCalendarAttendees Attendees { get; set; }
