@@ -185,6 +185,9 @@ namespace WelneLix
             }
             catch
             {
+                // No disposed client is kept, and the caller reports the failure.
+                Client = null;
+                throw;
             }
         }
     }

@@ -98,13 +98,13 @@ namespace WelneLix
                             // empty.
                             FolderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
 
-                            // Only a trailing ".data" is checked, but Replace removes every
-                            // ".data" in the path, so a folder such as "x.data\y.data" loses both.
+                            // Only a trailing ".data" is cut off, so a folder such as
+                            // "x.data\y.data" keeps its first one.
                             if (FolderName.Length > 5)
                             {
                                 string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
                                 if (strbkkk == ".data")
-                                    FolderName = FolderName.Replace(".data", "");
+                                    FolderName = FolderName.Substring(0, FolderName.Length - 5);
                             }
                         }
                         catch
@@ -181,8 +181,11 @@ namespace WelneLix
                         // this method passes 4, the MSG method 9 and the PDF method 3.
                         ReadFolderStructure(mboxs, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(),"",null,null,null,null);
                     }
-                    catch 
+                    catch (System.Exception ex)
                     {
+                        // The file is logged as not converted, and the result says so.
+                        blPrintLog = true;
+                        AppendStringToLogFile("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -200,6 +203,8 @@ namespace WelneLix
                 
                 if (blForceStop == true)
                     strMessage = "Convert process has been stopped by the user.";
+                else if (blPrintLog)
+                    strMessage = "Convert process has been completed with errors.";
                 else
                     strMessage = "Convert process has been completed successfully.";
 
@@ -216,6 +221,8 @@ namespace WelneLix
                     AppendStringToLogFile(strSaveError1);
                     if (blForceStop == true)
                         AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    else if (blPrintLog)
+                        AppendStringToLogFile("Convert process completed with errors.");
                     else
                         AppendStringToLogFile("Convert process completed successfully.");
                 }
@@ -250,7 +257,7 @@ namespace WelneLix
 
                 if (Directory.Exists(finalDest))
                 {
-                    Process.Start("notepad.exe", finalDest);
+                    Process.Start("explorer.exe", finalDest);
                 }
 
                 try
@@ -268,7 +275,7 @@ namespace WelneLix
             catch (System.Exception ex)
             {
                 // Any failure outside the per-file loop is only shown to the user; per-file
-                // failures are swallowed silently by the inner catch.
+                // failures are logged by the inner catch.
                 MessageBox.Show(ex.Message);
             }
 
@@ -340,7 +347,7 @@ namespace WelneLix
                             {
                                 string strbkkk = folderName.Substring(folderName.Length - 5, 5);
                                 if (strbkkk == ".data")
-                                    folderName = folderName.Replace(".data", "");
+                                    folderName = folderName.Substring(0, folderName.Length - 5);
                             }
                         }
                         catch
@@ -439,8 +446,11 @@ namespace WelneLix
                         // Format code 9 is passed to ReadFolderStructure here.
                         ReadFolderStructure(mboxs, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
+                        // The file is logged as not converted, and the result says so.
+                        blPrintLog = true;
+                        AppendStringToLogFile("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -479,8 +489,10 @@ namespace WelneLix
 
                     }
                 }
-                catch 
+                catch (System.Exception ex)
                 {
+                    blPrintLog = true;
+                    AppendStringToLogFile("Internal Error - " + ex.Message);
                 }
 
                 string finalDest = tsDestinationDirectory.Text;
@@ -496,6 +508,8 @@ namespace WelneLix
 
                 if (blForceStop == true)
                     strMessage = "Convert process has been stopped by the user.";
+                else if (blPrintLog)
+                    strMessage = "Convert process has been completed with errors.";
                 else
                     strMessage = "Convert process has been completed successfully.";
 
@@ -510,6 +524,8 @@ namespace WelneLix
                     AppendStringToLogFile(strSaveError1);
                     if (blForceStop == true)
                         AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    else if (blPrintLog)
+                        AppendStringToLogFile("Convert process completed with errors.");
                     else
                         AppendStringToLogFile("Convert process completed successfully.");
 
@@ -544,7 +560,7 @@ namespace WelneLix
                 // archiving did not remove the destination.
                 if (Directory.Exists(finalDest))
                 {
-                    Process.Start("notepad.exe", finalDest);
+                    Process.Start("explorer.exe", finalDest);
                 }
 
 
@@ -630,7 +646,7 @@ namespace WelneLix
                             {
                                 string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
                                 if (strbkkk == ".data")
-                                    FolderName = FolderName.Replace(".data", "");
+                                    FolderName = FolderName.Substring(0, FolderName.Length - 5);
                             }
                         }
                         catch
@@ -695,8 +711,11 @@ namespace WelneLix
                         // Format code 3 is passed to ReadFolderStructure here.
                         ReadFolderStructure(mboxs, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
                     }
-                    catch 
+                    catch (System.Exception ex)
                     {
+                        // The file is logged as not converted, and the result says so.
+                        blPrintLog = true;
+                        AppendStringToLogFile("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -705,6 +724,8 @@ namespace WelneLix
 
                 if (blForceStop == true)
                     strMessage = "Convert process has been stopped by the user.";
+                else if (blPrintLog)
+                    strMessage = "Convert process has been completed with errors.";
                 else
                     strMessage = "Convert process has been completed successfully.";
 
@@ -720,6 +741,8 @@ namespace WelneLix
                     AppendStringToLogFile(strSaveError1);
                     if (blForceStop == true)
                         AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    else if (blPrintLog)
+                        AppendStringToLogFile("Convert process completed with errors.");
                     else
                         AppendStringToLogFile("Convert process completed successfully.");
 
@@ -753,7 +776,7 @@ namespace WelneLix
 
                 if (Directory.Exists(finalDest))
                 {
-                    Process.Start("notepad.exe", finalDest);
+                    Process.Start("explorer.exe", finalDest);
                 }
 
                 try

@@ -217,8 +217,9 @@ namespace WelneLix
                     {
                         string formatMessage = "Incorrect backup format."; DialogResult formatResult = MessageBox.Show(formatMessage, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand); return;
                     }
-                    // Field 0 is the header, so reading starts at index 1.
-                    string[] parts = content.Split("~".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    // Field 0 is the header, so reading starts at index 1. Empty fields are kept,
+                    // so an empty filter text keeps its place.
+                    string[] parts = content.Split("~".ToCharArray(), StringSplitOptions.None);
                     int index = 1;
                     // The date block takes three fields when it reads "Yes" (flag, from date, to
                     // date) and one field when it reads "No".
@@ -697,10 +698,13 @@ namespace WelneLix
                         content = Convert.ToBase64String(bytes);
                         File.WriteAllBytes(filename, Encoding.UTF8.GetBytes(content));
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        return;
+                    }
 
-                    // This message is shown once the dialog returns OK, whether or not the write
-                    // above raised an error.
+                    // This message is shown once the file is written.
                     string message = "Backup File Saved.";
                     MessageBox.Show(message, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }

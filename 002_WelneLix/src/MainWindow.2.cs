@@ -282,7 +282,7 @@ namespace WelneLix
 							using (sr = new StreamReader(appdata)) {
 								var line = sr.ReadLine();
 								strthunderdbpath = sr.ReadLine();
-								strthunderdbpath = strthunderdbpath.Replace("<thunderbirdpath>", "");
+								strthunderdbpath = strthunderdbpath.Replace("<thunderbirdpath>", "").Replace("</thunderbirdpath>", "");
 							}
 						} catch { }
 						strFolderName = "opath";

@@ -182,14 +182,14 @@ namespace WelneLix
 					{
 						System.IO.File.Copy(ew.FileName,"credentials.json");
 						this.loadControlsEnabledState();
+						ew.Dispose();
 						return;
 					}
 					else
 					{
 						this.loadControlsEnabledState();
 					}
-					// This line is reached only on the cancel path, because the OK path returns
-					// first.
+					// The OK path disposes the dialog before it returns.
 					ew.Dispose();
 				}
 				simpleButton1.Text = "Loading Office365 Account Information...";
@@ -243,6 +243,7 @@ namespace WelneLix
 					}
 					catch (Exception ex) {
 						System.Windows.Forms.MessageBox.Show("Failed to Connect to Office365.",currentMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						loadControlsEnabledState();
 					}
 				
 				}
@@ -385,16 +386,13 @@ namespace WelneLix
 				}
 				catch (System.Exception ex)
 				{
-					// Only a failure while building the client is reported here. Any other
-					// exception falls through and still starts the Exchange thread.
-					if (Client == null)
-					{
-						string msg = Thistool.ReturnString(22799);
-						MessageBoxButtons buttons = MessageBoxButtons.OK;
-						System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
-						loadControlsEnabledState();
-						return;
-					}
+					// A client whose first calls failed is unusable, so every failure here is
+					// reported and the Exchange thread is not started.
+					string msg = Thistool.ReturnString(22799);
+					MessageBoxButtons buttons = MessageBoxButtons.OK;
+					System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+					loadControlsEnabledState();
+					return;
 				}
 				// Despite its name, this starts the Exchange transfer thread.
 				newUserCredFail();
@@ -568,8 +566,8 @@ namespace WelneLix
 									IMAPDestinationCreated = true;
 								}
 							}
-							imap.Disconnect();
 						}
+						imap.Disconnect();
 					}
 					
 					if (!success || !success1)

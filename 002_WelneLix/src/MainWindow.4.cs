@@ -249,6 +249,14 @@ namespace WelneLix
                         }
                         catch
                         {
+                            // The retry client is closed whether its login or its folder failed.
+                            try
+                            {
+                                client.Dispose();
+                            }
+                            catch
+                            {
+                            }
                             DialogResult dr;
                             MessageBoxButtons buttons = MessageBoxButtons.OK;
                             if (GMAILTYPE == 24 || GMAILTYPE == 25)
@@ -399,7 +407,11 @@ namespace WelneLix
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                ResetMigrator();
+            }
         }
         private void LocationSelection(object sender, EventArgs e)
         {

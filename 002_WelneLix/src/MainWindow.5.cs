@@ -25,8 +25,8 @@ namespace WelneLix
         Chilkat.Imap iMaps = (Chilkat.Imap) null;
         ImapClient iMapClients = (ImapClient) null;
         // Starts true so the Chilkat branch still tries ReadFolderStructure when no login was
-        // attempted. It becomes false only after a failed Login, and that skips every file until a
-        // later login succeeds.
+        // attempted. It becomes false after a failed Connect or Login, and that skips every file
+        // until a later login succeeds.
         bool flag1 = true;
         // The single shared connection is opened only when not in per-mailbox mode. In that mode
         // the loop opens one per distinct login.
@@ -42,12 +42,13 @@ namespace WelneLix
               {
                 iMaps = new Chilkat.Imap();
                 // Any exception here aborts the whole run before any file is touched, and the
-                // buttons are not reset.
+                // buttons are reset.
                 iMaps.UnlockComponent("CHILKAT_UNLOCK_CODE");
               }
               catch
               {
                 MessageBox.Show("Failed to use IMAP, please contact technical support.", cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                ResetMigrationButtons();
                 return;
               }
               // SSL is always on, and the port comes from settings.
@@ -72,6 +73,8 @@ namespace WelneLix
                   }
                 }
               }
+              else
+                flag1 = false;
             }
             else
             {
@@ -226,6 +229,7 @@ namespace WelneLix
                       catch
                       {
                         MessageBox.Show("Failed to use IMAP, please contact technical support.", cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        ResetMigrationButtons();
                         return;
                       }
                       iMaps.Ssl = true;
@@ -245,6 +249,8 @@ namespace WelneLix
                           }
                         }
                       }
+                      else
+                        flag1 = false;
                     }
                     else
                     {
@@ -409,7 +415,17 @@ namespace WelneLix
           catch (Exception ex)
           {
             // Any error while building a path or during the hand-off stops the whole run. The
-            // connection is left open.
+            // connection is closed as at the end of the run.
+            try
+            {
+              if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+                iMaps.Disconnect();
+              else
+                iMapClients.Dispose();
+            }
+            catch
+            {
+            }
             MessageBox.Show(ex.Message);
             ResetMigrationButtons();
             return;

@@ -106,6 +106,8 @@ namespace WelneLix
                 }
                 string text4 = string.Empty;
                 string left2 = string.Empty;
+                // Set when a source file fails outside ReadFolderStructure; the summary then says so.
+                bool blFileFailed = false;
                 for (int j = 0; j < this.srcMboxFiles.Count; j++)
                 {
                     bool impersonateUser = false;
@@ -255,9 +257,9 @@ namespace WelneLix
                                         DialogResult dialogResult = MessageBox.Show(text5, MainWindow.str_Caption, buttons, MessageBoxIcon.Exclamation);
                                         if (dialogResult == DialogResult.Retry)
                                         {
-                                            // Retry continues the for loop, so processing resumes
-                                            // with the next source file (j + 1). The current file
-                                            // is not processed again.
+                                            // Retry steps j back, so the same source file is
+                                            // impersonated and processed again.
+                                            j--;
                                             continue;
                                         }
                                         if (dialogResult == DialogResult.Ignore)
@@ -623,14 +625,14 @@ namespace WelneLix
                                                 {
                                                     if (folderFullName.IndexOf("_LotusNotesImport-", 0, StringComparison.OrdinalIgnoreCase) == 0)
                                                     {
-                                                        // Remove(0, 8) drops only the first eight characters
-                                                        // of both the display path and the destination path.
-                                                        // Names of eight characters or fewer take the
-                                                        // continue below.
-                                                        if (folderFullName.Length > 8)
+                                                        // Remove(0, 18) drops the whole "_LotusNotesImport-"
+                                                        // marker from both the display path and the
+                                                        // destination path. A name that is only the marker
+                                                        // takes the continue below.
+                                                        if (folderFullName.Length > 18)
                                                         {
-                                                            folderFullName = folderFullName.Remove(0, 8);
-                                                            destionationFolderPath = destionationFolderPath.Remove(0, 8);
+                                                            folderFullName = folderFullName.Remove(0, 18);
+                                                            destionationFolderPath = destionationFolderPath.Remove(0, 18);
                                                         }
                                                         else
                                                         {
@@ -686,7 +688,8 @@ namespace WelneLix
                                                                 // switching the slash separator off and back on.
                                                                 // Every later call in this method assumes the
                                                                 // separator is true, so the restore must stay after
-                                                                // the create.
+                                                                // the create, and a catch after a failed create
+                                                                // restores it first.
                                                                 this.Client.UseSlashAsFolderSeparator = false;
                                                                 exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text16, ExchangeFolderType.Contact);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
@@ -694,6 +697,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            this.Client.UseSlashAsFolderSeparator = true;
                                                             bool flag18 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             bool flag19 = exchangeFolderInfo == null;
                                                             if (flag19)
@@ -720,6 +724,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            this.Client.UseSlashAsFolderSeparator = true;
                                                             bool flag22 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             bool flag23 = exchangeFolderInfo == null;
                                                             if (flag23)
@@ -745,6 +750,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            this.Client.UseSlashAsFolderSeparator = true;
                                                             bool flag25a = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
@@ -770,6 +776,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            this.Client.UseSlashAsFolderSeparator = true;
                                                             bool flag25 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             bool flag26 = exchangeFolderInfo == null;
                                                             if (flag26)
@@ -783,6 +790,7 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
+                                                    this.Client.UseSlashAsFolderSeparator = true;
                                                     flag12 = false;
                                                 }
                                             }
@@ -1134,6 +1142,7 @@ namespace WelneLix
                                                     }
                                                     catch
                                                     {
+                                                        this.Client.UseSlashAsFolderSeparator = true;
                                                         bool flag54 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         bool flag55 = exchangeFolderInfo == null;
                                                         if (flag55)
@@ -1160,6 +1169,7 @@ namespace WelneLix
                                                     }
                                                     catch
                                                     {
+                                                        this.Client.UseSlashAsFolderSeparator = true;
                                                         bool flag58 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         bool flag59 = exchangeFolderInfo == null;
                                                         if (flag59)
@@ -1185,6 +1195,7 @@ namespace WelneLix
                                                     }
                                                     catch
                                                     {
+                                                        this.Client.UseSlashAsFolderSeparator = true;
                                                         bool flag61a = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
@@ -1210,6 +1221,7 @@ namespace WelneLix
                                                     }
                                                     catch
                                                     {
+                                                        this.Client.UseSlashAsFolderSeparator = true;
                                                         bool flag61 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         bool flag62 = exchangeFolderInfo == null;
                                                         if (flag62)
@@ -1238,6 +1250,7 @@ namespace WelneLix
                                             else
                                             {
                                                 flag11 = true;
+                                                this.Client.UseSlashAsFolderSeparator = true;
                                                 Thread.Sleep(5000);
                                             }
                                         }
@@ -1329,6 +1342,7 @@ namespace WelneLix
                                 else
                                 {
                                     flag11 = true;
+                                    this.Client.UseSlashAsFolderSeparator = true;
                                     Thread.Sleep(5000);
                                 }
                             }
@@ -1338,8 +1352,10 @@ namespace WelneLix
                         // null.
                         this.ReadFolderStructure(j, 11, null, null, null, folderFullName, this.srcMboxFiles[j].ToString(), "", null, null, null, exchangeFolderInfo);
                     }
-                    catch
+                    catch (Exception ex7)
                     {
+                        this.WriteLog("\nError - " + this.srcMboxFiles[j].ToString() + " - " + ex7.Message);
+                        blFileFailed = true;
                     }
                 }
                 // The summary text is rebuilt from scratch, so the migration name held in text
@@ -1347,6 +1363,10 @@ namespace WelneLix
                 if (this.blUserCancelled)
                 {
                     text = "\nMigration to Exchange was cancelled";
+                }
+                else if (blFileFailed)
+                {
+                    text = "\nMigration to Exchange completed with errors";
                 }
                 else
                 {

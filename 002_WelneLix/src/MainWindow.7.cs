@@ -132,7 +132,10 @@ namespace WelneLix
                     }
                     else
                     {
-                        rptRootFolderInfo = client.CreateFolder(strMainFolderLoc, strRetVal);
+                        // An upload root left by an earlier run is reused, as in per-user mode.
+                        client.FolderExists(strMainFolderLoc, strRetVal, out rptRootFolderInfo);
+                        if (rptRootFolderInfo == null)
+                            rptRootFolderInfo = client.CreateFolder(strMainFolderLoc, strRetVal);
                     }
                 }
 
@@ -735,6 +738,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            Client.UseSlashAsFolderSeparator = true;
                                                             bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
@@ -759,6 +763,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            Client.UseSlashAsFolderSeparator = true;
                                                             bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
@@ -785,6 +790,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            Client.UseSlashAsFolderSeparator = true;
                                                             Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
@@ -809,6 +815,7 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
+                                                            Client.UseSlashAsFolderSeparator = true;
                                                             bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
@@ -822,6 +829,7 @@ namespace WelneLix
                                             }
                                             catch
                                             {
+                                                Client.UseSlashAsFolderSeparator = true;
                                                 // Any free/busy failure hands the file to the
                                                 // standard-folder mapping below.
                                                 blNotFound = false;
@@ -1151,6 +1159,7 @@ namespace WelneLix
                                                             }
                                                             catch
                                                             {
+                                                                Client.UseSlashAsFolderSeparator = true;
                                                                 bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
@@ -1175,6 +1184,7 @@ namespace WelneLix
                                                             }
                                                             catch
                                                             {
+                                                                Client.UseSlashAsFolderSeparator = true;
                                                                 bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
@@ -1199,6 +1209,7 @@ namespace WelneLix
                                                             }
                                                             catch
                                                             {
+                                                                Client.UseSlashAsFolderSeparator = true;
                                                                 Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
@@ -1223,6 +1234,7 @@ namespace WelneLix
                                                             }
                                                             catch
                                                             {
+                                                                Client.UseSlashAsFolderSeparator = true;
                                                                 Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
@@ -1239,6 +1251,7 @@ namespace WelneLix
                                     }
                                     catch
                                     {
+                                        Client.UseSlashAsFolderSeparator = true;
                                     }
                                 }
                                 else
@@ -1264,7 +1277,8 @@ namespace WelneLix
                             {
                                 // Custom-folder mode. Typed items go under their standard folder,
                                 // with the upload root prepended to the path. Slash splitting is
-                                // off, so the whole string becomes one folder name.
+                                // off, so the whole string becomes one folder name; the catch below
+                                // turns it back on when a create fails.
                                 if ((blContact))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
@@ -1324,6 +1338,7 @@ namespace WelneLix
                         }
                         catch
                         {
+                            Client.UseSlashAsFolderSeparator = true;
 
                         }
 

@@ -59,6 +59,8 @@ namespace WelneLix
                 // into the single fallback store opened there.
                 bool blIsValidBackUp = true;
                 bool blIsFullPath = false;
+                // Set when a source file fails outside ReadFolderStructure; the result then says so.
+                bool blFileFailed = false;
 
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
@@ -132,10 +134,15 @@ namespace WelneLix
                                     {
                                         // Without a usable separator there is no backup name. The
                                         // method then falls back to the single store for this file
-                                        // and all later ones.
+                                        // and all later ones. The output path is the directory made
+                                        // above, so the store is named after it, inside it; a backup
+                                        // store already open is closed first.
                                         blIsValidBackUp = false;
 
-                                        c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(c777ef004c116f0ad953a9e968b69c9c8.Text.Trim(), FileFormatVersion.Unicode);
+                                        if (c720bc5c886dc752d0d4c88885aa7a787 != null)
+                                            c720bc5c886dc752d0d4c88885aa7a787.Dispose();
+                                        string strOutput = c777ef004c116f0ad953a9e968b69c9c8.Text.Trim();
+                                        c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(strOutput + @"\" + strOutput.Substring(strOutput.LastIndexOf('\\') + 1) + ".pst", FileFormatVersion.Unicode);
                                         c720bc5c886dc752d0d4c88885aa7a787.Store.ChangeDisplayName(c615a804e1920b69ab5a978f73bcf9019.FileName);
                                         intBasePathLength = strSourceDirectory.Length;
                                     }
@@ -162,11 +169,9 @@ namespace WelneLix
                                 else
                                 {
 
-                                    // Moves past the marker text before looking for the next
-                                    // separator. The segment after that separator becomes the
-                                    // backup name, and the base is set to the separator that ends
-                                    // it.
-                                    backUpStartIndex = backUpStartIndex + 8;
+                                    // backUpStartIndex is already on the separator after the
+                                    // marker. The segment after that separator becomes the backup
+                                    // name, and the base is set to the separator that ends it.
                                     int backUpStartIndex1 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
 
                                     if (backUpStartIndex1 != -1)
@@ -331,29 +336,29 @@ namespace WelneLix
                                     {
                                         try
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Journal);
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Appointments);
                                         }
                                         catch
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Journal);
+                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Appointments);
                                         }
 
                                     }
                                     else
                                     {
-                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Appointments);
+                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
                                     }
                                 }
                                 catch
                                 {
-                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Appointments);
+                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Inbox);
                                 }
                             }
                             else
                             {
                                 // A source directory with no separator still gets a placeholder
                                 // top folder, so fldrInfo is never null for the steps that follow.
-                                fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder("Temp", StandardIpmFolder.Appointments);
+                                fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder("Temp", StandardIpmFolder.Inbox);
                             }
                         }
 
@@ -502,7 +507,7 @@ namespace WelneLix
                                             {
                                                 if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
-                                                                                          StandardIpmFolder.Inbox);
+                                                                                          StandardIpmFolder.Appointments);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Appointment");
                                             }
@@ -510,7 +515,7 @@ namespace WelneLix
                                             {
                                                 if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
-                                                                                          StandardIpmFolder.Journal);
+                                                                                          StandardIpmFolder.Inbox);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
@@ -518,7 +523,7 @@ namespace WelneLix
                                             {
                                                 if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
-                                                                                          StandardIpmFolder.SentItems);
+                                                                                          StandardIpmFolder.Contacts);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Contact");
                                             }
@@ -527,7 +532,7 @@ namespace WelneLix
                                                 if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.
-                                                                                              Unspecified);
+                                                                                              Tasks);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Task");
                                             }
@@ -535,9 +540,9 @@ namespace WelneLix
                                             {
                                                 if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
-                                                                                          StandardIpmFolder.Appointments);
+                                                                                          StandardIpmFolder.Inbox);
                                                 else
-                                                    fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                                    fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
                                             else if (extStr2.ToLower().EndsWith(".pab"))
                                             {
@@ -557,15 +562,15 @@ namespace WelneLix
 
                                                 }
                                                 else
-                                                    fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                                    fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Contact");
                                             }
                                             else if (extStr2.ToLower().EndsWith(".ics"))
                                             {
                                                 if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
-                                                                                          StandardIpmFolder.DeletedItems);
+                                                                                          StandardIpmFolder.Appointments);
                                                 else
-                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Appointment");
                                             }
                                             else if (extStr2.ToLower().EndsWith(".nsf") || extStr2.ToLower().EndsWith(".ost"))
                                             {
@@ -573,15 +578,15 @@ namespace WelneLix
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Notes);
                                                 else
-                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
                                             else if (extStr2.ToLower().EndsWith(".vcf"))
                                             {
                                                 if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
                                                     fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
-                                                                                          StandardIpmFolder.Tasks);
+                                                                                          StandardIpmFolder.Contacts);
                                                 else
-                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPM.Note");
+                                                fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Contact");
                                             }
                                             else
                                             fldrInfo = fldrInfo.AddSubFolder(folderName);
@@ -653,8 +658,10 @@ namespace WelneLix
                         ReadFolderStructure(i, 0, null, null, fldrInfo, "", srcMboxFiles[i].ToString(), "", null, null, null, null);
 
                     }
-                    catch (System.Exception)
+                    catch (System.Exception ex)
                     {
+                        AppendStringToLogFile("Error - " + srcMboxFiles[i].ToString() + " - " + ex.Message);
+                        blFileFailed = true;
                     }
                 }
 
@@ -665,6 +672,8 @@ namespace WelneLix
 
                 if (c759493f16d01bf89a856ac9b9a23c0c0)
                     bis = "Task Cancelled";
+                else if (blFileFailed)
+                    bis = "Task Completed with errors";
                 else
                     bis = "Task Completed";
 
@@ -732,7 +741,7 @@ namespace WelneLix
                     Process.Start("notepad.exe", configPath);
                 if (Directory.Exists(newMboxFileSavePath))
                 {
-                    var globalOpen = Process.Start("notepad.exe", newMboxFileSavePath);
+                    var globalOpen = Process.Start("explorer.exe", newMboxFileSavePath);
                 }
             }
             catch (Exception ex)

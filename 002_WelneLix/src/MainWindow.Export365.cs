@@ -70,8 +70,8 @@ namespace WelneLix
                             {
                                 // If impersonation fails, the error is ignored and the mailbox
                                 // info is still requested for destMailbox. If that request also
-                                // fails, myMailboxInfo stays on the signed-in user's mailbox and
-                                // folders are created there.
+                                // fails, no folder is made, so nothing lands in the signed-in
+                                // user's mailbox.
                                 Client.ImpersonateUser(ItemChoice.SmtpAddress, destMailbox);
                             }
                             catch (Exception)
@@ -82,7 +82,9 @@ namespace WelneLix
                             myMailboxInfo = userMailBoxInfo;
                         }
                         catch
-                        { }
+                        {
+                            return;
+                        }
                     }
                 }
                 if (cbCreateFolderAttr.Checked)
@@ -405,7 +407,7 @@ namespace WelneLix
                                             fullName = fullName.Remove(idxPos, strTopLevelFolderDeletedItems.Length + 1);
                                         }
 
-                                        idxPos = fullName.IndexOf(strDeletedItemsFolderName, StringComparison.OrdinalIgnoreCase);
+                                        idxPos = fullName.IndexOf(strDeletedItemsFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Deleted Items".Length + 1);
@@ -426,7 +428,7 @@ namespace WelneLix
                                             fullName = fullName.Remove(idxPos, strTopLevelFolderDrafts.Length + 1);
                                         }
 
-                                        idxPos = fullName.IndexOf(strDraftsFolderName, StringComparison.OrdinalIgnoreCase);
+                                        idxPos = fullName.IndexOf(strDraftsFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Drafts".Length + 1);
@@ -447,7 +449,7 @@ namespace WelneLix
                                             fullName = fullName.Remove(idxPos, strTopLevelFolderSentItems.Length + 1);
                                         }
 
-                                        idxPos = fullName.IndexOf(strSentItemsFolderName, StringComparison.OrdinalIgnoreCase);
+                                        idxPos = fullName.IndexOf(strSentItemsFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Sent Items".Length + 1);
@@ -471,7 +473,7 @@ namespace WelneLix
                                     }
                                     else if (fullName.IndexOf(strOutboxFolderName, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        int idxPos = fullName.IndexOf(strOutboxFolderName, StringComparison.OrdinalIgnoreCase);
+                                        int idxPos = fullName.IndexOf(strOutboxFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Outbox".Length + 1);
@@ -485,7 +487,7 @@ namespace WelneLix
                                     }
                                     else if (fullName.IndexOf(strJournalFolderName, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        int idxPos = fullName.IndexOf(strJournalFolderName, StringComparison.OrdinalIgnoreCase);
+                                        int idxPos = fullName.IndexOf(strJournalFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Journal".Length + 1);
@@ -500,7 +502,7 @@ namespace WelneLix
                                     }
                                     else if (fullName.IndexOf(strJunkEMailFolderName, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        int idxPos = fullName.IndexOf(strJunkEMailFolderName, StringComparison.OrdinalIgnoreCase);
+                                        int idxPos = fullName.IndexOf(strJunkEMailFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Junk E-mail".Length + 1);
@@ -521,7 +523,7 @@ namespace WelneLix
                                             fullName = fullName.Remove(idxPos, strTopLevelFolderCalendar.Length + 1);
                                         }
 
-                                        idxPos = fullName.IndexOf(strCalendarFolderName, StringComparison.OrdinalIgnoreCase);
+                                        idxPos = fullName.IndexOf(strCalendarFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Calendar".Length + 1);
@@ -548,7 +550,7 @@ namespace WelneLix
                                             fullName = fullName.Remove(idxPos, strTopLevelFolderContacts.Length + 1);
                                         }
 
-                                        idxPos = fullName.IndexOf(strContactsFolderName, StringComparison.OrdinalIgnoreCase);
+                                        idxPos = fullName.IndexOf(strContactsFolderName + @"\", StringComparison.OrdinalIgnoreCase);
                                         if (idxPos != -1)
                                         {
                                             fullName = fullName.Remove(idxPos, "Contacts".Length + 1);

@@ -23,7 +23,6 @@ namespace WelneLix
         private TreeNode _rootNode;
         private List<string> _paths = new List<string>();
         private bool _folderExportType;
-        private int _migratedCount;
         private string _tempLocation;
         private string strSourceDirectory = string.Empty;
         private List<string> srcMboxFiles = new List<string>();

@@ -65,18 +65,6 @@ namespace WelneLix
             UpdateConnect(iState);
         }
 
-        // Shows how many items the run has migrated
-        private void UpdateProgress(int iCount)
-        {
-            if (InvokeRequired)
-            {
-                BeginInvoke(new Action<int>(UpdateProgress), iCount);
-                return;
-            }
-            labelCopyingBox.Text = "Migrated: " + iCount;
-            labelCopyingBox.Visible = true;
-        }
-
         private void ResetMigrator()
         {
             loadControlsEnabledState();

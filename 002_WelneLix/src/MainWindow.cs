@@ -19,13 +19,18 @@ namespace WelneLix
             {
                 // The migration thread is paused while the confirmation box is open, then resumed
                 // after it closes. Suspend and Resume are called only while the thread is alive.
+                // Yes sets the stop flag, which the run reads between items.
                 if (_migrationThread != null && _migrationThread.IsAlive)
                 {
                     _migrationThread.Suspend();
                 }
                 message = "Are you sure you want to cancel the process?";
-                buttons = MessageBoxButtons.OK;
+                buttons = MessageBoxButtons.YesNo;
                 DialogResult dialogResult = MessageBox.Show(message, _appName, buttons, MessageBoxIcon.Exclamation);
+                if (dialogResult == DialogResult.Yes)
+                {
+                    m_blStopMigration = true;
+                }
                 if (_migrationThread != null && _migrationThread.IsAlive)
                 {
                     _migrationThread.Resume();
@@ -38,10 +43,8 @@ namespace WelneLix
                 DialogResult dialogResult = MessageBox.Show(message2, _appName, buttons2, MessageBoxIcon.Question);
                 if (dialogResult == DialogResult.Yes)
                 {
-                    // Confirming steps the migrated count back by one and refreshes the progress
-                    // display with the new value.
-                    _migratedCount--;
-                    UpdateProgress(_migratedCount);
+                    // Confirming sets the stop flag, as for a running thread.
+                    m_blStopMigration = true;
                 }
             }
         }
@@ -205,7 +208,7 @@ namespace WelneLix
                                                             text3 = text3.Substring(0, num2);
                                                         }
                                                     }
-                                                    string[] files = new string[this.Controls.Count];
+                                                    string[] files = new string[0];
                                                     if (Directory.Exists(text3))
                                                     {
                                                         files = Directory.GetFiles(text3, "*.txt", SearchOption.TopDirectoryOnly);
@@ -218,10 +221,10 @@ namespace WelneLix
                                                     }
                                                     else
                                                     {
-                                                        files = Directory.GetFiles(str, "*.info", SearchOption.TopDirectoryOnly);
+                                                        files = Directory.GetFiles(text3, "*.info", SearchOption.TopDirectoryOnly);
                                                         if (files.Length != 0)
                                                         {
-                                                            list.Add(str + "\\");
+                                                            list.Add(text3 + "\\");
                                                         }
                                                     }
                                                 }

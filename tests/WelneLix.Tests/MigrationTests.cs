@@ -121,6 +121,30 @@ namespace WelneLix.Tests
                     Assert.Contains("Migration to Exchange completed", app.BoxText);
                     string[] items = Directory.GetFiles(Path.Combine(ews.Path, "admin@contoso.test"), "*.eml", SearchOption.AllDirectories);
                     Assert.Equal(2, items.Length);
+
+                    // One mailbox per user folder: alice's folder goes to the mailbox mapped to
+                    // her. Impersonating it fails while it is missing; Retry, once it is made,
+                    // migrates the same folder
+                    dir.Write(@"users\alice\Inbox.mbox", Samples.Mbox("Third"));
+                    app.Ui(() =>
+                    {
+                        app.Control<RadioButton>("rbDuplicateItems").Checked = true;
+                        app.Control<DataGridView>("dataGrid1").Rows.Add("alice", "ghost ghost@contoso.test");
+                    });
+                    app.Answer = form =>
+                    {
+                        Button retry = App.Find<Button>(form, b => b.Text.Replace("&", "") == "Retry");
+                        if (retry != null)
+                        {
+                            Directory.CreateDirectory(ews["ghost@contoso.test"]);
+                            retry.PerformClick();
+                        }
+                        else
+                            App.Ok(form);
+                    };
+                    Start(app, dir["users"], "admin@contoso.test", "pw", "", "", "");
+                    Assert.Contains("Unable to impersonated user - ghost@contoso.test", app.BoxText);
+                    Assert.Single(Directory.GetFiles(ews["ghost@contoso.test"], "*.eml", SearchOption.AllDirectories));
                 }
                 finally
                 {
@@ -152,8 +176,8 @@ namespace WelneLix.Tests
             }
         }
 
-        // Jobs 20 and 21: Cancel reaches the running thread, Start pressed again stops the run
-        // between items, the form is reset after it, and the reset to defaults restores the output
+        // Jobs 20 and 21: Cancel, confirmed with Yes, stops the running thread between items, the
+        // form is reset after it, and the reset to defaults restores the output
         [Fact]
         public void StopEndsARunBetweenItemsAndTheFormIsReset()
         {
@@ -171,9 +195,17 @@ namespace WelneLix.Tests
                 app.StartRun(dir["src"]);
                 for (int i = 0; i < 200 && !(File.Exists(text) && new FileInfo(text).Length > 0); i++)
                     Thread.Sleep(50);
+                app.Answer = form =>
+                {
+                    Button yes = App.Find<Button>(form, b => b.Text.Replace("&", "") == "Yes");
+                    if (yes != null)
+                        yes.PerformClick();
+                    else
+                        App.Ok(form);
+                };
                 app.Ui(() => app.Control<Button>("btnCancel").PerformClick());
                 Assert.Contains("Are you sure you want to cancel the process?", app.BoxText);
-                app.Ui(() => app.Control<Button>("cmdStart").PerformClick());
+                app.Answer = App.Ok;
                 app.WaitForRun();
                 Assert.Contains("Convert process has been stopped by the user.", app.BoxText);
                 int written = File.ReadAllLines(text).Count(l => l.StartsWith("Subject: Item "));

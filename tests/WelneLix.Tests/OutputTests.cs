@@ -58,6 +58,7 @@ namespace WelneLix.Tests
                 {
                     FolderInfo top = Folders(store.RootFolder).Single();
                     Assert.Equal("src", top.DisplayName);
+                    Assert.Equal("IPF.Note", top.ContainerClass);
                     Assert.Equal(new[] { "First", "Second", "Third" }, top.GetContents().Select(m => m.Subject).OrderBy(s => s));
                     FolderInfo people = Folders(top).Single();
                     Assert.Equal(new[] { "IPM.Appointment", "IPM.Appointment", "IPM.Contact", "IPM.Contact" }, people.GetContents().Select(m => m.MessageClass).OrderBy(s => s));
@@ -87,6 +88,42 @@ namespace WelneLix.Tests
             }
         }
 
+        // Per-backup output: each backup under "Outlook files" gets a store named after it, and a
+        // typed folder directly under its root becomes the store's folder of that kind; a file
+        // that fits no backup is logged, and the result says so
+        [Fact]
+        public void EachBackupGetsItsOwnStoreWithTypedFolders()
+        {
+            using (Folder dir = new Folder())
+            using (App app = new App())
+            {
+                dir.Write(@"src\Loose.mbox", Samples.Mbox("Loose"));
+                dir.Write(@"src\Outlook files\Set1\Calendar\a.eml", "Subject: x\n\n(from a calendar folder)\n");
+                dir.Write(@"src\Outlook files\Set1\Contacts\a.eml", "Subject: y\n\n(from a contact folder)\n");
+                Directory.CreateDirectory(dir["out"]);
+                app.Ui(() =>
+                {
+                    app.Control<CheckBox>("c4f8307c8aa926e67f5c4cfbcefc0d681").Checked = true;
+                    app.Control<TextBox>("txtOutputLocation").Text = dir["out"];
+                    app.Control<TextBox>("tbPST").Text = dir["src"];
+                    app.CallHere("selectFolder_Click");
+                    TreeNode src = app.Control<TreeView>("tvSource").Nodes[0].Nodes[0];
+                    src.Checked = true;
+                    src.ExpandAll();
+                    app.Control<Button>("cmdStart").PerformClick();
+                });
+                app.WaitForRun();
+                Assert.Contains("Task Completed with errors", app.BoxText);
+                Assert.Contains("Error - " + dir[@"src\"], File.ReadAllText(app.Home["log.txt"]));
+                using (PersonalStorage store = PersonalStorage.FromFile(dir[@"out\Set1.bak.pst"]))
+                {
+                    FolderInfo[] kinds = Folders(store.RootFolder);
+                    Assert.Equal("IPF.Appointment", kinds.Single(f => f.DisplayName == "Calendar").ContainerClass);
+                    Assert.Equal("IPF.Contact", kinds.Single(f => f.DisplayName == "Contacts").ContainerClass);
+                }
+            }
+        }
+
         // A mended slip: the ".olm" of an archive folder's name is left out of the PST folder name
         [Fact]
         public void OlmIsStrippedFromTheTopFolderName()
@@ -101,23 +138,50 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 6: each mbox file becomes a text file of its messages in the dated output folder
+        // Job 6: each mbox file becomes a text file of its messages in the dated output folder;
+        // the log goes to the text editor and the output folder to the file browser (openers put
+        // on PATH record what they are given). A folder that cannot be written is logged, and the
+        // result says so
         [Fact]
         public void StartExportsMboxFilesToText()
         {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            using (Folder bin = new Folder())
             using (Folder dir = new Folder())
             using (App app = new App())
             {
-                dir.Write(@"src\Inbox.mbox", Samples.Mbox("First", "Second"));
-                dir.Write(@"src\Sent.mbox", Samples.Mbox("Third"));
-                Directory.CreateDirectory(dir["out"]);
-                RunLocal(app, dir["src"], 2, dir["out"]);
-                Assert.Contains("completed successfully", app.BoxText);
-                string inbox = File.ReadAllText(dir[@"out\src\Inbox.mbox.txt"]);
-                Assert.Contains("Subject: First", inbox);
-                Assert.Contains("Body of Second", inbox);
-                Assert.Contains("Subject: Third", File.ReadAllText(dir[@"out\src\Sent.mbox.txt"]));
-                Assert.Contains("Convert process completed successfully.", File.ReadAllText(app.Home["log.txt"]));
+                try
+                {
+                    string opened = bin["opened.txt"].Replace('\\', '/');
+                    foreach (string opener in new[] { "notepad.exe", "explorer.exe" })
+                        System.Diagnostics.Process.Start("chmod", "+x " + bin.Write(opener, "#!/bin/sh\nprintf '%s\\n' \"$(basename $0) $1\" >> " + opened + "\n").Replace('\\', '/')).WaitForExit();
+                    Environment.SetEnvironmentVariable("PATH", bin.Path.Replace('\\', '/') + ":" + path);
+                    dir.Write(@"src\Inbox.mbox", Samples.Mbox("First", "Second"));
+                    dir.Write(@"src\Sent.mbox", Samples.Mbox("Third"));
+                    Directory.CreateDirectory(dir["out"]);
+                    RunLocal(app, dir["src"], 2, dir["out"]);
+                    Assert.Contains("completed successfully", app.BoxText);
+                    string inbox = File.ReadAllText(dir[@"out\src\Inbox.mbox.txt"]);
+                    Assert.Contains("Subject: First", inbox);
+                    Assert.Contains("Body of Second", inbox);
+                    Assert.Contains("Subject: Third", File.ReadAllText(dir[@"out\src\Sent.mbox.txt"]));
+                    Assert.Contains("Convert process completed successfully.", File.ReadAllText(app.Home["log.txt"]));
+                    // Mono's argument parsing drops the backslashes of the path
+                    Assert.Contains("explorer.exe " + dir["out"].Replace("\\", ""), File.ReadAllLines(opened));
+                    Assert.DoesNotContain("notepad.exe " + dir["out"].Replace("\\", ""), File.ReadAllLines(opened));
+
+                    // A file where the output folder of a sub-folder must go
+                    dir.Write(@"src\Old\Old.mbox", Samples.Mbox("Fourth"));
+                    dir.Write(@"out2\src", "");
+                    app.Boxes.Clear();
+                    RunLocal(app, dir["src"], 2, dir["out2"]);
+                    Assert.Contains("completed with errors", app.BoxText);
+                    Assert.Contains("Internal Error - " + dir[@"src\Old\"], File.ReadAllText(app.Home["log.txt"]));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
             }
         }
 

@@ -51,6 +51,11 @@ namespace WelneLix.Tests
                     app.Ui(() => { types.SelectedIndex = 1; types.SelectedIndex = 19; });
                     Assert.EndsWith(@"ab12.default-default\Mail\Local Folders", app.Ui(() => app.Control<TextBox>("txtSourceFilePath").Text));
                     Assert.Equal(true, app["SetThunderDBXPath"]);
+                    // The profile named in profilinginfo.txt, between its tags, comes first
+                    Directory.CreateDirectory(home[@"Mozilla\Thunderbird\Profiles\zz99.named"]);
+                    home.Write(@"Mozilla\Thunderbird\profilinginfo.txt", "[profile]\n<thunderbirdpath>zz99.named</thunderbirdpath>\n");
+                    app.Ui(() => { types.SelectedIndex = 1; types.SelectedIndex = 19; });
+                    Assert.EndsWith(@"zz99.named\Mail\Local Folders", app.Ui(() => app.Control<TextBox>("txtSourceFilePath").Text));
                 }
                 finally
                 {
@@ -70,6 +75,8 @@ namespace WelneLix.Tests
                 dir.Write(@"src\a.mbox", Samples.Mbox("A"));
                 dir.Write(@"src\b.mbox", Samples.Mbox("B"));
                 dir.Write(@"src\sub\c.mbox", Samples.Mbox("C"));
+                dir.Write(@"src\sub\notes.txt", "x");
+                dir.Write(@"src\sub\notes.info", "x");
                 app.Ui(() => app.Control<TextBox>("tbPST").Text = dir["src"]);
                 app.Call("selectFolder_Click");
                 List<string> list = app.Ui(() =>
@@ -84,6 +91,16 @@ namespace WelneLix.Tests
                     return (List<string>)app.CallHere("GetCheckedItems", app.Control<TreeView>("tvSource").Nodes);
                 });
                 Assert.Equal(new[] { dir[@"src\sub\"] }, list);
+                // A ticked .txt file is also checked as its folder: one with .info files is taken
+                list = app.Ui(() =>
+                {
+                    TreeNode sub = app.Control<TreeView>("tvSource").Nodes[0].Nodes[0].Nodes[0];
+                    sub.Checked = false;
+                    sub.Expand();
+                    sub.Nodes.Cast<TreeNode>().Single(n => n.Text == "notes.txt").Checked = true;
+                    return (List<string>)app.CallHere("GetCheckedItems", app.Control<TreeView>("tvSource").Nodes);
+                });
+                Assert.Contains(dir[@"src\sub\"], list);
             }
         }
 
@@ -120,6 +137,7 @@ namespace WelneLix.Tests
             {
                 const string subject = "c096e7869182c39ccc4e9423e1ec7a70f", subjectText = "c5a9fd956e294e89a7d0b773030312a56";
                 const string dates = "c22e11556b7a91189ebef8b7c330c0f5b", from = "c82f0336bb59b896f7329577305fc221b";
+                const string sender = "c5af37b8a6df9db125c5e4cff9aa3b7e5";
                 app.Ui(() =>
                 {
                     app.Control<SaveFileDialog>("c93e87831b1963fe2bc2c5a77186d369d").InitialDirectory = dir.Path;
@@ -127,6 +145,8 @@ namespace WelneLix.Tests
                     app.Control<TextBox>(subjectText).Text = "budget";
                     app.Control<CheckBox>(dates).Checked = true;
                     app.Control<DateTimePicker>(from).Value = new DateTime(2024, 3, 4);
+                    // A ticked filter with no text keeps its place in the file
+                    app.Control<CheckBox>(sender).Checked = true;
                 });
                 app.Call("btnSaveSettings_Click", null, EventArgs.Empty);
                 Assert.Contains("Backup File Saved.", app.BoxText);
@@ -136,9 +156,11 @@ namespace WelneLix.Tests
                     app.Control<CheckBox>(subject).Checked = false;
                     app.Control<TextBox>(subjectText).Text = "";
                     app.Control<CheckBox>(dates).Checked = false;
+                    app.Control<CheckBox>(sender).Checked = false;
                     app.Control<OpenFileDialog>("c7d871eecebf54c7f903a7a25397ffc28").FileName = saved;
                 });
                 app.Call("btnRestoreSettings_Click", null, EventArgs.Empty);
+                Assert.True(app.Ui(() => app.Control<CheckBox>(sender).Checked));
                 Assert.True(app.Ui(() => app.Control<CheckBox>(subject).Checked));
                 Assert.Equal("budget", app.Ui(() => app.Control<TextBox>(subjectText).Text));
                 Assert.True(app.Ui(() => app.Control<CheckBox>(dates).Checked));
@@ -148,6 +170,20 @@ namespace WelneLix.Tests
                 app.Ui(() => app.Control<OpenFileDialog>("c7d871eecebf54c7f903a7a25397ffc28").FileName = other);
                 app.Call("btnRestoreSettings_Click", null, EventArgs.Empty);
                 Assert.Contains("Incorrect backup format.", app.BoxText);
+
+                // A name that cannot be written (a folder of that name) is not reported as saved
+                Directory.CreateDirectory(dir["locked.cfg"]);
+                app.Boxes.Clear();
+                app.Answer = form =>
+                {
+                    ComboBox name = App.Find<ComboBox>(form, c => c.Text.EndsWith("_SFDBSettings.cfg"));
+                    if (name != null)
+                        name.Text = "locked.cfg";
+                    App.Ok(form);
+                };
+                app.Call("btnSaveSettings_Click", null, EventArgs.Empty);
+                Assert.Contains("locked.cfg", app.BoxText);
+                Assert.DoesNotContain("Backup File Saved.", app.BoxText);
             }
         }
 
