@@ -46,7 +46,7 @@ namespace WelneLix
 
         /// <summary>
         /// Writes the lines logged in this run as the run report, to the report path of the
-        /// resources (strInstallationPath\Logs\Statistical_Report.txt, which 6.cs and 7.cs open).
+        /// resources (strInstallationPath\Logs\Statistical_Report.txt, which both Exchange uploads open).
         /// A second call with nothing new logged keeps the report.
         /// </summary>
         private void CombinedLogFiles()

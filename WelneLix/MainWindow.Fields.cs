@@ -40,7 +40,7 @@ namespace WelneLix
         private Thread t { get { return _migrationThread; } set { _migrationThread = value; } }
         private Thread threadMigrate { get { return _migrationThread; } set { _migrationThread = value; } }
 
-        // Message box caption; static because MainWindow.6.cs reads MainWindow.str_Caption
+        // Message box caption; static because MigrateMailboxesToExchange reads MainWindow.str_Caption
         private static string str_Caption;
         private string currentMessageBoxCaption { get { return str_Caption; } set { str_Caption = value; } }
         private string strProductName { get { return str_Caption; } set { str_Caption = value; } }
@@ -175,7 +175,7 @@ namespace WelneLix
         private DataGridView c54549b7bc66a158c70c636279a6a3ff8 { get { return dataGrid1; } }
         private ContextMenuStrip cb17ede6d00be48aa8b3850dd7671741e { get { return contextMenuStrip; } }
         private SaveFileDialog c615a804e1920b69ab5a978f73bcf9019 { get { return sfile; } }
-        // The same options under their MainWindow.6.cs and MainWindow.7.cs names
+        // The same options under their names in the two Exchange uploads
         private TextBox tbUploadFolderName { get { return txtMigrationName; } }
         private RadioButton rdoLS { get { return rbDuplicateItems; } }
         private RadioButton rdoUploadToMailbox { get { return rbSelectCustomLocation; } }

@@ -1,8 +1,8 @@
 namespace ArchiveMigratorHelper.Properties
 {
     /// <summary>
-    /// Texts and names read by MainWindow.7.cs. Values come from their names, their uses (the
-    /// Remove counts fit the English folder name plus "\") and the same spots in MainWindow.6.cs.
+    /// Texts and names read by MigrateMboxFilesToExchange: folder names, path markers (the
+    /// English folder name plus "\") and the file kinds it tells apart.
     /// </summary>
     internal static class Resources
     {
@@ -23,7 +23,7 @@ namespace ArchiveMigratorHelper.Properties
         internal static string rptNotes { get { return "notes"; } }
         internal static string rptJournal { get { return "journal"; } }
         internal static string rptJunkMail { get { return "junk e-mail"; } }
-        // Not evident: the texts MainWindow.6.cs tests at the same spots.
+        // The texts MigrateMailboxesToExchange tests at the same spots.
         internal static string rptContactsType1 { get { return ".archive.pst"; } }
         internal static string rptContactsType2 { get { return ".nsf"; } }
         internal static string rptContactsType3 { get { return ".npf"; } }
@@ -38,7 +38,7 @@ namespace ArchiveMigratorHelper.Properties
         internal static string FreeBusyRootFolder { get { return "dav:/NonIPM"; } }
 
         // Path markers: the folder name and its separator (the Remove counts); as in
-        // MainWindow.6.cs, the path form replaced afterwards is the marker itself.
+        // MigrateMailboxesToExchange, the path form replaced afterwards is the marker itself.
         internal static string IpmInbox { get { return @"Inbox\"; } }
         internal static string IpmInboxPath { get { return IpmInbox; } }
         internal static string DeletedItem { get { return @"Deleted Items\"; } }
@@ -62,7 +62,7 @@ namespace ArchiveMigratorHelper.Properties
         internal static string IPMNotePath { get { return IPMNote; } }
         internal static string IPMTasks { get { return @"Tasks\"; } }
         internal static string IPMTasksPath { get { return IPMTasks; } }
-        // Not evident: the texts MainWindow.6.cs tests at the same spot.
+        // The texts MigrateMailboxesToExchange tests at the same spot.
         internal static string RootFolderPrefix { get { return "/Outlook_Data"; } }
         internal static string RootFolderPrefixPath { get { return "undefined"; } }
         internal static string FolderSuffix { get { return "_FullTrialVersion"; } }

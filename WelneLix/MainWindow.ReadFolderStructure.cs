@@ -171,7 +171,7 @@ namespace WelneLix
                         AppendStringToLogFile("No destination folder for " + source + ", skipped");
                         return;
                     }
-                    // Type 23 has a "CSV Files Location" box (MainWindow.2.cs): contacts go there.
+                    // Type 23 has a "CSV Files Location" box (MainWindow.ConversionType.cs): contacts go there.
                     if (code == 23 && txtexportRecoveryPath.Text.Trim().Length > 0)
                         strCsvPath = txtexportRecoveryPath.Text.Trim() + "\\" + strSourceName + ".csv";
                 }
