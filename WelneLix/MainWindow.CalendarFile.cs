@@ -97,7 +97,7 @@ namespace WelneLix
                             // The stop flag is checked once per line. Breaking here falls through
                             // to closing the reader and returning null with blEOF set, the same as
                             // end of file.
-                            if (m_blStopMigration) break;
+                            if (blStopRequested) break;
 
                             string sTestLine = String.Empty;
 

@@ -424,8 +424,8 @@ namespace WelneLix
                         // Both counters are raised together on both branches. One counts total
                         // items and one counts converted items, and they always move in step in
                         // this method.
-                        c18b8c062b54d3b765970900f81e5bcea++;
-                        cee00e2afd2e26501f8a7ca98dc6b1a9f++;
+                        itemCount++;
+                        convertedCount++;
                     }
                     else
                     {
@@ -434,8 +434,8 @@ namespace WelneLix
                         // entries, so any separator between contacts must come from the template
                         // itself.
                         File.AppendAllText(strCsvPath, strCsvContent);
-                        c18b8c062b54d3b765970900f81e5bcea++;
-                        cee00e2afd2e26501f8a7ca98dc6b1a9f++;
+                        itemCount++;
+                        convertedCount++;
                     }
                 }
                 catch { }

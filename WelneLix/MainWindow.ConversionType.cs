@@ -11,7 +11,7 @@ namespace WelneLix
 		/// the selected index needs, so leftovers from the previous source never stay visible.
 		/// </summary>
 		private void cmbConversionType_SelectedIndexChanged(object sender, EventArgs e) {
-			cmdStart.Text = "&Start";
+			btnStart.Text = "&Start";
 
 			lblexportRecoveryPath.Visible = false; txtexportRecoveryPath.Visible = false; btnexportRecoveryPath.Visible = false; cmbSourceCon.Visible = false;
 			lbldownloadpath.Visible = false; chkdeletefiles.Visible = false;
@@ -21,7 +21,7 @@ namespace WelneLix
 			txtcontactname.Text = "A. Example"; txtproviderkey.UseSystemPasswordChar = true;
 			chkenableccmode.Visible = false; chkenableccmode.Checked = false;
 
-			cmbconvto.Enabled = true;
+			cmbOutputFormat.Enabled = true;
 			chkDeleteIncrementalFiles.Checked = false;
 
 			chkPrintCalSummary.Visible = false; chkPrintContactSummary.Visible = false; chkPrintTaskSummary.Visible = false; chkPrintNoteSummary.Visible = false;
@@ -29,11 +29,11 @@ namespace WelneLix
 			// The Thunderbird tab is removed on every change; the index 19 branch is the only one
 			// that sets SetThunderDBXPath and strThunderDBXPath, and it does not re-add the tab.
 			grpComboBoxes.TabPages.Remove(tabThunderDBXpath);
-			selectedSourceIndex = cmbConversionType.SelectedIndex;
+			conversionTypeIndex = cmbConversionType.SelectedIndex;
 
-			if (selectedSourceIndex == 0) { 
+			if (conversionTypeIndex == 0) { 
 				//PST
-				lblSources.Visible = true; txtSourceFilePath.Visible = true; cmbconvto.Visible = true;
+				lblSources.Visible = true; txtSourceFilePath.Visible = true; cmbOutputFormat.Visible = true;
 				lblPstFilePath.Visible = false; Button1.Visible = false;
 				txtcontactname.Visible = false; txtproviderkey.Visible = false;
 				lblexportRecoveryPath.Visible = false; btnexportRecoveryPath.Visible = false; txtexportRecoveryPath.Visible = false; cmbSourceCon.Visible = false;
@@ -68,8 +68,8 @@ namespace WelneLix
 				// Indices 21 to 27 share the layout with the file path row hidden and the
 				// label/Button1 row shown; the switch only adds per-source extras before the
 				// common tail.
-				if ((selectedSourceIndex == 21) || (selectedSourceIndex == 22) || (selectedSourceIndex == 23) || (selectedSourceIndex == 24) || (selectedSourceIndex == 25) || (selectedSourceIndex == 26) || (selectedSourceIndex == 27)) {
-					switch (selectedSourceIndex)
+				if ((conversionTypeIndex == 21) || (conversionTypeIndex == 22) || (conversionTypeIndex == 23) || (conversionTypeIndex == 24) || (conversionTypeIndex == 25) || (conversionTypeIndex == 26) || (conversionTypeIndex == 27)) {
+					switch (conversionTypeIndex)
 					{
 						case 21:
 							tabThunderDBXpath.Text = "";
@@ -87,7 +87,7 @@ namespace WelneLix
 								// When delete is checked, the start button caption is replaced;
 								// unchecking it elsewhere must restore "&Start", since this
 								// handler only resets it on index change.
-								if (chkdeletefiles.Checked) cmdStart.Text = "";
+								if (chkdeletefiles.Checked) btnStart.Text = "";
 							} else {
 								// With the delete option unavailable, the checkbox is cleared so a
 								// hidden checked state cannot carry into the run.
@@ -114,7 +114,7 @@ namespace WelneLix
 								chkdeletefiles.Visible = true;
 								lbldownloadpath.Visible = true;
 								lbldownloadpath.Text = "";
-								if (chkdeletefiles.Checked) cmdStart.Text = "";
+								if (chkdeletefiles.Checked) btnStart.Text = "";
 							} else {
 								chkdeletefiles.Checked = false;
 							}
@@ -178,16 +178,16 @@ namespace WelneLix
 					cmdexport.Enabled = false; cmdexport.Visible = false; txtexport.Visible = false;
 					// Contact summary is offered only for 24 to 27, and for those only while cc
 					// mode is off; 21 to 23 always hide it.
-					if (selectedSourceIndex != 21 && selectedSourceIndex != 22 && selectedSourceIndex != 23) {
+					if (conversionTypeIndex != 21 && conversionTypeIndex != 22 && conversionTypeIndex != 23) {
 						if (!chkenableccmode.Checked) chkPrintContactSummary.Visible = true;
 					} else {
 						chkPrintContactSummary.Visible = false;
 					}
-					lblSources.Visible = false; txtSourceFilePath.Visible = false; cmbconvto.Visible = false;
+					lblSources.Visible = false; txtSourceFilePath.Visible = false; cmbOutputFormat.Visible = false;
 					lblPstFilePath.Visible = true; Button1.Visible = true;
 					// Index 21 always hides the contact and key fields; the others show them only
 					// when cc mode is off, which for 24 and 25 never happens here.
-					if (selectedSourceIndex == 21) {
+					if (conversionTypeIndex == 21) {
 						txtcontactname.Visible = false; txtproviderkey.Visible = false;
 					} else if (!chkenableccmode.Checked) {
 						txtcontactname.Visible = true; txtproviderkey.Visible = true;
@@ -198,21 +198,21 @@ namespace WelneLix
 					txtSourceFilePath.Text = localDateres;
 					// Delete stays disabled unless the source is 21 or 23.
 					chkdeletefiles.Enabled = false;
-					if (selectedSourceIndex == 21) {
+					if (conversionTypeIndex == 21) {
 						chkdeletefiles.Enabled = true;
-					} else if (selectedSourceIndex == 23) {					
+					} else if (conversionTypeIndex == 23) {					
 						lblexportRecoveryPath.Visible = true; lblexportRecoveryPath.Text = "CSV Files Location"; txtexportRecoveryPath.Visible = true;
 						btnexportRecoveryPath.Visible = false; cmbSourceCon.Visible = false;
 						chkdeletefiles.Enabled = true;
-					} else if (selectedSourceIndex == 27) {
+					} else if (conversionTypeIndex == 27) {
 						lblexportRecoveryPath.Visible = true; lblexportRecoveryPath.Text = "Recovery Source Folder"; btnexportRecoveryPath.Visible = true; txtexportRecoveryPath.Visible = true;
 						cmbSourceCon.Visible = true;
 					} else {
 						lblexportRecoveryPath.Visible = false; btnexportRecoveryPath.Visible = false; txtexportRecoveryPath.Visible = false; cmbSourceCon.Visible = false;
 					}
-				} else if (selectedSourceIndex == 16) {
+				} else if (conversionTypeIndex == 16) {
 					lblSources.Visible = true;
-					txtSourceFilePath.Visible = true; cmbconvto.Visible = true;
+					txtSourceFilePath.Visible = true; cmbOutputFormat.Visible = true;
 
 					lblPstFilePath.Visible = false; Button1.Visible = false;
 					txtcontactname.Visible = false; txtproviderkey.Visible = false;
@@ -239,7 +239,7 @@ namespace WelneLix
 
 					lblSources.Visible = true;                                
 					txtSourceFilePath.Visible = true;                         
-					cmbconvto.Visible = true;
+					cmbOutputFormat.Visible = true;
 
 					lblPstFilePath.Visible = false;
 					Button1.Visible = false;
@@ -251,7 +251,7 @@ namespace WelneLix
 					txtexportRecoveryPath.Visible = false;
 					cmbSourceCon.Visible = false;
 
-					if (selectedSourceIndex == 19)
+					if (conversionTypeIndex == 19)
 					{
 						chkdeletefiles.Enabled = false;
 						chkDeleteIncrementalFiles.Visible = false;
@@ -267,7 +267,7 @@ namespace WelneLix
 						if (!Directory.Exists(tpath)) {
 
 							errmsg = "Unable to locate Thunderbird Path: "; MessageBoxButtons buttons = MessageBoxButtons.OK;
-							result1 = System.Windows.Forms.MessageBox.Show(errmsg, strproduct, buttons, MessageBoxIcon.Warning);
+							result1 = System.Windows.Forms.MessageBox.Show(errmsg, messageBoxCaption, buttons, MessageBoxIcon.Warning);
 							return;
 						}
 
@@ -308,11 +308,11 @@ namespace WelneLix
 							SetThunderDBXPath = true; mozPath = mozPath + "\\Mail\\Local Folders"; strThunderDBXPath = mozPath; txtSourceFilePath.Text = strThunderDBXPath;
 						} else {
 							errmsg = "Thunderbird Path could not be detected, please check that Thunderbird is installed and that you selected the right Windows User Profile";
-							result1 = System.Windows.Forms.MessageBox.Show(errmsg, strproduct, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+							result1 = System.Windows.Forms.MessageBox.Show(errmsg, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						}
 					} else {
 						// These sources have no export button and no incremental-delete option.
-						if ((selectedSourceIndex == 5) || (selectedSourceIndex == 12) || (selectedSourceIndex == 13) || (selectedSourceIndex == 14) || (selectedSourceIndex == 17) || (selectedSourceIndex == 20))
+						if ((conversionTypeIndex == 5) || (conversionTypeIndex == 12) || (conversionTypeIndex == 13) || (conversionTypeIndex == 14) || (conversionTypeIndex == 17) || (conversionTypeIndex == 20))
 						{
 							cmdexport.Enabled = false; cmdexport.Visible = false; txtexport.Visible = false;
 							chkDeleteIncrementalFiles.Visible = false;
@@ -322,7 +322,7 @@ namespace WelneLix
 						}
 
 						// Index 18 keeps the export button but never offers incremental delete.
-						if (selectedSourceIndex == 18) chkDeleteIncrementalFiles.Visible = false;
+						if (conversionTypeIndex == 18) chkDeleteIncrementalFiles.Visible = false;
 
 						// In incremental-delete mode the source is the parent of
 						// strSourceDirectory, e.g. C:\data\run1 becomes C:\data; the target format
@@ -333,7 +333,7 @@ namespace WelneLix
 							if (lastSeparator != -1) txtSourceFilePath.Text = strSourceDirectory.Substring(0, lastSeparator);
 							else txtSourceFilePath.Text = strSourceDirectory;
 							strFolderName = "opath";
-							cmbconvto.Enabled = false;
+							cmbOutputFormat.Enabled = false;
 						} else {
 							DateTime localDate = DateTime.Now; var localDateres = localDate.ToString("yyyyMMddHHmmss");
 							string outputPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);

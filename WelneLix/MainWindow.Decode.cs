@@ -38,7 +38,7 @@ namespace WelneLix
                         if (c > '\u007F')
                             // return text when there's a non-standard character
                             return text;
-                        byte value = ccdc71a993b45da1ed0eadfcd5fc8b22a[(int)c];
+                        byte value = modifiedBase64DecodeTable[(int)c];
                         if (value == byte.MaxValue)
                             return text; // return text when there's no valid decode char
                         // Each character adds 6 bits, so a 16-bit char completes after three

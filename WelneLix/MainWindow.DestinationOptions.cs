@@ -31,30 +31,30 @@ namespace WelneLix
 				// Entry point that resets the wizard after each run. Off the UI thread it
 				// re-invokes itself through Invoke, so every control change below happens on the
 				// thread that owns the form.
-				if (!mainPanel.InvokeRequired)
+				if (!m_objPanelDestConnectInfo.InvokeRequired)
 				{
 					// Clears the per-run flags so a later run does not reuse a folder, IMAP
 					// destination or thread left from the one before.
 					CreateFolder=false;
 					IMAPDestinationCreated = false;
-					t = null;
-					simpleButton1.Enabled = true;
+					migrationThread = null;
+					btnStart.Enabled = true;
 					LabelWait.Visible = false;
 					labelStatus.Visible = false;
 					labelCopyingBox.Visible = false;
-					simpleButton1.Text = Thistool.ReturnString(15692);
+					btnStart.Text = Thistool.ReturnString(15692);
 					moveToPst = false;
 					// For destinations 21 and 23, a ticked check_outlook gives the start button a
 					// different caption.
-					if (destType == 21 || destType == 23)
+					if (conversionTypeIndex == 21 || conversionTypeIndex == 23)
 					{
 						if(check_outlook.Checked)
-							simpleButton1.Text = Thistool.ReturnString(4874);
+							btnStart.Text = Thistool.ReturnString(4874);
 					}
 					comboProfile.Enabled = true;
 					// These destination types never use the connection-type selector, so it and
 					// its label are hidden.
-					if ((destType == 0) || (destType == 5) || (destType == 12) || (destType == 13) || (destType == 14) || (destType == 16) || (destType == 17) || (destType == 20))
+					if ((conversionTypeIndex == 0) || (conversionTypeIndex == 5) || (conversionTypeIndex == 12) || (conversionTypeIndex == 13) || (conversionTypeIndex == 14) || (conversionTypeIndex == 16) || (conversionTypeIndex == 17) || (conversionTypeIndex == 20))
 					{
 						comboConnectType.Enabled = false;
 						comboConnectType.Visible = false;
@@ -68,7 +68,7 @@ namespace WelneLix
 					}
 					// Destination types 21 to 27 share the account layout: the old EWS client is
 					// released and the domain controls are hidden.
-					if ((destType == 21) || (destType == 22) || (destType == 23) || (destType == 24) || (destType == 25) || (destType == 26) || (destType == 27))
+					if ((conversionTypeIndex == 21) || (conversionTypeIndex == 22) || (conversionTypeIndex == 23) || (conversionTypeIndex == 24) || (conversionTypeIndex == 25) || (conversionTypeIndex == 26) || (conversionTypeIndex == 27))
 					{
 						try
 						{
@@ -84,42 +84,42 @@ namespace WelneLix
 						comboConnectType.Visible = false;
 						labelSMTPPort.Visible = false;
 						domainLabel.Visible = false;
-						domainName.Visible = false;
-						okDomainButton.Visible = false;
+						txtOutputPath.Visible = false;
+						btnSelect.Visible = false;
 						userNameLabel.Visible = true;
-						userNameTextbox.Visible = true;
+						txtLoginName.Visible = true;
 						// Type 21 never shows the password fields. The other types show them only
 						// when check_outlook_microsoft365 is unticked.
-						if (destType == 21)
+						if (conversionTypeIndex == 21)
 						{
 							passwordLabel.Visible = false;
-							passwordTextbox.Visible = false;
+							txtLoginPassword.Visible = false;
 						}
 						else
 						{
 							if(!check_outlook_microsoft365.Checked)
 							{
 								passwordLabel.Visible = true;
-								passwordTextbox.Visible = true;
+								txtLoginPassword.Visible = true;
 							}
 						}
-						userNameTextbox.Enabled = true;
-						passwordTextbox.Enabled = true;
-						serverTextbox.Enabled = true;
-						portTextbox.Enabled = true;
+						txtLoginName.Enabled = true;
+						txtLoginPassword.Enabled = true;
+						txtServerName.Enabled = true;
+						txtServerPort.Enabled = true;
 					}
 					//Gmail signs in through the browser, so the account textboxes are hidden
 					if (check_google_gmail.Checked && check_google_gmail.Visible)
 					{
-						userNameTextbox.Visible = false;
-						passwordTextbox.Visible = false;
+						txtLoginName.Visible = false;
+						txtLoginPassword.Visible = false;
 						userNameLabel.Visible = false;
 						passwordLabel.Visible = false;
 						// Type 27 also hides the server and port fields while this box is ticked.
-						if (destType == 27)
+						if (conversionTypeIndex == 27)
 						{
-							serverTextbox.Visible = false;
-							portTextbox.Visible = false;
+							txtServerName.Visible = false;
+							txtServerPort.Visible = false;
 							serverLabel.Visible = false;
 							portLabel.Visible = false;
 						}
@@ -127,13 +127,13 @@ namespace WelneLix
 					
 					// Zeroes the counters and per-run state so the next transfer starts counting
 					// from nothing.
-					domainName.Enabled = true;
-					okDomainButton.Enabled = true;
+					txtOutputPath.Enabled = true;
+					btnSelect.Enabled = true;
 					GmailCreated = false;
 					GmailConsent = false;
 					ProfileName = String.Empty;
 					MailsAdded = 0;
-					domainName.Text = "";
+					txtOutputPath.Text = "";
 					TotalMails = 0;
 					OldMailboxDataRead = 0;
 					NewMailboxDataRead = 0;
@@ -150,18 +150,18 @@ namespace WelneLix
 
 		}
 		
-		private void contextMenuStrip_OnItemClicked(Object sender, EventArgs e)
+		private void accountMenu_ItemClicked(Object sender, EventArgs e)
 		{
 			if (!(sender is ToolStripItem))
 				return;
 			ToolStripItem menu = (ToolStripItem)sender;
 			// The menu item with this caption clears the cell; any other item writes its own
-			// caption into it. contextMenuStrip.Tag must hold the row index as a boxed int, or the
+			// caption into it. accountMenu.Tag must hold the row index as a boxed int, or the
 			// cast throws.
 			if (menu.Text == Thistool.ReturnString(22589))
-				dataGrid1.Rows[(int)contextMenuStrip.Tag].Cells[1].Value = "";
+				gridMapping.Rows[(int)accountMenu.Tag].Cells[1].Value = "";
 			else
-				dataGrid1.Rows[(int)contextMenuStrip.Tag].Cells[1].Value = menu.Text;
+				gridMapping.Rows[(int)accountMenu.Tag].Cells[1].Value = menu.Text;
 		}
 		
 		//Event handler invoked when the destination is office365
@@ -174,7 +174,7 @@ namespace WelneLix
 				// has to start again to sign in.
 				if(System.IO.File.Exists("credentials.json") == false)
 				{
-					simpleButton1.Text = "Select Your Office365 Account File";
+					btnStart.Text = "Select Your Office365 Account File";
 					OpenFileDialog ew = new OpenFileDialog();
 					ew.Title = "Kerio Migrator - Select Your Credentials File";
 					ew.Filter = "Credentials Files|*.json|All Files|*.*";
@@ -192,7 +192,7 @@ namespace WelneLix
 					// The OK path disposes the dialog before it returns.
 					ew.Dispose();
 				}
-				simpleButton1.Text = "Loading Office365 Account Information...";
+				btnStart.Text = "Loading Office365 Account Information...";
 				// Marks the target folder as one to create for this run. loadControlsEnabledState
 				// sets it back to false.
 				CreateFolder = true;
@@ -229,7 +229,7 @@ namespace WelneLix
 
 				if (credential == null)
 				{
-					System.Windows.Forms.MessageBox.Show("Failed to connecto to Office365.",currentMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					System.Windows.Forms.MessageBox.Show("Failed to connecto to Office365.",messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				else
 				{
@@ -242,7 +242,7 @@ namespace WelneLix
 						CheckConnect();
 					}
 					catch (Exception ex) {
-						System.Windows.Forms.MessageBox.Show("Failed to Connect to Office365.",currentMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						System.Windows.Forms.MessageBox.Show("Failed to Connect to Office365.",messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
 						loadControlsEnabledState();
 					}
 				
@@ -256,18 +256,18 @@ namespace WelneLix
 		{
 			try
 			{
-				if (!mainPanel.InvokeRequired)
+				if (!m_objPanelDestConnectInfo.InvokeRequired)
 				{
-					simpleButton1.Enabled = true;
-					t = new Thread(transferThreadProc);
-					if (t != null)
+					btnStart.Enabled = true;
+					migrationThread = new Thread(MigrateProcess);
+					if (migrationThread != null)
 					{
-						simpleButton1.Text = Thistool.ReturnString(5149);
-						okDomainButton.Enabled = false;
-						userNameTextbox.Enabled = false;
-						passwordTextbox.Enabled = false;
+						btnStart.Text = Thistool.ReturnString(5149);
+						btnSelect.Enabled = false;
+						txtLoginName.Enabled = false;
+						txtLoginPassword.Enabled = false;
 					}
-					t.Start();
+					migrationThread.Start();
 				}
 				else
 				{
@@ -288,11 +288,11 @@ namespace WelneLix
 			{
 				// Username, password and server are all required. Whitespace-only input counts as
 				// empty.
-				if ((userNameTextbox.Text.Trim() == string.Empty) || (passwordTextbox.Text.Trim() == string.Empty) || (serverTextbox.Text.Trim() == string.Empty))
+				if ((txtLoginName.Text.Trim() == string.Empty) || (txtLoginPassword.Text.Trim() == string.Empty) || (txtServerName.Text.Trim() == string.Empty))
 				{
 					string msg = Thistool.ReturnString(22604);
 					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					DialogResult result = System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+					DialogResult result = System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					loadControlsEnabledState();
 					return;
 				}
@@ -303,7 +303,7 @@ namespace WelneLix
 					if (check_outlook.Checked)
 						CheckConnect(0);
 					else
-						UpdateConnect(-1);
+						ShowBusyState(-1);
 
 					// The protocol is forced to TLS 1.2 only when the current setting is non-zero.
 					// A zero value, meaning the system default, is left as it is.
@@ -318,16 +318,16 @@ namespace WelneLix
 					}
 					catch{}
 
-					string serverURI = Thistool.ReturnString(22742) + serverTextbox.Text + Thistool.ReturnString(22759);
+					string serverURI = Thistool.ReturnString(22742) + txtServerName.Text + Thistool.ReturnString(22759);
 					// Looks for a domain separator. If the first separator is absent, a second one
 					// is tried. Text before the separator becomes the domain and text after it the
 					// user, so for "corp?bob" with "?" as the separator, domain="corp" and
 					// user="bob".
-					int index = userNameTextbox.Text.IndexOf(Thistool.ReturnString(3788));
+					int index = txtLoginName.Text.IndexOf(Thistool.ReturnString(3788));
 					
 					if (index == -1)
 					{
-						index = userNameTextbox.Text.IndexOf(Thistool.ReturnString(22796));
+						index = txtLoginName.Text.IndexOf(Thistool.ReturnString(22796));
 					}
 					
 					string user = string.Empty;
@@ -335,12 +335,12 @@ namespace WelneLix
 					
 					if (!(index == -1))
 					{
-						domain = userNameTextbox.Text.Substring(0, index);
-						user = userNameTextbox.Text.Substring(index + 1);
+						domain = txtLoginName.Text.Substring(0, index);
+						user = txtLoginName.Text.Substring(index + 1);
 					}
 					else
 					{
-						user = userNameTextbox.Text;
+						user = txtLoginName.Text;
 					}
 					try {
 						domain = domain.Trim();
@@ -348,7 +348,7 @@ namespace WelneLix
 					}catch{}
 					
 					
-					Client = EWSClient.GetEWSClient(serverURI, user,passwordTextbox.Text,domain);
+					Client = EWSClient.GetEWSClient(serverURI, user,txtLoginPassword.Text,domain);
 					
 					
 					
@@ -362,7 +362,7 @@ namespace WelneLix
 					{
 						string msg = Thistool.ReturnString(22799);
 						MessageBoxButtons buttons = MessageBoxButtons.OK;
-						DialogResult result = System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						DialogResult result = System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 						loadControlsEnabledState();
 						return;
 					}
@@ -373,7 +373,7 @@ namespace WelneLix
 						{
 							// In the check_outlook path, a successful mailbox listing ends the
 							// method here. If it throws, control falls through to newUserCredFail.
-							oldContacts = Client.GetMailboxes();
+							destinationMailboxes = Client.GetMailboxes();
 							GoogleConsent = true;
 							CheckConnect(1);
 							return;
@@ -390,7 +390,7 @@ namespace WelneLix
 					// reported and the Exchange thread is not started.
 					string msg = Thistool.ReturnString(22799);
 					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+					System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					loadControlsEnabledState();
 					return;
 				}
@@ -401,7 +401,7 @@ namespace WelneLix
 			{
 				string msg = Thistool.ReturnString(22916);
 				MessageBoxButtons buttons = MessageBoxButtons.OK;
-				System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+				System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 				loadControlsEnabledState();
 			}
 
@@ -415,19 +415,19 @@ namespace WelneLix
 		{
 			try
 			{
-				if (!mainPanel.InvokeRequired)
+				if (!m_objPanelDestConnectInfo.InvokeRequired)
 				{
-					simpleButton1.Enabled = true;
-					t = new Thread(exchangeThreadProc);
-					if (t != null)
+					btnStart.Enabled = true;
+					migrationThread = new Thread(exchangeThreadProc);
+					if (migrationThread != null)
 					{
-						simpleButton1.Text = Thistool.ReturnString(5149);
-						okDomainButton.Enabled = false;
-						userNameTextbox.Enabled = false;
-						passwordTextbox.Enabled = false;
-						serverTextbox.Enabled = false;
+						btnStart.Text = Thistool.ReturnString(5149);
+						btnSelect.Enabled = false;
+						txtLoginName.Enabled = false;
+						txtLoginPassword.Enabled = false;
+						txtServerName.Enabled = false;
 					}
-					t.Start();
+					migrationThread.Start();
 				}
 				else
 				{
@@ -447,27 +447,27 @@ namespace WelneLix
 			{
 				// Types 24 to 27 each show their own message when the username or password is
 				// missing.
-				if ((userNameTextbox.Text.Trim() == string.Empty) || (passwordTextbox.Text.Trim() == string.Empty))
+				if ((txtLoginName.Text.Trim() == string.Empty) || (txtLoginPassword.Text.Trim() == string.Empty))
 				{
 					string msg = string.Empty;
-					if (destType == 24)
+					if (conversionTypeIndex == 24)
 					{
 						msg = Thistool.ReturnString(22989);
 					}
-					else if (destType == 25)
+					else if (conversionTypeIndex == 25)
 					{
 						msg = Thistool.ReturnString(23084);
 					}
-					else if (destType == 26)
+					else if (conversionTypeIndex == 26)
 					{
 						msg = Thistool.ReturnString(23183);
 					}
-					else if (destType == 27)
+					else if (conversionTypeIndex == 27)
 					{
 						msg = Thistool.ReturnString(23278);
 					}
 					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+					System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					check_google_gmail.Checked = false;
 					loadControlsEnabledState();
 					return;
@@ -483,67 +483,67 @@ namespace WelneLix
 					
 					if (!success)
 					{
-						System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23428), currentMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23428), messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						return;
 					}
 					
 				}
 				catch
 				{
-					System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23428), currentMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23428), messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					return;
 				}
 				
-				string IMAPDestinationFolder = domainName.Text;
+				string IMAPDestinationFolder = txtOutputPath.Text;
 				
 				try
 				{
-					UpdateConnect(-1);
+					ShowBusyState(-1);
 					// Types 24 to 26 use a fixed IMAP host on port 993. Type 27 takes the host and
 					// port from the textboxes.
-					if (destType == 24 || destType == 25)
+					if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
 					{
-						googleIMAPServerName = Thistool.ReturnString(23536);
-						serverPort = 993;
+						imapServerName = Thistool.ReturnString(23536);
+						imapServerPort = 993;
 					}
-					else if (destType == 26)
+					else if (conversionTypeIndex == 26)
 					{
-						googleIMAPServerName = Thistool.ReturnString(23586);
-						serverPort = 993;
+						imapServerName = Thistool.ReturnString(23586);
+						imapServerPort = 993;
 					}
-					else if (destType == 27) 
+					else if (conversionTypeIndex == 27) 
 					{
-						if (serverTextbox.Text.Trim() == string.Empty || portTextbox.Text.Trim() == string.Empty)
+						if (txtServerName.Text.Trim() == string.Empty || txtServerPort.Text.Trim() == string.Empty)
 						{
 							string msg = string.Empty;
-							if (serverTextbox.Text.Trim() == string.Empty)
+							if (txtServerName.Text.Trim() == string.Empty)
 								msg = Thistool.ReturnString(23625);
 							else
 								msg = Thistool.ReturnString(23682);
 							MessageBoxButtons buttons = MessageBoxButtons.OK;
-							System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+							System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 							check_google_gmail.Checked = false;
 							loadControlsEnabledState();
 							return;
 						}
-						googleIMAPServerName = serverTextbox.Text;
-						// If the port text does not parse, TryParse sets serverPort to 0 and the
+						imapServerName = txtServerName.Text;
+						// If the port text does not parse, TryParse sets imapServerPort to 0 and the
 						// connect then fails.
-						int.TryParse(portTextbox.Text, out serverPort);
+						int.TryParse(txtServerPort.Text, out imapServerPort);
 					}
 					
-					googlegMailUserName = userNameTextbox.Text;
-					googlePassword = passwordTextbox.Text;
+					imapUserName = txtLoginName.Text;
+					imapPassword = txtLoginPassword.Text;
 					
-					string userAccount = googlegMailUserName;
+					string userAccount = imapUserName;
 					imap.Ssl = true;
-					imap.Port = serverPort;
-					bool success = imap.Connect(googleIMAPServerName);
+					imap.Port = imapServerPort;
+					bool success = imap.Connect(imapServerName);
 					bool success1 = true;
 					
 					if (success)
 					{
-						success1 = imap.Login(userAccount, googlePassword);
+						success1 = imap.Login(userAccount, imapPassword);
 						
 						if (success1)
 						{
@@ -573,40 +573,40 @@ namespace WelneLix
 					if (!success || !success1)
 					{
 						MessageBoxButtons buttons = MessageBoxButtons.OK;
-						if (destType == 24 || destType == 25)
-							System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23760), currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
-						else if (destType == 26)
+						if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
+							System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23760), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						else if (conversionTypeIndex == 26)
 						{
-							DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24200), currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+							DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24200), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 							// For type 26, the failure message is followed by opening an external
 							// page.
 							Process.Start(Thistool.ReturnString(24706));
 						}
-						else if (destType == 27)
+						else if (conversionTypeIndex == 27)
 						{
-							DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+							DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 						}
 						check_google_gmail.Checked = false;
 						loadControlsEnabledState();
 						return;
 					}
-					googlegMailUserName = userAccount;
+					imapUserName = userAccount;
 				}
 				catch (System.Exception ex)
 				{
 					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					if (destType == 24 || destType == 25)
+					if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
 					{
-						DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23760), currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23760), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					}
-					else if (destType == 26)
+					else if (conversionTypeIndex == 26)
 					{
-						System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24200), currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24200), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 						Process.Start(Thistool.ReturnString(24706));
 					}
-					else if (destType == 27)
+					else if (conversionTypeIndex == 27)
 					{
-						DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					}
 					check_google_gmail.Checked = false;
 					loadControlsEnabledState();
@@ -614,7 +614,7 @@ namespace WelneLix
 				}
 
 				// The Gmail browser flow moves through both CheckConnect stages. Other IMAP
-				// destinations go straight to checkStart.
+				// destinations go straight to GotoCutover.
 				if (check_google_gmail.Checked && check_google_gmail.Visible)
 				{
 					CheckConnect(0);
@@ -622,14 +622,14 @@ namespace WelneLix
 				}
 				else
 				{
-					checkStart();
+					GotoCutover();
 				}
 			}
 			catch (System.Exception ex)
 			{
 				string msg = Thistool.ReturnString(22916);
 				MessageBoxButtons buttons = MessageBoxButtons.OK;
-				System.Windows.Forms.MessageBox.Show(msg, currentMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+				System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 				check_google_gmail.Checked = false;
 				loadControlsEnabledState();
 			}

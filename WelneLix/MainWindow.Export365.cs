@@ -48,7 +48,7 @@ namespace WelneLix
                 if (oauthCredential != null)
                     Client = EWSClient.GetEWSClient(ewsServiceUrl, oauthCredential);
                 else
-                    Client = EWSClient.GetEWSClient(ewsServiceUrl, tbUploadFullUsername.Text, tbUploadPassword.Text);
+                    Client = EWSClient.GetEWSClient(ewsServiceUrl, txtLoginName.Text, txtLoginPassword.Text);
 
                 // A slash is used as the path separator for folder calls. Typed creates below turn
                 // it off for a moment so that a name is treated as one folder.
@@ -56,7 +56,7 @@ namespace WelneLix
 
 
                 // By default, folders are resolved in the signed-in user's own mailbox.
-                myMailboxInfo = Client.GetMailboxInfo(tbUploadFullUsername.Text);
+                mailboxRootInfo = Client.GetMailboxInfo(txtLoginName.Text);
                 if ((rbTargetPlatform.Checked && (imapType == (int)MailStorageType.Exchange365 || imapType == (int)MailStorageType.IMAP)))
                 {
 
@@ -79,7 +79,7 @@ namespace WelneLix
                             }
 
                             ExchangeMailboxInfo userMailBoxInfo = Client.GetMailboxInfo(destMailbox);
-                            myMailboxInfo = userMailBoxInfo;
+                            mailboxRootInfo = userMailBoxInfo;
                         }
                         catch
                         {
@@ -107,7 +107,7 @@ namespace WelneLix
                         string strTopLevelFolderCalendar = @"\calendar";
                         string strTopLevelFolderContacts = @"\contacts";
 
-                        if (cbRemoveFolderNameDuplicates.Checked)
+                        if (cbChangeSplFolder.Checked)
                         {
                             // This may rewrite these marker strings through ref before any path
                             // matching below uses them.
@@ -309,27 +309,27 @@ namespace WelneLix
                                 // exclusions can never be true alongside their own suffix, so they
                                 // change nothing.
                                 if (origFullName.ToLower().EndsWith(@"\notes"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.NotesUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.NotesUri);
                                 else if (origFullName.ToLower().EndsWith(@"\tasks"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.TasksUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.TasksUri);
                                 else if (origFullName.ToLower().EndsWith(@"\inbox"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.InboxUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.InboxUri);
                                 else if (origFullName.ToLower().EndsWith(@"\deleted items"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.DeletedItemsUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.DeletedItemsUri);
                                 else if (origFullName.ToLower().EndsWith(@"\drafts"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.DraftsUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.DraftsUri);
                                 else if (origFullName.ToLower().EndsWith(@"\sent items") || origFullName.ToLower().EndsWith(@"\sentmail"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.SentItemsUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.SentItemsUri);
                                 else if (origFullName.ToLower().EndsWith(@"\outbox"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.OutboxUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.OutboxUri);
                                 else if (origFullName.ToLower().EndsWith(@"\journal"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.JournalUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.JournalUri);
                                 else if (origFullName.ToLower().EndsWith(@"\junk e-mail"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.JunkeMailsUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.JunkeMailsUri);
                                 else if (origFullName.ToLower().EndsWith(@"\calendar") && !origFullName.ToLower().EndsWith(@"\action items"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.CalendarUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.CalendarUri);
                                 else if (origFullName.ToLower().EndsWith(@"\contacts") && !origFullName.ToLower().EndsWith(@"\recipient cache"))
-                                    newFolder = Client.GetFolderInfo(myMailboxInfo.ContactsUri);
+                                    newFolder = Client.GetFolderInfo(mailboxRootInfo.ContactsUri);
                                 else
                                 {
 
@@ -353,9 +353,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strTopLevelFolderNotes + @"\", "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bNotesFolderExists = Client.FolderExists(myMailboxInfo.NotesUri, strneWFolderName, out newFolder);
+                                        bool bNotesFolderExists = Client.FolderExists(mailboxRootInfo.NotesUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.NotesUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.NotesUri, strneWFolderName);
                                     }
                                     else if (fullName.IndexOf(strTasksFolderName, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -368,9 +368,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strTopLevelFolderTasks + @"\", "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bNotesFolderExists = Client.FolderExists(myMailboxInfo.TasksUri, strneWFolderName, out newFolder);
+                                        bool bNotesFolderExists = Client.FolderExists(mailboxRootInfo.TasksUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.TasksUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.TasksUri, strneWFolderName);
                                     }
                                     else if (fullName.IndexOf(strInbox + @"\", StringComparison.OrdinalIgnoreCase) != -1 || fullName.IndexOf(strTopLevelFolderInbox + @"\", StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -395,9 +395,9 @@ namespace WelneLix
                                         // shows up in the flat folder name.
                                         fullName = fullName.Replace(@"Top of Information Store", "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.InboxUri, strneWFolderName, out newFolder);
+                                        bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.InboxUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.InboxUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.InboxUri, strneWFolderName);
                                     }
                                     else if (fullName.IndexOf(strDeletedItemsFolderName, StringComparison.OrdinalIgnoreCase) != -1 || fullName.IndexOf(strTopLevelFolderDeletedItems + @"\", StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -415,9 +415,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strDeletedItemsFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bDeletedItemsFolderExists = Client.FolderExists(myMailboxInfo.DeletedItemsUri, strneWFolderName, out newFolder);
+                                        bool bDeletedItemsFolderExists = Client.FolderExists(mailboxRootInfo.DeletedItemsUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.DeletedItemsUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.DeletedItemsUri, strneWFolderName);
 
                                     }
                                     else if (fullName.IndexOf(strDraftsFolderName, StringComparison.OrdinalIgnoreCase) != -1 || fullName.IndexOf(strTopLevelFolderDrafts + @"\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -436,9 +436,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strDraftsFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bDraftsFolderExists = Client.FolderExists(myMailboxInfo.DraftsUri, strneWFolderName, out newFolder);
+                                        bool bDraftsFolderExists = Client.FolderExists(mailboxRootInfo.DraftsUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.DraftsUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.DraftsUri, strneWFolderName);
 
                                     }
                                     else if (fullName.IndexOf(strSentItemsFolderName, StringComparison.OrdinalIgnoreCase) != -1 || fullName.IndexOf(strSentmailFolderName + @"\", StringComparison.OrdinalIgnoreCase) != -1 || fullName.IndexOf(strTopLevelFolderSentItems + @"\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -466,9 +466,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strSentItemsFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bSentItemsFolderExists = Client.FolderExists(myMailboxInfo.SentItemsUri, strneWFolderName, out newFolder);
+                                        bool bSentItemsFolderExists = Client.FolderExists(mailboxRootInfo.SentItemsUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.SentItemsUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.SentItemsUri, strneWFolderName);
 
                                     }
                                     else if (fullName.IndexOf(strOutboxFolderName, StringComparison.OrdinalIgnoreCase) != -1)
@@ -481,9 +481,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strOutboxFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bOutboxFolderExists = Client.FolderExists(myMailboxInfo.OutboxUri, strneWFolderName, out newFolder);
+                                        bool bOutboxFolderExists = Client.FolderExists(mailboxRootInfo.OutboxUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.OutboxUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.OutboxUri, strneWFolderName);
                                     }
                                     else if (fullName.IndexOf(strJournalFolderName, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -495,9 +495,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strJournalFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bJournalFolderExists = Client.FolderExists(myMailboxInfo.JournalUri, strneWFolderName, out newFolder);
+                                        bool bJournalFolderExists = Client.FolderExists(mailboxRootInfo.JournalUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.JournalUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.JournalUri, strneWFolderName);
 
                                     }
                                     else if (fullName.IndexOf(strJunkEMailFolderName, StringComparison.OrdinalIgnoreCase) != -1)
@@ -510,9 +510,9 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strJunkEMailFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bJunkeMailsFolderExists = Client.FolderExists(myMailboxInfo.JunkeMailsUri, strneWFolderName, out newFolder);
+                                        bool bJunkeMailsFolderExists = Client.FolderExists(mailboxRootInfo.JunkeMailsUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
-                                            newFolder = Client.CreateFolder(myMailboxInfo.JunkeMailsUri, strneWFolderName);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.JunkeMailsUri, strneWFolderName);
 
                                     }
                                     else if (fullName.IndexOf(strCalendarFolderName, StringComparison.OrdinalIgnoreCase) != -1 || fullName.IndexOf(strTopLevelFolderCalendar + @"\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -531,14 +531,14 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strCalendarFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bCalendarFolderExists = Client.FolderExists(myMailboxInfo.CalendarUri, strneWFolderName, out newFolder);
+                                        bool bCalendarFolderExists = Client.FolderExists(mailboxRootInfo.CalendarUri, strneWFolderName, out newFolder);
                                         // Calendar and Contacts subfolders are created with their
                                         // item type, so that appointments and contacts can be
                                         // stored there. Ordinary mail folders do not pass a type.
                                         if (newFolder == null)
                                         {
                                             Client.UseSlashAsFolderSeparator = false;
-                                            newFolder = Client.CreateFolder(myMailboxInfo.CalendarUri, strneWFolderName, ExchangeFolderType.Calendar);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.CalendarUri, strneWFolderName, ExchangeFolderType.Calendar);
                                             Client.UseSlashAsFolderSeparator = true;
                                         }
                                     }
@@ -558,11 +558,11 @@ namespace WelneLix
 
                                         fullName = fullName.Replace(strContactsFolderName, "");
                                         string strneWFolderName = fullName.Replace(@"\", "-");
-                                        bool bContactsFolderExists = Client.FolderExists(myMailboxInfo.ContactsUri, strneWFolderName, out newFolder);
+                                        bool bContactsFolderExists = Client.FolderExists(mailboxRootInfo.ContactsUri, strneWFolderName, out newFolder);
                                         if (newFolder == null)
                                         {
                                             Client.UseSlashAsFolderSeparator = false;
-                                            newFolder = Client.CreateFolder(myMailboxInfo.ContactsUri, strneWFolderName, ExchangeFolderType.Contacts);
+                                            newFolder = Client.CreateFolder(mailboxRootInfo.ContactsUri, strneWFolderName, ExchangeFolderType.Contacts);
                                             Client.UseSlashAsFolderSeparator = true;
                                         }
                                     }
@@ -576,15 +576,15 @@ namespace WelneLix
                                             string strneWFolderName = fullName.Replace(@"\", "-");
                                             try
                                             {
-                                                bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strneWFolderName, out newFolder);
+                                                bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                 if (newFolder == null)
-                                                    newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strneWFolderName);
+                                                    newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName);
                                             }
                                             catch
                                             {
-                                                bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                 if (newFolder == null)
-                                                    newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strFallbackFolderName);
+                                                    newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName);
                                             }
                                         }
                                         else
@@ -594,21 +594,21 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strneWFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strneWFolderName, ExchangeFolderType.Contacts);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName, ExchangeFolderType.Contacts);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Contacts);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Contacts);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -618,21 +618,21 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strneWFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strneWFolderName, ExchangeFolderType.Calendar);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName, ExchangeFolderType.Calendar);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Calendar);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Calendar);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -642,21 +642,21 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strneWFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strneWFolderName, ExchangeFolderType.Notes);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName, ExchangeFolderType.Notes);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Notes);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Notes);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -666,21 +666,21 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strneWFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strneWFolderName, ExchangeFolderType.Tasks);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName, ExchangeFolderType.Tasks);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Tasks);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Tasks);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -702,15 +702,15 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         try
                         {
-                            bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strneWFolderName, out newFolder);
+                            bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                             if (newFolder == null)
-                                newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strneWFolderName);
+                                newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName);
                         }
                         catch
                         {
-                            bool bInBoxFolderExists = Client.FolderExists(myMailboxInfo.RootUri, strFallbackFolderName, out newFolder);
+                            bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                             if (newFolder == null)
-                                newFolder = Client.CreateFolder(myMailboxInfo.RootUri, strFallbackFolderName);
+                                newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName);
                         }
                     }
                 }
@@ -727,7 +727,7 @@ namespace WelneLix
                         // folders under the same parent.
                         string ContactFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(myMailboxInfo.ContactsUri, ContactFolderName, out newFolder);
+                        var folder1 = Client.FolderExists(mailboxRootInfo.ContactsUri, ContactFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else if (isCalendar)
@@ -735,7 +735,7 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string CalendarFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(myMailboxInfo.CalendarUri, CalendarFolderName, out newFolder);
+                        var folder1 = Client.FolderExists(mailboxRootInfo.CalendarUri, CalendarFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else if (isNote)
@@ -743,7 +743,7 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string NotesFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(myMailboxInfo.NotesUri, NotesFolderName, out newFolder);
+                        var folder1 = Client.FolderExists(mailboxRootInfo.NotesUri, NotesFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else if (isTask)
@@ -751,14 +751,14 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string TaskFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(myMailboxInfo.TasksUri, TaskFolderName, out newFolder);
+                        var folder1 = Client.FolderExists(mailboxRootInfo.TasksUri, TaskFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else
                     {
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string rootFolderName = strFolderNamePrefix + "-" + strneWFolderName;
-                        var tempFolder = Client.FolderExists(myMailboxInfo.RootUri, rootFolderName, out newFolder);
+                        var tempFolder = Client.FolderExists(mailboxRootInfo.RootUri, rootFolderName, out newFolder);
                     }
                 }
             }

@@ -44,7 +44,7 @@ namespace WelneLix
                     {
                         // Checked only between files, so a stop request lets the current mailbox
                         // finish first.
-                        if (blForceStop == true)
+                        if (blStopRequested == true)
                             break;
 
                         string filenameWithoutExtension = string.Empty;
@@ -75,7 +75,7 @@ namespace WelneLix
                             SaveFolderNameCreation = finalFolder;
                             try
                             {
-                                SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
+                                SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
@@ -85,7 +85,7 @@ namespace WelneLix
                         }
                         else
                         {
-                            SaveFolderNameCreation = this.tsDestinationDirectory.Text;
+                            SaveFolderNameCreation = this.txtOutputPath.Text;
                         }
 
                         string FolderName = string.Empty;
@@ -185,7 +185,7 @@ namespace WelneLix
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendStringToLogFile("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -201,7 +201,7 @@ namespace WelneLix
 
                 string strMessage;
                 
-                if (blForceStop == true)
+                if (blStopRequested == true)
                     strMessage = "Convert process has been stopped by the user.";
                 else if (blPrintLog)
                     strMessage = "Convert process has been completed with errors.";
@@ -210,31 +210,31 @@ namespace WelneLix
 
                 // The message points at the destination, although the log file is opened from
                 // strInstallationPath further down.
-                strMessage = strMessage + "\n\nThe log file (log.txt) is generated in \n" + tsDestinationDirectory.Text.Trim();
+                strMessage = strMessage + "\n\nThe log file (log.txt) is generated in \n" + txtOutputPath.Text.Trim();
 
                 #region savelogfile
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + tsDestinationDirectory.Text.Trim();
+                    string strSaveError1 = "Destination Path: " + txtOutputPath.Text.Trim();
 
-                    AppendStringToLogFile(strSaveError1);
-                    if (blForceStop == true)
-                        AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    AppendLogLine(strSaveError1);
+                    if (blStopRequested == true)
+                        AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
-                        AppendStringToLogFile("Convert process completed with errors.");
+                        AppendLogLine("Convert process completed with errors.");
                     else
-                        AppendStringToLogFile("Convert process completed successfully.");
+                        AppendLogLine("Convert process completed successfully.");
                 }
                 catch { }
 
                 #endregion
 
-                string finalDest = tsDestinationDirectory.Text;
+                string finalDest = txtOutputPath.Text;
 
                 AppendStrProductName();
 
-                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, strConverterName);
+                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
 
                 if (ForTrialVersion == true)
                 {
@@ -242,7 +242,7 @@ namespace WelneLix
                         strMessage = ("ss");
                     else
                         strMessage = ("ss");
-                    TopMostMessageBox.Show(strMessage, strConverterName);
+                    TopMostMessageBox.Show(strMessage, messageBoxCaption);
                 }
 
 
@@ -264,7 +264,7 @@ namespace WelneLix
                 {
                     // Opens the drive root of the destination; any failure is ignored so the run
                     // still ends normally.
-                    Process.Start(ChangeToRootOfDrive(this.tsDestinationDirectory.Text.Trim()));
+                    Process.Start(ChangeToRootOfDrive(this.txtOutputPath.Text.Trim()));
                 }
                 catch
                 {
@@ -297,7 +297,7 @@ namespace WelneLix
                 {
                     try
                     {
-                        if (blForceStop == true)
+                        if (blStopRequested == true)
                             break;
 
                         string filenameWithoutExtension = string.Empty;
@@ -324,7 +324,7 @@ namespace WelneLix
                             SaveFolderNameCreation = onlyTopFolderName;
                             try
                             {
-                                SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
+                                SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
@@ -334,7 +334,7 @@ namespace WelneLix
                         }
                         else
                         {
-                            SaveFolderNameCreation = this.tsDestinationDirectory.Text;
+                            SaveFolderNameCreation = this.txtOutputPath.Text;
                         }
 
                         string folderName = string.Empty;
@@ -430,7 +430,7 @@ namespace WelneLix
                                         // "MBOX_export_No_2_Email" folder under the destination,
                                         // keyed by the relative path captured before the loop
                                         // trimmed it.
-                                        SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\MBOX_export_No_2_Email";
+                                        SaveFolderNameCreation = this.txtOutputPath.Text + @"\MBOX_export_No_2_Email";
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTopFolder;
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016
                                         {
@@ -450,7 +450,7 @@ namespace WelneLix
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendStringToLogFile("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -458,8 +458,8 @@ namespace WelneLix
 
                 try
                 {
-                    string pathSource = tsDestinationDirectory.Text;
-                    UpdateLabelStatus(-1);
+                    string pathSource = txtOutputPath.Text;
+                    ShowBusyState(-1);
 
                     Chilkat.Tar myTar = new Chilkat.Tar();
                     // The unlock call must succeed before any tar work; when it returns false the
@@ -479,7 +479,7 @@ namespace WelneLix
                             success = myTar.WriteTarGz(@strFilePathToSaveTarGzFile);
                             if (success == true)
                             {
-                                UpdateLabelStatus(-2);
+                                ShowBusyState(-2);
                                 // The whole destination tree is deleted only after WriteTarGz
                                 // reports success, so the .tar.gz becomes the sole copy of the
                                 // output; a failed write leaves the loose files untouched.
@@ -492,10 +492,10 @@ namespace WelneLix
                 catch (System.Exception ex)
                 {
                     blPrintLog = true;
-                    AppendStringToLogFile("Internal Error - " + ex.Message);
+                    AppendLogLine("Internal Error - " + ex.Message);
                 }
 
-                string finalDest = tsDestinationDirectory.Text;
+                string finalDest = txtOutputPath.Text;
                 // The parent of the destination is reported, since after a successful archive step
                 // the destination folder itself no longer exists.
                 int lastSlash = finalDest.LastIndexOf('\\');
@@ -506,7 +506,7 @@ namespace WelneLix
 
                 string strMessage;
 
-                if (blForceStop == true)
+                if (blStopRequested == true)
                     strMessage = "Convert process has been stopped by the user.";
                 else if (blPrintLog)
                     strMessage = "Convert process has been completed with errors.";
@@ -521,13 +521,13 @@ namespace WelneLix
                 {
                     string strSaveError1 = "Destination Path: " + finalDest;
 
-                    AppendStringToLogFile(strSaveError1);
-                    if (blForceStop == true)
-                        AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    AppendLogLine(strSaveError1);
+                    if (blStopRequested == true)
+                        AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
-                        AppendStringToLogFile("Convert process completed with errors.");
+                        AppendLogLine("Convert process completed with errors.");
                     else
-                        AppendStringToLogFile("Convert process completed successfully.");
+                        AppendLogLine("Convert process completed successfully.");
 
                 }
                 catch { }
@@ -536,7 +536,7 @@ namespace WelneLix
 
                 AppendStrProductName();
 
-                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, strConverterName);
+                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
 
                 if (ForTrialVersion == true)
                 {
@@ -545,7 +545,7 @@ namespace WelneLix
                     else
                         strMessage = ("ss");
 
-                    TopMostMessageBox.Show(strMessage, strConverterName);
+                    TopMostMessageBox.Show(strMessage, messageBoxCaption);
                 }
 
                 string strDestFileExplorer3 = strInstallationPath + @"\log.txt";
@@ -566,7 +566,7 @@ namespace WelneLix
 
                 try
                 {
-                    Process.Start(ChangeToRootOfDrive(this.tsDestinationDirectory.Text.Trim()));
+                    Process.Start(ChangeToRootOfDrive(this.txtOutputPath.Text.Trim()));
                 }
                 catch
                 {
@@ -596,7 +596,7 @@ namespace WelneLix
                 {
                     try
                     {
-                        if (blForceStop == true)
+                        if (blStopRequested == true)
                             break;
 
                         string filenameWithoutExtension = string.Empty;
@@ -623,7 +623,7 @@ namespace WelneLix
                             SaveFolderNameCreation = finalFolder;
                             try
                             {
-                                SaveFolderNameCreation = this.tsDestinationDirectory.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
+                                SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
@@ -633,7 +633,7 @@ namespace WelneLix
                         }
                         else
                         {
-                            SaveFolderNameCreation = this.tsDestinationDirectory.Text;
+                            SaveFolderNameCreation = this.txtOutputPath.Text;
                         }
 
                         string FolderName = string.Empty;
@@ -715,47 +715,47 @@ namespace WelneLix
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendStringToLogFile("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
                     }
 
                 }
 
                 string strMessage;
 
-                if (blForceStop == true)
+                if (blStopRequested == true)
                     strMessage = "Convert process has been stopped by the user.";
                 else if (blPrintLog)
                     strMessage = "Convert process has been completed with errors.";
                 else
                     strMessage = "Convert process has been completed successfully.";
 
-                strMessage = strMessage + "\n\nThe log file (log.txt) is generated in \n" + tsDestinationDirectory.Text.Trim();
+                strMessage = strMessage + "\n\nThe log file (log.txt) is generated in \n" + txtOutputPath.Text.Trim();
 
 
                 #region savelogfile
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + tsDestinationDirectory.Text.Trim();
+                    string strSaveError1 = "Destination Path: " + txtOutputPath.Text.Trim();
 
-                    AppendStringToLogFile(strSaveError1);
-                    if (blForceStop == true)
-                        AppendStringToLogFile("Internal Error - Convert process has been stopped by the user.");
+                    AppendLogLine(strSaveError1);
+                    if (blStopRequested == true)
+                        AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
-                        AppendStringToLogFile("Convert process completed with errors.");
+                        AppendLogLine("Convert process completed with errors.");
                     else
-                        AppendStringToLogFile("Convert process completed successfully.");
+                        AppendLogLine("Convert process completed successfully.");
 
                 }
                 catch { }
 
                 #endregion
 
-                string finalDest = tsDestinationDirectory.Text;
+                string finalDest = txtOutputPath.Text;
 
                 AppendStrProductName();
 
-                TopMostMessageBox.Show(strMessage, strConverterName);
+                TopMostMessageBox.Show(strMessage, messageBoxCaption);
 
                 if (ForTrialVersion == true)
                 {
@@ -764,7 +764,7 @@ namespace WelneLix
                     else
                         strMessage = ("ss");
 
-                    TopMostMessageBox.Show(strMessage, strConverterName);
+                    TopMostMessageBox.Show(strMessage, messageBoxCaption);
                 }
 
                 string strDestFileExplorer1 = strInstallationPath + @"\log.txt";
@@ -781,7 +781,7 @@ namespace WelneLix
 
                 try
                 {
-                    Process.Start(ChangeToRootOfDrive(this.tsDestinationDirectory.Text.Trim()));
+                    Process.Start(ChangeToRootOfDrive(this.txtOutputPath.Text.Trim()));
                 }
                 catch
                 {

@@ -31,11 +31,11 @@ namespace WelneLix
             {
                 // If reading the controls or building a DateTime throws, the empty catch swallows
                 // it; if the throw comes after wheretoapply++, the item fails the final count.
-                if (c22e11556b7a91189ebef8b7c330c0f5b.Checked == true)
+                if (chkDateFilter.Checked == true)
                 {
                     wheretoapply++;
-                    DateTime fromdate = c82f0336bb59b896f7329577305fc221b.Value;
-                    DateTime todate = c29b3869a1e51e3a95263b85e5d6bf3c8.Value;
+                    DateTime fromdate = dtpFromDate.Value;
+                    DateTime todate = dtpToDate.Value;
 
                     DateTime filterfrom = new DateTime(fromdate.Year, fromdate.Month, fromdate.Day);
                     DateTime taskfrom = new DateTime(taskstartdate.Year, taskstartdate.Month, taskstartdate.Day);
@@ -64,11 +64,11 @@ namespace WelneLix
             // time for the same checkbox.
             try
             {
-                if (c22e11556b7a91189ebef8b7c330c0f5b.Checked == true)
+                if (chkDateFilter.Checked == true)
                 {
                     wheretoapply++;
-                    DateTime fromdate = c82f0336bb59b896f7329577305fc221b.Value;
-                    DateTime todate = c29b3869a1e51e3a95263b85e5d6bf3c8.Value;
+                    DateTime fromdate = dtpFromDate.Value;
+                    DateTime todate = dtpToDate.Value;
 
                     DateTime filterfrom = new DateTime(fromdate.Year, fromdate.Month, fromdate.Day);
                     DateTime taskto = new DateTime(taskenddate.Year, taskenddate.Month, taskenddate.Day);
@@ -113,11 +113,11 @@ namespace WelneLix
             int atfilteringpoint = 0;
             try
             {
-                if (c22e11556b7a91189ebef8b7c330c0f5b.Checked == true)
+                if (chkDateFilter.Checked == true)
                 {
                     wheretoapply++;
-                    DateTime fromdate = c82f0336bb59b896f7329577305fc221b.Value;
-                    DateTime todate = c29b3869a1e51e3a95263b85e5d6bf3c8.Value;
+                    DateTime fromdate = dtpFromDate.Value;
+                    DateTime todate = dtpToDate.Value;
 
                     DateTime filterfrom = new DateTime(fromdate.Year, fromdate.Month, fromdate.Day);
                     DateTime calendarfrom = new DateTime(calendarstartdate.Year,
@@ -144,11 +144,11 @@ namespace WelneLix
             // appointment ending on the to day is rejected.
             try
             {
-                if (c22e11556b7a91189ebef8b7c330c0f5b.Checked == true)
+                if (chkDateFilter.Checked == true)
                 {
                     wheretoapply++;
-                    DateTime fromdate = c82f0336bb59b896f7329577305fc221b.Value;
-                    DateTime todate = c29b3869a1e51e3a95263b85e5d6bf3c8.Value;
+                    DateTime fromdate = dtpFromDate.Value;
+                    DateTime todate = dtpToDate.Value;
 
                     DateTime filterfrom = new DateTime(fromdate.Year, fromdate.Month, fromdate.Day);
                     DateTime calendarto = new DateTime(calendarenddate.Year, calendarenddate.Month, calendarenddate.Day);
@@ -221,7 +221,7 @@ namespace WelneLix
             int atfilteringpoint = 0;
             try
             {
-                if (c096e7869182c39ccc4e9423e1ec7a70f.Checked == true)
+                if (chkSubjectFilter.Checked == true)
                 {
                     wheretoapply++;
                     // The subject is only rewritten for matching; the Trim result in
@@ -244,7 +244,7 @@ namespace WelneLix
                         ItemSubject = ItemSubject.Replace((char)09, '_'); // remove tabs
                         ItemSubject = ItemSubject.Replace((char)0xA, '_'); // remove line feeds
                     }
-                    string strFilterSubject = c5a9fd956e294e89a7d0b773030312a56.Text.ToString();
+                    string strFilterSubject = txtSubjectFilter.Text.ToString();
                     // An empty filter text or an empty subject counts as a miss, so checking the
                     // box with a blank box rejects every item.
                     if (ItemSubject.Length > 0 && strFilterSubject.Length > 0)
@@ -265,7 +265,7 @@ namespace WelneLix
 
             try
             {
-                if (c5af37b8a6df9db125c5e4cff9aa3b7e5.Checked == true)
+                if (chkFromFilter.Checked == true)
                 {
                     wheretoapply++;
 
@@ -285,7 +285,7 @@ namespace WelneLix
                         strFromName = strFromName.Replace((char)09, '_'); // remove tabs
                         strFromName = strFromName.Replace((char)0xA, '_'); // remove line feeds
                     }
-                    string strFilterFrom = c09d2380e34dece6732cdbfaa95eb74b7.Text.ToString();
+                    string strFilterFrom = txtFromFilter.Text.ToString();
                     if (strFromName.Length > 0 && strFilterFrom.Length > 0)
                     {
                         if (strFromName.ToLower().IndexOf(strFilterFrom.ToLower(), 0) != -1)
@@ -301,7 +301,7 @@ namespace WelneLix
 
             try
             {
-                if (c76b2cb7ae2a8759f52cf827839b163a0.Checked == true)
+                if (chkToFilter.Checked == true)
                 {
                     wheretoapply++;
 
@@ -322,7 +322,7 @@ namespace WelneLix
                         ItemTo = ItemTo.Replace((char)09, '_'); // remove tabs
                         ItemTo = ItemTo.Replace((char)0xA, '_'); // remove line feeds
                     }
-                    string strFilterTo = ccbceadcb99e59958f919a259752c583b.Text.ToString();
+                    string strFilterTo = txtToFilter.Text.ToString();
                     if (ItemTo.Length > 0 && strFilterTo.Length > 0)
                     {
                         if (ItemTo.ToLower().IndexOf(strFilterTo.ToLower(), 0) != -1)
@@ -339,11 +339,11 @@ namespace WelneLix
 
             try
             {
-                if (c22e11556b7a91189ebef8b7c330c0f5b.Checked == true)
+                if (chkDateFilter.Checked == true)
                 {
                     wheretoapply++;
-                    DateTime fromdate = c82f0336bb59b896f7329577305fc221b.Value;
-                    DateTime todate = c29b3869a1e51e3a95263b85e5d6bf3c8.Value;
+                    DateTime fromdate = dtpFromDate.Value;
+                    DateTime todate = dtpToDate.Value;
 
                     DateTime filterfrom = new DateTime(fromdate.Year, fromdate.Month, fromdate.Day);
                     // The message day is compared with the same inclusive-from, exclusive-to rule
@@ -440,7 +440,7 @@ namespace WelneLix
                             // The output is wrapped as {"v":<value>,"mails":[ ... ]}; the source
                             // bytes are copied unchanged between the brackets, so the source must
                             // already hold comma-separated JSON items.
-                            string strDataHead = "{" + "\"v\":" + cee00e2afd2e26501f8a7ca98dc6b1a9f + "," + "\"mails\":" + "[" ;
+                            string strDataHead = "{" + "\"v\":" + convertedCount + "," + "\"mails\":" + "[" ;
                             bwDest.Write(System.Text.Encoding.UTF8.GetBytes(strDataHead));
                             int nRead = 0;
                             while (true)

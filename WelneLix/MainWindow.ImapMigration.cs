@@ -30,13 +30,13 @@ namespace WelneLix
         bool flag1 = true;
         // The single shared connection is opened only when not in per-mailbox mode. In that mode
         // the loop opens one per distinct login.
-        if (!this.c72bfd81592253e8856cbb9c1788c1299.Checked || !this.c72bfd81592253e8856cbb9c1788c1299.Visible)
+        if (!this.chkLoginPerMailbox.Checked || !this.chkLoginPerMailbox.Visible)
         {
           // Modes 24 and 25 with this option checked open no IMAP client here. ReadFolderStructure
           // then gets only the folder info passed in.
-          if (!((this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24 || this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25) && this.c075e4861410278a025ad2337035b55c8.Checked))
+          if (!((this.conversionTypeIndex == 24 || this.conversionTypeIndex == 25) && this.chkGmailAPI.Checked))
           {
-            if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+            if (this.chkOAuth.Checked)
             {
               try
               {
@@ -47,26 +47,26 @@ namespace WelneLix
               }
               catch
               {
-                MessageBox.Show("Failed to use IMAP, please contact technical support.", cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                ResetMigrationButtons();
+                MessageBox.Show("Failed to use IMAP, please contact technical support.", messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                loadControlsEnabledState();
                 return;
               }
               // SSL is always on, and the port comes from settings.
               iMaps.Ssl = true;
-              iMaps.Port = this.ced58b9132684de87f7efdec333505a8d;
-              if (iMaps.Connect(this.cb868377dde3d20fab521e708f46e2d03))
+              iMaps.Port = this.imapServerPort;
+              if (iMaps.Connect(this.imapServerName))
               {
                 // A failed Login does not stop the run. It clears flag1, which makes the Chilkat
                 // branch skip the files.
-                flag1 = iMaps.Login(this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+                flag1 = iMaps.Login(this.imapUserName, this.imapPassword);
                 if (flag1)
                 {
                   try
                   {
                     // Deleting the target folder first is best-effort. A missing folder throws,
                     // and the catch swallows it.
-                    if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
-                      iMaps.DeleteMailbox(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                    if (this.chkDeleteTargetFolder.Checked)
+                      iMaps.DeleteMailbox(this.txtOutputPath.Text.ToString());
                   }
                   catch
                   {
@@ -78,14 +78,14 @@ namespace WelneLix
             }
             else
             {
-              iMapClients = new ImapClient(this.cb868377dde3d20fab521e708f46e2d03, this.ced58b9132684de87f7efdec333505a8d, this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+              iMapClients = new ImapClient(this.imapServerName, this.imapServerPort, this.imapUserName, this.imapPassword);
               // The timeout is in milliseconds: 400000 ms is 6 min 40 s, long enough for large
               // appends.
               iMapClients.Timeout = 400000;
               try
               {
-                if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
-                  iMapClients.DeleteFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                if (this.chkDeleteTargetFolder.Checked)
+                  iMapClients.DeleteFolder(this.txtOutputPath.Text.ToString());
               }
               catch
               {
@@ -97,15 +97,15 @@ namespace WelneLix
             string str1 = string.Empty;
             // Picks a domain suffix for the logged login name. For mode 27 the suffix is empty,
             // and every string contains the empty string, so the name is logged unchanged.
-            if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24 || this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+            if (this.conversionTypeIndex == 24 || this.conversionTypeIndex == 25)
               str1 = "@tempmail.com";
-            else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+            else if (this.conversionTypeIndex == 26)
               str1 = "@hotmail.com";
-            else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+            else if (this.conversionTypeIndex == 27)
               str1 = "";
-            string str3 = !this.c3bfe4293ea44cfb6cb6bb2c5e5251355.ToLower().Trim().Contains(str1) ? this.c3bfe4293ea44cfb6cb6bb2c5e5251355 + str1 : this.c3bfe4293ea44cfb6cb6bb2c5e5251355;
+            string str3 = !this.imapUserName.ToLower().Trim().Contains(str1) ? this.imapUserName + str1 : this.imapUserName;
             string log = "Temporary login used is" + Environment.NewLine + str3;
-            AddTab(log);
+            AppendLogLine(log);
           }
           catch
           {
@@ -118,10 +118,10 @@ namespace WelneLix
         string str5 = string.Empty;
         for (int num3 = 0; num3 < this.srcMboxFiles.Count; ++num3)
         {
-          if (this.c72bfd81592253e8856cbb9c1788c1299.Checked && this.c72bfd81592253e8856cbb9c1788c1299.Visible)
+          if (this.chkLoginPerMailbox.Checked && this.chkLoginPerMailbox.Visible)
           {
-            SetImageIndex(-1);
-            if (this.c738ae715aa151d469d6ca77897ef5bc7)
+            ShowBusyState(-1);
+            if (this.blFirstLevelIsUser)
             {
               try
               {
@@ -141,14 +141,14 @@ namespace WelneLix
                 // The two lists are parallel. Index i in the first list, a user name, maps to
                 // index i in the second list, a login. The first match wins, and the match ignores
                 // case.
-                for (int index = 0; index < this.c07b54acfd69230b14c7218fc709e1852.Count; ++index)
+                for (int index = 0; index < this.sourceUserNames.Count; ++index)
                 {
                   try
                   {
-                    string email = this.c07b54acfd69230b14c7218fc709e1852[index];
+                    string email = this.sourceUserNames[index];
                     if (tUserName.ToLower().Equals(email.ToLower()))
                     {
-                      EmailID1 = this.c1751c10fb441c55fcb73a4fc2e55c1fa[index];
+                      EmailID1 = this.destinationAccounts[index];
                       break;
                     }
                   }
@@ -166,13 +166,13 @@ namespace WelneLix
                   // The credential lists are parallel too. A matching login overwrites the fields
                   // used for Connect and Login, so every later connection in this run uses these
                   // credentials.
-                  for (int index = 0; index < this.c312b1cef77eeecce043934c2e6380979.Count; ++index)
+                  for (int index = 0; index < this.savedLogins.Count; ++index)
                   {
-                    if (EmailID1 == this.c312b1cef77eeecce043934c2e6380979[index])
+                    if (EmailID1 == this.savedLogins[index])
                     {
                       found = true;
-                      this.c3bfe4293ea44cfb6cb6bb2c5e5251355 = this.c312b1cef77eeecce043934c2e6380979[index];
-                      this.cb826d8d3abc354e3bc0a2aff78f07f5c = this.cd36b7bf835706b4df658e46da8416de5[index];
+                      this.imapUserName = this.savedLogins[index];
+                      this.imapPassword = this.savedPasswords[index];
                       break;
                     }
                   }
@@ -187,9 +187,9 @@ namespace WelneLix
                       try
                       {
                         string log = "Mailbox used is" + Environment.NewLine + tUserName;
-                        AddTab(log);
+                        AppendLogLine(log);
                         log = "Temporary login used is" + Environment.NewLine + login;
-                        AddTab(log);
+                        AppendLogLine(log);
                       }
                       catch
                       {
@@ -199,7 +199,7 @@ namespace WelneLix
                     str5 = login;
                     // The old connection is closed before a new one is made. Failures are ignored,
                     // because the client may be null or already closed.
-                    if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+                    if (this.chkOAuth.Checked)
                     {
                       try
                       {
@@ -219,7 +219,7 @@ namespace WelneLix
                       {
                       }
                     }
-                    if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+                    if (this.chkOAuth.Checked)
                     {
                       try
                       {
@@ -228,21 +228,21 @@ namespace WelneLix
                       }
                       catch
                       {
-                        MessageBox.Show("Failed to use IMAP, please contact technical support.", cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                        ResetMigrationButtons();
+                        MessageBox.Show("Failed to use IMAP, please contact technical support.", messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        loadControlsEnabledState();
                         return;
                       }
                       iMaps.Ssl = true;
-                      iMaps.Port = this.ced58b9132684de87f7efdec333505a8d;
-                      if (iMaps.Connect(this.cb868377dde3d20fab521e708f46e2d03))
+                      iMaps.Port = this.imapServerPort;
+                      if (iMaps.Connect(this.imapServerName))
                       {
-                        flag1 = iMaps.Login(this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+                        flag1 = iMaps.Login(this.imapUserName, this.imapPassword);
                         if (flag1)
                         {
                           try
                           {
-                            if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
-                              iMaps.DeleteMailbox(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                            if (this.chkDeleteTargetFolder.Checked)
+                              iMaps.DeleteMailbox(this.txtOutputPath.Text.ToString());
                           }
                           catch
                           {
@@ -254,12 +254,12 @@ namespace WelneLix
                     }
                     else
                     {
-                      iMapClients = new ImapClient(this.cb868377dde3d20fab521e708f46e2d03, this.ced58b9132684de87f7efdec333505a8d, this.c3bfe4293ea44cfb6cb6bb2c5e5251355, this.cb826d8d3abc354e3bc0a2aff78f07f5c);
+                      iMapClients = new ImapClient(this.imapServerName, this.imapServerPort, this.imapUserName, this.imapPassword);
                       iMapClients.Timeout = 400000;
                       try
                       {
-                        if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
-                          iMapClients.DeleteFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                        if (this.chkDeleteTargetFolder.Checked)
+                          iMapClients.DeleteFolder(this.txtOutputPath.Text.ToString());
                       }
                       catch
                       {
@@ -272,8 +272,8 @@ namespace WelneLix
                 }
                 // The folder info is refreshed after the target folder may have been deleted, so
                 // later writes do not use a stale folder reference.
-                if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
-                  this.c00d83f58052113d2df4bcca08a812348 = this.Client.GetFolderInfo(this.c99bec98abdd98b1e6e4fa0134d91dafb.RootUri);
+                if (this.chkDeleteTargetFolder.Checked)
+                  this.mailboxRootFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.RootUri);
               }
               catch
               {
@@ -287,7 +287,7 @@ namespace WelneLix
             // When the delete option is checked, the folder path starts at the account root.
             // Otherwise it starts under the target folder, followed by the source root's last
             // folder name.
-            if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+            if (this.chkDeleteTargetFolder.Checked)
             {
               str1 = string.Empty;
             }
@@ -301,7 +301,7 @@ namespace WelneLix
                 str1 = str2;
                 try
                 {
-                  str1 = this.c777ef004c116f0ad953a9e968b69c9c8.Text + MainFolderDelimiter + str1;
+                  str1 = this.txtOutputPath.Text + MainFolderDelimiter + str1;
                   if (str1.Length > 5)
                   {
                     // A fixed five-character ending is stripped when present. Replace removes
@@ -315,7 +315,7 @@ namespace WelneLix
                 }
               }
               else
-                str1 = this.c777ef004c116f0ad953a9e968b69c9c8.Text;
+                str1 = this.txtOutputPath.Text;
             }
             string str3 = string.Empty;
             try
@@ -323,7 +323,7 @@ namespace WelneLix
               str3 = this.srcMboxFiles[num3].ToString().Substring(num1 + 1);
               // With exactly one mapped user in delete mode, the user segment is dropped, so that
               // mailbox's folders land at the root.
-              if (this.c07b54acfd69230b14c7218fc709e1852.Count == 1 && this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+              if (this.sourceUserNames.Count == 1 && this.chkDeleteTargetFolder.Checked)
               {
                 num2 = str3.IndexOf('\\');
                 if (num2 != -1)
@@ -374,42 +374,42 @@ namespace WelneLix
             }
             // The cancel flag is checked before each file is handed off, so a cancel stops the run
             // between files and does not break one off midway.
-            if (this.c759493f16d01bf89a856ac9b9a23c0c0)
+            if (this.blStopRequested)
               break;
-            if ((this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24 || this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25) && this.c075e4861410278a025ad2337035b55c8.Checked)
+            if ((this.conversionTypeIndex == 24 || this.conversionTypeIndex == 25) && this.chkGmailAPI.Checked)
             {
               str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
-              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.c00d83f58052113d2df4bcca08a812348, null, null, null);
+              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.mailboxRootFolderInfo, null, null, null);
             }
-            else if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+            else if (this.chkOAuth.Checked)
             {
               if (flag1)
               {
-                if (this.c759493f16d01bf89a856ac9b9a23c0c0)
+                if (this.blStopRequested)
                   break;
-                this.ca9662269625fe343432f13a42fdf4930 = iMaps;
+                this.activeChilkatImap = iMaps;
                 str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
                 ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", null, null, iMaps, null);
               }
             }
             else
             {
-              if (this.c759493f16d01bf89a856ac9b9a23c0c0)
+              if (this.blStopRequested)
                 break;
               try
               {
                 // In non-delete mode the target folder is created if missing. Errors are ignored,
                 // and ReadFolderStructure still runs.
-                if (!this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked && !iMapClients.ExistFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString()))
-                  iMapClients.CreateFolder(this.c777ef004c116f0ad953a9e968b69c9c8.Text.ToString());
+                if (!this.chkDeleteTargetFolder.Checked && !iMapClients.ExistFolder(this.txtOutputPath.Text.ToString()))
+                  iMapClients.CreateFolder(this.txtOutputPath.Text.ToString());
               }
               catch
               {
               }
-              this.c79953ff411ffddb3df80b143a0ffa3f1 = iMapClients;
-              this.c972b75727704e2aa102c3202d40d0f66 = this.srcMboxFiles[num3].ToString();
+              this.activeImapClient = iMapClients;
+              this.currentSourceFile = this.srcMboxFiles[num3].ToString();
               str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
-              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.c00d83f58052113d2df4bcca08a812348, iMapClients, null, null);
+              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.mailboxRootFolderInfo, iMapClients, null, null);
             }
           }
           catch (Exception ex)
@@ -418,7 +418,7 @@ namespace WelneLix
             // connection is closed as at the end of the run.
             try
             {
-              if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+              if (this.chkOAuth.Checked)
                 iMaps.Disconnect();
               else
                 iMapClients.Dispose();
@@ -427,13 +427,13 @@ namespace WelneLix
             {
             }
             MessageBox.Show(ex.Message);
-            ResetMigrationButtons();
+            loadControlsEnabledState();
             return;
           }
         }
         // The final cleanup matches the client type chosen at the start. Errors are ignored
         // because the client may be null.
-        if (this.c67eb047881d2929baf83cbec9e7a182a.Checked)
+        if (this.chkOAuth.Checked)
         {
           try
           {
@@ -453,57 +453,57 @@ namespace WelneLix
           {
           }
         }
-        string str6 = !this.c759493f16d01bf89a856ac9b9a23c0c0 ? "Migration completed" : "Migration canceled";
-        string str7 = this.c777ef004c116f0ad953a9e968b69c9c8.Text.Trim();
-        if (this.ce64bf95f1f53f0c98ed3a729b77902ed.Checked)
+        string str6 = !this.blStopRequested ? "Migration completed" : "Migration canceled";
+        string str7 = this.txtOutputPath.Text.Trim();
+        if (this.chkDeleteTargetFolder.Checked)
         {
           // In delete mode the target name is cleared, so the message ends right after its label.
           str7 = "";
-          if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24)
+          if (this.conversionTypeIndex == 24)
             str6 = str6 + " for profile " + str7;
-          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+          else if (this.conversionTypeIndex == 25)
             str6 = str6 + " for CSV file " + str7;
-          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+          else if (this.conversionTypeIndex == 26)
             str6 = str6 + " for PST file " + str7;
-          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+          else if (this.conversionTypeIndex == 27)
             str6 = str6 + " for office 365 english profile " + str7;
         }
-        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24)
+        else if (this.conversionTypeIndex == 24)
           str6 = str6 + " for profile " + str7;
-        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+        else if (this.conversionTypeIndex == 25)
           str6 = str6 + " for CSV file " + str7;
-        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+        else if (this.conversionTypeIndex == 26)
           str6 = str6 + " for PST file " + str7;
-        else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+        else if (this.conversionTypeIndex == 27)
           str6 = str6 + " for office 365 english profile " + str7;
         try
         {
           string text = string.Empty;
-          if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 24)
+          if (this.conversionTypeIndex == 24)
             text = "Profile " + str7;
-          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 25)
+          else if (this.conversionTypeIndex == 25)
             text = "CSV " + str7;
-          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 26)
+          else if (this.conversionTypeIndex == 26)
             text = "PST " + str7;
-          else if (this.c3b3c8b0e20f687c536cd94a3f42400d2 == 27)
+          else if (this.conversionTypeIndex == 27)
             text = "Office 365 english Profile " + str7;
-          AddTab(text);
-          if (this.c759493f16d01bf89a856ac9b9a23c0c0)
-            AddTab("Migration canceled");
+          AppendLogLine(text);
+          if (this.blStopRequested)
+            AppendLogLine("Migration canceled");
           else
-            AddTab("Migration completed");
+            AppendLogLine("Migration completed");
         }
         catch
         {
         }
-        ResetMigrationButtons();
-        TopMostMessageBox.Show(str6, cce82c8eeb5646a6c0b309c0520e11916);
+        loadControlsEnabledState();
+        TopMostMessageBox.Show(str6, messageBoxCaption);
         // This extra notice is shown only for the restricted edition. The wording depends on
         // whether per-folder saving was capped.
         if (this.c169e499c7cc5fd8d7487bb26333a4ddc)
         {
           str6 = blFullTrialSaving ? "Your free version has been restricted to saving 100 items per folder only." : "Purchase full version to migrate all the items.";
-          TopMostMessageBox.Show(str6, cce82c8eeb5646a6c0b309c0520e11916);
+          TopMostMessageBox.Show(str6, messageBoxCaption);
         }
         string str8 = strInstallationPath + "\\" + AppBrowserExePath;
         // The follow-up program starts only if its file exists under the installation path.
@@ -513,7 +513,7 @@ namespace WelneLix
       catch (Exception ex)
       {
         MessageBox.Show(ex.Message);
-        ResetMigrationButtons();
+        loadControlsEnabledState();
       }
     }
   }

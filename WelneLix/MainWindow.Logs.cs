@@ -8,13 +8,13 @@ namespace WelneLix
     public partial class MainWindow : Form
     {
         private readonly object objLogLock = new object();
-        // Lines logged since the last report; CombinedLogFiles writes them out.
+        // Lines logged since the last report; WriteRunReport writes them out.
         private readonly List<string> lstRunLogLines = new List<string>();
 
         /// <summary>
         /// Appends one line to strInstallationPath\log.txt, the file the export jobs open.
         /// </summary>
-        private void AppendStringToLogFile(string strLine)
+        private void AppendLogLine(string strLine)
         {
             try
             {
@@ -29,27 +29,12 @@ namespace WelneLix
             }
         }
 
-        private void AddTab(string strLine)
-        {
-            AppendStringToLogFile(strLine);
-        }
-
-        private void AddLogInfo(string strLine)
-        {
-            AppendStringToLogFile(strLine);
-        }
-
-        private void WriteLog(string strLine)
-        {
-            AppendStringToLogFile(strLine);
-        }
-
         /// <summary>
         /// Writes the lines logged in this run as the run report, to the report path of the
         /// resources (strInstallationPath\Logs\Statistical_Report.txt, which both Exchange uploads open).
         /// A second call with nothing new logged keeps the report.
         /// </summary>
-        private void CombinedLogFiles()
+        private void WriteRunReport()
         {
             try
             {
@@ -68,17 +53,12 @@ namespace WelneLix
             }
         }
 
-        private void ForceLogOn()
-        {
-            CombinedLogFiles();
-        }
-
         /// <summary>
         /// Appends the product caption as a line of the log.
         /// </summary>
         private void AppendStrProductName()
         {
-            AppendStringToLogFile(strProductName);
+            AppendLogLine(messageBoxCaption);
         }
 
         /// <summary>

@@ -24,19 +24,19 @@ namespace WelneLix
             List<string> accounts = new List<string>();
             List<string> userNames = new List<string>();
             // Nothing happens when the checkbox is not ticked.
-            if (c1e9808f7099ddba6fa150885137d8602.Checked)
+            if (chkMapAccounts.Checked)
             {
-                c1e9808f7099ddba6fa150885137d8602.Checked = false;
+                chkMapAccounts.Checked = false;
 
 
 
-                SearchMails searchMails = new SearchMails(c2578cb26d44069b7e258f087b4360925, c3b3c8b0e20f687c536cd94a3f42400d2);
+                SearchMails searchMails = new SearchMails(destinationMailboxes, conversionTypeIndex);
                 // A failure while setting the caption or selected index is swallowed, so the
                 // dialog still opens with its defaults.
                 try
                 {
-                    searchMails.strMessageBoxCaption = cce82c8eeb5646a6c0b309c0520e11916;
-                    searchMails.iListViewSelectedIndex = c3b3c8b0e20f687c536cd94a3f42400d2;
+                    searchMails.strMessageBoxCaption = messageBoxCaption;
+                    searchMails.iListViewSelectedIndex = conversionTypeIndex;
                 }
                 catch { }
                 DialogResult searchResult = searchMails.ShowDialog();
@@ -47,9 +47,9 @@ namespace WelneLix
                 {
                     // The grid is always emptied on this path, which lets the row loop below use k
                     // as both the source index and the row index.
-                    c54549b7bc66a158c70c636279a6a3ff8.Rows.Clear();
-                    c1751c10fb441c55fcb73a4fc2e55c1fa.Clear();
-                    cb17ede6d00be48aa8b3850dd7671741e.Items.Clear();
+                    gridMapping.Rows.Clear();
+                    destinationAccounts.Clear();
+                    accountMenu.Items.Clear();
                     userNames = searchMails.strUserName;
                     accounts = searchMails.strAccountsSelected;
 
@@ -63,7 +63,7 @@ namespace WelneLix
                             string account = accounts[i];
                             string userName = userNames[i];
                             string entry = userName + " " + account + Environment.NewLine;
-                            c1751c10fb441c55fcb73a4fc2e55c1fa.Add(entry);
+                            destinationAccounts.Add(entry);
                         }
                         catch { }
                     }
@@ -74,84 +74,84 @@ namespace WelneLix
                 }
                 // When the dialog returned no pairs, the candidates come from the contact array
                 // instead, one entry per contact as "DisplayName address" plus a newline.
-                if (c1751c10fb441c55fcb73a4fc2e55c1fa.Count == 0)
+                if (destinationAccounts.Count == 0)
                 {
-                    for (int j = 0; j < c2578cb26d44069b7e258f087b4360925.Length; j++)
+                    for (int j = 0; j < destinationMailboxes.Length; j++)
                     {
                         try
                         {
                             // A contact with no address throws here and is skipped.
-                            string address = c2578cb26d44069b7e258f087b4360925[j].EmailAddresses[0].Address;
+                            string address = destinationMailboxes[j].EmailAddresses[0].Address;
                             // An address starting with MAILER-DAEMON@ (in any case) is replaced by
                             // the second address when one exists. Otherwise it is kept.
                             if (address.IndexOf("MAILER-DAEMON@", 0, StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                if (c2578cb26d44069b7e258f087b4360925[j].EmailAddresses.Count > 1)
+                                if (destinationMailboxes[j].EmailAddresses.Count > 1)
                                 {
-                                    address = c2578cb26d44069b7e258f087b4360925[j].EmailAddresses[1].Address;
+                                    address = destinationMailboxes[j].EmailAddresses[1].Address;
                                 }
                             }
                             ListViewItem listViewItem = new ListViewItem();
                             string[] addressParts = address.Split(',');
-                            string contactEntry = c2578cb26d44069b7e258f087b4360925[j].DisplayName + " " + addressParts[0] + Environment.NewLine;
-                            c1751c10fb441c55fcb73a4fc2e55c1fa.Add(contactEntry);
+                            string contactEntry = destinationMailboxes[j].DisplayName + " " + addressParts[0] + Environment.NewLine;
+                            destinationAccounts.Add(contactEntry);
                         }
                         catch { }
                     }
                 }
-                c5e913d341e9a36a04fabfc1c07d37297.Visible = false;
-                c5e913d341e9a36a04fabfc1c07d37297.Text = "";
-                cf3ae9a6729dbdcfb07e3f7505548093d.Visible = false;
-                c9c4f9dbe7417613a99d1c04588d93e76.SelectedIndex = 2;
-                c6422e985a9f55324daf854f6eae34edf.Enabled = true;
+                lblMapStatus.Visible = false;
+                lblMapStatus.Text = "";
+                lblMapHint.Visible = false;
+                cmbMapMode.SelectedIndex = 2;
+                grpMapping.Enabled = true;
                 // Every row starts as "Select" / "Matched". The matching pass below overwrites
                 // column 1 only where a candidate is found, so an unmatched row keeps "Select".
-                for (int k = 0; k < c07b54acfd69230b14c7218fc709e1852.Count; k++)
+                for (int k = 0; k < sourceUserNames.Count; k++)
                 {
                     try
                     {
-                        c54549b7bc66a158c70c636279a6a3ff8.Rows.Add();
-                        c54549b7bc66a158c70c636279a6a3ff8.Rows[k].Cells[0].Value = c07b54acfd69230b14c7218fc709e1852[k];
-                        c54549b7bc66a158c70c636279a6a3ff8.Rows[k].Cells[1].Value = "Select";
-                        c54549b7bc66a158c70c636279a6a3ff8.Rows[k].Cells[2].Value = "Matched";
+                        gridMapping.Rows.Add();
+                        gridMapping.Rows[k].Cells[0].Value = sourceUserNames[k];
+                        gridMapping.Rows[k].Cells[1].Value = "Select";
+                        gridMapping.Rows[k].Cells[2].Value = "Matched";
                     }
                     catch { }
                 }
                 ToolStripMenuItem toolStripMenuItem = null;
                 // Each candidate also becomes a context menu item, and clicking it goes to
-                // accountMenuItem_Click.
-                for (int l = 0; l < c1751c10fb441c55fcb73a4fc2e55c1fa.Count; l++)
+                // accountMenu_ItemClicked.
+                for (int l = 0; l < destinationAccounts.Count; l++)
                 {
                     try
                     {
-                        toolStripMenuItem = (ToolStripMenuItem)cb17ede6d00be48aa8b3850dd7671741e.Items.Add(c1751c10fb441c55fcb73a4fc2e55c1fa[l]);
-                        toolStripMenuItem.Click += accountMenuItem_Click;
+                        toolStripMenuItem = (ToolStripMenuItem)accountMenu.Items.Add(destinationAccounts[l]);
+                        toolStripMenuItem.Click += accountMenu_ItemClicked;
                     }
                     catch { }
                 }
                 // For each source name, the first candidate that matches wins and the search
                 // stops. Candidate order therefore decides ties.
-                for (int k = 0; k < c07b54acfd69230b14c7218fc709e1852.Count; k++)
+                for (int k = 0; k < sourceUserNames.Count; k++)
                 {
                     try
                     {
-                        string sourceName = c07b54acfd69230b14c7218fc709e1852[k];
-                        for (int l = 0; l < c1751c10fb441c55fcb73a4fc2e55c1fa.Count; l++)
+                        string sourceName = sourceUserNames[k];
+                        for (int l = 0; l < destinationAccounts.Count; l++)
                         {
                             try
                             {
-                                string candidate = c1751c10fb441c55fcb73a4fc2e55c1fa[l];
+                                string candidate = destinationAccounts[l];
 
                                 // The case-sensitive test runs first. The ordinal case-insensitive
                                 // test after it catches names that differ only by case.
                                 if (candidate.Contains(sourceName))
                                 {
-                                    c54549b7bc66a158c70c636279a6a3ff8.Rows[k].Cells[1].Value = candidate;
+                                    gridMapping.Rows[k].Cells[1].Value = candidate;
                                     break;
                                 }
                                 if (candidate.IndexOf(sourceName, 0, StringComparison.OrdinalIgnoreCase) != -1)
                                 {
-                                    c54549b7bc66a158c70c636279a6a3ff8.Rows[k].Cells[1].Value = candidate;
+                                    gridMapping.Rows[k].Cells[1].Value = candidate;
                                     break;
                                 }
 
@@ -171,12 +171,12 @@ namespace WelneLix
                                     {
                                         if (candidate.Contains(sourceName))
                                         {
-                                            c54549b7bc66a158c70c636279a6a3ff8.Rows[k].Cells[1].Value = candidate;
+                                            gridMapping.Rows[k].Cells[1].Value = candidate;
                                             break;
                                         }
                                         if (candidate.IndexOf(sourceName, 0, StringComparison.OrdinalIgnoreCase) != -1)
                                         {
-                                            c54549b7bc66a158c70c636279a6a3ff8.Rows[k].Cells[1].Value = candidate;
+                                            gridMapping.Rows[k].Cells[1].Value = candidate;
                                             break;
                                         }
                                     }
@@ -199,12 +199,12 @@ namespace WelneLix
         /// </summary>
         private void btnRestoreSettings_Click(object sender, EventArgs e)
         {
-            DialogResult dialogResult = c7d871eecebf54c7f903a7a25397ffc28.ShowDialog();
+            DialogResult dialogResult = openSettingsDialog.ShowDialog();
             if (!dialogResult.Equals(DialogResult.Cancel))
             {
                 try
                 {
-                    string fileName = c7d871eecebf54c7f903a7a25397ffc28.FileName;
+                    string fileName = openSettingsDialog.FileName;
                     // The file holds Base64 text stored as UTF-8. Decoding it gives the
                     // tilde-separated settings string.
                     byte[] fileBytes = File.ReadAllBytes(fileName);
@@ -215,7 +215,7 @@ namespace WelneLix
                     // rejected before any control is changed.
                     if (content.IndexOf("SFDB2Eml.C0.V1", 0) == -1)
                     {
-                        string formatMessage = "Incorrect backup format."; DialogResult formatResult = MessageBox.Show(formatMessage, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand); return;
+                        string formatMessage = "Incorrect backup format."; DialogResult formatResult = MessageBox.Show(formatMessage, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand); return;
                     }
                     // Field 0 is the header, so reading starts at index 1. Empty fields are kept,
                     // so an empty filter text keeps its place.
@@ -226,7 +226,7 @@ namespace WelneLix
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c22e11556b7a91189ebef8b7c330c0f5b.Checked = true;
+                        chkDateFilter.Checked = true;
                         // Convert.ToDateTime parses with the current culture. A file saved under a
                         // different date format can fail here and fall through to the format
                         // error.
@@ -235,188 +235,188 @@ namespace WelneLix
                         DateTime fromDate = date; date = Convert.ToDateTime(parts[index]);
                         index++;
                         DateTime toDate = date;
-                        c82f0336bb59b896f7329577305fc221b.Value = fromDate;
-                        c29b3869a1e51e3a95263b85e5d6bf3c8.Value = toDate;
+                        dtpFromDate.Value = fromDate;
+                        dtpToDate.Value = toDate;
                     }
                     else
                     {
                         index++;
-                        c22e11556b7a91189ebef8b7c330c0f5b.Checked = false;
+                        chkDateFilter.Checked = false;
                     }
                     // Each text filter takes two fields when it reads "Yes" (flag, text) and one
                     // field when it reads "No".
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c5af37b8a6df9db125c5e4cff9aa3b7e5.Checked = true;
+                        chkFromFilter.Checked = true;
                         string value = parts[index];
                         index++;
-                        c09d2380e34dece6732cdbfaa95eb74b7.Text = value;
+                        txtFromFilter.Text = value;
                     }
                     else
                     {
                         index++;
-                        c5af37b8a6df9db125c5e4cff9aa3b7e5.Checked = false;
+                        chkFromFilter.Checked = false;
                     }
 
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c76b2cb7ae2a8759f52cf827839b163a0.Checked = true;
+                        chkToFilter.Checked = true;
                         string value = parts[index];
                         index++;
-                        ccbceadcb99e59958f919a259752c583b.Text = value;
+                        txtToFilter.Text = value;
                     }
                     else
                     {
                         index++;
-                        c76b2cb7ae2a8759f52cf827839b163a0.Checked = false;
+                        chkToFilter.Checked = false;
                     }
 
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c096e7869182c39ccc4e9423e1ec7a70f.Checked = true;
+                        chkSubjectFilter.Checked = true;
                         string value = parts[index];
                         index++;
-                        c5a9fd956e294e89a7d0b773030312a56.Text = value;
+                        txtSubjectFilter.Text = value;
                     }
                     else
                     {
                         index++;
-                        c096e7869182c39ccc4e9423e1ec7a70f.Checked = false;
+                        chkSubjectFilter.Checked = false;
                     }
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c5ad63f46586acfc3657ae50a6d36cbe1.Checked = true;
+                        chkFilter4.Checked = true;
                         string value = parts[index];
                         index++;
-                        cd496995a16f1b5544b1c82c5da1ebb2c.Text = value;
+                        txtFilter4.Text = value;
                     }
                     else
                     {
                         index++;
-                        c5ad63f46586acfc3657ae50a6d36cbe1.Checked = false;
+                        chkFilter4.Checked = false;
                     }
 
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c1df4121fe2a08526e6cdbc15bc9cca11.Checked = true;
+                        chkFilter5.Checked = true;
                         string value = parts[index];
                         index++;
-                        c7af6e81a0cc343963a69bc26a26be3c4.Text = value;
+                        txtFilter5.Text = value;
                     }
                     else
                     {
                         index++;
-                        c1df4121fe2a08526e6cdbc15bc9cca11.Checked = false;
+                        chkFilter5.Checked = false;
                     }
 
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c7544935c0da154215604029f1ccdeb20.Checked = true;
+                        chkFilter6.Checked = true;
                         string value = parts[index];
                         index++;
-                        c9a527e563788724041d00f06b235972c.Text = value;
+                        txtFilter6.Text = value;
                     }
                     else
                     {
                         index++;
-                        c7544935c0da154215604029f1ccdeb20.Checked = false;
+                        chkFilter6.Checked = false;
                     }
 
                     // These remaining options are plain flags of one field each.
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c4369ddd36b6280c39a990a99f94b7571.Checked = true;
+                        chkOption1.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c4369ddd36b6280c39a990a99f94b7571.Checked = false;
+                        chkOption1.Checked = false;
                     }
 
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c1c89fa90e3bced23ef3464e8a098033f.Checked = true;
+                        chkOption2.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c1c89fa90e3bced23ef3464e8a098033f.Checked = false;
+                        chkOption2.Checked = false;
                     }
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c55ea7745a179918cd436ea7ca6d92160.Checked = true;
+                        chkOption3.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c55ea7745a179918cd436ea7ca6d92160.Checked = false;
+                        chkOption3.Checked = false;
                     }
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c746ce55a14f779caf52de560cb57cf40.Checked = true;
+                        chkOption4.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c746ce55a14f779caf52de560cb57cf40.Checked = false;
+                        chkOption4.Checked = false;
                     }
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c346dec4a16ef2e54075edcc84f8e89bb.Checked = true;
+                        chkOption5.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c346dec4a16ef2e54075edcc84f8e89bb.Checked = false;
+                        chkOption5.Checked = false;
                     }
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c73aa3ec385f4516a9cfdf87939572a6c.Checked = true;
+                        chkOption6.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c73aa3ec385f4516a9cfdf87939572a6c.Checked = false;
+                        chkOption6.Checked = false;
                     }
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c125f4c8d1067f1ac01e3c119c7e7fdda.Checked = true;
+                        chkOption7.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c125f4c8d1067f1ac01e3c119c7e7fdda.Checked = false;
+                        chkOption7.Checked = false;
                     }
                     if (parts[index] == "Yes")
                     {
                         index++;
-                        c9d3eef10c341e7531fcf86b15a4fae55.Checked = true;
+                        chkOption8.Checked = true;
                     }
                     else
                     {
                         index++;
-                        c9d3eef10c341e7531fcf86b15a4fae55.Checked = false;
+                        chkOption8.Checked = false;
                     }
                     // Controls are set one by one as fields are read. A failure partway leaves the
                     // earlier controls already changed when the error message is shown.
-                    string restoredMessage = "Backup file restored."; DialogResult restoredResult = MessageBox.Show(restoredMessage, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    string restoredMessage = "Backup file restored."; DialogResult restoredResult = MessageBox.Show(restoredMessage, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 catch
                 {
-                    string errorMessage = "Incorrect backup format."; DialogResult errorResult = MessageBox.Show(errorMessage, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    string errorMessage = "Incorrect backup format."; DialogResult errorResult = MessageBox.Show(errorMessage, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }
         }
@@ -438,11 +438,11 @@ namespace WelneLix
                 string defaultName = dateNow.ToString("ddMMyy_hhmmss");
                 defaultName += "_SFDBSettings.cfg";
                 String suggestedName = defaultName;
-                c93e87831b1963fe2bc2c5a77186d369d.FileName = suggestedName;
-                DialogResult dialogResult = c93e87831b1963fe2bc2c5a77186d369d.ShowDialog();
+                saveSettingsDialog.FileName = suggestedName;
+                DialogResult dialogResult = saveSettingsDialog.ShowDialog();
                 if (dialogResult == DialogResult.OK)
                 {
-                    string filename = c93e87831b1963fe2bc2c5a77186d369d.FileName;
+                    string filename = saveSettingsDialog.FileName;
 
                     // This header is what the restore step searches for to accept a file.
                     string content = "SFDB2Eml.C0.V1";
@@ -452,12 +452,12 @@ namespace WelneLix
                         // When ticked, the date range is written as three fields: "Yes", from, and
                         // to. When unticked, only "No" is written. DateTime.ToString uses the
                         // current culture, and restore parses with the same rule.
-                        if (c22e11556b7a91189ebef8b7c330c0f5b.Checked)
+                        if (chkDateFilter.Checked)
                         {
                             content += "Yes";
                             content += "~";
-                            DateTime fromDate = c82f0336bb59b896f7329577305fc221b.Value;
-                            DateTime toDate = c29b3869a1e51e3a95263b85e5d6bf3c8.Value;
+                            DateTime fromDate = dtpFromDate.Value;
+                            DateTime toDate = dtpToDate.Value;
                             content += fromDate.ToString();
                             content += "~";
                             content += toDate.ToString();
@@ -474,11 +474,11 @@ namespace WelneLix
                     // in the same order as in the restore method.
                     try
                     {
-                        if (c5af37b8a6df9db125c5e4cff9aa3b7e5.Checked)
+                        if (chkFromFilter.Checked)
                         {
                             content += "Yes";
                             content += "~";
-                            string value = c09d2380e34dece6732cdbfaa95eb74b7.Text.ToString();
+                            string value = txtFromFilter.Text.ToString();
                             content += value.ToString();
                             content += "~";
                         }
@@ -492,11 +492,11 @@ namespace WelneLix
 
                     try
                     {
-                        if (c76b2cb7ae2a8759f52cf827839b163a0.Checked)
+                        if (chkToFilter.Checked)
                         {
                             content += "Yes";
                             content += "~";
-                            string value = ccbceadcb99e59958f919a259752c583b.Text.ToString();
+                            string value = txtToFilter.Text.ToString();
                             content += value.ToString();
                             content += "~";
                         }
@@ -510,11 +510,11 @@ namespace WelneLix
 
                     try
                     {
-                        if (c096e7869182c39ccc4e9423e1ec7a70f.Checked)
+                        if (chkSubjectFilter.Checked)
                         {
                             content += "Yes";
                             content += "~";
-                            string value = c5a9fd956e294e89a7d0b773030312a56.Text.ToString();
+                            string value = txtSubjectFilter.Text.ToString();
                             content += value.ToString();
                             content += "~";
                         }
@@ -527,11 +527,11 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c5ad63f46586acfc3657ae50a6d36cbe1.Checked)
+                        if (chkFilter4.Checked)
                         {
                             content += "Yes";
                             content += "~";
-                            string value = cd496995a16f1b5544b1c82c5da1ebb2c.Text.ToString();
+                            string value = txtFilter4.Text.ToString();
                             content += value.ToString();
                             content += "~";
                         }
@@ -544,11 +544,11 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c1df4121fe2a08526e6cdbc15bc9cca11.Checked)
+                        if (chkFilter5.Checked)
                         {
                             content += "Yes";
                             content += "~";
-                            string value = c7af6e81a0cc343963a69bc26a26be3c4.Text.ToString();
+                            string value = txtFilter5.Text.ToString();
                             content += value.ToString();
                             content += "~";
                         }
@@ -561,11 +561,11 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c7544935c0da154215604029f1ccdeb20.Checked)
+                        if (chkFilter6.Checked)
                         {
                             content += "Yes";
                             content += "~";
-                            string value = c9a527e563788724041d00f06b235972c.Text.ToString();
+                            string value = txtFilter6.Text.ToString();
                             content += value.ToString();
                             content += "~";
                         }
@@ -580,7 +580,7 @@ namespace WelneLix
                     // them.
                     try
                     {
-                        if (c4369ddd36b6280c39a990a99f94b7571.Checked)
+                        if (chkOption1.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -594,7 +594,7 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c1c89fa90e3bced23ef3464e8a098033f.Checked)
+                        if (chkOption2.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -608,7 +608,7 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c55ea7745a179918cd436ea7ca6d92160.Checked)
+                        if (chkOption3.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -622,7 +622,7 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c746ce55a14f779caf52de560cb57cf40.Checked)
+                        if (chkOption4.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -636,7 +636,7 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c346dec4a16ef2e54075edcc84f8e89bb.Checked)
+                        if (chkOption5.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -650,7 +650,7 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c73aa3ec385f4516a9cfdf87939572a6c.Checked)
+                        if (chkOption6.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -664,7 +664,7 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c125f4c8d1067f1ac01e3c119c7e7fdda.Checked)
+                        if (chkOption7.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -678,7 +678,7 @@ namespace WelneLix
                     catch { }
                     try
                     {
-                        if (c9d3eef10c341e7531fcf86b15a4fae55.Checked)
+                        if (chkOption8.Checked)
                         {
                             content += "Yes";
                             content += "~";
@@ -700,13 +700,13 @@ namespace WelneLix
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.Message, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show(ex.Message, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
                     }
 
                     // This message is shown once the file is written.
                     string message = "Backup File Saved.";
-                    MessageBox.Show(message, cce82c8eeb5646a6c0b309c0520e11916, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(message, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
             }
             catch { }

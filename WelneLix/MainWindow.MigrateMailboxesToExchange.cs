@@ -48,7 +48,7 @@ namespace WelneLix
                     string rootfolderUri = string.Empty;
                     if (this.rbSelectCustomLocation.Checked)
                     {
-                        rootfolderUri = this.mailboxInfo.RootUri;
+                        rootfolderUri = this.mailboxRootInfo.RootUri;
                     }
                     else
                     {
@@ -174,12 +174,12 @@ namespace WelneLix
                                     {
                                         // && binds tighter than ||, so any "(501)" message
                                         // reconnects the client whatever the thread count, while
-                                        // "(504)" reconnects only when intThreadCount is 21. Every
+                                        // "(504)" reconnects only when conversionTypeIndex is 21. Every
                                         // other failure just waits five seconds before the second
                                         // attempt.
-                                        if (ex.Message.IndexOf("(501)", 0) != -1 || ex.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                        if (ex.Message.IndexOf("(501)", 0) != -1 || ex.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                         {
-                                            this.ReconnectClient();
+                                            this.ConnectExchangeOnline();
                                         }
                                         else
                                         {
@@ -202,9 +202,9 @@ namespace WelneLix
                                         // retry above. Impersonation is repeated before the second
                                         // GetMailboxInfo, because a reconnect may have replaced
                                         // the client state.
-                                        if (ex2.Message.IndexOf("(501)", 0) != -1 || ex2.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                        if (ex2.Message.IndexOf("(501)", 0) != -1 || ex2.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                         {
-                                            this.ReconnectClient();
+                                            this.ConnectExchangeOnline();
                                         }
                                         else
                                         {
@@ -214,7 +214,7 @@ namespace WelneLix
                                         this.sImpersonatedUser = mailId;
                                         exchangeMailboxInfo = this.Client.GetMailboxInfo(mailId);
                                     }
-                                    this.mailboxInfo = exchangeMailboxInfo;
+                                    this.mailboxRootInfo = exchangeMailboxInfo;
                                     string left3 = mailId;
                                     // The mailbox header is written to the log only when the
                                     // destination mailbox changes from the previous file, so
@@ -231,9 +231,9 @@ namespace WelneLix
                                                 this.strOutFileName = "Log_" + value + "_";
                                                 string logText = string.Empty;
                                                 logText = "\nSource mailbox" + " - " + value;
-                                                this.WriteLog(logText);
+                                                this.AppendLogLine(logText);
                                                 logText = "\nDestination mailbox" + " - " + left3;
-                                                this.WriteLog(logText);
+                                                this.AppendLogLine(logText);
                                             }
                                             catch
                                             {
@@ -254,7 +254,7 @@ namespace WelneLix
                                     {
                                         MessageBoxButtons buttons = MessageBoxButtons.AbortRetryIgnore;
                                         string text5 = "Unable to impersonated user - " + mailId + "\n" + "Error - " + ex3.Message + "\n\nPlease select the appropriate option ";
-                                        DialogResult dialogResult = MessageBox.Show(text5, MainWindow.str_Caption, buttons, MessageBoxIcon.Exclamation);
+                                        DialogResult dialogResult = MessageBox.Show(text5, MainWindow.messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                         if (dialogResult == DialogResult.Retry)
                                         {
                                             // Retry steps j back, so the same source file is
@@ -267,9 +267,9 @@ namespace WelneLix
                                             flag = true;
                                             continue;
                                         }
-                                        // Abort sets blUserCancelled, so the summary and log
+                                        // Abort sets blStopRequested, so the summary and log
                                         // report a cancelled migration.
-                                        this.blUserCancelled = true;
+                                        this.blStopRequested = true;
                                         break;
                                     }
                                     else
@@ -279,11 +279,11 @@ namespace WelneLix
                                 }
                                 IEWSClient exchangeClient2 = this.Client;
                                 string rootfolderUri2 = string.Empty;
-                                // The root is re-read from mailboxInfo here, because mailboxInfo
+                                // The root is re-read from mailboxRootInfo here, because mailboxRootInfo
                                 // now belongs to the impersonated user.
                                 if (this.rbSelectCustomLocation.Checked)
                                 {
-                                    rootfolderUri2 = this.mailboxInfo.RootUri;
+                                    rootfolderUri2 = this.mailboxRootInfo.RootUri;
                                 }
                                 else
                                 {
@@ -366,7 +366,7 @@ namespace WelneLix
                     {
                         // This is checked per file, so an Abort from the impersonation dialog
                         // stops before any further file is processed.
-                        if (this.blUserCancelled)
+                        if (this.blStopRequested)
                         {
                             break;
                         }
@@ -513,29 +513,29 @@ namespace WelneLix
                         {
                             try
                             {
-                                if (this.journalCheckBox.Checked || this.inboxCheckBox.Checked || this.chatHistoryCheckBox.Checked || this.innab.Checked || this.callHistoryCheckBox.Checked)
+                                if (this.cbMail.Checked || this.cbAppointment.Checked || this.cbContact.Checked || this.cbTask.Checked || this.cbNotes.Checked)
                                 {
                                     bool flag10 = false;
                                     // The journal box admits only unclassified files, where no
                                     // flag is set. Each other box admits exactly one
                                     // classification.
-                                    if (this.journalCheckBox.Checked && !flag6 && !flag9 && !flag7 && !flag8)
+                                    if (this.cbMail.Checked && !flag6 && !flag9 && !flag7 && !flag8)
                                     {
                                         flag10 = true;
                                     }
-                                    if (this.inboxCheckBox.Checked && flag6)
+                                    if (this.cbAppointment.Checked && flag6)
                                     {
                                         flag10 = true;
                                     }
-                                    if (this.chatHistoryCheckBox.Checked && flag9)
+                                    if (this.cbContact.Checked && flag9)
                                     {
                                         flag10 = true;
                                     }
-                                    if (this.innab.Checked && flag7)
+                                    if (this.cbTask.Checked && flag7)
                                     {
                                         flag10 = true;
                                     }
-                                    if (this.callHistoryCheckBox.Checked && flag8)
+                                    if (this.cbNotes.Checked && flag8)
                                     {
                                         flag10 = true;
                                     }
@@ -611,7 +611,7 @@ namespace WelneLix
                                         // this checkbox is set. They are used only in the "name\"
                                         // tests below, while the fixed English tokens are still
                                         // checked too.
-                                        if (this.checkBoxChatHistoryDatesFolder.Checked)
+                                        if (this.cbChangeSplFolder.Checked)
                                         {
                                             this.LocalizeFolderNames(ref deletedItemsStr, ref inboxStr, ref outboxStr, ref draftsStr, ref sentItemsStr, ref calendarStr, ref contactsStr);
                                         }
@@ -803,47 +803,47 @@ namespace WelneLix
                                             {
                                                 if (text14.ToLower().EndsWith(".ndl"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.NotesUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.NotesUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith(".nsg"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.TasksUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.TasksUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("inbox"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.InboxUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.InboxUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("deleted items"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.DeletedItemsUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.DeletedItemsUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("drafts"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.DraftsUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.DraftsUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("sent items") || text14.ToLower().EndsWith("sent"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.SentItemsUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.SentItemsUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("outbox"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.OutboxUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.OutboxUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("journal"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.JournalUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.JournalUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("junk e-mail"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.JunkeMailsUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.JunkeMailsUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("calendar") && !text14.ToLower().EndsWith(".archive.pst"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.CalendarUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.CalendarUri);
                                                 }
                                                 else if (text14.ToLower().EndsWith("contacts") && !text14.ToLower().EndsWith(".archive.ost"))
                                                 {
-                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxInfo.ContactsUri);
+                                                    exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.ContactsUri);
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Data", StringComparison.OrdinalIgnoreCase) == 0)
                                                 {
@@ -875,11 +875,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Notes_Archived_Data", "");
                                                     string text20 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxInfo.NotesUri, text20, out exchangeFolderInfo);
+                                                    this.Client.FolderExists(this.mailboxRootInfo.NotesUri, text20, out exchangeFolderInfo);
                                                     bool flag29 = exchangeFolderInfo == null;
                                                     if (flag29)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.NotesUri, text20);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, text20);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase) != -1)
@@ -891,11 +891,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Tasks_Archived_Data", "");
                                                     string text21 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag30 = this.Client.FolderExists(this.mailboxInfo.TasksUri, text21, out exchangeFolderInfo);
+                                                    bool flag30 = this.Client.FolderExists(this.mailboxRootInfo.TasksUri, text21, out exchangeFolderInfo);
                                                     bool flag31 = exchangeFolderInfo == null;
                                                     if (flag31)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.TasksUri, text21);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, text21);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -916,11 +916,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Offline_Data", "");
                                                     string text22 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxInfo.InboxUri, text22, out exchangeFolderInfo);
+                                                    this.Client.FolderExists(this.mailboxRootInfo.InboxUri, text22, out exchangeFolderInfo);
                                                     bool flag32 = exchangeFolderInfo == null;
                                                     if (flag32)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.InboxUri, text22);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.InboxUri, text22);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -940,11 +940,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Do_Not_Sync", "");
                                                     string text23 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag33 = this.Client.FolderExists(this.mailboxInfo.DeletedItemsUri, text23, out exchangeFolderInfo);
+                                                    bool flag33 = this.Client.FolderExists(this.mailboxRootInfo.DeletedItemsUri, text23, out exchangeFolderInfo);
                                                     bool flag34 = exchangeFolderInfo == null;
                                                     if (flag34)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.DeletedItemsUri, text23);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DeletedItemsUri, text23);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -964,11 +964,11 @@ namespace WelneLix
                                                     // names such as "MyDrafts".
                                                     destionationFolderPath = destionationFolderPath.Replace("Draft", "");
                                                     string text25 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag37 = this.Client.FolderExists(this.mailboxInfo.DraftsUri, text25, out exchangeFolderInfo);
+                                                    bool flag37 = this.Client.FolderExists(this.mailboxRootInfo.DraftsUri, text25, out exchangeFolderInfo);
                                                     bool flag38 = exchangeFolderInfo == null;
                                                     if (flag38)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.DraftsUri, text25);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DraftsUri, text25);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -994,11 +994,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Sent_Items", "");
                                                     string text24 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag35 = this.Client.FolderExists(this.mailboxInfo.SentItemsUri, text24, out exchangeFolderInfo);
+                                                    bool flag35 = this.Client.FolderExists(this.mailboxRootInfo.SentItemsUri, text24, out exchangeFolderInfo);
                                                     bool flag36 = exchangeFolderInfo == null;
                                                     if (flag36)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.SentItemsUri, text24);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.SentItemsUri, text24);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase) != -1)
@@ -1013,11 +1013,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Outbox", "");
                                                     string text26 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag39 = this.Client.FolderExists(this.mailboxInfo.OutboxUri, text26, out exchangeFolderInfo);
+                                                    bool flag39 = this.Client.FolderExists(this.mailboxRootInfo.OutboxUri, text26, out exchangeFolderInfo);
                                                     bool flag40 = exchangeFolderInfo == null;
                                                     if (flag40)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.OutboxUri, text26);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.OutboxUri, text26);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase) != -1)
@@ -1029,11 +1029,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Journal", "");
                                                     string text27 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag41 = this.Client.FolderExists(this.mailboxInfo.JournalUri, text27, out exchangeFolderInfo);
+                                                    bool flag41 = this.Client.FolderExists(this.mailboxRootInfo.JournalUri, text27, out exchangeFolderInfo);
                                                     bool flag42 = exchangeFolderInfo == null;
                                                     if (flag42)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.JournalUri, text27);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JournalUri, text27);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase) != -1)
@@ -1045,11 +1045,11 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Junk_E-mail", "");
                                                     string text28 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag43 = this.Client.FolderExists(this.mailboxInfo.JunkeMailsUri, text28, out exchangeFolderInfo);
+                                                    bool flag43 = this.Client.FolderExists(this.mailboxRootInfo.JunkeMailsUri, text28, out exchangeFolderInfo);
                                                     bool flag44 = exchangeFolderInfo == null;
                                                     if (flag44)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.JunkeMailsUri, text28);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JunkeMailsUri, text28);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
@@ -1069,12 +1069,12 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Calendar", "");
                                                     string text29 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxInfo.CalendarUri, text29, out exchangeFolderInfo);
+                                                    this.Client.FolderExists(this.mailboxRootInfo.CalendarUri, text29, out exchangeFolderInfo);
                                                     bool flag45 = exchangeFolderInfo == null;
                                                     if (flag45)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.CalendarUri, text29, ExchangeFolderType.Appointment);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, text29, ExchangeFolderType.Appointment);
                                                         this.Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -1095,12 +1095,12 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Contacts", "");
                                                     string text30 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag46 = this.Client.FolderExists(this.mailboxInfo.ContactsUri, text30, out exchangeFolderInfo);
+                                                    bool flag46 = this.Client.FolderExists(this.mailboxRootInfo.ContactsUri, text30, out exchangeFolderInfo);
                                                     bool flag47 = exchangeFolderInfo == null;
                                                     if (flag47)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.ContactsUri, text30, ExchangeFolderType.Contact);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, text30, ExchangeFolderType.Contact);
                                                         this.Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -1109,20 +1109,20 @@ namespace WelneLix
                                                     string text33 = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag48 = this.Client.FolderExists(this.mailboxInfo.RootUri, text33, out exchangeFolderInfo);
+                                                        bool flag48 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text33, out exchangeFolderInfo);
                                                         bool flag49 = exchangeFolderInfo == null;
                                                         if (flag49)
                                                         {
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text33);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text33);
                                                         }
                                                     }
                                                     catch
                                                     {
-                                                        bool flag50 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag50 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         bool flag51 = exchangeFolderInfo == null;
                                                         if (flag51)
                                                         {
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
                                                         }
                                                     }
                                                 }
@@ -1131,24 +1131,24 @@ namespace WelneLix
                                                     string text34 = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag52 = this.Client.FolderExists(this.mailboxInfo.RootUri, text34, out exchangeFolderInfo);
+                                                        bool flag52 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text34, out exchangeFolderInfo);
                                                         bool flag53 = exchangeFolderInfo == null;
                                                         if (flag53)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text34, ExchangeFolderType.Contact);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text34, ExchangeFolderType.Contact);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag54 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag54 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         bool flag55 = exchangeFolderInfo == null;
                                                         if (flag55)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1158,24 +1158,24 @@ namespace WelneLix
                                                     string text35 = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        this.Client.FolderExists(this.mailboxInfo.RootUri, text35, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, text35, out exchangeFolderInfo);
                                                         bool flag57 = exchangeFolderInfo == null;
                                                         if (flag57)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text35, ExchangeFolderType.Appointment);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text35, ExchangeFolderType.Appointment);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag58 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag58 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         bool flag59 = exchangeFolderInfo == null;
                                                         if (flag59)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1185,22 +1185,22 @@ namespace WelneLix
                                                     string text36a = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag60a = this.Client.FolderExists(this.mailboxInfo.RootUri, text36a, out exchangeFolderInfo);
+                                                        bool flag60a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text36a, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text36a, ExchangeFolderType.Note);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text36a, ExchangeFolderType.Note);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag61a = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag61a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1210,24 +1210,24 @@ namespace WelneLix
                                                     string text36 = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        this.Client.FolderExists(this.mailboxInfo.RootUri, text36, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, text36, out exchangeFolderInfo);
                                                         bool flag60 = exchangeFolderInfo == null;
                                                         if (flag60)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text36, ExchangeFolderType.Task);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text36, ExchangeFolderType.Task);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag61 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        bool flag61 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         bool flag62 = exchangeFolderInfo == null;
                                                         if (flag62)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1236,7 +1236,7 @@ namespace WelneLix
                                         }
                                         catch (Exception ex4)
                                         {
-                                            if (ex4.Message.IndexOf("(501)", 0) != -1 || ex4.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                            if (ex4.Message.IndexOf("(501)", 0) != -1 || ex4.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                             {
                                                 flag11 = true;
                                                 // On a 501, or on a 504 at thread count 21, the
@@ -1264,20 +1264,20 @@ namespace WelneLix
                                         string text37 = destionationFolderPath.Replace("\\", "/");
                                         try
                                         {
-                                            bool flag63 = this.Client.FolderExists(this.mailboxInfo.RootUri, text37, out exchangeFolderInfo);
+                                            bool flag63 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text37, out exchangeFolderInfo);
                                             bool flag64 = exchangeFolderInfo == null;
                                             if (flag64)
                                             {
-                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, text37);
+                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text37);
                                             }
                                         }
                                         catch
                                         {
-                                            bool flag65 = this.Client.FolderExists(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                            bool flag65 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                             bool flag66 = exchangeFolderInfo == null;
                                             if (flag66)
                                             {
-                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.RootUri, this.temp_NonIPM_FolderName);
+                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
                                             }
                                         }
                                     }
@@ -1287,7 +1287,7 @@ namespace WelneLix
                                     string text38 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri = this.migrationName + "/" + text38;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.ContactsUri, folderUri, ExchangeFolderType.Contact);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, folderUri, ExchangeFolderType.Contact);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (flag6)
@@ -1295,7 +1295,7 @@ namespace WelneLix
                                     string text39 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri2 = this.migrationName + "/" + text39;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.CalendarUri, folderUri2, ExchangeFolderType.Appointment);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, folderUri2, ExchangeFolderType.Appointment);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (flag8)
@@ -1303,7 +1303,7 @@ namespace WelneLix
                                     string text40 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri3 = this.migrationName + "/" + text40;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.NotesUri, folderUri3, ExchangeFolderType.Note);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, folderUri3, ExchangeFolderType.Note);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (flag7)
@@ -1311,7 +1311,7 @@ namespace WelneLix
                                     string text41 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri4 = this.migrationName + "/" + text41;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxInfo.TasksUri, folderUri4, ExchangeFolderType.Task);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, folderUri4, ExchangeFolderType.Task);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
@@ -1321,7 +1321,7 @@ namespace WelneLix
                                     string rootFolderPath = string.Empty;
                                     if (this.rbSelectCustomLocation.Checked)
                                     {
-                                        rootFolderPath = this.mailboxInfo.RootUri;
+                                        rootFolderPath = this.mailboxRootInfo.RootUri;
                                     }
                                     else
                                     {
@@ -1332,7 +1332,7 @@ namespace WelneLix
                             }
                             catch (Exception ex5)
                             {
-                                if (ex5.Message.IndexOf("(501)", 0) != -1 || ex5.Message.IndexOf("(504)", 0) != -1 && this.intThreadCount == 21)
+                                if (ex5.Message.IndexOf("(501)", 0) != -1 || ex5.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                 {
                                     flag11 = true;
                                     // This mirrors the catch at 1049, but it covers the non-merge
@@ -1354,13 +1354,13 @@ namespace WelneLix
                     }
                     catch (Exception ex7)
                     {
-                        this.WriteLog("\nError - " + this.srcMboxFiles[j].ToString() + " - " + ex7.Message);
+                        this.AppendLogLine("\nError - " + this.srcMboxFiles[j].ToString() + " - " + ex7.Message);
                         blFileFailed = true;
                     }
                 }
                 // The summary text is rebuilt from scratch, so the migration name held in text
                 // earlier is no longer used.
-                if (this.blUserCancelled)
+                if (this.blStopRequested)
                 {
                     text = "\nMigration to Exchange was cancelled";
                 }
@@ -1383,14 +1383,14 @@ namespace WelneLix
                 try
                 {
                     string text43 = "\nDestination folder created - " + createdFolderName;
-                    this.WriteLog(text43);
-                    if (this.blUserCancelled)
+                    this.AppendLogLine(text43);
+                    if (this.blStopRequested)
                     {
-                        this.WriteLog("\nMigration to Exchange was cancelled");
+                        this.AppendLogLine("\nMigration to Exchange was cancelled");
                     }
                     else
                     {
-                        this.WriteLog("\nMigration to Exchange completed\n");
+                        this.AppendLogLine("\nMigration to Exchange completed\n");
                     }
                 }
                 catch
@@ -1398,8 +1398,8 @@ namespace WelneLix
                 }
                 // The log files are combined before the summary dialog, so the report exists when
                 // it is opened below.
-                this.CombinedLogFiles();
-                DialogResult dialogResult2 = MainWindow.TopMostMessageBox.Show(text, MainWindow.str_Caption);
+                this.WriteRunReport();
+                DialogResult dialogResult2 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 if (this.flagRate)
                 {
                     if (MainWindow.blFullTrialSaving)
@@ -1410,7 +1410,7 @@ namespace WelneLix
                     {
                         text = "Thank you for using this software. Our competitors have denied access to export the statistics of the conversion.\n\nIf you have any questions or feedback then please report to our support team at https://support.product.example/\n\nFor more information, please visit our website https://www.product.example/";
                     }
-                    DialogResult dialogResult3 = MainWindow.TopMostMessageBox.Show(text, MainWindow.str_Caption);
+                    DialogResult dialogResult3 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 }
                 // The statistics report opens in Notepad only when the log step produced the file.
                 string text44 = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
@@ -1424,7 +1424,7 @@ namespace WelneLix
                 // Any failure outside the per-file handlers ends the whole run. The message is
                 // shown, and the logs are still combined.
                 DialogResult dialogResult4 = MessageBox.Show(ex6.Message);
-                this.CombinedLogFiles();
+                this.WriteRunReport();
             }
         }
     }

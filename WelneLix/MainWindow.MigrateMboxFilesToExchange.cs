@@ -71,7 +71,7 @@ namespace WelneLix
                     // message folder root resource is used.
                     if (rdoUploadToMailbox.Checked)
                     {
-                        strMainFolderLoc = ExchangeMailboxRootInfo.RootUri;
+                        strMainFolderLoc = mailboxRootInfo.RootUri;
                     }
                     else
                     {
@@ -220,7 +220,7 @@ namespace WelneLix
                                         ExchangeMailboxInfo userMailboxRootInfo = Client.GetMailboxInfo(strUserEmailAddr);
                                         // Replaces the shared mailbox info, so every URI used
                                         // later for this file points into this user's mailbox.
-                                        ExchangeMailboxRootInfo = userMailboxRootInfo;
+                                        mailboxRootInfo = userMailboxRootInfo;
 
                                         string strUserFolder = strUserEmailAddr;
 
@@ -241,9 +241,9 @@ namespace WelneLix
                                                     string strCommand = string.Empty;
 
                                                     strCommand = ArchiveMigratorHelper.Properties.Resources.MigBatFilesLocation + " " + strPath;
-                                                    AddLogInfo(strCommand);
+                                                    AppendLogLine(strCommand);
                                                     strCommand = ArchiveMigratorHelper.Properties.Resources.Processing + @" " + strUserFolder;
-                                                    AddLogInfo(strCommand);
+                                                    AppendLogLine(strCommand);
                                                 }
                                                 catch
                                                 {
@@ -261,7 +261,7 @@ namespace WelneLix
                                         // files without a prompt.
                                         if (!blIgnoreAll)
                                         {
-                                            DialogResult dResult = MessageBox.Show(ArchiveMigratorHelper.Properties.Resources.Error + strUserEmailAddr + ArchiveMigratorHelper.Properties.Resources.SkippingStep + ArchiveMigratorHelper.Properties.Resources.ErrorMsg + ex.Message + ArchiveMigratorHelper.Properties.Resources.RetryErrorMessage, strMessageCaption, MessageBoxButtons.AbortRetryIgnore, MessageBoxIcon.Warning);
+                                            DialogResult dResult = MessageBox.Show(ArchiveMigratorHelper.Properties.Resources.Error + strUserEmailAddr + ArchiveMigratorHelper.Properties.Resources.SkippingStep + ArchiveMigratorHelper.Properties.Resources.ErrorMsg + ex.Message + ArchiveMigratorHelper.Properties.Resources.RetryErrorMessage, messageBoxCaption, MessageBoxButtons.AbortRetryIgnore, MessageBoxIcon.Warning);
                                             // Retry and Ignore both continue with the next file.
                                             // Neither one repeats the current file.
                                             if (dResult == DialogResult.Retry)
@@ -278,7 +278,7 @@ namespace WelneLix
                                                 // Abort stops the whole upload. This break leaves
                                                 // the file loop, and the stop flag then drives the
                                                 // "stopped" summary.
-                                                blUserStop = true;
+                                                blStopRequested = true;
                                                 break;
                                             }
                                         }
@@ -296,7 +296,7 @@ namespace WelneLix
 
                                 if (rdoUploadToMailbox.Checked)
                                 {
-                                    strMainFolderLoc = ExchangeMailboxRootInfo.RootUri;
+                                    strMainFolderLoc = mailboxRootInfo.RootUri;
                                 }
                                 else
                                 {
@@ -389,7 +389,7 @@ namespace WelneLix
                     {
                         // Checked again here because the Abort choice above may have set the flag
                         // during this same pass.
-                        if (blUserStop)
+                        if (blStopRequested)
                         {
                             break;
                         }
@@ -569,7 +569,7 @@ namespace WelneLix
 
                         // Filter by item type. A file passes when any checked box matches its
                         // type. Mail means none of the four type flags is set.
-                        if (RBSpecified.Checked)
+                        if (importItemNamesCheckBox.Checked)
                         {
                             try
                             {
@@ -842,27 +842,27 @@ namespace WelneLix
                                             // tests matters. A path ending in the notes name is
                                             // sent to Notes before any other test runs.
                                             if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptNotes))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.NotesUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.NotesUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptTasks))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.TasksUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.TasksUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.InboxFolderName))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.InboxUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.InboxUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.DeletedItemsFolderName))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.DeletedItemsUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.DeletedItemsUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.DraftsFolderName))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.DraftsUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.DraftsUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.SentItemsFolderName) || strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptNotesType1))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.SentItemsUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.SentItemsUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.OutboxFolderName))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.OutboxUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.OutboxUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptJournal))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.JournalUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.JournalUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptJunkMail))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.JunkeMailsUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.JunkeMailsUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptCalendar) && (!(strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptChatHistory))))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.CalendarUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.CalendarUri);
                                             else if (strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptContacts) && (!(strTemp.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptMailbox))))
-                                                subFolderInfo = Client.GetFolderInfo(ExchangeMailboxRootInfo.ContactsUri);
+                                                subFolderInfo = Client.GetFolderInfo(mailboxRootInfo.ContactsUri);
                                             else
                                             {
                                                 // Not a well-known folder by name, so the path is
@@ -900,9 +900,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IPMNotePath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    Client.FolderExists(ExchangeMailboxRootInfo.NotesUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.NotesUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.NotesUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.NotesUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.IPMTasks, StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
@@ -916,9 +916,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IPMTasksPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.TasksUri, strFolderName, out subFolderInfo);
+                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.TasksUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.TasksUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.IpmInbox, StringComparison.OrdinalIgnoreCase) != -1
                                                     || strRelativePath.IndexOf(strSpecF_Inbox + ArchiveMigratorHelper.Properties.Resources.BackSlash, StringComparison.OrdinalIgnoreCase) != -1)
@@ -942,9 +942,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmInboxPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.InboxUri, strFolderName, out subFolderInfo);
+                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.InboxUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.InboxUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.InboxUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.DeletedItem, StringComparison.OrdinalIgnoreCase) != -1
                                                     || strRelativePath.IndexOf(strSpecF_DeletedItems + ArchiveMigratorHelper.Properties.Resources.BackSlash, StringComparison.OrdinalIgnoreCase) != -1)
@@ -964,9 +964,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.DeletedItemPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.DeletedItemsUri, strFolderName, out subFolderInfo);
+                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.DeletedItemsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.DeletedItemsUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.DeletedItemsUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.IpmDrafts, StringComparison.OrdinalIgnoreCase) != -1
                                                     || strRelativePath.IndexOf(strSpecF_Drafts + ArchiveMigratorHelper.Properties.Resources.BackSlash, StringComparison.OrdinalIgnoreCase) != -1)
@@ -986,9 +986,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmDraftsPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.DraftsUri, strFolderName, out subFolderInfo);
+                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.DraftsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.DraftsUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.DraftsUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.SentItems, StringComparison.OrdinalIgnoreCase) != -1
                                                     || strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.SentItemsShort, StringComparison.OrdinalIgnoreCase) != -1
@@ -1015,9 +1015,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.SentItemsPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.SentItemsUri, strFolderName, out subFolderInfo);
+                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.SentItemsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.SentItemsUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.SentItemsUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.IpmOutbox, StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
@@ -1030,9 +1030,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmOutboxPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    Client.FolderExists(ExchangeMailboxRootInfo.OutboxUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.OutboxUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.OutboxUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.OutboxUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.IpmJournal, StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
@@ -1045,9 +1045,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmJournalPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.JournalUri, strFolderName, out subFolderInfo);
+                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.JournalUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.JournalUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.JournalUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.JunkMail, StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
@@ -1060,9 +1060,9 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.JunkMailPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    Client.FolderExists(ExchangeMailboxRootInfo.JunkeMailsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.JunkeMailsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.JunkeMailsUri, strFolderName);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.JunkeMailsUri, strFolderName);
                                                 }
                                                 else if (strRelativePath.IndexOf(ArchiveMigratorHelper.Properties.Resources.IpmAppointment, StringComparison.OrdinalIgnoreCase) != -1
                                                     || strRelativePath.IndexOf(strSpecF_Calendar + ArchiveMigratorHelper.Properties.Resources.BackSlash, StringComparison.OrdinalIgnoreCase) != -1)
@@ -1082,7 +1082,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmAppointmentPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.CalendarUri, strFolderName, out subFolderInfo);
+                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.CalendarUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                     {
                                                         // Calendar and contacts subfolders are created with
@@ -1090,7 +1090,7 @@ namespace WelneLix
                                                         // Notes, tasks, inbox and the other standard folders
                                                         // get a plain folder.
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.CalendarUri, strFolderName, ExchangeFolderType.Calendar);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.CalendarUri, strFolderName, ExchangeFolderType.Calendar);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -1112,11 +1112,11 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IPMContactPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    Client.FolderExists(ExchangeMailboxRootInfo.ContactsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.ContactsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.ContactsUri, strFolderName, ExchangeFolderType.Contacts);
+                                                        subFolderInfo = Client.CreateFolder(mailboxRootInfo.ContactsUri, strFolderName, ExchangeFolderType.Contacts);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -1131,15 +1131,15 @@ namespace WelneLix
                                                         string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                            bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
-                                                                subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strFolderName);
+                                                                subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName);
                                                         }
                                                         catch
                                                         {
-                                                            bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                            bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
-                                                                subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName);
+                                                                subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
                                                         }
                                                     }
                                                     else
@@ -1149,22 +1149,22 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Contacts);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Contacts);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Contacts);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Contacts);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1174,22 +1174,22 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Calendar);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Calendar);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Calendar);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Calendar);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1199,22 +1199,22 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Inbox);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Inbox);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Inbox);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Inbox);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1224,22 +1224,22 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                bool blRetVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Tasks);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName, ExchangeFolderType.Tasks);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Tasks);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Tasks);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1261,15 +1261,15 @@ namespace WelneLix
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                     try
                                     {
-                                        bool retVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                        bool retVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                         if (subFolderInfo == null)
-                                            subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strFolderName);
+                                            subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName);
                                     }
                                     catch
                                     {
-                                        bool retVal = Client.FolderExists(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                        bool retVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                         if (subFolderInfo == null)
-                                            subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.RootUri, strDefaultFolderName);
+                                            subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
                                     }
                                 }
                             }
@@ -1284,7 +1284,7 @@ namespace WelneLix
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                     string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.ContactsUri, strFolderNames, ExchangeFolderType.Contacts);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.ContactsUri, strFolderNames, ExchangeFolderType.Contacts);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blAppointment))
@@ -1292,7 +1292,7 @@ namespace WelneLix
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                     string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.CalendarUri, strFolderNames, ExchangeFolderType.Calendar);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.CalendarUri, strFolderNames, ExchangeFolderType.Calendar);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blNotes))
@@ -1302,7 +1302,7 @@ namespace WelneLix
                                     Client.UseSlashAsFolderSeparator = false;
                                     // Notes go under the Notes folder but are given the Inbox
                                     // folder type.
-                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.NotesUri, strFolderNames, ExchangeFolderType.Inbox);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.NotesUri, strFolderNames, ExchangeFolderType.Inbox);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blTask))
@@ -1310,7 +1310,7 @@ namespace WelneLix
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                     string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(ExchangeMailboxRootInfo.TasksUri, strFolderNames, ExchangeFolderType.Tasks);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strFolderNames, ExchangeFolderType.Tasks);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
@@ -1323,7 +1323,7 @@ namespace WelneLix
                                     // root, so the path nests beneath the root created earlier.
                                     if (rdoUploadToMailbox.Checked)
                                     {
-                                        strFolderType = ExchangeMailboxRootInfo.RootUri;
+                                        strFolderType = mailboxRootInfo.RootUri;
                                     }
                                     else
                                     {
@@ -1353,7 +1353,7 @@ namespace WelneLix
 
                 string strShowDets;
 
-                if (blUserStop)
+                if (blStopRequested)
                     strShowDets = ArchiveMigratorHelper.Properties.Resources.Stopped;
                 else
                     strShowDets = ArchiveMigratorHelper.Properties.Resources.Report3;
@@ -1369,19 +1369,19 @@ namespace WelneLix
                 try
                 {
                     string strUpdate = ArchiveMigratorHelper.Properties.Resources.ReportingSummary + strRes;
-                    AddLogInfo(strUpdate);
+                    AppendLogLine(strUpdate);
 
-                    if (blUserStop)
-                        AddLogInfo(ArchiveMigratorHelper.Properties.Resources.ReportStopped);
+                    if (blStopRequested)
+                        AppendLogLine(ArchiveMigratorHelper.Properties.Resources.ReportStopped);
                     else
-                        AddLogInfo(ArchiveMigratorHelper.Properties.Resources.ReportCompleted);
+                        AppendLogLine(ArchiveMigratorHelper.Properties.Resources.ReportCompleted);
                 }
                 catch { }
 
                 // Runs before the message boxes, on both the success path and the error path.
-                ForceLogOn();
+                WriteRunReport();
 
-                DialogResult drMsg = TopMostMessageBox.Show(strShowDets, strMessageCaption);
+                DialogResult drMsg = TopMostMessageBox.Show(strShowDets, messageBoxCaption);
 
                 // Trial runs show a second message, and which one depends on blFullTrialSaving.
                 if (blShowTrialMessage)
@@ -1391,7 +1391,7 @@ namespace WelneLix
                     else
                         strShowDets = ArchiveMigratorHelper.Properties.Resources.Report2;
 
-                    DialogResult DrMsg = TopMostMessageBox.Show(strShowDets, strMessageCaption);
+                    DialogResult DrMsg = TopMostMessageBox.Show(strShowDets, messageBoxCaption);
                 }
 
                 string strReportXMLLocation = strInstallationPath + ArchiveMigratorHelper.Properties.Resources.HTMLReportPath;
@@ -1410,7 +1410,7 @@ namespace WelneLix
                 // Folders already created and items already uploaded stay on the server.
                 DialogResult dResult = System.Windows.Forms.MessageBox.Show(ex.Message);
 
-                ForceLogOn();
+                WriteRunReport();
 
             }
         }

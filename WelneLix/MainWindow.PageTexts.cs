@@ -15,7 +15,7 @@ namespace WelneLix
 
             // Only values 1 through 9 are handled. Any other value leaves all seven slots
             // unchanged, because there is no default branch.
-            switch (c1c6ad321d25742d8f5a495c7bb50d8b1)
+            switch (wizardStep)
             {
                 case 1:
                     titleText = strings.GetString(29592);

@@ -69,9 +69,9 @@ namespace WelneLix
                     if (item is MapiContact && strCsvPath.Length > 0)
                     {
                         // ConvertVcardToCSV tells nothing back; its counter moves when it wrote.
-                        var written = cee00e2afd2e26501f8a7ca98dc6b1a9f;
+                        var written = convertedCount;
                         ConvertVcardToCSV((MapiContact)item, strCsvPath);
-                        blDone = written != cee00e2afd2e26501f8a7ca98dc6b1a9f;
+                        blDone = written != convertedCount;
                     }
                     else if (code == 0)
                     {
@@ -106,13 +106,13 @@ namespace WelneLix
                     else
                     {
                         iSkipped++;
-                        AppendStringToLogFile("Item not written: " + item.Subject);
+                        AppendLogLine("Item not written: " + item.Subject);
                     }
                 }
                 catch (Exception ex)
                 {
                     iSkipped++;
-                    AppendStringToLogFile("Item not written: " + (item != null ? item.Subject : "") + " - " + ex.Message);
+                    AppendLogLine("Item not written: " + (item != null ? item.Subject : "") + " - " + ex.Message);
                 }
             }
 
@@ -123,7 +123,7 @@ namespace WelneLix
                 {
                     if (pstFolder == null)
                     {
-                        AppendStringToLogFile("No PST folder for " + source + ", skipped");
+                        AppendLogLine("No PST folder for " + source + ", skipped");
                         return;
                     }
                     strTarget = pstFolder.DisplayName;
@@ -145,7 +145,7 @@ namespace WelneLix
                         }
                     }
                 }
-                else if (code == 21 && chilkat == null && this.c075e4861410278a025ad2337035b55c8.Checked && gmailservice != null)
+                else if (code == 21 && chilkat == null && this.chkGmailAPI.Checked && gmailservice != null)
                 {
                     // The folder becomes a Gmail label; one of that name is reused.
                     IList<Google.Apis.Gmail.v1.Data.Label> lstLabels = gmailservice.Users.Labels.List("me").Execute().Labels;
@@ -168,7 +168,7 @@ namespace WelneLix
                 {
                     if (exFolder == null || string.IsNullOrEmpty(exFolder.Uri) || this.Client == null)
                     {
-                        AppendStringToLogFile("No destination folder for " + source + ", skipped");
+                        AppendLogLine("No destination folder for " + source + ", skipped");
                         return;
                     }
                     // Type 23 has a "CSV Files Location" box (MainWindow.ConversionType.cs): contacts go there.
@@ -177,7 +177,7 @@ namespace WelneLix
                 }
                 else if (code != 3 && code != 4 && code != 9 && code != 21)
                 {
-                    AppendStringToLogFile("Unknown target " + code + " for " + source + ", skipped");
+                    AppendLogLine("Unknown target " + code + " for " + source + ", skipped");
                     return;
                 }
 
@@ -195,7 +195,7 @@ namespace WelneLix
 
                 foreach (string strFile in lstFiles)
                 {
-                    if (c759493f16d01bf89a856ac9b9a23c0c0)
+                    if (blStopRequested)
                         break;
                     try
                     {
@@ -218,7 +218,7 @@ namespace WelneLix
                         {
                             objSourceMboxReader = new MboxrdStorageReader(strFile);
                             MailMessage mail;
-                            while (!c759493f16d01bf89a856ac9b9a23c0c0 && (mail = objSourceMboxReader.ReadNextMessage()) != null)
+                            while (!blStopRequested && (mail = objSourceMboxReader.ReadNextMessage()) != null)
                                 WriteItem(null, mail);
                         }
                         else if (strKind == "eml")
@@ -229,7 +229,7 @@ namespace WelneLix
                         {
                             foreach (MapiContact contact in MapiContact.LoadAllFromVCard(strFile))
                             {
-                                if (c759493f16d01bf89a856ac9b9a23c0c0)
+                                if (blStopRequested)
                                     break;
                                 WriteItem(contact, null);
                             }
@@ -243,7 +243,7 @@ namespace WelneLix
                             int iTotal = 0;
                             int iFound = 0;
                             int iItemNo = 0;
-                            while (!blEOF && !c759493f16d01bf89a856ac9b9a23c0c0)
+                            while (!blEOF && !blStopRequested)
                             {
                                 MapiCalendar calendar = CreateCalendarVcfFile(objSourceCalendarReader, iItemNo++, ref iTotal, ref blEOF);
                                 if (calendar != null)
@@ -255,11 +255,11 @@ namespace WelneLix
                             iSkipped += iTotal - iFound;
                         }
                         else
-                            AppendStringToLogFile("Cannot read " + strFile + ", skipped");
+                            AppendLogLine("Cannot read " + strFile + ", skipped");
                     }
                     catch (Exception ex)
                     {
-                        AppendStringToLogFile("Error reading " + strFile + ": " + ex.Message);
+                        AppendLogLine("Error reading " + strFile + ": " + ex.Message);
                     }
                     finally
                     {
@@ -269,9 +269,9 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                AppendStringToLogFile("Error reading " + source + ": " + ex.Message);
+                AppendLogLine("Error reading " + source + ": " + ex.Message);
             }
-            AppendStringToLogFile("Source: " + source + " | Target: " + strTarget + " | Items written: " + iWritten + " | Skipped: " + iSkipped);
+            AppendLogLine("Source: " + source + " | Target: " + strTarget + " | Items written: " + iWritten + " | Skipped: " + iSkipped);
         }
 
         /// <summary>

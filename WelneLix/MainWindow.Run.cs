@@ -13,34 +13,29 @@ namespace WelneLix
         /// read between items. Otherwise the run's sources are taken from the tree and the job starts:
         /// the local output job for types 0-20, the connect step (SetRunningState) for 21-27.
         /// </summary>
-        private void cmdStart_Click(object sender, EventArgs e)
+        private void btnStart_Click(object sender, EventArgs e)
         {
-            if ((t != null && t.IsAlive) || backgroundWorker1.IsBusy)
+            if ((migrationThread != null && migrationThread.IsAlive) || backgroundWorker1.IsBusy)
             {
-                c759493f16d01bf89a856ac9b9a23c0c0 = true;
+                blStopRequested = true;
                 return;
             }
             // Every checked path starts with the root plus one "\"
             strSourceDirectory = tbPST.Text.Trim().TrimEnd('\\');
             srcMboxFiles = GetCheckedItems(tvSource.Nodes);
-            c759493f16d01bf89a856ac9b9a23c0c0 = false;
-            if (GMAILTYPE >= 21 && GMAILTYPE <= 27)
+            blStopRequested = false;
+            if (conversionTypeIndex >= 21 && conversionTypeIndex <= 27)
                 backgroundWorker1.RunWorkerAsync();
             else
-                GOTOCUTOVER();
+                GotoCutover();
         }
 
-        private void transferThreadProc()
-        {
-            MigrateProcess();
-        }
-
-        //Thread proc: the IMAP/Gmail upload, or the local output chosen in cmbconvto
+        //Thread proc: the IMAP/Gmail upload, or the local output chosen in cmbOutputFormat
         private void MigrateProcess()
         {
             try
             {
-                if (GMAILTYPE == 24 || GMAILTYPE == 25 || GMAILTYPE == 26 || GMAILTYPE == 27)
+                if (conversionTypeIndex == 24 || conversionTypeIndex == 25 || conversionTypeIndex == 26 || conversionTypeIndex == 27)
                 {
                     // It resets the form and shows its own end messages
                     MigrationFunction();
@@ -48,15 +43,15 @@ namespace WelneLix
                 }
                 // Nothing of an earlier run is reused
                 mboxStorageWriter = null;
-                c720bc5c886dc752d0d4c88885aa7a787 = null;
-                c18b8c062b54d3b765970900f81e5bcea = 0;
-                cee00e2afd2e26501f8a7ca98dc6b1a9f = 0;
-                string strDest = tsDestinationDirectory.Text.Trim().TrimEnd('\\');
-                if (cmbconvto.SelectedIndex == 1)
+                pstStore = null;
+                itemCount = 0;
+                convertedCount = 0;
+                string strDest = txtOutputPath.Text.Trim().TrimEnd('\\');
+                if (cmbOutputFormat.SelectedIndex == 1)
                     btnExportMboxPdf();
-                else if (cmbconvto.SelectedIndex == 2)
+                else if (cmbOutputFormat.SelectedIndex == 2)
                     btnExportMboxTxt();
-                else if (cmbconvto.SelectedIndex == 3)
+                else if (cmbOutputFormat.SelectedIndex == 3)
                 {
                     // The archive must lie outside the folder it is made of
                     strFilePathToSaveTarGzFile = strDest + ".tar.gz";
@@ -65,8 +60,8 @@ namespace WelneLix
                 else
                 {
                     // A folder as PST output: the store is named after it, inside it
-                    if (!c4f8307c8aa926e67f5c4cfbcefc0d681.Checked && System.IO.Directory.Exists(strDest))
-                        c777ef004c116f0ad953a9e968b69c9c8.Text = strDest + "\\" + strDest.Substring(strDest.LastIndexOf('\\') + 1) + ".pst";
+                    if (!chkPstPerBackup.Checked && System.IO.Directory.Exists(strDest))
+                        txtOutputPath.Text = strDest + "\\" + strDest.Substring(strDest.LastIndexOf('\\') + 1) + ".pst";
                     SaveMailFilesToPST();
                 }
             }
@@ -82,7 +77,7 @@ namespace WelneLix
                 // Per-user mode: each mapped source folder goes to the mailbox chosen in the grid
                 userFolders.Clear();
                 userEmailAddrs.Clear();
-                foreach (DataGridViewRow row in dataGrid1.Rows)
+                foreach (DataGridViewRow row in gridMapping.Rows)
                 {
                     try
                     {
@@ -95,9 +90,9 @@ namespace WelneLix
                     catch { }
                 }
                 blRootFolder = rdoLS.Checked;
-                if (GMAILTYPE == 23)
+                if (conversionTypeIndex == 23)
                 {
-                    ExchangeMailboxRootInfo = Client.GetMailboxInfo();
+                    mailboxRootInfo = Client.GetMailboxInfo();
                     MigrateMboxFilesToExchange();
                 }
                 else
@@ -121,10 +116,10 @@ namespace WelneLix
         {
             if (stage == 0)
             {
-                UpdateConnect(-1);
+                ShowBusyState(-1);
                 return;
             }
-            if (GMAILTYPE == 21 || GMAILTYPE == 22)
+            if (conversionTypeIndex == 21 || conversionTypeIndex == 22)
             {
                 // Office 365: MSAL app, EWS endpoint, the form's account signed in, then the
                 // mailbox through the token
@@ -133,8 +128,8 @@ namespace WelneLix
                     if (publicClientApp == null)
                         publicClientApp = PublicClientApplicationBuilder.Create(cliendID).WithTenantId(tenantID).WithDefaultRedirectUri().WithHttpClientFactory(new MicrosoftSignIn()).Build();
                     ewsServiceUrl = "https://outlook.office365.com/EWS/Exchange.asmx";
-                    publicClientApp.AcquireTokenByUsernamePassword(new[] { "https://outlook.office.com/EWS.AccessAsUser.All" }, tbUploadFullUsername.Text, tbUploadPassword.Text).ExecuteAsync().Wait();
-                    ConnectExchange0o365Online();
+                    publicClientApp.AcquireTokenByUsernamePassword(new[] { "https://outlook.office.com/EWS.AccessAsUser.All" }, txtLoginName.Text, txtLoginPassword.Text).ExecuteAsync().Wait();
+                    ConnectExchangeOnline();
                 }
                 catch { }
                 // No app or no token, no client: the caller reports the failed connection
@@ -145,20 +140,10 @@ namespace WelneLix
                 }
                 newUserCredFail();
             }
-            else if (GMAILTYPE == 23)
+            else if (conversionTypeIndex == 23)
                 newUserCredFail();
             else
                 startTransferThread();
-        }
-
-        private void ZohoSMTPMigrate(int stage)
-        {
-            CheckConnect(stage);
-        }
-
-        private void checkStart()
-        {
-            GOTOCUTOVER();
         }
 
         //After the sign-in: the upload folder is the typed name, else a dated one
@@ -187,17 +172,12 @@ namespace WelneLix
                     Invoke(new MethodInvoker(delegate { AddLabelItem(strLabel); }));
                     return;
                 }
-                c777ef004c116f0ad953a9e968b69c9c8.Text = strLabel;
+                txtOutputPath.Text = strLabel;
                 if (!cmbLabel.Items.Contains(strLabel))
                     cmbLabel.Items.Add(strLabel);
                 cmbLabel.SelectedItem = strLabel;
             }
             catch { }
-        }
-
-        private void ReconnectClient()
-        {
-            ConnectExchange0o365Online();
         }
 
         //After a 501/504: CreateRootFolder365 reconnects, impersonates again and resolves the folder

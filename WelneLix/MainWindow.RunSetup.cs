@@ -37,29 +37,29 @@ namespace WelneLix
             // The Gmail API path runs only for types 24 and 25 with the API box ticked; every
             // other case, including Yahoo (26) and generic IMAP (27), falls through to the IMAP
             // branch below.
-            if ((GMAILTYPE == 24 || GMAILTYPE == 25) && chkGmailAPI.Checked)
+            if ((conversionTypeIndex == 24 || conversionTypeIndex == 25) && chkGmailAPI.Checked)
             {
                 try
                 {
                     // Cleared up front so a failed or repeated sign-in does not leave accounts
                     // from an earlier attempt in the list.
                     emailCount.Clear();
-                    if (txtAccount.Text.Trim() == string.Empty)
+                    if (txtLoginName.Text.Trim() == string.Empty)
                     {
                         string message = string.Empty;
-                        if (GMAILTYPE == 24)
+                        if (conversionTypeIndex == 24)
                             message = "All compulsary fields have not been entered. Please enter 'Email Account'.";
-                        else if (GMAILTYPE == 25)
+                        else if (conversionTypeIndex == 25)
                             message = "All compulsary fields have not been entered. Please enter 'Gmail ID'.";
 
                         MessageBoxButtons buttons = MessageBoxButtons.OK;
-                        MessageBox.Show(message, strProductName, buttons, MessageBoxIcon.Exclamation);
-                        chkZohoSMTP.Checked = false;
-                        ResetMigrator();
+                        MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                        check_google_gmail.Checked = false;
+                        loadControlsEnabledState();
                         return;
                     }
 
-                    ChangeStatusLabel(-1);
+                    ShowBusyState(-1);
 
                     string clientSecret = string.Empty;
                     // The API connection is handed this Output folder, so it is created first when
@@ -69,31 +69,31 @@ namespace WelneLix
                         System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strInstallationPath + @"\Output");
                     }
 
-                    gmailservice = clsGmailAPI.GmailConnection(cliendID, EASIP, tenantID, environment, txtAccount.Text, strInstallationPath, serialID, ref clientSecret, ref credential, strInstallationPath + @"\Output");
+                    gmailservice = clsGmailAPI.GmailConnection(cliendID, EASIP, tenantID, environment, txtLoginName.Text, strInstallationPath, serialID, ref clientSecret, ref credential, strInstallationPath + @"\Output");
                     // A non-empty clientSecret is the only sign here that sign-in succeeded; when
-                    // it stays empty, emailCount and emailAccount are left unset, yet GOTOCUTOVER
+                    // it stays empty, emailCount and imapUserName are left unset, yet GotoCutover
                     // below still runs.
                     if (clientSecret.Length > 0)
                     {
 
                         legacyDN = clientSecret;
-                        string userLegacyDN = txtAccount.Text;
+                        string userLegacyDN = txtLoginName.Text;
                         if (userLegacyDN.IndexOf('@') == -1)
                         {
-                            emailCount.Add(txtAccount.Text + "@gmail.com");
-                            emailAccount = txtAccount.Text + "@gmail.com";
+                            emailCount.Add(txtLoginName.Text + "@gmail.com");
+                            imapUserName = txtLoginName.Text + "@gmail.com";
                         }
                         else
                         {
-                            emailCount.Add(txtAccount.Text);
-                            emailAccount = txtAccount.Text;
+                            emailCount.Add(txtLoginName.Text);
+                            imapUserName = txtLoginName.Text;
                         }
 
                     }
                 }
                 catch { }
 
-                GOTOCUTOVER();
+                GotoCutover();
             }
             else //IMAPOption
             {
@@ -101,85 +101,85 @@ namespace WelneLix
                 try
                 {
                     // Unlike the API path, the IMAP path also requires a password.
-                    if (txtAccount.Text.Trim() == string.Empty || txtPassword.Text.Trim() == string.Empty)
+                    if (txtLoginName.Text.Trim() == string.Empty || txtLoginPassword.Text.Trim() == string.Empty)
                     {
                         string message = string.Empty;
-                        if (GMAILTYPE == 24)
+                        if (conversionTypeIndex == 24)
                             message = "All compulsary fields have not been entered. Please enter 'Email Account'.";
-                        else if (GMAILTYPE == 25)
+                        else if (conversionTypeIndex == 25)
                             message = "All compulsary fields have not been entered. Please enter 'Email Account'.";
-                        else if (GMAILTYPE == 26)
+                        else if (conversionTypeIndex == 26)
                             message = "All compulsary fields have not been entered. Please enter 'Yahoo! Mail ID'.";
-                        else if (GMAILTYPE == 27)
+                        else if (conversionTypeIndex == 27)
                             message = "All compulsary fields have not been entered. Please enter 'Gmail ID'.";
 
                         DialogResult dr;
                         MessageBoxButtons buttons = MessageBoxButtons.OK;
-                        dr = MessageBox.Show(message, strProductName, buttons, MessageBoxIcon.Exclamation);
-                        chkZohoSMTP.Checked = false;
-                        ResetMigrator();
+                        dr = MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                        check_google_gmail.Checked = false;
+                        loadControlsEnabledState();
                         return;
                     }
 
                     // The output-location text is reused as the IMAP folder name that must exist
                     // on the server.
-                    string strLabel = txtOutputLocation.Text;
+                    string strLabel = txtOutputPath.Text;
                     try
                     {
-                        ChangeStatusLabel(-1);
+                        ShowBusyState(-1);
 
                         string strDomain = string.Empty;
                         string strName;
 
-                        if (GMAILTYPE == 24 || GMAILTYPE == 25)
+                        if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
                         {
                             strDomain = "@gmail.com";
-                            Server = "Imap.gmail.com";
-                            emailPort = 993;
+                            imapServerName = "Imap.gmail.com";
+                            imapServerPort = 993;
                         }
-                        else if (GMAILTYPE == 26)
+                        else if (conversionTypeIndex == 26)
                         {
                             strDomain = "@yahoo.com";
-                            Server = "Imap.mail.yahoo.com";
-                            emailPort = 993;
+                            imapServerName = "Imap.mail.yahoo.com";
+                            imapServerPort = 993;
                         }
-                        else if (GMAILTYPE == 27)
+                        else if (conversionTypeIndex == 27)
                         {
-                            // For generic IMAP, txtGuidance holds the server host and txtServer
+                            // For generic IMAP, txtServerName holds the server host and txtServerPort
                             // holds the port.
-                            if (txtGuidance.Text.Trim() == string.Empty || txtServer.Text.Trim() == string.Empty)
+                            if (txtServerName.Text.Trim() == string.Empty || txtServerPort.Text.Trim() == string.Empty)
                             {
                                 string message = string.Empty;
-                                if (txtGuidance.Text.Trim() == string.Empty)
+                                if (txtServerName.Text.Trim() == string.Empty)
                                     message = "All compulsary fields have not been entered. Please enter 'IMAP Server'.";
                                 else
                                     message = "All compulsary fields have not been entered. Please enter 'IMAP Port'.";
 
                                 MessageBoxButtons buttons = MessageBoxButtons.OK;
-                                DialogResult dr = MessageBox.Show(message, strProductName, buttons, MessageBoxIcon.Exclamation);
-                                chkZohoSMTP.Checked = false;
-                                ResetMigrator();
+                                DialogResult dr = MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                check_google_gmail.Checked = false;
+                                loadControlsEnabledState();
                                 return;
                             }
 
                             strDomain = "";
-                            Server = txtGuidance.Text;
-                            // A port that does not parse leaves emailPort at 0, and the connection
+                            imapServerName = txtServerName.Text;
+                            // A port that does not parse leaves imapServerPort at 0, and the connection
                             // attempt then fails into the fallback below.
-                            int.TryParse(txtServer.Text, out emailPort);
+                            int.TryParse(txtServerPort.Text, out imapServerPort);
                         }
 
-                        emailAccount = txtAccount.Text;
-                        emailPwd = txtPassword.Text;
-                        strName = emailAccount;
+                        imapUserName = txtLoginName.Text;
+                        imapPassword = txtLoginPassword.Text;
+                        strName = imapUserName;
 
-                        if (emailAccount.ToLower().Trim().Contains(strDomain))
+                        if (imapUserName.ToLower().Trim().Contains(strDomain))
                         {
-                            client = new ImapClient(Server, emailPort, strName, emailPwd);
+                            client = new ImapClient(imapServerName, imapServerPort, strName, imapPassword);
                         }
                         else
                         {
-                            client = new ImapClient(Server, emailPort, strName + strDomain, emailPwd);
+                            client = new ImapClient(imapServerName, imapServerPort, strName + strDomain, imapPassword);
                             strName += strDomain;
                         }
 
@@ -213,12 +213,12 @@ namespace WelneLix
                         client.Dispose();
                         // Stores the possibly domain-suffixed name, so later steps use the same
                         // login that just succeeded.
-                        emailAccount = strName;
+                        imapUserName = strName;
                     }
 
                     catch
                     {
-                        // The retry connects with emailAccount exactly as typed, with no domain
+                        // The retry connects with imapUserName exactly as typed, with no domain
                         // appended. This covers servers that reject the suffixed form.
                         try
                         {
@@ -226,7 +226,7 @@ namespace WelneLix
                             // so this Dispose call then throws and goes straight to the error
                             // message.
                             client.Dispose();
-                            client = new ImapClient(Server, emailPort, emailAccount, emailPwd);
+                            client = new ImapClient(imapServerName, imapServerPort, imapUserName, imapPassword);
                             client.Timeout = 30000;
                             client.GetFolderInfo("INBOX");
 
@@ -259,53 +259,53 @@ namespace WelneLix
                             }
                             DialogResult dr;
                             MessageBoxButtons buttons = MessageBoxButtons.OK;
-                            if (GMAILTYPE == 24 || GMAILTYPE == 25)
+                            if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
                             {
-                                dr = MessageBox.Show("Invalid Gamil credential is provided. Please re-try", strProductName, buttons, MessageBoxIcon.Exclamation);
+                                dr = MessageBox.Show("Invalid Gamil credential is provided. Please re-try", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                             }
-                            else if (GMAILTYPE == 26)
+                            else if (conversionTypeIndex == 26)
                             {
-                                dr = MessageBox.Show("Invalid Yahoo! Mail credential is provided. Please re-try"+Environment.NewLine+ "Additionally please configure your Yahoo account by below process:'ref link' >> then Press 'Manage Apps password - >> 'Generate app password' for another app and use this password here" + Environment.NewLine+ "https://help.yahoo.com/kb/generate-third-party-passwords-sln15241.html", strProductName, buttons, MessageBoxIcon.Exclamation);
+                                dr = MessageBox.Show("Invalid Yahoo! Mail credential is provided. Please re-try"+Environment.NewLine+ "Additionally please configure your Yahoo account by below process:'ref link' >> then Press 'Manage Apps password - >> 'Generate app password' for another app and use this password here" + Environment.NewLine+ "https://help.yahoo.com/kb/generate-third-party-passwords-sln15241.html", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                 // Besides the message, this opens the Yahoo account security page
                                 // in the default browser so the user can create an app password.
                                 Process.Start("https://login.yahoo.com/account/security");
                             }
-                            else if (GMAILTYPE == 27)
+                            else if (conversionTypeIndex == 27)
                             {
-                                dr = MessageBox.Show("Invalid IMAP credential or a 'Custom-domain' is provided. Please re-try", strProductName, buttons, MessageBoxIcon.Exclamation);
+                                dr = MessageBox.Show("Invalid IMAP credential or a 'Custom-domain' is provided. Please re-try", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                             }
 
-                            chkZohoSMTP.Checked = false;
-                            ResetMigrator();
+                            check_google_gmail.Checked = false;
+                            loadControlsEnabledState();
                             return;
                         }
                     }
 
                     // When Zoho SMTP is both ticked and visible, migration runs through
-                    // ZohoSMTPMigrate in two passes, 0 then 1, instead of starting the migration
+                    // CheckConnect in two passes, 0 then 1, instead of starting the migration
                     // thread.
-                    if (chkZohoSMTP.Checked && chkZohoSMTP.Visible)
+                    if (check_google_gmail.Checked && check_google_gmail.Visible)
                     {
-                        ZohoSMTPMigrate(0);
-                        ZohoSMTPMigrate(1);
+                        CheckConnect(0);
+                        CheckConnect(1);
                     }
                     else
                     {
-                        GOTOCUTOVER();
+                        GotoCutover();
                     }
                 }
                 catch (Exception)
                 {
                     string message = "Invalid credential is provided. Please re-try";
                     MessageBoxButtons buttons = MessageBoxButtons.OK;
-                    MessageBox.Show(message, strProductName, buttons, MessageBoxIcon.Exclamation);
-                    chkZohoSMTP.Checked = false;
-                    ResetMigrator();
+                    MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                    check_google_gmail.Checked = false;
+                    loadControlsEnabledState();
                 }
             }
         }
         /// <summary>
-        /// This method does the same work as GOTOCUTOVER.
+        /// This method does the same work as GotoCutover.
         /// </summary>
         private void StartMigrationThread()
         {
@@ -315,23 +315,23 @@ namespace WelneLix
                 // re-runs this method through Invoke.
                 if (!m_objPanelDestConnectInfo.InvokeRequired)
                 {
-                    btnMigrate.Enabled = true;
-                    threadMigrate = new Thread(new ThreadStart(MigrateProcess));
+                    btnStart.Enabled = true;
+                    migrationThread = new Thread(new ThreadStart(MigrateProcess));
                     // A newly constructed Thread is never null, so the controls are always locked
                     // before the thread starts.
-                    if (threadMigrate != null)
+                    if (migrationThread != null)
                     {
                         // The migrate button becomes a Stop button, and the inputs are disabled
                         // while the worker runs, so the settings cannot change in the middle of a
                         // transfer.
-                        btnMigrate.Text = "Stop";
+                        btnStart.Text = "Stop";
                         btnSelect.Enabled = false;
-                        txtAccount.Enabled = false;
-                        txtPassword.Enabled = false;
-                        txtGuidance.Enabled = false;
-                        txtServer.Enabled = false;
+                        txtLoginName.Enabled = false;
+                        txtLoginPassword.Enabled = false;
+                        txtServerName.Enabled = false;
+                        txtServerPort.Enabled = false;
                     }
-                    threadMigrate.Start();
+                    migrationThread.Start();
                 }
                 else
                 {
@@ -342,49 +342,49 @@ namespace WelneLix
             catch
             {
                 // If the thread cannot start, the form goes back to its default state.
-                ResetMigrator();
+                loadControlsEnabledState();
             }
         }
-        private void GOTOCUTOVER()
+        private void GotoCutover()
         {
             try
             {
                 if (!m_objPanelDestConnectInfo.InvokeRequired)
                 {
-                    btnMigrate.Enabled = true;
-                    threadMigrate = new Thread(new ThreadStart(MigrateProcess));
-                    if (threadMigrate != null)
+                    btnStart.Enabled = true;
+                    migrationThread = new Thread(new ThreadStart(MigrateProcess));
+                    if (migrationThread != null)
                     {
-                        btnMigrate.Text = "Stop";
+                        btnStart.Text = "Stop";
                         btnSelect.Enabled = false;
-                        txtAccount.Enabled = false;
-                        txtPassword.Enabled = false;
-                        txtGuidance.Enabled = false;
-                        txtServer.Enabled = false;
+                        txtLoginName.Enabled = false;
+                        txtLoginPassword.Enabled = false;
+                        txtServerName.Enabled = false;
+                        txtServerPort.Enabled = false;
                     }
-                    threadMigrate.Start();
+                    migrationThread.Start();
                 }
                 else
                 {
-                    GotoCutoverCallback callback = new GotoCutoverCallback(GOTOCUTOVER);
+                    GotoCutoverCallback callback = new GotoCutoverCallback(GotoCutover);
                     this.Invoke(callback, new object[0]);
                 }
             }
             catch
             {
-                ResetMigrator();
+                loadControlsEnabledState();
             }
         }
         /// <summary>
         /// This is a DoWork handler, so it runs on a background thread. Controls are reached from
-        /// here, and GOTOCUTOVER and StartMigrationThread marshal back to the UI thread where it
+        /// here, and GotoCutover and StartMigrationThread marshal back to the UI thread where it
         /// matters.
         /// </summary>
         private void SetRunningState(object sender, DoWorkEventArgs e)
         {
             try
             {
-                if (GMAILTYPE == 24 || GMAILTYPE == 25 || GMAILTYPE == 26 || GMAILTYPE == 27)
+                if (conversionTypeIndex == 24 || conversionTypeIndex == 25 || conversionTypeIndex == 26 || conversionTypeIndex == 27)
                 {
                     // The names are crossed: with OAuth unticked, GmailOption runs, which handles
                     // both the API path and password IMAP; with OAuth ticked, IMAPOption runs.
@@ -397,11 +397,11 @@ namespace WelneLix
                 }
                 else
                 {
-                    if (GMAILTYPE == 21 || GMAILTYPE == 22)
+                    if (conversionTypeIndex == 21 || conversionTypeIndex == 22)
                     {
                         Office365Option();
                     }
-                    else if (GMAILTYPE == 23)
+                    else if (conversionTypeIndex == 23)
                     {
                         ExchangeServerOption();
                     }
@@ -410,14 +410,14 @@ namespace WelneLix
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                ResetMigrator();
+                loadControlsEnabledState();
             }
         }
         private void LocationSelection(object sender, EventArgs e)
         {
             // Type 0 and type 16 save a single file through a save dialog; every other type picks
             // a folder and gets a named subfolder created inside it.
-            if (GMAILTYPE != 0 && GMAILTYPE != 16)
+            if (conversionTypeIndex != 0 && conversionTypeIndex != 16)
             {
                 if (fbd.ShowDialog() == DialogResult.OK)
                 {
@@ -433,7 +433,7 @@ namespace WelneLix
 
                     // Type 19 writes into a further MessageJournal subfolder and also uses it as
                     // the working directory.
-                    if (GMAILTYPE == 19)
+                    if (conversionTypeIndex == 19)
                     {
                         fileLocation = strPath + @"\MessageJournal";
 
@@ -442,22 +442,22 @@ namespace WelneLix
                         DirectoryInfo di = Directory.CreateDirectory(fileLocation);
 
 
-                        txtOutputLocation.Text = fileLocation;
+                        txtOutputPath.Text = fileLocation;
                     }
                     else
                     {
                         DirectoryInfo di = Directory.CreateDirectory(strPath);
-                        txtOutputLocation.Text = strPath;
+                        txtOutputPath.Text = strPath;
                         filePathUpdated = @"X";
                     }
 
-                    if (GMAILTYPE == 19)
+                    if (conversionTypeIndex == 19)
                     {
-                        workingDirectory = txtOutputLocation.Text;
+                        workingDirectory = txtOutputPath.Text;
                     }
                 }
             }
-            else if (GMAILTYPE == 0)
+            else if (conversionTypeIndex == 0)
             {
                 string currentDate = DateTime.Now.ToString("MMddyyyy");
                 string value = string.Empty;
@@ -466,17 +466,17 @@ namespace WelneLix
                 else
                     value = pstPassword + @"_" + currentDate;
 
-                sfile.FileName = value;
-                if (sfile.ShowDialog() == DialogResult.OK)
+                savePstDialog.FileName = value;
+                if (savePstDialog.ShowDialog() == DialogResult.OK)
                 {
-                    txtOutputLocation.Text = sfile.FileName;
+                    txtOutputPath.Text = savePstDialog.FileName;
                     filePathUpdated = @"X";
                     // The default name is put back into the dialog after a save, so the next open
                     // suggests the default again rather than the last file picked.
-                    sfile.FileName = value;
+                    savePstDialog.FileName = value;
                 }
             }
-            else if (GMAILTYPE == 16)
+            else if (conversionTypeIndex == 16)
             {
                 string currentDate = DateTime.Now.ToString("MMddyyyy");
                 string value = string.Empty;
@@ -485,11 +485,11 @@ namespace WelneLix
                 else
                     value = pstPassword + @"_" + currentDate;
 
-                sfile.FileName = value;
-                sfile.Filter = "PST (*.pst)|*.pst";
-                if (sfile.ShowDialog() == DialogResult.OK)
+                savePstDialog.FileName = value;
+                savePstDialog.Filter = "PST (*.pst)|*.pst";
+                if (savePstDialog.ShowDialog() == DialogResult.OK)
                 {
-                    txtOutputLocation.Text = sfile.FileName;
+                    txtOutputPath.Text = savePstDialog.FileName;
                     filePathUpdated = @"X";
                 }
             }
@@ -514,24 +514,24 @@ namespace WelneLix
                     }
                 }
 
-                cmbOutputType.SelectedIndex = 0;
+                cmbOutputFormat.SelectedIndex = 0;
                 LOCALIMPORT = 0;
                 cmbLabel.SelectedIndex = 0;
-                cmbMigrationType.SelectedIndex = 0;
-                GMAILTYPE = 0;
+                cmbConversionType.SelectedIndex = 0;
+                conversionTypeIndex = 0;
                 cmbLabel.Enabled = false;
                 cmbLabel.Visible = false;
                 LblAccount.Visible = false;
                 // The default output is a dated PST on the desktop, for example
                 // Desktop\<name>_03142024.pst, to match what the save dialog suggests.
-                txtOutputLocation.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                sfile.InitialDirectory = txtOutputLocation.Text;
+                txtOutputPath.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                savePstDialog.InitialDirectory = txtOutputPath.Text;
                 filePathUpdated = @"X";
 
                 string currentDate = DateTime.Now.ToString("MMddyyyy");
                 string fileName = pstPassword + @"_" + currentDate;
-                sfile.FileName = fileName;
-                txtOutputLocation.Text = txtOutputLocation.Text + @"\" + fileName + ".pst";
+                savePstDialog.FileName = fileName;
+                txtOutputPath.Text = txtOutputPath.Text + @"\" + fileName + ".pst";
                 chkDelete.Enabled = true;
 
                 chkMergeToSingle.Enabled = true;
@@ -544,29 +544,29 @@ namespace WelneLix
                 // items again each time, and the try block stops once the list becomes too short.
                 if (isLicense == true && bOverSyncLimits == false)
                 {
-                    cmbMigrationType.Items.RemoveAt(21);
-                    cmbMigrationType.Items.RemoveAt(21);
-                    cmbMigrationType.Items.RemoveAt(21);
-                    cmbMigrationType.Items.RemoveAt(21);
-                    cmbMigrationType.Items.RemoveAt(21);
-                    cmbMigrationType.Items.RemoveAt(21);
-                    cmbMigrationType.Items.RemoveAt(21);
+                    cmbConversionType.Items.RemoveAt(21);
+                    cmbConversionType.Items.RemoveAt(21);
+                    cmbConversionType.Items.RemoveAt(21);
+                    cmbConversionType.Items.RemoveAt(21);
+                    cmbConversionType.Items.RemoveAt(21);
+                    cmbConversionType.Items.RemoveAt(21);
+                    cmbConversionType.Items.RemoveAt(21);
                 }
                 else if (isLicense == false)
                 {
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
-                    cmbMigrationType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
+                    cmbConversionType.Items.RemoveAt(15);
                 }
             }
             catch { }

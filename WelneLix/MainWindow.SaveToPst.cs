@@ -10,8 +10,8 @@ namespace WelneLix
     {
         /// <summary>
         /// Builds the PST output for every entry in srcMboxFiles. With the per-backup option
-        /// (c4f8307c8aa926e67f5c4cfbcefc0d681) unchecked, one store is written at the path typed in
-        /// c777ef004c116f0ad953a9e968b69c9c8. With it checked, a directory is created at that path
+        /// (chkPstPerBackup) unchecked, one store is written at the path typed in
+        /// txtOutputPath. With it checked, a directory is created at that path
         /// and each backup set found in the source paths gets its own ".bak.pst" store inside it.
         /// Any exception escaping the loop is shown in a message box, and source resources are
         /// still released.
@@ -35,13 +35,13 @@ namespace WelneLix
                 // Single-store mode opens the store once here. In per-backup mode no store is
                 // opened yet; each one is opened when a new backup name first shows up in the
                 // loop.
-                if (c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == false)
+                if (chkPstPerBackup.Checked == false)
                 {
-                    ce52c14d38eabbfe812638336bae7cc1d = c777ef004c116f0ad953a9e968b69c9c8.Text;
-                    c08cbe6da3ed86d98dd991546af3aeaa0 = ce52c14d38eabbfe812638336bae7cc1d;
-                    cdbe79479f111d234fc6eff1719fdbbd6 = c615a804e1920b69ab5a978f73bcf9019.FileName;
-                    c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(c777ef004c116f0ad953a9e968b69c9c8.Text.Trim(), FileFormatVersion.Unicode);
-                    c720bc5c886dc752d0d4c88885aa7a787.Store.ChangeDisplayName(cdbe79479f111d234fc6eff1719fdbbd6);
+                    strPstFilePath = txtOutputPath.Text;
+                    strPstFilePathCopy = strPstFilePath;
+                    strPstDisplayName = savePstDialog.FileName;
+                    pstStore = PersonalStorage.Create(txtOutputPath.Text.Trim(), FileFormatVersion.Unicode);
+                    pstStore.Store.ChangeDisplayName(strPstDisplayName);
                     // Relative paths start after strSourceDirectory. For example, "C:\Src" (6
                     // characters) cut from "C:\Src\Inbox\a.eml" gives "Inbox\a.eml", because the
                     // +1 later skips the separator.
@@ -49,7 +49,7 @@ namespace WelneLix
                 }
                 else
                 {
-                    objSourceDir = System.IO.Directory.CreateDirectory(c777ef004c116f0ad953a9e968b69c9c8.Text.Trim());
+                    objSourceDir = System.IO.Directory.CreateDirectory(txtOutputPath.Text.Trim());
                 }
 
                 msgFileName = string.Empty;
@@ -68,7 +68,7 @@ namespace WelneLix
                     {
                         // Cancellation is checked only between files. A file already being
                         // converted is finished before the loop stops.
-                        if (c759493f16d01bf89a856ac9b9a23c0c0 == true)
+                        if (blStopRequested == true)
                             break;
 
                         // Reset for each file. When it becomes true, folder building starts at the
@@ -77,7 +77,7 @@ namespace WelneLix
                         string strTempPath = string.Empty;
                         int slashPos;
 
-                        if ((c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == true) && (blIsValidBackUp))
+                        if ((chkPstPerBackup.Checked == true) && (blIsValidBackUp))
                         {
                             // Reset for each file because the branches below may move the base
                             // past a backup-name segment for this path only.
@@ -87,7 +87,7 @@ namespace WelneLix
                             // In this layout the first path segment after the source directory is
                             // the backup name. If a second separator follows it, the base moves
                             // past that segment so the backup name is not rebuilt as a folder.
-                            if (c738ae715aa151d469d6ca77897ef5bc7 == true)
+                            if (blFirstLevelIsUser == true)
                             {
                                 backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
                                 int backUpStartIndex1 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
@@ -139,11 +139,11 @@ namespace WelneLix
                                         // store already open is closed first.
                                         blIsValidBackUp = false;
 
-                                        if (c720bc5c886dc752d0d4c88885aa7a787 != null)
-                                            c720bc5c886dc752d0d4c88885aa7a787.Dispose();
-                                        string strOutput = c777ef004c116f0ad953a9e968b69c9c8.Text.Trim();
-                                        c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(strOutput + @"\" + strOutput.Substring(strOutput.LastIndexOf('\\') + 1) + ".pst", FileFormatVersion.Unicode);
-                                        c720bc5c886dc752d0d4c88885aa7a787.Store.ChangeDisplayName(c615a804e1920b69ab5a978f73bcf9019.FileName);
+                                        if (pstStore != null)
+                                            pstStore.Dispose();
+                                        string strOutput = txtOutputPath.Text.Trim();
+                                        pstStore = PersonalStorage.Create(strOutput + @"\" + strOutput.Substring(strOutput.LastIndexOf('\\') + 1) + ".pst", FileFormatVersion.Unicode);
+                                        pstStore.Store.ChangeDisplayName(savePstDialog.FileName);
                                         intBasePathLength = strSourceDirectory.Length;
                                     }
 
@@ -205,20 +205,20 @@ namespace WelneLix
                             // is created again.
                             if (strOldSubName != mbxFileSaveSubName && mbxFileSaveSubName.Length > 0)
                             {
-                                if (c720bc5c886dc752d0d4c88885aa7a787 != null)
-                                    c720bc5c886dc752d0d4c88885aa7a787.Dispose();
-                                string strTemp = c777ef004c116f0ad953a9e968b69c9c8.Text.Substring(0, c777ef004c116f0ad953a9e968b69c9c8.Text.Length);
+                                if (pstStore != null)
+                                    pstStore.Dispose();
+                                string strTemp = txtOutputPath.Text.Substring(0, txtOutputPath.Text.Length);
                                 strTemp = strTemp + @"\" + mbxFileSaveSubName + ".bak.pst";
-                                ce52c14d38eabbfe812638336bae7cc1d = strTemp;
-                                c08cbe6da3ed86d98dd991546af3aeaa0 = ce52c14d38eabbfe812638336bae7cc1d;
+                                strPstFilePath = strTemp;
+                                strPstFilePathCopy = strPstFilePath;
                                 // strTempPath is still empty at this point, because it is filled
                                 // two lines below.
-                                cdbe79479f111d234fc6eff1719fdbbd6 = strTempPath;
-                                c720bc5c886dc752d0d4c88885aa7a787 = PersonalStorage.Create(strTemp.Trim(), FileFormatVersion.Unicode);
+                                strPstDisplayName = strTempPath;
+                                pstStore = PersonalStorage.Create(strTemp.Trim(), FileFormatVersion.Unicode);
                                 // The display name joins the source file name and the backup name,
                                 // for example "archive.olm - Set1".
-                                strTempPath = c615a804e1920b69ab5a978f73bcf9019.FileName + " - " + mbxFileSaveSubName;
-                                c720bc5c886dc752d0d4c88885aa7a787.Store.ChangeDisplayName(strTempPath);
+                                strTempPath = savePstDialog.FileName + " - " + mbxFileSaveSubName;
+                                pstStore.Store.ChangeDisplayName(strTempPath);
                                 strOldSubName = mbxFileSaveSubName;
                             }
 
@@ -235,7 +235,7 @@ namespace WelneLix
                         {
                             try
                             {
-                                fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.RootFolder;
+                                fldrInfo = pstStore.RootFolder;
                             }
                             catch
                             {
@@ -264,7 +264,7 @@ namespace WelneLix
                                             strWizardType = strWizardType.Replace(".olm", "");
                                     }
                                     string strOriName = string.Empty;
-                                    if (c41859357fdcb0ba16484c22d37a632a9.Checked == true)
+                                    if (chkDecodeFolderNames.Checked == true)
                                     {
                                         strOriName = rltdLshTtl(ref strWizardType);
                                     }
@@ -280,55 +280,55 @@ namespace WelneLix
                                     {
                                         try
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Contacts);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Contacts);
                                         }
                                         catch
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Contacts);
+                                            fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Contacts);
                                         }
                                     }
                                     else if (extStr1.ToLower().EndsWith(".ost") || extStr1.ToLower().EndsWith(".nsf"))
                                     {
                                         try
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Notes);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Notes);
                                         }
                                         catch
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Notes);
+                                            fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Notes);
                                         }
                                     }
                                     else if (extStr1.ToLower().EndsWith(".dir"))
                                     {
                                         try
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.SentItems);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.SentItems);
                                         }
                                         catch
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.SentItems);
+                                            fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.SentItems);
                                         }
                                     }
                                     else if (extStr1.ToLower().EndsWith(".msg"))
                                     {
                                         try
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Unspecified);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Unspecified);
                                         }
                                         catch
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Unspecified);
+                                            fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Unspecified);
                                         }
                                     }
-                                    else if (extStr1.ToLower().EndsWith(".vcf") || extStr1.ToLower().EndsWith(".vcard") || extStr1.ToLower().EndsWith(".wab") || extStr1.ToLower().EndsWith(".mbox") || extStr1.ToLower().EndsWith(".eml") || (extStr1.ToLower().EndsWith(".ics") && c8866f28cdec8d1632538b465adeec73c == 1))
+                                    else if (extStr1.ToLower().EndsWith(".vcf") || extStr1.ToLower().EndsWith(".vcard") || extStr1.ToLower().EndsWith(".wab") || extStr1.ToLower().EndsWith(".mbox") || extStr1.ToLower().EndsWith(".eml") || (extStr1.ToLower().EndsWith(".ics") && icsAsMailMode == 1))
                                     {
                                         try
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
                                         }
                                         catch
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Inbox);
+                                            fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Inbox);
                                         }
 
                                     }
@@ -336,29 +336,29 @@ namespace WelneLix
                                     {
                                         try
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Appointments);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Appointments);
                                         }
                                         catch
                                         {
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Appointments);
+                                            fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Appointments);
                                         }
 
                                     }
                                     else
                                     {
-                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
+                                        fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
                                     }
                                 }
                                 catch
                                 {
-                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.Inbox);
+                                    fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Inbox);
                                 }
                             }
                             else
                             {
                                 // A source directory with no separator still gets a placeholder
                                 // top folder, so fldrInfo is never null for the steps that follow.
-                                fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder("Temp", StandardIpmFolder.Inbox);
+                                fldrInfo = pstStore.CreatePredefinedFolder("Temp", StandardIpmFolder.Inbox);
                             }
                         }
 
@@ -468,7 +468,7 @@ namespace WelneLix
                                 {
                                     string folderName = tempPortion.Substring(0, slashPos);
                                     string strTemp = string.Empty;
-                                    if (c41859357fdcb0ba16484c22d37a632a9.Checked == true)
+                                    if (chkDecodeFolderNames.Checked == true)
                                     {
                                         strTemp = rltdLshTtl(ref folderName);
                                     }
@@ -483,13 +483,13 @@ namespace WelneLix
                                     if (fldrInfo == null)
                                     {
                                         if (extStr2.ToLower().EndsWith(".dir"))
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                            fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                   StandardIpmFolder.SentItems);
                                         else if (extStr2.ToLower().EndsWith(".msg"))
-                                            fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                            fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                   StandardIpmFolder.Unspecified);
                                         else
-                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName, StandardIpmFolder.Appointments);
+                                        fldrInfo = pstStore.CreatePredefinedFolder(folderName, StandardIpmFolder.Appointments);
                                     }
                                     else
                                     {
@@ -505,32 +505,32 @@ namespace WelneLix
                                             // container class.
                                             if (calendarFnd == true && tempPortion.Length == slashPos + 1)
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Appointments);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Appointment");
                                             }
                                             else if (fldrFnd == true && tempPortion.Length == slashPos + 1)
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Inbox);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
                                             else if (contactsFnd == true && tempPortion.Length == slashPos + 1)
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Contacts);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Contact");
                                             }
                                             else if (taskFnd == true && tempPortion.Length == slashPos + 1)
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.
                                                                                               Tasks);
                                                 else
@@ -538,25 +538,25 @@ namespace WelneLix
                                             }
                                             else if (extStr2.ToLower().EndsWith(".eml"))
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Inbox);
                                                 else
                                                     fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
                                             else if (extStr2.ToLower().EndsWith(".pab"))
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
+                                                if (fldrInfo == pstStore.RootFolder)
                                                 {
                                                     try
                                                     {
-                                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                        fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                               StandardIpmFolder.
                                                                                                   Contacts);
                                                     }
                                                     catch
                                                     {
-                                                        fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.GetPredefinedFolder(StandardIpmFolder.
+                                                        fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.
                                                                                                Contacts);
                                                     }
 
@@ -566,24 +566,24 @@ namespace WelneLix
                                             }
                                             else if (extStr2.ToLower().EndsWith(".ics"))
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Appointments);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Appointment");
                                             }
                                             else if (extStr2.ToLower().EndsWith(".nsf") || extStr2.ToLower().EndsWith(".ost"))
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Notes);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
                                             else if (extStr2.ToLower().EndsWith(".vcf"))
                                             {
-                                                if (fldrInfo == c720bc5c886dc752d0d4c88885aa7a787.RootFolder)
-                                                    fldrInfo = c720bc5c886dc752d0d4c88885aa7a787.CreatePredefinedFolder(folderName,
+                                                if (fldrInfo == pstStore.RootFolder)
+                                                    fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                           StandardIpmFolder.Contacts);
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Contact");
@@ -604,7 +604,7 @@ namespace WelneLix
                                 else if (tempPortion.Length > 0)
                                 {
                                     string extStr2 = string.Empty;
-                                    if (c41859357fdcb0ba16484c22d37a632a9.Checked == true)
+                                    if (chkDecodeFolderNames.Checked == true)
                                     {
                                         extStr2 = rltdLshTtl(ref tempPortion);
                                     }
@@ -660,25 +660,25 @@ namespace WelneLix
                     }
                     catch (System.Exception ex)
                     {
-                        AppendStringToLogFile("Error - " + srcMboxFiles[i].ToString() + " - " + ex.Message);
+                        AppendLogLine("Error - " + srcMboxFiles[i].ToString() + " - " + ex.Message);
                         blFileFailed = true;
                     }
                 }
 
                 // Closes the last store opened so its file is written before the result is
                 // reported.
-                if (c720bc5c886dc752d0d4c88885aa7a787 != null)
-                    c720bc5c886dc752d0d4c88885aa7a787.Dispose();
+                if (pstStore != null)
+                    pstStore.Dispose();
 
-                if (c759493f16d01bf89a856ac9b9a23c0c0)
+                if (blStopRequested)
                     bis = "Task Cancelled";
                 else if (blFileFailed)
                     bis = "Task Completed with errors";
                 else
                     bis = "Task Completed";
 
-                spcStrngToShow = c777ef004c116f0ad953a9e968b69c9c8.Text.Trim();
-                if ((c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == true))
+                spcStrngToShow = txtOutputPath.Text.Trim();
+                if ((chkPstPerBackup.Checked == true))
                 {
                     spcStrngToShow = spcStrngToShow.Substring(0, spcStrngToShow.Length);
                     // In per-backup mode the reported location gets "\Password" added to the
@@ -693,7 +693,7 @@ namespace WelneLix
                     // The output location is written first, then the task status. Failures here
                     // are ignored so the result is still shown.
                     CreateMailAddressConfigFile(CreateUserNamePassText);
-                    if (c759493f16d01bf89a856ac9b9a23c0c0)
+                    if (blStopRequested)
                         CreateMailAddressConfigFile(@"Task Cancelled");
                     else
                         CreateMailAddressConfigFile(@"Task Completed");
@@ -703,25 +703,25 @@ namespace WelneLix
                 }
 
                 newMboxFileSavePath = string.Empty;
-                lastSlshPos = c777ef004c116f0ad953a9e968b69c9c8.Text.LastIndexOf('\\');
+                lastSlshPos = txtOutputPath.Text.LastIndexOf('\\');
                 if (lastSlshPos != -1)
                 {
-                    if (c4f8307c8aa926e67f5c4cfbcefc0d681.Checked == true)
+                    if (chkPstPerBackup.Checked == true)
                     {
                         // Substring(0) gives the whole text, which in per-backup mode is the
                         // output directory. In single-store mode the text is cut after its last
                         // separator, leaving the directory that holds the PST.
-                        newMboxFileSavePath = c777ef004c116f0ad953a9e968b69c9c8.Text.Substring(0);
+                        newMboxFileSavePath = txtOutputPath.Text.Substring(0);
                     }
                     else
                     {
-                        newMboxFileSavePath = c777ef004c116f0ad953a9e968b69c9c8.Text.Substring(0);
+                        newMboxFileSavePath = txtOutputPath.Text.Substring(0);
                         newMboxFileSavePath = newMboxFileSavePath.Remove(lastSlshPos + 1);
                     }
                 }
                 // Source resources are released before the blocking message boxes.
                 ReleaseSourceResources();
-                DialogResult myPopResult = TopMostMessageBox.Show(bis, cce82c8eeb5646a6c0b309c0520e11916);
+                DialogResult myPopResult = TopMostMessageBox.Show(bis, messageBoxCaption);
                 // The trial notices appear only when c169e499c7cc5fd8d7487bb26333a4ddc is true.
                 // blFullTrialSaving chooses between the record-limit text and the general upgrade
                 // text.
@@ -731,7 +731,7 @@ namespace WelneLix
                         bis = "Free trial edition!\n You can export up to 25 records per folder.\n To export more please get the full version";
                     else
                         bis = "Please consider taking the full version of this tool. It gives you complete access to remove all limits and save data also supports our continued development of this and other software";
-                    DialogResult trialPopResult = TopMostMessageBox.Show(bis, cce82c8eeb5646a6c0b309c0520e11916);
+                    DialogResult trialPopResult = TopMostMessageBox.Show(bis, messageBoxCaption);
                 }
                 var configPath = strInstallationPath + "\\Configuration.ini";
 

@@ -6,7 +6,7 @@ namespace WelneLix
     {
         // Decode reads this table: the 6-bit value of each character of the IMAP modified base64
         // alphabet (RFC 3501), 0xFF for every other character below 128.
-        private static readonly byte[] ccdc71a993b45da1ed0eadfcd5fc8b22a = CreateDecodeTable("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+,");
+        private static readonly byte[] modifiedBase64DecodeTable = CreateDecodeTable("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+,");
 
         private static byte[] CreateDecodeTable(string alphabet)
         {
@@ -24,11 +24,11 @@ namespace WelneLix
         private void InitializeMigrationSettings()
         {
             strInstallationPath = Application.StartupPath;
-            cce82c8eeb5646a6c0b309c0520e11916 = "WelneLix";
+            messageBoxCaption = "WelneLix";
             strOutpath = "opath";
             SAVEANDSHARE = "WelneLix";
             pstPassword = SAVEANDSHARE;
-            c1c6ad321d25742d8f5a495c7bb50d8b1 = 1;
+            wizardStep = 1;
             // The calendar reader builds its work file in the run's folder; lines are CRLF and the
             // markers are iCalendar's escaped colon and semicolon.
             m_sTempFolderPath = _tempLocation;
@@ -59,7 +59,7 @@ namespace WelneLix
 
         private bool IsMigratingToOffice365()
         {
-            return selectedSourceIndex == 21 || selectedSourceIndex == 22;
+            return conversionTypeIndex == 21 || conversionTypeIndex == 22;
         }
     }
 }

@@ -145,7 +145,7 @@ namespace WelneLix
             catch { }
         }
 
-        void ConnectExchange0o365Online()
+        void ConnectExchangeOnline()
         {
             try
             {
@@ -162,25 +162,25 @@ namespace WelneLix
                                         "https://outlook.office.com/EWS.AccessAsUser.All"
                            };
 
-                var accounts = cc1fab42be7c7fee78178f7cdd8d43b15.GetAccountsAsync().Result;
+                var accounts = publicClientApp.GetAccountsAsync().Result;
                 // The forced refresh skips the token cache and requests a fresh access token with
                 // the EWS scope for the first cached account. The blocking Result waits on the UI
                 // thread.
-                var result = cc1fab42be7c7fee78178f7cdd8d43b15.AcquireTokenSilent(scopes, accounts.FirstOrDefault()).WithForceRefresh(true).ExecuteAsync().Result;
+                var result = publicClientApp.AcquireTokenSilent(scopes, accounts.FirstOrDefault()).WithForceRefresh(true).ExecuteAsync().Result;
 
                 string accessToken = result.AccessToken;
-                cb87f242cb8719a74c962e83aa5e7bbe7 = new OAuthNetworkCredential(accessToken);
+                oauthCredential = new OAuthNetworkCredential(accessToken);
 
                 // The credential was assigned just above, so the user name and password branch is
                 // not taken after a successful token call.
-                if (cb87f242cb8719a74c962e83aa5e7bbe7 != null)
-                    Client = EWSClient.GetEWSClient(ca4eb69360dcc74bcf6c78042c3e0f17b, cb87f242cb8719a74c962e83aa5e7bbe7);
+                if (oauthCredential != null)
+                    Client = EWSClient.GetEWSClient(ewsServiceUrl, oauthCredential);
                 else
-                    Client = EWSClient.GetEWSClient(ca4eb69360dcc74bcf6c78042c3e0f17b, cab3294220492e1a714fc00a509e5e5a1.Text, c08dfc4affce25a6223aa715e461289d6.Text);
+                    Client = EWSClient.GetEWSClient(ewsServiceUrl, txtLoginName.Text, txtLoginPassword.Text);
 
                 // Folder paths given to this client use '/' between levels.
                 Client.UseSlashAsFolderSeparator = true;
-                c99bec98abdd98b1e6e4fa0134d91dafb = Client.GetMailboxInfo(cab3294220492e1a714fc00a509e5e5a1.Text);
+                mailboxRootInfo = Client.GetMailboxInfo(txtLoginName.Text);
 
             }
             catch

@@ -38,11 +38,11 @@ namespace WelneLix
         /// <summary>
         /// Shows the busy state: -1 while a step runs, any other value (-2) once it has ended.
         /// </summary>
-        private void UpdateConnect(int iState)
+        private void ShowBusyState(int iState)
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new Action<int>(UpdateConnect), iState);
+                BeginInvoke(new Action<int>(ShowBusyState), iState);
                 return;
             }
             LabelWait.Visible = iState == -1;
@@ -50,43 +50,13 @@ namespace WelneLix
             labelStatus.Visible = true;
         }
 
-        private void ChangeStatusLabel(int iState)
-        {
-            UpdateConnect(iState);
-        }
-
-        private void SetImageIndex(int iState)
-        {
-            UpdateConnect(iState);
-        }
-
-        private void UpdateLabelStatus(int iState)
-        {
-            UpdateConnect(iState);
-        }
-
-        private void ResetMigrator()
-        {
-            loadControlsEnabledState();
-        }
-
-        private void ResetMigrationButtons()
-        {
-            loadControlsEnabledState();
-        }
-
-        private void accountMenuItem_Click(object sender, EventArgs e)
-        {
-            contextMenuStrip_OnItemClicked(sender, e);
-        }
-
         // A click on a Destination cell opens the account menu for that row
-        private void dataGrid1_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        private void gridMapping_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            if (e.RowIndex < 0 || e.ColumnIndex != 1 || contextMenuStrip.Items.Count == 0)
+            if (e.RowIndex < 0 || e.ColumnIndex != 1 || accountMenu.Items.Count == 0)
                 return;
-            contextMenuStrip.Tag = e.RowIndex;
-            contextMenuStrip.Show(Cursor.Position);
+            accountMenu.Tag = e.RowIndex;
+            accountMenu.Show(Cursor.Position);
         }
 
         // Puts the page texts of the current wizard step on the source page
@@ -128,11 +98,11 @@ namespace WelneLix
             tvSource.EndUpdate();
             // The first folder level below the source root names the source users that the
             // account mapping pairs with destination accounts
-            c07b54acfd69230b14c7218fc709e1852.Clear();
+            sourceUserNames.Clear();
             try
             {
                 foreach (string dir in Directory.GetDirectories(tbPST.Text))
-                    c07b54acfd69230b14c7218fc709e1852.Add(dir.Substring(dir.LastIndexOfAny(new char[] { '\\', '/' }) + 1));
+                    sourceUserNames.Add(dir.Substring(dir.LastIndexOfAny(new char[] { '\\', '/' }) + 1));
             }
             catch
             {

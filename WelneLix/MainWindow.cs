@@ -15,36 +15,36 @@ namespace WelneLix
         {
             string message;
             MessageBoxButtons buttons;
-            if (_migrationThread != null)
+            if (migrationThread != null)
             {
                 // The migration thread is paused while the confirmation box is open, then resumed
                 // after it closes. Suspend and Resume are called only while the thread is alive.
                 // Yes sets the stop flag, which the run reads between items.
-                if (_migrationThread != null && _migrationThread.IsAlive)
+                if (migrationThread != null && migrationThread.IsAlive)
                 {
-                    _migrationThread.Suspend();
+                    migrationThread.Suspend();
                 }
                 message = "Are you sure you want to cancel the process?";
                 buttons = MessageBoxButtons.YesNo;
-                DialogResult dialogResult = MessageBox.Show(message, _appName, buttons, MessageBoxIcon.Exclamation);
+                DialogResult dialogResult = MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                 if (dialogResult == DialogResult.Yes)
                 {
-                    m_blStopMigration = true;
+                    blStopRequested = true;
                 }
-                if (_migrationThread != null && _migrationThread.IsAlive)
+                if (migrationThread != null && migrationThread.IsAlive)
                 {
-                    _migrationThread.Resume();
+                    migrationThread.Resume();
                 }
             }
             else
             {
                 string message2 = "You are running PST Migration, Are you sure you want to cancel it ?";
                 MessageBoxButtons buttons2 = MessageBoxButtons.YesNo;
-                DialogResult dialogResult = MessageBox.Show(message2, _appName, buttons2, MessageBoxIcon.Question);
+                DialogResult dialogResult = MessageBox.Show(message2, messageBoxCaption, buttons2, MessageBoxIcon.Question);
                 if (dialogResult == DialogResult.Yes)
                 {
                     // Confirming sets the stop flag, as for a running thread.
-                    m_blStopMigration = true;
+                    blStopRequested = true;
                 }
             }
         }

@@ -179,7 +179,7 @@ namespace WelneLix.Tests
                 if (DateTime.Now > end)
                     throw new TimeoutException("the run did not end; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + "/" + f.Text + "/" + f.Visible + "/" + f.Modal)) + " boxes: " + BoxText);
                 Thread.Sleep(250);
-                Thread run = (Thread)this["_migrationThread"];
+                Thread run = (Thread)this["migrationThread"];
                 bool busy = Ui(() => Control<System.ComponentModel.BackgroundWorker>("backgroundWorker1").IsBusy) || (run != null && run.IsAlive);
                 idle = busy ? 0 : idle + 1;
             }
@@ -196,7 +196,7 @@ namespace WelneLix.Tests
                 TreeNode node = Control<TreeView>("tvSource").Nodes[0].Nodes[0];
                 node.Expand();
                 node.Checked = true;
-                Control<Button>("cmdStart").PerformClick();
+                Control<Button>("btnStart").PerformClick();
             });
         }
 

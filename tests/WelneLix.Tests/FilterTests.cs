@@ -24,9 +24,9 @@ namespace WelneLix.Tests
         {
             app.Ui(() =>
             {
-                app.Control<CheckBox>("c22e11556b7a91189ebef8b7c330c0f5b").Checked = true;
-                app.Control<DateTimePicker>("c82f0336bb59b896f7329577305fc221b").Value = from;
-                app.Control<DateTimePicker>("c29b3869a1e51e3a95263b85e5d6bf3c8").Value = to;
+                app.Control<CheckBox>("chkDateFilter").Checked = true;
+                app.Control<DateTimePicker>("dtpFromDate").Value = from;
+                app.Control<DateTimePicker>("dtpToDate").Value = to;
             });
         }
 
@@ -66,7 +66,7 @@ namespace WelneLix.Tests
             {
                 dir.Write(@"src\Inbox.mbox", Samples.Mbox("Quarterly report", "Lunch"));
                 Directory.CreateDirectory(dir["out"]);
-                Filter(app, "c096e7869182c39ccc4e9423e1ec7a70f", "c5a9fd956e294e89a7d0b773030312a56", "REPORT");
+                Filter(app, "chkSubjectFilter", "txtSubjectFilter", "REPORT");
                 OutputTests.RunLocal(app, dir["src"], 2, dir["out"]);
                 string text = File.ReadAllText(dir[@"out\src\Inbox.mbox.txt"]);
                 Assert.Contains("Subject: Quarterly report", text);
@@ -81,9 +81,9 @@ namespace WelneLix.Tests
         {
             using (App app = new App())
             {
-                Filter(app, "c096e7869182c39ccc4e9423e1ec7a70f", "c5a9fd956e294e89a7d0b773030312a56", "budget");
-                Filter(app, "c5af37b8a6df9db125c5e4cff9aa3b7e5", "c09d2380e34dece6732cdbfaa95eb74b7", "ALICE");
-                Filter(app, "c76b2cb7ae2a8759f52cf827839b163a0", "ccbceadcb99e59958f919a259752c583b", "bob");
+                Filter(app, "chkSubjectFilter", "txtSubjectFilter", "budget");
+                Filter(app, "chkFromFilter", "txtFromFilter", "ALICE");
+                Filter(app, "chkToFilter", "txtToFilter", "bob");
                 Assert.True(Keeps(app, Mail("Alice <a@x.test>", "Bob <b@x.test>", "Budget 2024", 4)));
                 Assert.False(Keeps(app, Mail("Carol <c@x.test>", "Bob <b@x.test>", "Budget 2024", 4)));
                 Assert.False(Keeps(app, Mail("Alice <a@x.test>", "Dan <d@x.test>", "Budget 2024", 4)));

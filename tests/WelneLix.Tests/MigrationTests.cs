@@ -14,11 +14,11 @@ namespace WelneLix.Tests
         {
             app.Ui(() =>
             {
-                app.Control<TextBox>("userNameTextbox").Text = user;
-                app.Control<TextBox>("passwordTextbox").Text = password;
-                app.Control<TextBox>("serverTextbox").Text = server;
-                app.Control<TextBox>("portTextbox").Text = port;
-                app.Control<TextBox>("txtOutputLocation").Text = target;
+                app.Control<TextBox>("txtLoginName").Text = user;
+                app.Control<TextBox>("txtLoginPassword").Text = password;
+                app.Control<TextBox>("txtServerName").Text = server;
+                app.Control<TextBox>("txtServerPort").Text = port;
+                app.Control<TextBox>("txtOutputPath").Text = target;
             });
             app.StartRun(source);
             app.WaitForRun();
@@ -129,7 +129,7 @@ namespace WelneLix.Tests
                     app.Ui(() =>
                     {
                         app.Control<RadioButton>("rbDuplicateItems").Checked = true;
-                        app.Control<DataGridView>("dataGrid1").Rows.Add("alice", "ghost ghost@contoso.test");
+                        app.Control<DataGridView>("gridMapping").Rows.Add("alice", "ghost ghost@contoso.test");
                     });
                     app.Answer = form =>
                     {
@@ -189,8 +189,8 @@ namespace WelneLix.Tests
                 string text = dir[@"out\src\Big.mbox.txt"];
                 app.Ui(() =>
                 {
-                    app.Control<ComboBox>("cmbconvto").SelectedIndex = 2;
-                    app.Control<TextBox>("txtOutputLocation").Text = dir["out"];
+                    app.Control<ComboBox>("cmbOutputFormat").SelectedIndex = 2;
+                    app.Control<TextBox>("txtOutputPath").Text = dir["out"];
                 });
                 app.StartRun(dir["src"]);
                 for (int i = 0; i < 200 && !(File.Exists(text) && new FileInfo(text).Length > 0); i++)
@@ -210,11 +210,11 @@ namespace WelneLix.Tests
                 Assert.Contains("Convert process has been stopped by the user.", app.BoxText);
                 int written = File.ReadAllLines(text).Count(l => l.StartsWith("Subject: Item "));
                 Assert.InRange(written, 1, 19999);
-                Assert.True(app.Ui(() => app.Control<Button>("cmdStart").Enabled));
-                Assert.Equal("[15692]", app.Ui(() => app.Control<Button>("cmdStart").Text));
-                Assert.Equal("", app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text));
+                Assert.True(app.Ui(() => app.Control<Button>("btnStart").Enabled));
+                Assert.Equal("[15692]", app.Ui(() => app.Control<Button>("btnStart").Text));
+                Assert.Equal("", app.Ui(() => app.Control<TextBox>("txtOutputPath").Text));
                 app.Call("CleanWindowsMigrator");
-                Assert.EndsWith(".pst", app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text));
+                Assert.EndsWith(".pst", app.Ui(() => app.Control<TextBox>("txtOutputPath").Text));
                 Assert.Equal(15, app.Ui(() => app.Control<ComboBox>("cmbConversionType").Items.Count));
             }
         }

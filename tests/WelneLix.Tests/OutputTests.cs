@@ -29,8 +29,8 @@ namespace WelneLix.Tests
         {
             app.Ui(() =>
             {
-                app.Control<ComboBox>("cmbconvto").SelectedIndex = format;
-                app.Control<TextBox>("txtOutputLocation").Text = output;
+                app.Control<ComboBox>("cmbOutputFormat").SelectedIndex = format;
+                app.Control<TextBox>("txtOutputPath").Text = output;
             });
             app.StartRun(source);
             app.WaitForRun();
@@ -103,14 +103,14 @@ namespace WelneLix.Tests
                 Directory.CreateDirectory(dir["out"]);
                 app.Ui(() =>
                 {
-                    app.Control<CheckBox>("c4f8307c8aa926e67f5c4cfbcefc0d681").Checked = true;
-                    app.Control<TextBox>("txtOutputLocation").Text = dir["out"];
+                    app.Control<CheckBox>("chkPstPerBackup").Checked = true;
+                    app.Control<TextBox>("txtOutputPath").Text = dir["out"];
                     app.Control<TextBox>("tbPST").Text = dir["src"];
                     app.CallHere("selectFolder_Click");
                     TreeNode src = app.Control<TreeView>("tvSource").Nodes[0].Nodes[0];
                     src.Checked = true;
                     src.ExpandAll();
-                    app.Control<Button>("cmdStart").PerformClick();
+                    app.Control<Button>("btnStart").PerformClick();
                 });
                 app.WaitForRun();
                 Assert.Contains("Task Completed with errors", app.BoxText);
@@ -268,7 +268,7 @@ namespace WelneLix.Tests
                     app.CallHere("ReadFolderStructure", 0, 23, null, null, null, "Contacts", dir.Write("cards.vcf", Cards), "", null, null, null, contacts);
                     Assert.Equal(new[] { "city=[36332][36181]Springfield[36387] last=[38318][36181]Example[38365]",
                         "city=[36332][36387] last=[38318][36181]Builder[38365]" }, File.ReadAllLines(dir["cards.vcf.csv"]));
-                    Assert.Equal(2, app["cee00e2afd2e26501f8a7ca98dc6b1a9f"]);
+                    Assert.Equal(2, app["convertedCount"]);
                 }
                 finally
                 {

@@ -20,7 +20,7 @@ namespace WelneLix.Tests
                 ComboBox types = app.Control<ComboBox>("cmbConversionType");
                 Assert.Equal(15, app.Ui(() => types.Items.Count));
                 Assert.Equal(0, app.Ui(() => types.SelectedIndex));
-                string output = app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text);
+                string output = app.Ui(() => app.Control<TextBox>("txtOutputPath").Text);
                 Assert.EndsWith("_" + DateTime.Now.ToString("MMddyyyy") + ".pst", output);
                 Assert.Equal("opath", app["strOutpath"]);
             }

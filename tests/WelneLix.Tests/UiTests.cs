@@ -112,16 +112,16 @@ namespace WelneLix.Tests
             using (App app = new App())
             {
                 string date = DateTime.Now.ToString("MMddyyyy");
-                app.Ui(() => app.Control<SaveFileDialog>("sfile").InitialDirectory = dir.Path);
+                app.Ui(() => app.Control<SaveFileDialog>("savePstDialog").InitialDirectory = dir.Path);
                 app.Call("LocationSelection", null, EventArgs.Empty);
-                Assert.EndsWith("WelneLix_" + date + ".pst", app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text));
+                Assert.EndsWith("WelneLix_" + date + ".pst", app.Ui(() => app.Control<TextBox>("txtOutputPath").Text));
                 app.Ui(() =>
                 {
                     app.Control<ComboBox>("cmbConversionType").SelectedIndex = 1;
                     app.Control<FolderBrowserDialog>("fbd").SelectedPath = dir.Path.Replace('\\', '/');
                 });
                 app.Call("LocationSelection", null, EventArgs.Empty);
-                string output = app.Ui(() => app.Control<TextBox>("txtOutputLocation").Text);
+                string output = app.Ui(() => app.Control<TextBox>("txtOutputPath").Text);
                 Assert.EndsWith("WelneLix_" + date, output);
                 Assert.True(Directory.Exists(dir["WelneLix_" + date]));
             }
@@ -135,12 +135,12 @@ namespace WelneLix.Tests
             using (Folder dir = new Folder())
             using (App app = new App())
             {
-                const string subject = "c096e7869182c39ccc4e9423e1ec7a70f", subjectText = "c5a9fd956e294e89a7d0b773030312a56";
-                const string dates = "c22e11556b7a91189ebef8b7c330c0f5b", from = "c82f0336bb59b896f7329577305fc221b";
-                const string sender = "c5af37b8a6df9db125c5e4cff9aa3b7e5";
+                const string subject = "chkSubjectFilter", subjectText = "txtSubjectFilter";
+                const string dates = "chkDateFilter", from = "dtpFromDate";
+                const string sender = "chkFromFilter";
                 app.Ui(() =>
                 {
-                    app.Control<SaveFileDialog>("c93e87831b1963fe2bc2c5a77186d369d").InitialDirectory = dir.Path;
+                    app.Control<SaveFileDialog>("saveSettingsDialog").InitialDirectory = dir.Path;
                     app.Control<CheckBox>(subject).Checked = true;
                     app.Control<TextBox>(subjectText).Text = "budget";
                     app.Control<CheckBox>(dates).Checked = true;
@@ -157,7 +157,7 @@ namespace WelneLix.Tests
                     app.Control<TextBox>(subjectText).Text = "";
                     app.Control<CheckBox>(dates).Checked = false;
                     app.Control<CheckBox>(sender).Checked = false;
-                    app.Control<OpenFileDialog>("c7d871eecebf54c7f903a7a25397ffc28").FileName = saved;
+                    app.Control<OpenFileDialog>("openSettingsDialog").FileName = saved;
                 });
                 app.Call("btnRestoreSettings_Click", null, EventArgs.Empty);
                 Assert.True(app.Ui(() => app.Control<CheckBox>(sender).Checked));
@@ -167,7 +167,7 @@ namespace WelneLix.Tests
                 Assert.Equal(new DateTime(2024, 3, 4), app.Ui(() => app.Control<DateTimePicker>(from).Value.Date));
 
                 string other = dir.Write("other.cfg", Convert.ToBase64String(new byte[] { 65, 66, 67 }));
-                app.Ui(() => app.Control<OpenFileDialog>("c7d871eecebf54c7f903a7a25397ffc28").FileName = other);
+                app.Ui(() => app.Control<OpenFileDialog>("openSettingsDialog").FileName = other);
                 app.Call("btnRestoreSettings_Click", null, EventArgs.Empty);
                 Assert.Contains("Incorrect backup format.", app.BoxText);
 
@@ -213,10 +213,10 @@ namespace WelneLix.Tests
                             item.Checked = true;
                     App.Ok(form);
                 };
-                app.Ui(() => app.Control<CheckBox>("c1e9808f7099ddba6fa150885137d8602").Checked = true);
+                app.Ui(() => app.Control<CheckBox>("chkMapAccounts").Checked = true);
                 app.Call("btnMapAccounts_Click", null, EventArgs.Empty);
-                DataGridView grid = app.Control<DataGridView>("dataGrid1");
-                ContextMenuStrip menu = app.Control<ContextMenuStrip>("contextMenuStrip");
+                DataGridView grid = app.Control<DataGridView>("gridMapping");
+                ContextMenuStrip menu = app.Control<ContextMenuStrip>("accountMenu");
                 int alice = app.Ui(() => grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == "alice").Index);
                 int carol = 1 - alice;
                 Assert.Equal("carol", app.Ui(() => grid.Rows[carol].Cells[0].Value));
@@ -224,10 +224,10 @@ namespace WelneLix.Tests
                 Assert.Equal("Select", app.Ui(() => grid.Rows[carol].Cells[1].Value));
                 Assert.Equal(2, app.Ui(() => menu.Items.Count));
                 // A click on carol's account cell opens the menu for her row
-                app.Call("dataGrid1_CellMouseClick", grid, new DataGridViewCellMouseEventArgs(1, carol, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                app.Call("gridMapping_CellMouseClick", grid, new DataGridViewCellMouseEventArgs(1, carol, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
                 app.Ui(() => menu.Items[1].PerformClick());
                 Assert.Equal("bob bob@dest.test" + Environment.NewLine, app.Ui(() => grid.Rows[carol].Cells[1].Value));
-                Assert.False(app.Ui(() => app.Control<CheckBox>("c1e9808f7099ddba6fa150885137d8602").Checked));
+                Assert.False(app.Ui(() => app.Control<CheckBox>("chkMapAccounts").Checked));
             }
         }
 
