@@ -44,7 +44,7 @@ namespace WelneLix
         /// Gives the original name of a folder kept on disk under its IMAP-encoded name, or "" when
         /// the name has no other form. The ref name is left as it is.
         /// </summary>
-        private string rltdLshTtl(ref string name)
+        private string GetOriginalFolderName(ref string name)
         {
             string strOriginal = string.Empty;
             try

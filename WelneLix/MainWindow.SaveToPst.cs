@@ -266,10 +266,10 @@ namespace WelneLix
                                     string strOriName = string.Empty;
                                     if (chkDecodeFolderNames.Checked == true)
                                     {
-                                        strOriName = rltdLshTtl(ref strWizardType);
+                                        strOriName = GetOriginalFolderName(ref strWizardType);
                                     }
 
-                                    // The extension is taken from the name before rltdLshTtl may
+                                    // The extension is taken from the name before GetOriginalFolderName may
                                     // swap it for strOriName. The substituted name is used only as
                                     // the folder's display name.
                                     string extStr1 = strWizardType;
@@ -470,7 +470,7 @@ namespace WelneLix
                                     string strTemp = string.Empty;
                                     if (chkDecodeFolderNames.Checked == true)
                                     {
-                                        strTemp = rltdLshTtl(ref folderName);
+                                        strTemp = GetOriginalFolderName(ref folderName);
                                     }
 
                                     string extStr2 = folderName;
@@ -606,7 +606,7 @@ namespace WelneLix
                                     string extStr2 = string.Empty;
                                     if (chkDecodeFolderNames.Checked == true)
                                     {
-                                        extStr2 = rltdLshTtl(ref tempPortion);
+                                        extStr2 = GetOriginalFolderName(ref tempPortion);
                                     }
                                     // existingFolderOriginalName keeps the name from before any
                                     // substitution.
