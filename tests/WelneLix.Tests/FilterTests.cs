@@ -57,7 +57,7 @@ namespace WelneLix.Tests
                 (kind == "VTODO" ? "DUE:" : "DTEND:") + end + "\nEND:" + kind + "\nEND:VCALENDAR\n";
         }
 
-        // Job 11: a subject filter decides which messages a run writes
+        // A subject filter decides which messages a run writes
         [Fact]
         public void SubjectFilterKeepsTheMatchingMessage()
         {

@@ -5,7 +5,7 @@ namespace WelneLix.Tests
 {
     public class LogTests
     {
-        // Job 25 and a mended slip: an error line goes to Error.log inside the installation folder,
+        // An error line goes to Error.log inside the installation folder,
         // control characters stripped
         [Fact]
         public void ErrorLogLandsInTheInstallationFolder()
@@ -18,7 +18,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 25: a file of mail items is wrapped as {"v":...,"mails":[...]} and the source goes
+        // A file of mail items is wrapped as {"v":...,"mails":[...]} and the source goes
         [Fact]
         public void MailListIsWrappedAndItsSourceRemoved()
         {

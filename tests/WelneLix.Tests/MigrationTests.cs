@@ -24,7 +24,7 @@ namespace WelneLix.Tests
             app.WaitForRun();
         }
 
-        // Job 15: type 27 uploads the ticked folders into folders of a real IMAP server (a local
+        // Type 27 uploads the ticked folders into folders of a real IMAP server (a local
         // dovecot); an empty password stops at the code's own message
         [Fact]
         public void ImapServerReceivesTheSourceFolders()
@@ -45,7 +45,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 16: the Chilkat path is refused at the component's unlock
+        // The Chilkat path is refused at the component's unlock
         [Fact]
         public void ChilkatPathIsRefusedAtItsUnlock()
         {
@@ -60,7 +60,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 17: type 23 connects to the Exchange stand-in and uploads each folder's mail under
+        // Type 23 connects to the Exchange stand-in and uploads each folder's mail under
         // the migration folder; an empty server stops at the code's own message
         [Fact]
         public void ExchangeMailboxReceivesTheSourceFolders()
@@ -96,7 +96,7 @@ namespace WelneLix.Tests
                 "\"issued\":\"" + issued + "\",\"issued_utc\":\"" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss") + "Z\"}");
         }
 
-        // Job 18: types 21/22 sign in to Google from the token store, then sign the form's account
+        // Types 21/22 sign in to Google from the token store, then sign the form's account
         // in to Microsoft (the sign-in stand-in) and upload the ticked folders into its mailbox; the
         // migration name is left empty, so the code names the folder itself
         [Fact]
@@ -155,7 +155,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 19: types 24/25 with the API box sign in to Gmail from the token store and upload
+        // Types 24/25 with the API box sign in to Gmail from the token store and upload
         // each folder's mail under a label
         [Fact]
         public void GmailApiReceivesTheSourceFolders()
@@ -176,7 +176,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Jobs 20 and 21: Cancel, confirmed with Yes, stops the running thread between items, the
+        // Cancel, confirmed with Yes, stops the running thread between items, the
         // form is reset after it, and the reset to defaults restores the output
         [Fact]
         public void StopEndsARunBetweenItemsAndTheFormIsReset()

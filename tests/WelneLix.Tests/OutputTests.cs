@@ -41,7 +41,7 @@ namespace WelneLix.Tests
             return folder.GetSubFolders().ToArray();
         }
 
-        // Job 5: mail, contacts and calendar sources become folders and items of the PST store
+        // Mail, contacts and calendar sources become folders and items of the PST store
         [Fact]
         public void StartWritesTheSourcesIntoAPstStore()
         {
@@ -66,7 +66,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 24 and a mended slip: the first file of a folder tells its kind, and the PST folder
+        // The first file of a folder tells its kind, and the PST folder
         // gets that class (the flags were passed in another order than the method takes them)
         [Fact]
         public void FolderKindComesFromItsFirstFile()
@@ -124,7 +124,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // A mended slip: the ".olm" of an archive folder's name is left out of the PST folder name
+        // The ".olm" of an archive folder's name is left out of the PST folder name
         [Fact]
         public void OlmIsStrippedFromTheTopFolderName()
         {
@@ -138,7 +138,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 6: each mbox file becomes a text file of its messages in the dated output folder;
+        // Each mbox file becomes a text file of its messages in the dated output folder;
         // the log goes to the text editor and the output folder to the file browser (openers put
         // on PATH record what they are given). A folder that cannot be written is logged, and the
         // result says so
@@ -185,7 +185,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 7: one .msg per message, read back; the archive step is refused by the locked
+        // One .msg per message, read back; the archive step is refused by the locked
         // component, so the folder stays and no archive is written
         [Fact]
         public void StartExportsMessagesAsMsgFiles()
@@ -205,7 +205,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 8: one PDF per message with its header block and body
+        // One PDF per message with its header block and body
         [Fact]
         public void StartExportsMessagesAsPdf()
         {
@@ -225,7 +225,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 9 and a mended slip: each event of a calendar file is read with the dates of its
+        // Each event of a calendar file is read with the dates of its
         // header (the header test kept 9 characters and compared them with 10)
         [Fact]
         public void CalendarFileGivesOneItemPerEventWithItsDates()
@@ -247,7 +247,7 @@ namespace WelneLix.Tests
                 }
             }
         }
-        // Job 10: contacts bound for Exchange go to the CSV location through the CSV template (its
+        // Contacts bound for Exchange go to the CSV location through the CSV template (its
         // path and markers are hidden strings, so the test puts a template where their keys point)
         [Fact]
         public void ContactsAreWrittenThroughTheCsvTemplate()

@@ -7,7 +7,7 @@ namespace WelneLix.Tests
 {
     public class StartTests
     {
-        // Job 1: the window opens, the run's work folder is made, defaults are set and the licence
+        // The window opens, the run's work folder is made, defaults are set and the licence
         // check leaves the unlicensed type list (entries 15-27 removed)
         [Fact]
         public void StartMakesWorkFolderDefaultsAndTrimsTheTypeList()

@@ -4,7 +4,7 @@ namespace WelneLix.Tests
 {
     public class TextTests
     {
-        // Job 23: IMAP folder names in modified UTF-7 are decoded, as the IMAP upload cleans
+        // IMAP folder names in modified UTF-7 are decoded, as the IMAP upload cleans
         // each folder segment
         [Fact]
         public void ImapFolderNamesAreDecoded()

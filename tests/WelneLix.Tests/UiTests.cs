@@ -9,7 +9,7 @@ namespace WelneLix.Tests
 {
     public class UiTests
     {
-        // Job 2: each type sets up its own work folder, file filter and export controls
+        // Each type sets up its own work folder, file filter and export controls
         [Fact]
         public void PickingATypeSetsUpItsControls()
         {
@@ -27,7 +27,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 2, type 19 (behind the licence check, so the test puts the full list back): the
+        // Type 19 (behind the licence check, so the test puts the full list back): the
         // Thunderbird profile's Local Folders become the source, or a box says none is there
         [Fact]
         public void ThunderbirdTypeFindsTheProfileOrSaysItCannot()
@@ -64,7 +64,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 3: the chosen folder is a tree under the machine name, its children load on expand,
+        // The chosen folder is a tree under the machine name, its children load on expand,
         // and the ticked folders are the run's list
         [Fact]
         public void SourceTreeLoadsOnExpandAndGivesTheTickedFolders()
@@ -104,7 +104,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 4: a .pst file for type 0, a dated folder made in the chosen folder for the others
+        // A .pst file for type 0, a dated folder made in the chosen folder for the others
         [Fact]
         public void OutputIsAPstFileOrADatedFolder()
         {
@@ -127,7 +127,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Jobs 12 and 13: filter settings go to a file and come back from it; a file of another
+        // Filter settings go to a file and come back from it; a file of another
         // kind is refused
         [Fact]
         public void FilterSettingsAreSavedAndRestored()
@@ -187,7 +187,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 14: the source's user folders are the rows of the mapping grid, the ticked accounts of
+        // The source's user folders are the rows of the mapping grid, the ticked accounts of
         // the dialog its choices; a user is matched to its account, and the context menu sets a row
         [Fact]
         public void SourceUsersAreMappedToAccounts()
@@ -231,7 +231,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 26: the source page shows the texts of wizard step 1 (hidden strings: their keys)
+        // The source page shows the texts of wizard step 1 (hidden strings: their keys)
         [Fact]
         public void SourcePageShowsTheStepTexts()
         {
@@ -242,7 +242,7 @@ namespace WelneLix.Tests
             }
         }
 
-        // Job 22: the link hands the vendor page to the system. Mono looks a URL up as a program
+        // The link hands the vendor page to the system. Mono looks a URL up as a program
         // on PATH, so an opener put at that name records the call
         [Fact]
         public void LinkOpensTheVendorPage()
