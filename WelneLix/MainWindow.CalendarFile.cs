@@ -30,15 +30,15 @@ namespace WelneLix
                     // table. While it is true, every later property line that matches no table
                     // name is appended to sUID as a continuation. Any line containing one of the
                     // table names clears it again.
-                    bool blDataFound = false;
+                    bool blAppendToUid = false;
                     // Becomes true at the first BEGIN:VCAL line and is never cleared in this
                     // method. Until then no property line is parsed, so lines before the first
                     // calendar header are ignored.
-                    bool blQueryProperty = false;
+                    bool blInCalendar = false;
                     // True from a BEGIN:VEVENT line until an END:VCAL or BEGIN:VALARM line. While
                     // it is true, only the SEQUENCE and DTSTAMP lines are parsed for the repeat
                     // span, and the header property table is skipped.
-                    bool blQueryValueFound = false;
+                    bool blInEvent = false;
                     // Replaced by the index 1 date line. dtEndDate is replaced by the index 2 date
                     // line. Both keep today's date if their lines are absent, and they are not
                     // reset by BEGIN:VCAL, so a later event can reuse an earlier event's values.
@@ -63,10 +63,10 @@ namespace WelneLix
                     string sProgramID = String.Empty;
                     string sByDay = String.Empty;
                     string sRecurrenceEnd = String.Empty;
-                    string sRecurrenceStartDateValue = String.Empty;
+                    string sCalendarText = String.Empty;
                     // Set only by BEGIN:VALARM, which also returns, so within one call it stays
                     // false while properties are parsed.
-                    bool blRecurrenceFound = false;
+                    bool blAlarmReached = false;
                     string sReminderType = String.Empty;
                     int iStartYear = 0;
                     int iEndYear = 0;
@@ -75,7 +75,7 @@ namespace WelneLix
                     // repeat span when the DTSTAMP year is not 4500.
                     int iRecurrenceEndStartYear = 0;
                     int iRecurrenceEndDayStartYear = 0;
-                    System.Collections.ArrayList m_Attendees = new System.Collections.ArrayList();
+                    System.Collections.ArrayList alAttendees = new System.Collections.ArrayList();
 
                     // Creation time parts taken from the index 0 date line. They start at -1 and
                     // are reset to 0 by each BEGIN:VCAL. With either value the DateTime built at
@@ -117,10 +117,10 @@ namespace WelneLix
                                 // dtEndDate and sUrl.
                                 if (String.Equals(sTestLine, "BEGIN:VCAL", StringComparison.CurrentCultureIgnoreCase))
                                 {
-                                    blDataFound = false;
-                                    blQueryValueFound = false;
-                                    blQueryProperty = true;
-                                    blRecurrenceFound = false;
+                                    blAppendToUid = false;
+                                    blInEvent = false;
+                                    blInCalendar = true;
+                                    blAlarmReached = false;
 
                                     sProgramID =
                                     sLocation =
@@ -155,7 +155,7 @@ namespace WelneLix
                                     iDay =
                                     iYear = 0;
 
-                                    m_Attendees.Clear();
+                                    alAttendees.Clear();
 
                                     // The header line itself can also carry RELATED-TO, ATTACH and
                                     // AALARM values, so it is searched in full rather than by its
@@ -244,7 +244,7 @@ namespace WelneLix
                                 // BEGIN:VALARM line.
                                 if (String.Equals(sTestLine, "END:VCAL", StringComparison.CurrentCultureIgnoreCase))
                                 {
-                                    blQueryValueFound = false;
+                                    blInEvent = false;
                                 }
                             }
                             catch { }
@@ -252,7 +252,7 @@ namespace WelneLix
                             try
                             {
                                 // The 16-character prefix is compared below. Once
-                                // blQueryValueFound is set, the comparison no longer matters, and
+                                // blInEvent is set, the comparison no longer matters, and
                                 // every following line is searched for the event labels.
                                 if (sLine.Length < 16)
                                     sTestLine = sLine.Substring(0, sLine.Length);
@@ -263,9 +263,9 @@ namespace WelneLix
                                 // One line can therefore fill several values, and a label that
                                 // appears later in the block overwrites the earlier value.
                                 if (String.Equals(sTestLine, "BEGIN:VEVENT", StringComparison.CurrentCultureIgnoreCase)
-                                    || blQueryValueFound)
+                                    || blInEvent)
                                 {
-                                    blQueryValueFound = true;
+                                    blInEvent = true;
 
                                     sTestLine = sLine;
 
@@ -398,29 +398,29 @@ namespace WelneLix
                                 if (String.Equals(sLine, "BEGIN:VALARM", StringComparison.CurrentCultureIgnoreCase))
                                 {
                                     // Both flags are cleared so that the next call starts outside
-                                    // any event block. The header flag blQueryProperty is local,
+                                    // any event block. The header flag blInCalendar is local,
                                     // however, and starts false again on the next call.
-                                    blDataFound = false;
-                                    blQueryValueFound = false;
+                                    blAppendToUid = false;
+                                    blInEvent = false;
 
-                                    blRecurrenceFound = true;
+                                    blAlarmReached = true;
 
                                     // The calendar text is built line by line, with nobrk between
                                     // entries. Entries are only added when their value is
                                     // non-empty, so the file holds just the properties that were
                                     // found.
-                                    sRecurrenceStartDateValue = "DTSTART";
-                                    sRecurrenceStartDateValue += nobrk;
-                                    sRecurrenceStartDateValue += "19000101";
-                                    sRecurrenceStartDateValue += nobrk;
-                                    sRecurrenceStartDateValue += "T";
-                                    sRecurrenceStartDateValue += nobrk;
+                                    sCalendarText = "DTSTART";
+                                    sCalendarText += nobrk;
+                                    sCalendarText += "19000101";
+                                    sCalendarText += nobrk;
+                                    sCalendarText += "T";
+                                    sCalendarText += nobrk;
 
                                     if (sEndDate.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "UNTIL:";
-                                        sRecurrenceStartDateValue += sEndDate;
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "UNTIL:";
+                                        sCalendarText += sEndDate;
+                                        sCalendarText += nobrk;
                                     }
 
                                     // DTEND is only written when a date was read from the index 2
@@ -436,24 +436,24 @@ namespace WelneLix
                                         // "3/4/2021 10:30:00 AM".
                                         if (sFrequency.Length > 0)
                                         {
-                                            string sTempDateValue1 = String.Empty;
-                                            string sTempDateValue2 = String.Empty;
+                                            string sStartDayText = String.Empty;
+                                            string sEndTimeText = String.Empty;
 
-                                            sTempDateValue1 = dtStartDate.ToString();
+                                            sStartDayText = dtStartDate.ToString();
 
-                                            int iOtherDatePos = sTempDateValue1.IndexOf(" ", 0);
+                                            int iSpacePos = sStartDayText.IndexOf(" ", 0);
 
-                                            if (iOtherDatePos != -1)
-                                                sTempDateValue1 = sTempDateValue1.Substring(0, iOtherDatePos);
+                                            if (iSpacePos != -1)
+                                                sStartDayText = sStartDayText.Substring(0, iSpacePos);
 
-                                            sTempDateValue2 = dtEndDate.ToString();
+                                            sEndTimeText = dtEndDate.ToString();
 
-                                            iOtherDatePos = sTempDateValue2.IndexOf(" ", 0);
+                                            iSpacePos = sEndTimeText.IndexOf(" ", 0);
 
-                                            if (iOtherDatePos != -1)
-                                                sTempDateValue2 = sTempDateValue2.Substring(iOtherDatePos, sTempDateValue2.Length - iOtherDatePos);
+                                            if (iSpacePos != -1)
+                                                sEndTimeText = sEndTimeText.Substring(iSpacePos, sEndTimeText.Length - iSpacePos);
 
-                                            string sTempDateExample = sTempDateValue1 + sTempDateValue2;
+                                            string sMovedEndText = sStartDayText + sEndTimeText;
 
                                             // Convert.ToDateTime parses with the current culture,
                                             // the same culture that produced the text, so the
@@ -461,10 +461,10 @@ namespace WelneLix
                                             // in between. A parse failure abandons the whole item
                                             // and returns null, because the outer catch resets the
                                             // result and returns.
-                                            dtEndDate = Convert.ToDateTime(sTempDateExample);
+                                            dtEndDate = Convert.ToDateTime(sMovedEndText);
 
-                                            string sTempDateVal1 = "";
-                                            string sTempDateVal2 = "";
+                                            string sEndDatePart = "";
+                                            string sStampTimePart = "";
 
                                             // The same idea is applied to the text values. The
                                             // date part of sEndDate up to its first 'T' is joined
@@ -477,88 +477,88 @@ namespace WelneLix
 
                                             if (iGoodPos != -1)
                                             {
-                                                sTempDateVal1 = sEndDate.Substring(0, iGoodPos);
+                                                sEndDatePart = sEndDate.Substring(0, iGoodPos);
                                             }
 
-                                            sTempDateVal2 = sStampDate;
+                                            sStampTimePart = sStampDate;
 
-                                            iGoodPos = sTempDateVal2.IndexOf("T", 0);
+                                            iGoodPos = sStampTimePart.IndexOf("T", 0);
 
                                             if (iGoodPos != -1)
                                             {
-                                                sTempDateVal2 = sTempDateVal2.Remove(0, iGoodPos);
+                                                sStampTimePart = sStampTimePart.Remove(0, iGoodPos);
                                             }
 
-                                            sStampDate = sTempDateVal1 + sTempDateVal2;
+                                            sStampDate = sEndDatePart + sStampTimePart;
                                         }
 
-                                        sRecurrenceStartDateValue += "DTEND";
-                                        sRecurrenceStartDateValue += sStampDate;
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "DTEND";
+                                        sCalendarText += sStampDate;
+                                        sCalendarText += nobrk;
                                     }
 
                                     if (sOrganizer.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "ORGANIZER:";
-                                        sRecurrenceStartDateValue += sOrganizer;
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "ORGANIZER:";
+                                        sCalendarText += sOrganizer;
+                                        sCalendarText += nobrk;
                                     }
 
                                     if (sUID.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "UID:";
-                                        sRecurrenceStartDateValue += sUID;
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "UID:";
+                                        sCalendarText += sUID;
+                                        sCalendarText += nobrk;
                                     }
 
                                     if (sLocation.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "X-LOCATION:";
-                                        sRecurrenceStartDateValue += sLocation;
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "X-LOCATION:";
+                                        sCalendarText += sLocation;
+                                        sCalendarText += nobrk;
                                     }
 
                                     if (sUrl.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "URL";
-                                        sRecurrenceStartDateValue += sUrl;
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "URL";
+                                        sCalendarText += sUrl;
+                                        sCalendarText += nobrk;
                                     }
 
                                     if (sProgramID.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "RELATED-TO:";
-                                        sRecurrenceStartDateValue += sProgramID;
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "RELATED-TO:";
+                                        sCalendarText += sProgramID;
+                                        sCalendarText += nobrk;
                                     }
 
                                     if (sEmailAlertType.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "X-ALERT-TYPE:";
+                                        sCalendarText += "X-ALERT-TYPE:";
 
                                         // Only "1.0", "2.0" and "3.0" are mapped. Any other value
                                         // still writes the X-ALERT-TYPE label, with nothing after
                                         // it.
                                         if (sEmailAlertType == "1.0")
                                         {
-                                            sRecurrenceStartDateValue += "AUDIO";
+                                            sCalendarText += "AUDIO";
                                         }
                                         else if (sEmailAlertType == "3.0")
                                         {
-                                            sRecurrenceStartDateValue += "DISPLAY";
+                                            sCalendarText += "DISPLAY";
                                         }
                                         else if (sEmailAlertType == "2.0")
                                         {
-                                            sRecurrenceStartDateValue += "EMAIL";
+                                            sCalendarText += "EMAIL";
                                         }
 
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += nobrk;
                                     }
 
                                     if (sAlertTime.Length > 0)
                                     {
-                                        sRecurrenceStartDateValue += "X-ALARM";
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += "X-ALARM";
+                                        sCalendarText += nobrk;
                                     }
 
                                     // sAlarmValue collects the same pieces as the calendar text,
@@ -567,32 +567,32 @@ namespace WelneLix
                                     {
                                         string sAlarmValue = String.Empty;
 
-                                        sRecurrenceStartDateValue += "VERSION";
+                                        sCalendarText += "VERSION";
 
                                         // Each recognised value appends a fixed token, and
                                         // unrecognised values append nothing. The appended strings
                                         // are written byte for byte and must not be altered.
                                         if (sFrequency == "2.0")
                                         {
-                                            sRecurrenceStartDateValue += "M";
+                                            sCalendarText += "M";
 
                                             sAlarmValue += "M";
                                         }
                                         else if (sFrequency == "1.0")
                                         {
-                                            sRecurrenceStartDateValue += "Qd";
+                                            sCalendarText += "Qd";
 
                                             sAlarmValue += "Qd";
                                         }
                                         else if (sFrequency == "1MO")
                                         {
-                                            sRecurrenceStartDateValue += "SO";
+                                            sCalendarText += "SO";
 
                                             sAlarmValue += "SO";
                                         }
                                         else if (sFrequency == "1SA")
                                         {
-                                            sRecurrenceStartDateValue += "UA";
+                                            sCalendarText += "UA";
 
                                             sAlarmValue += "UA";
                                         }
@@ -602,55 +602,55 @@ namespace WelneLix
                                         // token is added after the shared prefix.
                                         if (sByDay.Length > 0)
                                         {
-                                            sRecurrenceStartDateValue += "UhZZ";
+                                            sCalendarText += "UhZZ";
 
                                             sAlarmValue += "UhZZ";
 
                                             if (sByDay == "2.0")
                                             {
-                                                sRecurrenceStartDateValue += "TVRU";
+                                                sCalendarText += "TVRU";
 
                                                 sAlarmValue += "TVRU";
                                             }
 
                                             if (sByDay == "1.0")
                                             {
-                                                sRecurrenceStartDateValue += "TVRUVQ==";
+                                                sCalendarText += "TVRUVQ==";
 
                                                 sAlarmValue += "TVRUVQ==";
                                             }
 
                                             if (sByDay == "1SA")
                                             {
-                                                sRecurrenceStartDateValue += "VVRD";
+                                                sCalendarText += "VVRD";
 
                                                 sAlarmValue += "VVRD";
                                             }
 
                                             if (sByDay == "4")
                                             {
-                                                sRecurrenceStartDateValue += "R01UPQ==";
+                                                sCalendarText += "R01UPQ==";
 
                                                 sAlarmValue += "R01UPQ==";
                                             }
 
                                             if (sByDay == "5")
                                             {
-                                                sRecurrenceStartDateValue += "WlVMUFN0";
+                                                sCalendarText += "WlVMUFN0";
 
                                                 sAlarmValue += "WlVMUFN0";
                                             }
 
                                             if (sByDay == "6")
                                             {
-                                                sRecurrenceStartDateValue += "QWxhc2thIA==";
+                                                sCalendarText += "QWxhc2thIA==";
 
                                                 sAlarmValue += "QWxhc2thIA==";
                                             }
 
                                             if (sByDay == "7")
                                             {
-                                                sRecurrenceStartDateValue += "SGF3YWlpIA==";
+                                                sCalendarText += "SGF3YWlpIA==";
 
                                                 sAlarmValue += "SGF3YWlpIA==";
                                             }
@@ -683,8 +683,8 @@ namespace WelneLix
 
                                                 sTimeDifference = iTimeDifference.ToString();
 
-                                                sRecurrenceStartDateValue += "00000";
-                                                sRecurrenceStartDateValue += sTimeDifference;
+                                                sCalendarText += "00000";
+                                                sCalendarText += sTimeDifference;
 
                                                 sAlarmValue += "00000";
                                                 sAlarmValue += sTimeDifference;
@@ -698,48 +698,48 @@ namespace WelneLix
                                         {
                                             if (sCategories.Length > 0)
                                             {
-                                                sRecurrenceStartDateValue += "UhZZ";
+                                                sCalendarText += "UhZZ";
                                                 sAlarmValue += "UhZZ";
 
                                                 if (sCategories == "2.0")
                                                 {
-                                                    sRecurrenceStartDateValue += "TVRU";
+                                                    sCalendarText += "TVRU";
                                                     sAlarmValue += "TVRU";
                                                 }
 
                                                 if (sCategories == "1.0")
                                                 {
-                                                    sRecurrenceStartDateValue += "TVRUVQ==";
+                                                    sCalendarText += "TVRUVQ==";
                                                     sAlarmValue += "TVRUVQ==";
                                                 }
 
                                                 if (sCategories == "1SA")
                                                 {
-                                                    sRecurrenceStartDateValue += "VVRD";
+                                                    sCalendarText += "VVRD";
                                                     sAlarmValue += "VVRD";
                                                 }
 
                                                 if (sCategories == "4")
                                                 {
-                                                    sRecurrenceStartDateValue += "R01UPQ==";
+                                                    sCalendarText += "R01UPQ==";
                                                     sAlarmValue += "R01UPQ==";
                                                 }
 
                                                 if (sCategories == "5")
                                                 {
-                                                    sRecurrenceStartDateValue += "WlVMUFN0";
+                                                    sCalendarText += "WlVMUFN0";
                                                     sAlarmValue += "WlVMUFN0";
                                                 }
 
                                                 if (sCategories == "6")
                                                 {
-                                                    sRecurrenceStartDateValue += "QWxhc2thIA==";
+                                                    sCalendarText += "QWxhc2thIA==";
                                                     sAlarmValue += "QWxhc2thIA==";
                                                 }
 
                                                 if (sCategories == "7")
                                                 {
-                                                    sRecurrenceStartDateValue += "SGF3YWlpIA==";
+                                                    sCalendarText += "SGF3YWlpIA==";
                                                     sAlarmValue += "SGF3YWlpIA==";
                                                 }
                                             }
@@ -748,8 +748,8 @@ namespace WelneLix
                                         {
                                             if (sCategories.Length > 0)
                                             {
-                                                sRecurrenceStartDateValue += "10011";
-                                                sRecurrenceStartDateValue += sCategories;
+                                                sCalendarText += "10011";
+                                                sCalendarText += sCategories;
 
                                                 sAlarmValue += "10011";
                                                 sAlarmValue += sCategories;
@@ -757,22 +757,22 @@ namespace WelneLix
 
                                             if (sPriority.Length > 0)
                                             {
-                                                sRecurrenceStartDateValue += "10011";
-                                                sRecurrenceStartDateValue += sPriority;
+                                                sCalendarText += "10011";
+                                                sCalendarText += sPriority;
 
                                                 sAlarmValue += "10011";
                                                 sAlarmValue += sPriority;
                                             }
                                         }
 
-                                        sRecurrenceStartDateValue += nobrk;
+                                        sCalendarText += nobrk;
                                     }
 
-                                    sRecurrenceStartDateValue += "Vk";
-                                    sRecurrenceStartDateValue += nobrk;
+                                    sCalendarText += "Vk";
+                                    sCalendarText += nobrk;
 
-                                    sRecurrenceStartDateValue += "VE";
-                                    sRecurrenceStartDateValue += nobrk;
+                                    sCalendarText += "VE";
+                                    sCalendarText += nobrk;
 
                                     // The calendar file always has the same name in the temp
                                     // folder and is rewritten for every event. Two migrations
@@ -792,7 +792,7 @@ namespace WelneLix
                                         // UTF8.GetBytes writes no byte order mark. The file is
                                         // exactly the built text, so non-ASCII names from the
                                         // source survive.
-                                        File.WriteAllBytes(sNewPath, System.Text.Encoding.UTF8.GetBytes(sRecurrenceStartDateValue));
+                                        File.WriteAllBytes(sNewPath, System.Text.Encoding.UTF8.GetBytes(sCalendarText));
 
                                         if (File.Exists(sNewPath))
                                         {
@@ -808,14 +808,14 @@ namespace WelneLix
                                                     // string that MailAddressCollection rejects ends the
                                                     // loop, and attendees are then not set, because the
                                                     // catch sits outside the loop.
-                                                    for (int aiNo = 0; aiNo < m_Attendees.Count; aiNo++)
+                                                    for (int aiNo = 0; aiNo < alAttendees.Count; aiNo++)
                                                     {
-                                                        mailAddressCollection.Add(m_Attendees[aiNo].ToString());
+                                                        mailAddressCollection.Add(alAttendees[aiNo].ToString());
                                                     }
                                                     // Attendees are only assigned when at least one was
                                                     // found, so an event without attendees keeps
                                                     // whatever the loaded appointment already had.
-                                                    if (m_Attendees.Count > 0)
+                                                    if (alAttendees.Count > 0)
                                                         oAppointment.Attendees = mailAddressCollection;
                                                 }
                                                 catch { }
@@ -876,7 +876,7 @@ namespace WelneLix
                                                 try
                                                 {
                                                     // Attendees are read back from the loaded
-                                                    // appointment, not from m_Attendees. Each one's text
+                                                    // appointment, not from alAttendees. Each one's text
                                                     // is used as both display name and address, all as
                                                     // To recipients. No response is requested, so the
                                                     // migrated item sends nothing to them.
@@ -924,9 +924,9 @@ namespace WelneLix
                             // an event block. The table pairs a line prefix with a bare name: the
                             // first column must start the line, while the second only has to
                             // appear anywhere in it.
-                            if (blQueryProperty && !blRecurrenceFound && !blQueryValueFound)
+                            if (blInCalendar && !blAlarmReached && !blInEvent)
                             {
-                                string[][] sStrRemoveLine = {
+                                string[][] sPropertyTable = {
                                     new string[] {"DTSTART:", "DTSTART"},
                                     new string[]
                                     {
@@ -965,46 +965,46 @@ namespace WelneLix
                                 // This count must match the number of rows in the table above. If
                                 // a row is added without raising it, the new row is silently never
                                 // checked.
-                                int iStrRemoveLengthVal = 9;
+                                int iPropertyRowCount = 9;
 
                                 // Any line containing one of the table names ends the continuation
                                 // started by the index 4 entry. Only lines containing none of them
                                 // are appended to sUID.
-                                for (int iChkNo = 0; iChkNo < iStrRemoveLengthVal; iChkNo++)
+                                for (int iChkNo = 0; iChkNo < iPropertyRowCount; iChkNo++)
                                 {
                                     try
                                     {
-                                        string sLast = sStrRemoveLine[iChkNo][1];
+                                        string sLast = sPropertyTable[iChkNo][1];
 
                                         if (Convert.ToInt32(sLine.IndexOf(sLast, 0)) != -1)
                                         {
-                                            blDataFound = false;
+                                            blAppendToUid = false;
                                             break;
                                         }
                                     }
                                     catch { }
                                 }
 
-                                for (int iChkNo = 0; iChkNo < iStrRemoveLengthVal; iChkNo++)
+                                for (int iChkNo = 0; iChkNo < iPropertyRowCount; iChkNo++)
                                 {
                                     try
                                     {
-                                        string sFirst = sStrRemoveLine[iChkNo][0];
-                                        string sLast = sStrRemoveLine[iChkNo][1];
+                                        string sFirst = sPropertyTable[iChkNo][0];
+                                        string sLast = sPropertyTable[iChkNo][1];
 
                                         // The first row whose prefix starts the line wins. The
                                         // prefix, the name and the colon and semicolon markers are
                                         // stripped, and what is left is the value. While
-                                        // blDataFound is set, every line reaching this point is
+                                        // blAppendToUid is set, every line reaching this point is
                                         // treated as a continuation of sUID.
-                                        if (Convert.ToInt32(sLine.IndexOf(sFirst, 0)) == 0 || blDataFound)
+                                        if (Convert.ToInt32(sLine.IndexOf(sFirst, 0)) == 0 || blAppendToUid)
                                         {
                                             sLine = sLine.Replace(sFirst, "");
                                             sLine = sLine.Replace(sLast, "");
                                             sLine = sLine.Replace(colon, "");
                                             sLine = sLine.Replace(semicolon, "");
 
-                                            if (blDataFound)
+                                            if (blAppendToUid)
                                             {
                                                 sUID += sLine;
                                                 break;
@@ -1021,7 +1021,7 @@ namespace WelneLix
                                                     sOrganizer = sLine;
                                                     break;
                                                 case 4:
-                                                    blDataFound = true;
+                                                    blAppendToUid = true;
                                                     sUID = sLine;
                                                     break;
                                                 case 5:
@@ -1034,13 +1034,13 @@ namespace WelneLix
                                                     sLocation = sLine;
                                                     break;
                                                 case 8:
-                                                    m_Attendees.Add(sLine);
+                                                    alAttendees.Add(sLine);
                                                     break;
                                                 case 0:
                                                 case 1:
                                                 case 2:
                                                     {
-                                                        string sLine2 = sLine;
+                                                        string sValueLine = sLine;
 
                                                         string sYear = String.Empty;
                                                         string sMonth = String.Empty;
@@ -1049,7 +1049,7 @@ namespace WelneLix
                                                         string sMinute = String.Empty;
                                                         string sSeconds = String.Empty;
 
-                                                        string sDateLine = sLine2;
+                                                        string sDateLine = sValueLine;
 
                                                         // The date text is expected as year-month-day, a
                                                         // space, then hour:minute:seconds. A year longer
@@ -1146,7 +1146,7 @@ namespace WelneLix
 
                                                         string sTestDate = dtTemp.ToString("yyyyMMdd");
 
-                                                        string sTempVal = sLine2;
+                                                        string sTempVal = sValueLine;
 
                                                         sTempVal = sTempVal.Replace("BEGIN", "");
 
@@ -1183,13 +1183,13 @@ namespace WelneLix
                                                             // case.
                                                             if (sAlertTime.Length > 0)
                                                             {
-                                                                int iGood2Pos = sLine2.IndexOf(";", 0);
+                                                                int iSemicolonPos = sValueLine.IndexOf(";", 0);
 
-                                                                if (iGood2Pos != -1)
+                                                                if (iSemicolonPos != -1)
                                                                 {
-                                                                    sLine2 = sLine2.Substring(0, iGood2Pos);
+                                                                    sValueLine = sValueLine.Substring(0, iSemicolonPos);
 
-                                                                    sTempVal = sLine2;
+                                                                    sTempVal = sValueLine;
 
                                                                     sTempVal = sTempVal.Replace("BEGIN", "");
 
@@ -1210,13 +1210,13 @@ namespace WelneLix
 
                                                             if (sAlertTime.Length > 0)
                                                             {
-                                                                int iGood2Pos = sLine2.IndexOf(";", 0);
+                                                                int iSemicolonPos = sValueLine.IndexOf(";", 0);
 
-                                                                if (iGood2Pos != -1)
+                                                                if (iSemicolonPos != -1)
                                                                 {
-                                                                    sLine2 = sLine2.Substring(0, iGood2Pos);
+                                                                    sValueLine = sValueLine.Substring(0, iSemicolonPos);
 
-                                                                    sTempVal = sLine2;
+                                                                    sTempVal = sValueLine;
 
                                                                     sTempVal = sTempVal.Replace("BEGIN", "");
 
@@ -1241,12 +1241,12 @@ namespace WelneLix
                                 }
                             }
 
-                            else if (blQueryValueFound)
+                            else if (blInEvent)
                             {
                                 // Inside an event block, only the SEQUENCE and DTSTAMP lines are
                                 // read, and only for their year. Their stored texts are not used
                                 // by the calendar file above.
-                                string[][] blDataRecord = {
+                                string[][] sEventTable = {
                                     new string[] {"SEQUENCE:", "SEQUENCE"},
                                     new string[] {"DTSTAMP:", "DTSTAMP"}
                                 };
@@ -1255,8 +1255,8 @@ namespace WelneLix
                                 {
                                     try
                                     {
-                                        string sFirst = blDataRecord[iChkNo][0];
-                                        string sLast = blDataRecord[iChkNo][1];
+                                        string sFirst = sEventTable[iChkNo][0];
+                                        string sLast = sEventTable[iChkNo][1];
 
                                         if (Convert.ToInt32(sLine.IndexOf(sFirst, 0)) == 0)
                                         {
@@ -1270,7 +1270,7 @@ namespace WelneLix
                                                 case 0:
                                                 case 1:
                                                     {
-                                                        string sLine2 = sLine;
+                                                        string sValueLine = sLine;
 
                                                         string sYear = String.Empty;
                                                         string sMonth = String.Empty;
@@ -1279,7 +1279,7 @@ namespace WelneLix
                                                         string sMinute = String.Empty;
                                                         string sSeconds = String.Empty;
 
-                                                        string sDateLine = sLine2;
+                                                        string sDateLine = sValueLine;
 
                                                         int iGoodPos = sDateLine.IndexOf("-", 0);
 
@@ -1328,7 +1328,7 @@ namespace WelneLix
                                                             sSeconds = sDateLine;
                                                         }
 
-                                                        string sTempVal = sLine2;
+                                                        string sTempVal = sValueLine;
 
                                                         sTempVal = sTempVal.Replace("BEGIN", "");
                                                         sTempVal = sTempVal.Replace("VCAL", "");
