@@ -778,9 +778,7 @@ namespace WelneLix
                                     // folder and is rewritten for every event. Two migrations
                                     // sharing one temp folder would overwrite each other's file
                                     // between the write and the load.
-                                    string sNewTempValiue = m_sTempFolderPath;
-
-                                    string sNewPath = sNewTempValiue + "OSY2Si44Z2tD" + ".ics";
+                                    string sNewPath = m_sTempFolderPath + "OSY2Si44Z2tD" + ".ics";
 
                                     // Any earlier copy is deleted first. If the write then fails,
                                     // a stale file can never be loaded in its place.
@@ -976,7 +974,7 @@ namespace WelneLix
                                     {
                                         string sLast = sPropertyTable[iChkNo][1];
 
-                                        if (Convert.ToInt32(sLine.IndexOf(sLast, 0)) != -1)
+                                        if (sLine.IndexOf(sLast, 0) != -1)
                                         {
                                             blAppendToUid = false;
                                             break;
@@ -997,7 +995,7 @@ namespace WelneLix
                                         // stripped, and what is left is the value. While
                                         // blAppendToUid is set, every line reaching this point is
                                         // treated as a continuation of sUID.
-                                        if (Convert.ToInt32(sLine.IndexOf(sFirst, 0)) == 0 || blAppendToUid)
+                                        if (sLine.IndexOf(sFirst, 0) == 0 || blAppendToUid)
                                         {
                                             sLine = sLine.Replace(sFirst, "");
                                             sLine = sLine.Replace(sLast, "");
@@ -1258,7 +1256,7 @@ namespace WelneLix
                                         string sFirst = sEventTable[iChkNo][0];
                                         string sLast = sEventTable[iChkNo][1];
 
-                                        if (Convert.ToInt32(sLine.IndexOf(sFirst, 0)) == 0)
+                                        if (sLine.IndexOf(sFirst, 0) == 0)
                                         {
                                             sLine = sLine.Replace(sFirst, "");
                                             sLine = sLine.Replace(sLast, "");
