@@ -968,13 +968,13 @@ namespace WelneLix
                                 // Any line containing one of the table names ends the continuation
                                 // started by the index 4 entry. Only lines containing none of them
                                 // are appended to sUID.
-                                for (int iChkNo = 0; iChkNo < iPropertyRowCount; iChkNo++)
+                                for (int iRowNo = 0; iRowNo < iPropertyRowCount; iRowNo++)
                                 {
                                     try
                                     {
-                                        string sLast = sPropertyTable[iChkNo][1];
+                                        string sName = sPropertyTable[iRowNo][1];
 
-                                        if (sLine.IndexOf(sLast, 0) != -1)
+                                        if (sLine.IndexOf(sName, 0) != -1)
                                         {
                                             blAppendToUid = false;
                                             break;
@@ -983,22 +983,22 @@ namespace WelneLix
                                     catch { }
                                 }
 
-                                for (int iChkNo = 0; iChkNo < iPropertyRowCount; iChkNo++)
+                                for (int iRowNo = 0; iRowNo < iPropertyRowCount; iRowNo++)
                                 {
                                     try
                                     {
-                                        string sFirst = sPropertyTable[iChkNo][0];
-                                        string sLast = sPropertyTable[iChkNo][1];
+                                        string sPrefix = sPropertyTable[iRowNo][0];
+                                        string sName = sPropertyTable[iRowNo][1];
 
                                         // The first row whose prefix starts the line wins. The
                                         // prefix, the name and the colon and semicolon markers are
                                         // stripped, and what is left is the value. While
                                         // blAppendToUid is set, every line reaching this point is
                                         // treated as a continuation of sUID.
-                                        if (sLine.IndexOf(sFirst, 0) == 0 || blAppendToUid)
+                                        if (sLine.IndexOf(sPrefix, 0) == 0 || blAppendToUid)
                                         {
-                                            sLine = sLine.Replace(sFirst, "");
-                                            sLine = sLine.Replace(sLast, "");
+                                            sLine = sLine.Replace(sPrefix, "");
+                                            sLine = sLine.Replace(sName, "");
                                             sLine = sLine.Replace(colon, "");
                                             sLine = sLine.Replace(semicolon, "");
 
@@ -1013,7 +1013,7 @@ namespace WelneLix
                                             // field each line fills; for example, the index 3 row
                                             // stores into sOrganizer and the index 8 row adds an
                                             // attendee.
-                                            switch (iChkNo)
+                                            switch (iRowNo)
                                             {
                                                 case 3:
                                                     sOrganizer = sLine;
@@ -1155,7 +1155,7 @@ namespace WelneLix
                                                         // the text can be written into the calendar file.
                                                         sTempVal = sTempVal.Replace(";", semicolon);
 
-                                                        if (iChkNo == 0)
+                                                        if (iRowNo == 0)
                                                         {
                                                             sTempVal += nobrk;
 
@@ -1169,7 +1169,7 @@ namespace WelneLix
                                                             iMinute = iFullMinute;
                                                             iSecond = iFullSeconds;
                                                         }
-                                                        else if (iChkNo == 1)
+                                                        else if (iRowNo == 1)
                                                         {
                                                             dtStartDate = dtTemp;
                                                             iStartYear = iFullYear;
@@ -1201,7 +1201,7 @@ namespace WelneLix
                                                                 sEndDate = sTempVal;
                                                             }
                                                         }
-                                                        else if (iChkNo == 2)
+                                                        else if (iRowNo == 2)
                                                         {
                                                             dtEndDate = dtTemp;
                                                             iEndYear = iFullYear;
@@ -1249,21 +1249,21 @@ namespace WelneLix
                                     new string[] {"DTSTAMP:", "DTSTAMP"}
                                 };
 
-                                for (int iChkNo = 0; iChkNo < 2; iChkNo++)
+                                for (int iRowNo = 0; iRowNo < 2; iRowNo++)
                                 {
                                     try
                                     {
-                                        string sFirst = sEventTable[iChkNo][0];
-                                        string sLast = sEventTable[iChkNo][1];
+                                        string sPrefix = sEventTable[iRowNo][0];
+                                        string sName = sEventTable[iRowNo][1];
 
-                                        if (sLine.IndexOf(sFirst, 0) == 0)
+                                        if (sLine.IndexOf(sPrefix, 0) == 0)
                                         {
-                                            sLine = sLine.Replace(sFirst, "");
-                                            sLine = sLine.Replace(sLast, "");
+                                            sLine = sLine.Replace(sPrefix, "");
+                                            sLine = sLine.Replace(sName, "");
                                             sLine = sLine.Replace(colon, "");
                                             sLine = sLine.Replace(semicolon, "");
 
-                                            switch (iChkNo)
+                                            switch (iRowNo)
                                             {
                                                 case 0:
                                                 case 1:
@@ -1332,7 +1332,7 @@ namespace WelneLix
                                                         sTempVal = sTempVal.Replace("VCAL", "");
                                                         sTempVal = sTempVal.Replace(";", semicolon);
 
-                                                        if (iChkNo == 0)
+                                                        if (iRowNo == 0)
                                                         {
                                                             // An empty or non-numeric year makes Convert.ToInt32
                                                             // throw. The line is then skipped and the year keeps
@@ -1343,7 +1343,7 @@ namespace WelneLix
 
                                                             sRecurrenceEnd = sTempVal;
                                                         }
-                                                        else if (iChkNo == 1)
+                                                        else if (iRowNo == 1)
                                                         {
                                                             iRecurrenceEndDayStartYear = Convert.ToInt32(sYear);
 
