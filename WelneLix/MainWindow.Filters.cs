@@ -224,12 +224,12 @@ namespace WelneLix
                 if (chkSubjectFilter.Checked == true)
                 {
                     wheretoapply++;
-                    // The subject is only rewritten for matching; the Trim result in
-                    // strItemSubject is not used, so leading and trailing spaces stay in
+                    // The subject is only rewritten for matching; the Trim result is
+                    // discarded, so leading and trailing spaces stay in
                     // ItemSubject.
                     if (ItemSubject.Length > 0)
                     {
-                        string strItemSubject = ItemSubject.Trim();
+                        ItemSubject.Trim();
                         // Filename-unsafe characters, tabs and line feeds become '_', so a filter
                         // text holding any of these can never match.
                         ItemSubject = ItemSubject.Replace(':', '_');
@@ -244,7 +244,7 @@ namespace WelneLix
                         ItemSubject = ItemSubject.Replace((char)09, '_'); // remove tabs
                         ItemSubject = ItemSubject.Replace((char)0xA, '_'); // remove line feeds
                     }
-                    string strFilterSubject = txtSubjectFilter.Text.ToString();
+                    string strFilterSubject = txtSubjectFilter.Text;
                     // An empty filter text or an empty subject counts as a miss, so checking the
                     // box with a blank box rejects every item.
                     if (ItemSubject.Length > 0 && strFilterSubject.Length > 0)
@@ -272,7 +272,7 @@ namespace WelneLix
                     // Sender text gets the same rewriting and substring rule as the subject.
                     if (strFromName.Length > 0)
                     {
-                        string strStsFromName = strFromName.Trim();
+                        strFromName.Trim();
                         strFromName = strFromName.Replace(':', '_');
                         strFromName = strFromName.Replace('*', '_');
                         strFromName = strFromName.Replace('?', '_');
@@ -285,7 +285,7 @@ namespace WelneLix
                         strFromName = strFromName.Replace((char)09, '_'); // remove tabs
                         strFromName = strFromName.Replace((char)0xA, '_'); // remove line feeds
                     }
-                    string strFilterFrom = txtFromFilter.Text.ToString();
+                    string strFilterFrom = txtFromFilter.Text;
                     if (strFromName.Length > 0 && strFilterFrom.Length > 0)
                     {
                         if (strFromName.ToLower().IndexOf(strFilterFrom.ToLower(), 0) != -1)
@@ -309,7 +309,7 @@ namespace WelneLix
                     // it matches names as shown there, not necessarily addresses.
                     if (ItemTo.Length > 0)
                     {
-                        string strStsItemTo = ItemTo.Trim();
+                        ItemTo.Trim();
                         ItemTo = ItemTo.Replace(':', '_');
                         ItemTo = ItemTo.Replace('*', '_');
                         ItemTo = ItemTo.Replace('?', '_');
@@ -322,7 +322,7 @@ namespace WelneLix
                         ItemTo = ItemTo.Replace((char)09, '_'); // remove tabs
                         ItemTo = ItemTo.Replace((char)0xA, '_'); // remove line feeds
                     }
-                    string strFilterTo = txtToFilter.Text.ToString();
+                    string strFilterTo = txtToFilter.Text;
                     if (ItemTo.Length > 0 && strFilterTo.Length > 0)
                     {
                         if (ItemTo.ToLower().IndexOf(strFilterTo.ToLower(), 0) != -1)
