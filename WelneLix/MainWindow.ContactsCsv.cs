@@ -62,15 +62,15 @@ namespace WelneLix
                             // Insert below puts the markers back around the new value at the same
                             // start index, so later fields can still find their own markers.
                             strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                            string strBodyContent = string.Empty;
+                            string strFilledSection = string.Empty;
                             // These two extra replacements are used only on the body texts, not on
                             // the short fields below.
                             strBodyHtml =
                                 strBodyHtml.Replace(localize.Get(36160), localize.Get(36163));
                             strBodyHtml = strBodyHtml.Replace(localize.Get(36007), localize.Get(36172));
-                            strBodyContent =
+                            strFilledSection =
                                 strStartString + localize.Get(36181) + strBodyHtml + strEndString;
-                            strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                            strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                         }
                     }
 
@@ -93,13 +93,13 @@ namespace WelneLix
                             int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                             iEndIndex = iEndIndex + strEndString.Length;
                             strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                            string strBodyContent = string.Empty;
+                            string strFilledSection = string.Empty;
                             strBodyPara =
                                 strBodyPara.Replace(localize.Get(36160), localize.Get(36163));
                             strBodyPara = strBodyPara.Replace(localize.Get(36007), localize.Get(36172));
-                            strBodyContent =
+                            strFilledSection =
                                 strStartString + localize.Get(36181) + strBodyPara + strEndString;
-                            strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                            strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                         }
                     }
                     catch { }
@@ -123,11 +123,11 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
+                        string strFilledSection = string.Empty;
                         // The value goes between the unchanged start marker and a fixed separator,
                         // so the template keeps its layout and only the content changes.
-                        strBodyContent = strStartString + localize.Get(36181) + strCity + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strFilledSection = strStartString + localize.Get(36181) + strCity + strEndString;
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -145,9 +145,9 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent = strStartString + localize.Get(36181) + strOrganization + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        string strFilledSection = string.Empty;
+                        strFilledSection = strStartString + localize.Get(36181) + strOrganization + strEndString;
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -164,10 +164,10 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent =
+                        string strFilledSection = string.Empty;
+                        strFilledSection =
                             strStartString + localize.Get(36181) + strCountry + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -187,9 +187,9 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent = strStartString + localize.Get(36181) + strFaxNumber + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        string strFilledSection = string.Empty;
+                        strFilledSection = strStartString + localize.Get(36181) + strFaxNumber + strEndString;
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -207,10 +207,10 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent =
+                        string strFilledSection = string.Empty;
+                        strFilledSection =
                             strStartString + localize.Get(36181) + strDepartment + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -231,10 +231,10 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent =
+                        string strFilledSection = string.Empty;
+                        strFilledSection =
                             strStartString + localize.Get(36181) + strPhoneNumber + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -251,9 +251,9 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent = strStartString + localize.Get(36181) + strState + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        string strFilledSection = string.Empty;
+                        strFilledSection = strStartString + localize.Get(36181) + strState + strEndString;
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -270,10 +270,10 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent =
+                        string strFilledSection = string.Empty;
+                        strFilledSection =
                             strStartString + localize.Get(36181) + strStreet + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -290,10 +290,10 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent =
+                        string strFilledSection = string.Empty;
+                        strFilledSection =
                             strStartString + localize.Get(36181) + strTitle + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -311,16 +311,16 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
+                        string strFilledSection = string.Empty;
                         // Unlike the other fields, the start marker is not written back here. The
                         // section is rebuilt from fixed pieces, with the address appearing once
                         // between two copies of the same delimiter and the original end marker
                         // kept at the end.
-                        strBodyContent = localize.Get(37580) + localize.Get(37693) + localize.Get(37778)
+                        strFilledSection = localize.Get(37580) + localize.Get(37693) + localize.Get(37778)
                                          + localize.Get(31648) + strEmail + localize.Get(31648) +
                                          localize.Get(3827) + localize.Get(37839) +
                                          localize.Get(37975) + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -340,9 +340,9 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent = strStartString + localize.Get(36181) + strFirstName + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        string strFilledSection = string.Empty;
+                        strFilledSection = strStartString + localize.Get(36181) + strFirstName + strEndString;
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -361,9 +361,9 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent = strStartString + localize.Get(36181) + strFaxNumber + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        string strFilledSection = string.Empty;
+                        strFilledSection = strStartString + localize.Get(36181) + strFaxNumber + strEndString;
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -382,10 +382,10 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent =
+                        string strFilledSection = string.Empty;
+                        strFilledSection =
                             strStartString + localize.Get(36181) + strPhoneNumber + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
@@ -402,9 +402,9 @@ namespace WelneLix
                         int iEndIndex = strCsvContent.IndexOf(strEndString, iStartIndex);
                         iEndIndex = iEndIndex + strEndString.Length;
                         strCsvContent = strCsvContent.Remove(iStartIndex, iEndIndex - iStartIndex);
-                        string strBodyContent = string.Empty;
-                        strBodyContent = strStartString + localize.Get(36181) + strLastName + strEndString;
-                        strCsvContent = strCsvContent.Insert(iStartIndex, strBodyContent);
+                        string strFilledSection = string.Empty;
+                        strFilledSection = strStartString + localize.Get(36181) + strLastName + strEndString;
+                        strCsvContent = strCsvContent.Insert(iStartIndex, strFilledSection);
                     }
                 }
                 catch { }
