@@ -224,12 +224,10 @@ namespace WelneLix
                 if (chkSubjectFilter.Checked == true)
                 {
                     wheretoapply++;
-                    // The subject is only rewritten for matching; the Trim result is
-                    // discarded, so leading and trailing spaces stay in
-                    // ItemSubject.
+                    // The subject is only rewritten for matching; leading and trailing spaces
+                    // stay in ItemSubject.
                     if (ItemSubject.Length > 0)
                     {
-                        ItemSubject.Trim();
                         // Filename-unsafe characters, tabs and line feeds become '_', so a filter
                         // text holding any of these can never match.
                         ItemSubject = ItemSubject.Replace(':', '_');
@@ -272,7 +270,6 @@ namespace WelneLix
                     // Sender text gets the same rewriting and substring rule as the subject.
                     if (strFromName.Length > 0)
                     {
-                        strFromName.Trim();
                         strFromName = strFromName.Replace(':', '_');
                         strFromName = strFromName.Replace('*', '_');
                         strFromName = strFromName.Replace('?', '_');
@@ -309,7 +306,6 @@ namespace WelneLix
                     // it matches names as shown there, not necessarily addresses.
                     if (ItemTo.Length > 0)
                     {
-                        ItemTo.Trim();
                         ItemTo = ItemTo.Replace(':', '_');
                         ItemTo = ItemTo.Replace('*', '_');
                         ItemTo = ItemTo.Replace('?', '_');
