@@ -34,7 +34,7 @@ namespace WelneLix
             {
                 bool blIgnoreAll = false;
 
-                string strRetVal = tbUploadFolderName.Text.ToString();
+                string strUploadRoot = tbUploadFolderName.Text.ToString();
                 string strSourceFolderName = string.Empty;
 
                 // Takes the last segment of the source directory as the name of the upload root.
@@ -48,8 +48,8 @@ namespace WelneLix
                 // The upload root is the text box value, then a forward slash, then the source
                 // folder name. It is kept in strMessageUploadRoot so typed folders can be created
                 // under the same root later.
-                strRetVal = strRetVal + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strSourceFolderName;
-                strMessageUploadRoot = strRetVal;
+                strUploadRoot = strUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strSourceFolderName;
+                strMessageUploadRoot = strUploadRoot;
 
                 // Every file path is assumed to start with strSourceDirectory. This length is used
                 // to cut that prefix off, and the following backslash is skipped with +1.
@@ -79,7 +79,7 @@ namespace WelneLix
                     }
 
                     // Root mode reuses the existing root folder. The other mode creates a folder
-                    // named strRetVal under it.
+                    // named strUploadRoot under it.
                     if (rdoUploadToRootFolder.Checked)
                     {
                         try
@@ -133,9 +133,9 @@ namespace WelneLix
                     else
                     {
                         // An upload root left by an earlier run is reused, as in per-user mode.
-                        client.FolderExists(strMainFolderLoc, strRetVal, out rptRootFolderInfo);
+                        client.FolderExists(strMainFolderLoc, strUploadRoot, out rptRootFolderInfo);
                         if (rptRootFolderInfo == null)
-                            rptRootFolderInfo = client.CreateFolder(strMainFolderLoc, strRetVal);
+                            rptRootFolderInfo = client.CreateFolder(strMainFolderLoc, strUploadRoot);
                     }
                 }
 
@@ -291,7 +291,7 @@ namespace WelneLix
 
                                 // Repeats the root resolution from the start, this time against
                                 // the impersonated user's mailbox.
-                                IEWSClient client1 = Client;
+                                IEWSClient userClient = Client;
                                 string strMainFolderLoc = string.Empty;
 
                                 if (rdoUploadToMailbox.Checked)
@@ -311,15 +311,15 @@ namespace WelneLix
                                         string strCommonName = string.Empty;
                                         // Same common-first-folder check as above. It can only
                                         // clear blFolderStructure, never set it back to true.
-                                        for (int nIndex1 = 0; nIndex1 < srcMboxFiles.Count; nIndex1++)
+                                        for (int nScanIndex = 0; nScanIndex < srcMboxFiles.Count; nScanIndex++)
                                         {
-                                            nPos = srcMboxFiles[nIndex1].ToString().IndexOf(Convert.ToChar("\\"), nCommonPathLen);
+                                            nPos = srcMboxFiles[nScanIndex].ToString().IndexOf(Convert.ToChar("\\"), nCommonPathLen);
 
                                             if (nPos != -1)
                                             {
-                                                strFirstFolderLast = srcMboxFiles[nIndex1].ToString().Substring(nPos + 1);
+                                                strFirstFolderLast = srcMboxFiles[nScanIndex].ToString().Substring(nPos + 1);
 
-                                                if (nIndex1 > 0)
+                                                if (nScanIndex > 0)
                                                 {
                                                     if (strFirstFolderLast.IndexOf(strCommonName, 0) != 0)
                                                     {
@@ -343,15 +343,15 @@ namespace WelneLix
                                     {
                                     }
 
-                                    rptRootFolderInfo = client1.GetFolderInfo(strMainFolderLoc);
+                                    rptRootFolderInfo = userClient.GetFolderInfo(strMainFolderLoc);
                                 }
                                 else
                                 {
                                     // Reuses an existing upload root in this user's mailbox, so a
                                     // second file for the same user does not create it again.
-                                    client1.FolderExists(strMainFolderLoc, strRetVal, out rptRootFolderInfo);
+                                    userClient.FolderExists(strMainFolderLoc, strUploadRoot, out rptRootFolderInfo);
                                     if (rptRootFolderInfo == null)
-                                        rptRootFolderInfo = client1.CreateFolder(strMainFolderLoc, strRetVal);
+                                        rptRootFolderInfo = userClient.CreateFolder(strMainFolderLoc, strUploadRoot);
                                 }
                             }
                             catch
@@ -430,34 +430,34 @@ namespace WelneLix
                             }
                         }
 
-                        // This only decides whether the loop runs. Once inside, nPos1 is reused to
+                        // This only decides whether the loop runs. Once inside, nSeparatorPos is reused to
                         // walk the backslashes of strPathInfo.
-                        int nPos1 = strSourceDirectory.ToString().LastIndexOf(Convert.ToChar("\\"));
+                        int nSeparatorPos = strSourceDirectory.ToString().LastIndexOf(Convert.ToChar("\\"));
 
-                        if (nPos1 != -1)
+                        if (nSeparatorPos != -1)
                         {
                             // Builds strLoc from the path segments, each one cleaned by
                             // CleanFolderName. The last segment is added only when it names a
                             // contacts, calendar, tasks or notes folder, and it is added
                             // uncleaned. Example: "A\B\Inbox" becomes "A\B", while "A\B\Calendar"
                             // becomes "A\B\Calendar" and marks an appointment folder.
-                            while (nPos1 != -1)
+                            while (nSeparatorPos != -1)
                             {
-                                nPos1 = strPathInfo.IndexOf(Convert.ToChar("\\"));
-                                if (nPos1 != -1)
+                                nSeparatorPos = strPathInfo.IndexOf(Convert.ToChar("\\"));
+                                if (nSeparatorPos != -1)
                                 {
-                                    string strConverted1 = strPathInfo.Substring(0, nPos1);
-                                    CleanFolderName(ref strConverted1);
+                                    string strSegment = strPathInfo.Substring(0, nSeparatorPos);
+                                    CleanFolderName(ref strSegment);
                                     if (strLoc.Length == 0)
                                     {
-                                        strLoc += strConverted1;
+                                        strLoc += strSegment;
                                     }
                                     else
-                                        strLoc = strLoc + @"\" + strConverted1;
+                                        strLoc = strLoc + @"\" + strSegment;
 
                                     // Drops the segment just consumed together with its backslash.
                                     // The loop ends when no backslash is left.
-                                    strPathInfo = strPathInfo.Remove(0, nPos1 + 1);
+                                    strPathInfo = strPathInfo.Remove(0, nSeparatorPos + 1);
                                 }
                                 else
                                 {
@@ -476,10 +476,10 @@ namespace WelneLix
                                     || strPathInfo.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptNotes)
                                     )
                                     {
-                                        string strConverted1 = strPathInfo;
+                                        string strSegment = strPathInfo;
                                         // The separator is added even when strLoc is empty, so a
                                         // single-segment type folder gets a leading backslash.
-                                        strLoc = strLoc + @"\" + strConverted1;
+                                        strLoc = strLoc + @"\" + strSegment;
 
                                         // Contacts are tested first. A name that matches both a
                                         // contacts resource and another resource counts as
@@ -775,16 +775,16 @@ namespace WelneLix
                                                     }
                                                     else if ((blNotes))
                                                     {
-                                                        string strMail = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
+                                                        string strNote = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strMail, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strNote, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
                                                                 // Notes folders are created with the Inbox folder
                                                                 // type.
-                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strMail, ExchangeFolderType.Inbox);
+                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strNote, ExchangeFolderType.Inbox);
                                                                 Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -1282,57 +1282,57 @@ namespace WelneLix
                                 if ((blContact))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.ContactsUri, strFolderNames, ExchangeFolderType.Contacts);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.ContactsUri, strUploadFolderPath, ExchangeFolderType.Contacts);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blAppointment))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.CalendarUri, strFolderNames, ExchangeFolderType.Calendar);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.CalendarUri, strUploadFolderPath, ExchangeFolderType.Calendar);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blNotes))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
                                     // Notes go under the Notes folder but are given the Inbox
                                     // folder type.
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.NotesUri, strFolderNames, ExchangeFolderType.Inbox);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.NotesUri, strUploadFolderPath, ExchangeFolderType.Inbox);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blTask))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strFolderNames, ExchangeFolderType.Tasks);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strUploadFolderPath, ExchangeFolderType.Tasks);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
-                                    string strFolderType = string.Empty;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strParentFolder = string.Empty;
 
                                     // Mail goes under the same base that was used for the upload
                                     // root, so the path nests beneath the root created earlier.
                                     if (rdoUploadToMailbox.Checked)
                                     {
-                                        strFolderType = mailboxRootInfo.RootUri;
+                                        strParentFolder = mailboxRootInfo.RootUri;
                                     }
                                     else
                                     {
-                                        strFolderType = ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot;
+                                        strParentFolder = ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot;
                                     }
 
                                     // There is no exists check here. An existing folder is left to
                                     // the client's CreateFolder behaviour.
-                                    subFolderInfo = Client.CreateFolder(strFolderType, strFolderNames);
+                                    subFolderInfo = Client.CreateFolder(strParentFolder, strUploadFolderPath);
                                 }
                             }
                         }
@@ -1358,17 +1358,17 @@ namespace WelneLix
                 else
                     strShowDets = ArchiveMigratorHelper.Properties.Resources.Report3;
 
-                string strRes = tbUploadFolderName.Text.Trim();
+                string strLocationName = tbUploadFolderName.Text.Trim();
 
                 // In root mode items land in the standard folders, so no location name is
                 // reported.
                 if (rdoUploadToRootFolder.Checked)
-                    strRes = string.Empty;
+                    strLocationName = string.Empty;
 
-                strShowDets += ArchiveMigratorHelper.Properties.Resources.Location + strRes;
+                strShowDets += ArchiveMigratorHelper.Properties.Resources.Location + strLocationName;
                 try
                 {
-                    string strUpdate = ArchiveMigratorHelper.Properties.Resources.ReportingSummary + strRes;
+                    string strUpdate = ArchiveMigratorHelper.Properties.Resources.ReportingSummary + strLocationName;
                     AppendLogLine(strUpdate);
 
                     if (blStopRequested)
