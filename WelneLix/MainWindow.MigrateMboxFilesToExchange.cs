@@ -34,15 +34,15 @@ namespace WelneLix
             {
                 bool blIgnoreAll = false;
 
-                string strUploadRoot = tbUploadFolderName.Text.ToString();
+                string strUploadRoot = tbUploadFolderName.Text;
                 string strSourceFolderName = string.Empty;
 
                 // Takes the last segment of the source directory as the name of the upload root.
                 // If the path has no backslash, the name stays empty.
-                int nPos = strSourceDirectory.ToString().LastIndexOf(Convert.ToChar("\\"));
+                int nPos = strSourceDirectory.LastIndexOf(Convert.ToChar("\\"));
                 if (nPos != -1)
                 {
-                    strSourceFolderName = strSourceDirectory.ToString().Substring(nPos + 1);
+                    strSourceFolderName = strSourceDirectory.Substring(nPos + 1);
                 }
 
                 // The upload root is the text box value, then a forward slash, then the source
@@ -96,11 +96,11 @@ namespace WelneLix
                                 // Searching from nCommonPathLen finds the backslash that ends the
                                 // source directory. The substring after it is the file's relative
                                 // path.
-                                nPos = srcMboxFiles[nIndex].ToString().IndexOf(Convert.ToChar("\\"), nCommonPathLen);
+                                nPos = srcMboxFiles[nIndex].IndexOf(Convert.ToChar("\\"), nCommonPathLen);
 
                                 if (nPos != -1)
                                 {
-                                    strFirstFolderLast = srcMboxFiles[nIndex].ToString().Substring(nPos + 1);
+                                    strFirstFolderLast = srcMboxFiles[nIndex].Substring(nPos + 1);
 
                                     if (nIndex > 0)
                                     {
@@ -160,7 +160,7 @@ namespace WelneLix
 
                                 string strUserEmailAddr = string.Empty;
 
-                                string strPath = srcMboxFiles[nIndex].ToString();
+                                string strPath = srcMboxFiles[nIndex];
                                 // Throws when the file path is the source directory itself. The
                                 // catch below then swallows it, and the file goes on with blSkip
                                 // set.
@@ -313,11 +313,11 @@ namespace WelneLix
                                         // clear blFolderStructure, never set it back to true.
                                         for (int nScanIndex = 0; nScanIndex < srcMboxFiles.Count; nScanIndex++)
                                         {
-                                            nPos = srcMboxFiles[nScanIndex].ToString().IndexOf(Convert.ToChar("\\"), nCommonPathLen);
+                                            nPos = srcMboxFiles[nScanIndex].IndexOf(Convert.ToChar("\\"), nCommonPathLen);
 
                                             if (nPos != -1)
                                             {
-                                                strFirstFolderLast = srcMboxFiles[nScanIndex].ToString().Substring(nPos + 1);
+                                                strFirstFolderLast = srcMboxFiles[nScanIndex].Substring(nPos + 1);
 
                                                 if (nScanIndex > 0)
                                                 {
@@ -363,7 +363,7 @@ namespace WelneLix
                     {
                         // Root mode with one common folder. The first path segment is remembered
                         // so it can be stripped from the target path below.
-                        string strPath = srcMboxFiles[nIndex].ToString();
+                        string strPath = srcMboxFiles[nIndex];
                         strPath = strPath.Substring(strSourceDirectory.Length + 1);
 
                         int nPositions = strPath.IndexOf(Convert.ToChar("\\"));
@@ -406,7 +406,7 @@ namespace WelneLix
                         {
                             // The relative path of the file, without the source directory and the
                             // backslash after it.
-                            strPathInfo = srcMboxFiles[nIndex].ToString().Substring(nCommonPathLen + 1);
+                            strPathInfo = srcMboxFiles[nIndex].Substring(nCommonPathLen + 1);
 
                             // The folder suffix is removed only from paths longer than five
                             // characters. Shorter paths keep it.
@@ -432,7 +432,7 @@ namespace WelneLix
 
                         // This only decides whether the loop runs. Once inside, nSeparatorPos is reused to
                         // walk the backslashes of strPathInfo.
-                        int nSeparatorPos = strSourceDirectory.ToString().LastIndexOf(Convert.ToChar("\\"));
+                        int nSeparatorPos = strSourceDirectory.LastIndexOf(Convert.ToChar("\\"));
 
                         if (nSeparatorPos != -1)
                         {
@@ -522,7 +522,7 @@ namespace WelneLix
                         {
                             // Probes a companion path next to the file. If it is a directory, its
                             // PST files are inspected to detect the item type.
-                            string strTempFile = srcMboxFiles[nIndex].ToString();
+                            string strTempFile = srcMboxFiles[nIndex];
                             strTempFile += ArchiveMigratorHelper.Properties.Resources.CrawlDiscoverySearch;
 
                             try
@@ -1344,7 +1344,7 @@ namespace WelneLix
 
                         // Runs even when every folder step above failed, in which case it receives
                         // the empty folder info.
-                        ReadFolderStructure(nIndex, 23, null, null, null, strLoc, srcMboxFiles[nIndex].ToString(), ArchiveMigratorHelper.Properties.Resources.Spoiler, null, null, null, subFolderInfo);
+                        ReadFolderStructure(nIndex, 23, null, null, null, strLoc, srcMboxFiles[nIndex], ArchiveMigratorHelper.Properties.Resources.Spoiler, null, null, null, subFolderInfo);
                     }
                     catch
                     {
