@@ -705,7 +705,7 @@ namespace WelneLix
                                                         // If the folder cannot be found or created, it falls
                                                         // back to one shared default folder under the same
                                                         // root.
-                                                        bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strFolder, out subFolderInfo);
+                                                        Client.FolderExists(exFolderInfofreeBusy.Uri, strFolder, out subFolderInfo);
                                                         if (subFolderInfo == null)
                                                         {
                                                             subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strFolder);
@@ -725,7 +725,7 @@ namespace WelneLix
                                                         string strContact = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strContact, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strContact, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 // Slash splitting is turned off while a typed folder
@@ -739,7 +739,7 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -764,7 +764,7 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -805,7 +805,7 @@ namespace WelneLix
                                                         string strTask = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strTask, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strTask, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -816,7 +816,7 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -882,7 +882,7 @@ namespace WelneLix
                                                     }
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot, strFolderName);
                                                 }
@@ -916,7 +916,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IPMTasksPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.TasksUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.TasksUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strFolderName);
                                                 }
@@ -942,7 +942,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmInboxPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.InboxUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.InboxUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.InboxUri, strFolderName);
                                                 }
@@ -964,7 +964,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.DeletedItemPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.DeletedItemsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.DeletedItemsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.DeletedItemsUri, strFolderName);
                                                 }
@@ -986,7 +986,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmDraftsPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.DraftsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.DraftsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.DraftsUri, strFolderName);
                                                 }
@@ -1015,7 +1015,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.SentItemsPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.SentItemsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.SentItemsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.SentItemsUri, strFolderName);
                                                 }
@@ -1045,7 +1045,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmJournalPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.JournalUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.JournalUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.JournalUri, strFolderName);
                                                 }
@@ -1082,7 +1082,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmAppointmentPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.CalendarUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.CalendarUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                     {
                                                         // Calendar and contacts subfolders are created with
@@ -1131,13 +1131,13 @@ namespace WelneLix
                                                         string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                            Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                                 subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName);
                                                         }
                                                         catch
                                                         {
-                                                            bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                                 subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
                                                         }
@@ -1160,7 +1160,7 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1174,7 +1174,7 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1185,7 +1185,7 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1224,7 +1224,7 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1261,13 +1261,13 @@ namespace WelneLix
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                     try
                                     {
-                                        bool retVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                        Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                         if (subFolderInfo == null)
                                             subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName);
                                     }
                                     catch
                                     {
-                                        bool retVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                        Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                         if (subFolderInfo == null)
                                             subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
                                     }
@@ -1381,7 +1381,7 @@ namespace WelneLix
                 // Runs before the message boxes, on both the success path and the error path.
                 WriteRunReport();
 
-                DialogResult drMsg = TopMostMessageBox.Show(strShowDets, messageBoxCaption);
+                TopMostMessageBox.Show(strShowDets, messageBoxCaption);
 
                 // Trial runs show a second message, and which one depends on blFullTrialSaving.
                 if (blShowTrialMessage)
@@ -1391,7 +1391,7 @@ namespace WelneLix
                     else
                         strShowDets = ArchiveMigratorHelper.Properties.Resources.Report2;
 
-                    DialogResult DrMsg = TopMostMessageBox.Show(strShowDets, messageBoxCaption);
+                    TopMostMessageBox.Show(strShowDets, messageBoxCaption);
                 }
 
                 string strReportXMLLocation = strInstallationPath + ArchiveMigratorHelper.Properties.Resources.HTMLReportPath;
@@ -1399,7 +1399,7 @@ namespace WelneLix
                 // The report is opened only if the file exists. Its absence is not reported.
                 if (System.IO.File.Exists(strReportXMLLocation))
                 {
-                    Process Proccess = Process.Start(ArchiveMigratorHelper.Properties.Resources.IExplorer, strReportXMLLocation);
+                    Process.Start(ArchiveMigratorHelper.Properties.Resources.IExplorer, strReportXMLLocation);
 
                 }
 
@@ -1408,7 +1408,7 @@ namespace WelneLix
             {
                 // Any unhandled error ends the whole upload with just the exception message.
                 // Folders already created and items already uploaded stay on the server.
-                DialogResult dResult = System.Windows.Forms.MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
 
                 WriteRunReport();
 
