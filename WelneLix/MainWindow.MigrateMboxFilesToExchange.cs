@@ -1368,8 +1368,7 @@ namespace WelneLix
                 strShowDets += ArchiveMigratorHelper.Properties.Resources.Location + strLocationName;
                 try
                 {
-                    string strUpdate = ArchiveMigratorHelper.Properties.Resources.ReportingSummary + strLocationName;
-                    AppendLogLine(strUpdate);
+                    AppendLogLine(ArchiveMigratorHelper.Properties.Resources.ReportingSummary + strLocationName);
 
                     if (blStopRequested)
                         AppendLogLine(ArchiveMigratorHelper.Properties.Resources.ReportStopped);
