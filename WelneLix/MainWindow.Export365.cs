@@ -163,7 +163,7 @@ namespace WelneLix
                                         string newFullName = fullName.Replace(@"\", "-");
                                         try
                                         {
-                                            bool bNewFolderExists = Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
+                                            Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
                                             if (newFolder == null)
                                             {
                                                 newFolder = Client.CreateFolder(folderInfo.Uri, newFullName);
@@ -176,7 +176,7 @@ namespace WelneLix
                                             // being dropped. If this attempt fails as well, the
                                             // exception reaches the outer catch and
                                             // bAttrFolderCreated goes back to false.
-                                            bool bNewFolderExists = Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                            Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
                                             if (newFolder == null)
                                                 newFolder = Client.CreateFolder(folderInfo.Uri, strFallbackFolderName);
                                         }
@@ -188,7 +188,7 @@ namespace WelneLix
                                             string newFullName = fullName.Replace(@"\", "-");
                                             try
                                             {
-                                                bool bNewFolderExists = Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     // The slash separator is turned off around typed
@@ -205,7 +205,7 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                bool bContactsFolderExists = Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
@@ -219,7 +219,7 @@ namespace WelneLix
                                             string newFullName = fullName.Replace(@"\", "-");
                                             try
                                             {
-                                                bool bNewFolderExists = Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
@@ -231,7 +231,7 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                bool bContactsFolderExists = Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
@@ -247,7 +247,7 @@ namespace WelneLix
                                             {
 
 
-                                                bool bNewFolderExists = Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
@@ -258,7 +258,7 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                bool bContactsFolderExists = Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
@@ -274,7 +274,7 @@ namespace WelneLix
                                             {
 
 
-                                                bool bNewFolderExists = Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, newFullName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
@@ -285,7 +285,7 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                bool bContactsFolderExists = Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
@@ -576,13 +576,13 @@ namespace WelneLix
                                             string strneWFolderName = fullName.Replace(@"\", "-");
                                             try
                                             {
-                                                bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
+                                                Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                 if (newFolder == null)
                                                     newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName);
                                             }
                                             catch
                                             {
-                                                bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                 if (newFolder == null)
                                                     newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName);
                                             }
@@ -594,7 +594,7 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -604,7 +604,7 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -618,7 +618,7 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -628,7 +628,7 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -642,7 +642,7 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -652,7 +652,7 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -666,7 +666,7 @@ namespace WelneLix
                                                 string strneWFolderName = fullName.Replace(@"\", "-");
                                                 try
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -676,7 +676,7 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
@@ -702,13 +702,13 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         try
                         {
-                            bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
+                            Client.FolderExists(mailboxRootInfo.RootUri, strneWFolderName, out newFolder);
                             if (newFolder == null)
                                 newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strneWFolderName);
                         }
                         catch
                         {
-                            bool bInBoxFolderExists = Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                            Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
                             if (newFolder == null)
                                 newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName);
                         }
@@ -727,7 +727,7 @@ namespace WelneLix
                         // folders under the same parent.
                         string ContactFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(mailboxRootInfo.ContactsUri, ContactFolderName, out newFolder);
+                        Client.FolderExists(mailboxRootInfo.ContactsUri, ContactFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else if (isCalendar)
@@ -735,7 +735,7 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string CalendarFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(mailboxRootInfo.CalendarUri, CalendarFolderName, out newFolder);
+                        Client.FolderExists(mailboxRootInfo.CalendarUri, CalendarFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else if (isNote)
@@ -743,7 +743,7 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string NotesFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(mailboxRootInfo.NotesUri, NotesFolderName, out newFolder);
+                        Client.FolderExists(mailboxRootInfo.NotesUri, NotesFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else if (isTask)
@@ -751,14 +751,14 @@ namespace WelneLix
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string TaskFolderName = strFolderNamePrefix + "-" + strneWFolderName;
                         Client.UseSlashAsFolderSeparator = false;
-                        var folder1 = Client.FolderExists(mailboxRootInfo.TasksUri, TaskFolderName, out newFolder);
+                        Client.FolderExists(mailboxRootInfo.TasksUri, TaskFolderName, out newFolder);
                         Client.UseSlashAsFolderSeparator = true;
                     }
                     else
                     {
                         string strneWFolderName = fullName.Replace(@"\", "-");
                         string rootFolderName = strFolderNamePrefix + "-" + strneWFolderName;
-                        var tempFolder = Client.FolderExists(mailboxRootInfo.RootUri, rootFolderName, out newFolder);
+                        Client.FolderExists(mailboxRootInfo.RootUri, rootFolderName, out newFolder);
                     }
                 }
             }
