@@ -34,22 +34,22 @@ namespace WelneLix
             {
                 bool blIgnoreAll = false;
 
-                string strRetVal = tbUploadFolderName.Text.ToString();
+                string strUploadRoot = tbUploadFolderName.Text;
                 string strSourceFolderName = string.Empty;
 
                 // Takes the last segment of the source directory as the name of the upload root.
                 // If the path has no backslash, the name stays empty.
-                int nPos = strSourceDirectory.ToString().LastIndexOf(Convert.ToChar("\\"));
+                int nPos = strSourceDirectory.LastIndexOf(Convert.ToChar("\\"));
                 if (nPos != -1)
                 {
-                    strSourceFolderName = strSourceDirectory.ToString().Substring(nPos + 1);
+                    strSourceFolderName = strSourceDirectory.Substring(nPos + 1);
                 }
 
                 // The upload root is the text box value, then a forward slash, then the source
                 // folder name. It is kept in strMessageUploadRoot so typed folders can be created
                 // under the same root later.
-                strRetVal = strRetVal + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strSourceFolderName;
-                strMessageUploadRoot = strRetVal;
+                strUploadRoot = strUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strSourceFolderName;
+                strMessageUploadRoot = strUploadRoot;
 
                 // Every file path is assumed to start with strSourceDirectory. This length is used
                 // to cut that prefix off, and the following backslash is skipped with +1.
@@ -79,7 +79,7 @@ namespace WelneLix
                     }
 
                     // Root mode reuses the existing root folder. The other mode creates a folder
-                    // named strRetVal under it.
+                    // named strUploadRoot under it.
                     if (rdoUploadToRootFolder.Checked)
                     {
                         try
@@ -96,11 +96,11 @@ namespace WelneLix
                                 // Searching from nCommonPathLen finds the backslash that ends the
                                 // source directory. The substring after it is the file's relative
                                 // path.
-                                nPos = srcMboxFiles[nIndex].ToString().IndexOf(Convert.ToChar("\\"), nCommonPathLen);
+                                nPos = srcMboxFiles[nIndex].IndexOf(Convert.ToChar("\\"), nCommonPathLen);
 
                                 if (nPos != -1)
                                 {
-                                    strFirstFolderLast = srcMboxFiles[nIndex].ToString().Substring(nPos + 1);
+                                    strFirstFolderLast = srcMboxFiles[nIndex].Substring(nPos + 1);
 
                                     if (nIndex > 0)
                                     {
@@ -133,9 +133,9 @@ namespace WelneLix
                     else
                     {
                         // An upload root left by an earlier run is reused, as in per-user mode.
-                        client.FolderExists(strMainFolderLoc, strRetVal, out rptRootFolderInfo);
+                        client.FolderExists(strMainFolderLoc, strUploadRoot, out rptRootFolderInfo);
                         if (rptRootFolderInfo == null)
-                            rptRootFolderInfo = client.CreateFolder(strMainFolderLoc, strRetVal);
+                            rptRootFolderInfo = client.CreateFolder(strMainFolderLoc, strUploadRoot);
                     }
                 }
 
@@ -160,7 +160,7 @@ namespace WelneLix
 
                                 string strUserEmailAddr = string.Empty;
 
-                                string strPath = srcMboxFiles[nIndex].ToString();
+                                string strPath = srcMboxFiles[nIndex];
                                 // Throws when the file path is the source directory itself. The
                                 // catch below then swallows it, and the file goes on with blSkip
                                 // set.
@@ -291,7 +291,7 @@ namespace WelneLix
 
                                 // Repeats the root resolution from the start, this time against
                                 // the impersonated user's mailbox.
-                                IEWSClient client1 = Client;
+                                IEWSClient userClient = Client;
                                 string strMainFolderLoc = string.Empty;
 
                                 if (rdoUploadToMailbox.Checked)
@@ -311,15 +311,15 @@ namespace WelneLix
                                         string strCommonName = string.Empty;
                                         // Same common-first-folder check as above. It can only
                                         // clear blFolderStructure, never set it back to true.
-                                        for (int nIndex1 = 0; nIndex1 < srcMboxFiles.Count; nIndex1++)
+                                        for (int nScanIndex = 0; nScanIndex < srcMboxFiles.Count; nScanIndex++)
                                         {
-                                            nPos = srcMboxFiles[nIndex1].ToString().IndexOf(Convert.ToChar("\\"), nCommonPathLen);
+                                            nPos = srcMboxFiles[nScanIndex].IndexOf(Convert.ToChar("\\"), nCommonPathLen);
 
                                             if (nPos != -1)
                                             {
-                                                strFirstFolderLast = srcMboxFiles[nIndex1].ToString().Substring(nPos + 1);
+                                                strFirstFolderLast = srcMboxFiles[nScanIndex].Substring(nPos + 1);
 
-                                                if (nIndex1 > 0)
+                                                if (nScanIndex > 0)
                                                 {
                                                     if (strFirstFolderLast.IndexOf(strCommonName, 0) != 0)
                                                     {
@@ -343,15 +343,15 @@ namespace WelneLix
                                     {
                                     }
 
-                                    rptRootFolderInfo = client1.GetFolderInfo(strMainFolderLoc);
+                                    rptRootFolderInfo = userClient.GetFolderInfo(strMainFolderLoc);
                                 }
                                 else
                                 {
                                     // Reuses an existing upload root in this user's mailbox, so a
                                     // second file for the same user does not create it again.
-                                    client1.FolderExists(strMainFolderLoc, strRetVal, out rptRootFolderInfo);
+                                    userClient.FolderExists(strMainFolderLoc, strUploadRoot, out rptRootFolderInfo);
                                     if (rptRootFolderInfo == null)
-                                        rptRootFolderInfo = client1.CreateFolder(strMainFolderLoc, strRetVal);
+                                        rptRootFolderInfo = userClient.CreateFolder(strMainFolderLoc, strUploadRoot);
                                 }
                             }
                             catch
@@ -363,7 +363,7 @@ namespace WelneLix
                     {
                         // Root mode with one common folder. The first path segment is remembered
                         // so it can be stripped from the target path below.
-                        string strPath = srcMboxFiles[nIndex].ToString();
+                        string strPath = srcMboxFiles[nIndex];
                         strPath = strPath.Substring(strSourceDirectory.Length + 1);
 
                         int nPositions = strPath.IndexOf(Convert.ToChar("\\"));
@@ -406,7 +406,7 @@ namespace WelneLix
                         {
                             // The relative path of the file, without the source directory and the
                             // backslash after it.
-                            strPathInfo = srcMboxFiles[nIndex].ToString().Substring(nCommonPathLen + 1);
+                            strPathInfo = srcMboxFiles[nIndex].Substring(nCommonPathLen + 1);
 
                             // The folder suffix is removed only from paths longer than five
                             // characters. Shorter paths keep it.
@@ -430,34 +430,34 @@ namespace WelneLix
                             }
                         }
 
-                        // This only decides whether the loop runs. Once inside, nPos1 is reused to
+                        // This only decides whether the loop runs. Once inside, nSeparatorPos is reused to
                         // walk the backslashes of strPathInfo.
-                        int nPos1 = strSourceDirectory.ToString().LastIndexOf(Convert.ToChar("\\"));
+                        int nSeparatorPos = strSourceDirectory.LastIndexOf(Convert.ToChar("\\"));
 
-                        if (nPos1 != -1)
+                        if (nSeparatorPos != -1)
                         {
                             // Builds strLoc from the path segments, each one cleaned by
                             // CleanFolderName. The last segment is added only when it names a
                             // contacts, calendar, tasks or notes folder, and it is added
                             // uncleaned. Example: "A\B\Inbox" becomes "A\B", while "A\B\Calendar"
                             // becomes "A\B\Calendar" and marks an appointment folder.
-                            while (nPos1 != -1)
+                            while (nSeparatorPos != -1)
                             {
-                                nPos1 = strPathInfo.IndexOf(Convert.ToChar("\\"));
-                                if (nPos1 != -1)
+                                nSeparatorPos = strPathInfo.IndexOf(Convert.ToChar("\\"));
+                                if (nSeparatorPos != -1)
                                 {
-                                    string strConverted1 = strPathInfo.Substring(0, nPos1);
-                                    CleanFolderName(ref strConverted1);
+                                    string strSegment = strPathInfo.Substring(0, nSeparatorPos);
+                                    CleanFolderName(ref strSegment);
                                     if (strLoc.Length == 0)
                                     {
-                                        strLoc += strConverted1;
+                                        strLoc += strSegment;
                                     }
                                     else
-                                        strLoc = strLoc + @"\" + strConverted1;
+                                        strLoc = strLoc + @"\" + strSegment;
 
                                     // Drops the segment just consumed together with its backslash.
                                     // The loop ends when no backslash is left.
-                                    strPathInfo = strPathInfo.Remove(0, nPos1 + 1);
+                                    strPathInfo = strPathInfo.Remove(0, nSeparatorPos + 1);
                                 }
                                 else
                                 {
@@ -476,10 +476,10 @@ namespace WelneLix
                                     || strPathInfo.ToLower().EndsWith(ArchiveMigratorHelper.Properties.Resources.rptNotes)
                                     )
                                     {
-                                        string strConverted1 = strPathInfo;
+                                        string strSegment = strPathInfo;
                                         // The separator is added even when strLoc is empty, so a
                                         // single-segment type folder gets a leading backslash.
-                                        strLoc = strLoc + @"\" + strConverted1;
+                                        strLoc = strLoc + @"\" + strSegment;
 
                                         // Contacts are tested first. A name that matches both a
                                         // contacts resource and another resource counts as
@@ -522,7 +522,7 @@ namespace WelneLix
                         {
                             // Probes a companion path next to the file. If it is a directory, its
                             // PST files are inspected to detect the item type.
-                            string strTempFile = srcMboxFiles[nIndex].ToString();
+                            string strTempFile = srcMboxFiles[nIndex];
                             strTempFile += ArchiveMigratorHelper.Properties.Resources.CrawlDiscoverySearch;
 
                             try
@@ -705,7 +705,7 @@ namespace WelneLix
                                                         // If the folder cannot be found or created, it falls
                                                         // back to one shared default folder under the same
                                                         // root.
-                                                        bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strFolder, out subFolderInfo);
+                                                        Client.FolderExists(exFolderInfofreeBusy.Uri, strFolder, out subFolderInfo);
                                                         if (subFolderInfo == null)
                                                         {
                                                             subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strFolder);
@@ -725,7 +725,7 @@ namespace WelneLix
                                                         string strContact = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strContact, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strContact, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 // Slash splitting is turned off while a typed folder
@@ -739,7 +739,7 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -764,7 +764,7 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -775,16 +775,16 @@ namespace WelneLix
                                                     }
                                                     else if ((blNotes))
                                                     {
-                                                        string strMail = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
+                                                        string strNote = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strMail, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strNote, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
                                                                 // Notes folders are created with the Inbox folder
                                                                 // type.
-                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strMail, ExchangeFolderType.Inbox);
+                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strNote, ExchangeFolderType.Inbox);
                                                                 Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -805,7 +805,7 @@ namespace WelneLix
                                                         string strTask = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strTask, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strTask, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -816,7 +816,7 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            bool blDone = Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
@@ -882,7 +882,7 @@ namespace WelneLix
                                                     }
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot, strFolderName);
                                                 }
@@ -916,7 +916,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IPMTasksPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.TasksUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.TasksUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strFolderName);
                                                 }
@@ -942,7 +942,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmInboxPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.InboxUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.InboxUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.InboxUri, strFolderName);
                                                 }
@@ -964,7 +964,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.DeletedItemPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.DeletedItemsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.DeletedItemsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.DeletedItemsUri, strFolderName);
                                                 }
@@ -986,7 +986,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmDraftsPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.DraftsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.DraftsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.DraftsUri, strFolderName);
                                                 }
@@ -1015,7 +1015,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.SentItemsPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.SentItemsUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.SentItemsUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.SentItemsUri, strFolderName);
                                                 }
@@ -1045,7 +1045,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmJournalPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.JournalUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.JournalUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                         subFolderInfo = Client.CreateFolder(mailboxRootInfo.JournalUri, strFolderName);
                                                 }
@@ -1082,7 +1082,7 @@ namespace WelneLix
                                                     strRelativePath = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.IpmAppointmentPath, "");
 
                                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                                    bool blRetVal = Client.FolderExists(mailboxRootInfo.CalendarUri, strFolderName, out subFolderInfo);
+                                                    Client.FolderExists(mailboxRootInfo.CalendarUri, strFolderName, out subFolderInfo);
                                                     if (subFolderInfo == null)
                                                     {
                                                         // Calendar and contacts subfolders are created with
@@ -1131,13 +1131,13 @@ namespace WelneLix
                                                         string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                         try
                                                         {
-                                                            bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                            Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                                 subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName);
                                                         }
                                                         catch
                                                         {
-                                                            bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                                 subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
                                                         }
@@ -1160,7 +1160,7 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1174,7 +1174,7 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1185,7 +1185,7 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1224,7 +1224,7 @@ namespace WelneLix
                                                             string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                                             try
                                                             {
-                                                                bool blRetVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
@@ -1261,13 +1261,13 @@ namespace WelneLix
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
                                     try
                                     {
-                                        bool retVal = Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
+                                        Client.FolderExists(mailboxRootInfo.RootUri, strFolderName, out subFolderInfo);
                                         if (subFolderInfo == null)
                                             subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strFolderName);
                                     }
                                     catch
                                     {
-                                        bool retVal = Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                        Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
                                         if (subFolderInfo == null)
                                             subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
                                     }
@@ -1282,57 +1282,57 @@ namespace WelneLix
                                 if ((blContact))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.ContactsUri, strFolderNames, ExchangeFolderType.Contacts);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.ContactsUri, strUploadFolderPath, ExchangeFolderType.Contacts);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blAppointment))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.CalendarUri, strFolderNames, ExchangeFolderType.Calendar);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.CalendarUri, strUploadFolderPath, ExchangeFolderType.Calendar);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blNotes))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
                                     // Notes go under the Notes folder but are given the Inbox
                                     // folder type.
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.NotesUri, strFolderNames, ExchangeFolderType.Inbox);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.NotesUri, strUploadFolderPath, ExchangeFolderType.Inbox);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if ((blTask))
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
                                     Client.UseSlashAsFolderSeparator = false;
-                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strFolderNames, ExchangeFolderType.Tasks);
+                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.TasksUri, strUploadFolderPath, ExchangeFolderType.Tasks);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
                                 {
                                     string strFolderName = strRelativePath.Replace(ArchiveMigratorHelper.Properties.Resources.BackSlash, ArchiveMigratorHelper.Properties.Resources.ForwardSlash);
-                                    string strFolderNames = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
-                                    string strFolderType = string.Empty;
+                                    string strUploadFolderPath = strMessageUploadRoot + ArchiveMigratorHelper.Properties.Resources.ForwardSlash + strFolderName;
+                                    string strParentFolder = string.Empty;
 
                                     // Mail goes under the same base that was used for the upload
                                     // root, so the path nests beneath the root created earlier.
                                     if (rdoUploadToMailbox.Checked)
                                     {
-                                        strFolderType = mailboxRootInfo.RootUri;
+                                        strParentFolder = mailboxRootInfo.RootUri;
                                     }
                                     else
                                     {
-                                        strFolderType = ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot;
+                                        strParentFolder = ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot;
                                     }
 
                                     // There is no exists check here. An existing folder is left to
                                     // the client's CreateFolder behaviour.
-                                    subFolderInfo = Client.CreateFolder(strFolderType, strFolderNames);
+                                    subFolderInfo = Client.CreateFolder(strParentFolder, strUploadFolderPath);
                                 }
                             }
                         }
@@ -1344,7 +1344,7 @@ namespace WelneLix
 
                         // Runs even when every folder step above failed, in which case it receives
                         // the empty folder info.
-                        ReadFolderStructure(nIndex, 23, null, null, null, strLoc, srcMboxFiles[nIndex].ToString(), ArchiveMigratorHelper.Properties.Resources.Spoiler, null, null, null, subFolderInfo);
+                        ReadFolderStructure(nIndex, 23, null, null, null, strLoc, srcMboxFiles[nIndex], ArchiveMigratorHelper.Properties.Resources.Spoiler, null, null, null, subFolderInfo);
                     }
                     catch
                     {
@@ -1358,18 +1358,17 @@ namespace WelneLix
                 else
                     strShowDets = ArchiveMigratorHelper.Properties.Resources.Report3;
 
-                string strRes = tbUploadFolderName.Text.Trim();
+                string strLocationName = tbUploadFolderName.Text.Trim();
 
                 // In root mode items land in the standard folders, so no location name is
                 // reported.
                 if (rdoUploadToRootFolder.Checked)
-                    strRes = string.Empty;
+                    strLocationName = string.Empty;
 
-                strShowDets += ArchiveMigratorHelper.Properties.Resources.Location + strRes;
+                strShowDets += ArchiveMigratorHelper.Properties.Resources.Location + strLocationName;
                 try
                 {
-                    string strUpdate = ArchiveMigratorHelper.Properties.Resources.ReportingSummary + strRes;
-                    AppendLogLine(strUpdate);
+                    AppendLogLine(ArchiveMigratorHelper.Properties.Resources.ReportingSummary + strLocationName);
 
                     if (blStopRequested)
                         AppendLogLine(ArchiveMigratorHelper.Properties.Resources.ReportStopped);
@@ -1381,7 +1380,7 @@ namespace WelneLix
                 // Runs before the message boxes, on both the success path and the error path.
                 WriteRunReport();
 
-                DialogResult drMsg = TopMostMessageBox.Show(strShowDets, messageBoxCaption);
+                TopMostMessageBox.Show(strShowDets, messageBoxCaption);
 
                 // Trial runs show a second message, and which one depends on blFullTrialSaving.
                 if (blShowTrialMessage)
@@ -1391,7 +1390,7 @@ namespace WelneLix
                     else
                         strShowDets = ArchiveMigratorHelper.Properties.Resources.Report2;
 
-                    DialogResult DrMsg = TopMostMessageBox.Show(strShowDets, messageBoxCaption);
+                    TopMostMessageBox.Show(strShowDets, messageBoxCaption);
                 }
 
                 string strReportXMLLocation = strInstallationPath + ArchiveMigratorHelper.Properties.Resources.HTMLReportPath;
@@ -1399,7 +1398,7 @@ namespace WelneLix
                 // The report is opened only if the file exists. Its absence is not reported.
                 if (System.IO.File.Exists(strReportXMLLocation))
                 {
-                    Process Proccess = Process.Start(ArchiveMigratorHelper.Properties.Resources.IExplorer, strReportXMLLocation);
+                    Process.Start(ArchiveMigratorHelper.Properties.Resources.IExplorer, strReportXMLLocation);
 
                 }
 
@@ -1408,7 +1407,7 @@ namespace WelneLix
             {
                 // Any unhandled error ends the whole upload with just the exception message.
                 // Folders already created and items already uploaded stay on the server.
-                DialogResult dResult = System.Windows.Forms.MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
 
                 WriteRunReport();
 
