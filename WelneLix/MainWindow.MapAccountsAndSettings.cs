@@ -39,7 +39,7 @@ namespace WelneLix
                     searchMails.iListViewSelectedIndex = conversionTypeIndex;
                 }
                 catch { }
-                DialogResult searchResult = searchMails.ShowDialog();
+                searchMails.ShowDialog();
                 // The lists are rebuilt only when the dialog reports button 2. Any other result
                 // returns before the grid, menu or candidate list is touched, so the earlier
                 // mapping stays in place.
@@ -91,7 +91,6 @@ namespace WelneLix
                                     address = destinationMailboxes[j].EmailAddresses[1].Address;
                                 }
                             }
-                            ListViewItem listViewItem = new ListViewItem();
                             string[] addressParts = address.Split(',');
                             string contactEntry = destinationMailboxes[j].DisplayName + " " + addressParts[0] + Environment.NewLine;
                             destinationAccounts.Add(contactEntry);
@@ -215,7 +214,7 @@ namespace WelneLix
                     // rejected before any control is changed.
                     if (content.IndexOf("SFDB2Eml.C0.V1", 0) == -1)
                     {
-                        string formatMessage = "Incorrect backup format."; DialogResult formatResult = MessageBox.Show(formatMessage, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand); return;
+                        MessageBox.Show("Incorrect backup format.", messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand); return;
                     }
                     // Field 0 is the header, so reading starts at index 1. Empty fields are kept,
                     // so an empty filter text keeps its place.
@@ -230,11 +229,10 @@ namespace WelneLix
                         // Convert.ToDateTime parses with the current culture. A file saved under a
                         // different date format can fail here and fall through to the format
                         // error.
-                        DateTime date = Convert.ToDateTime(parts[index]);
+                        DateTime fromDate = Convert.ToDateTime(parts[index]);
                         index++;
-                        DateTime fromDate = date; date = Convert.ToDateTime(parts[index]);
+                        DateTime toDate = Convert.ToDateTime(parts[index]);
                         index++;
-                        DateTime toDate = date;
                         dtpFromDate.Value = fromDate;
                         dtpToDate.Value = toDate;
                     }
@@ -412,11 +410,11 @@ namespace WelneLix
                     }
                     // Controls are set one by one as fields are read. A failure partway leaves the
                     // earlier controls already changed when the error message is shown.
-                    string restoredMessage = "Backup file restored."; DialogResult restoredResult = MessageBox.Show(restoredMessage, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("Backup file restored.", messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 catch
                 {
-                    string errorMessage = "Incorrect backup format."; DialogResult errorResult = MessageBox.Show(errorMessage, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show("Incorrect backup format.", messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }
         }
@@ -437,8 +435,7 @@ namespace WelneLix
                 // the same name.
                 string defaultName = dateNow.ToString("ddMMyy_hhmmss");
                 defaultName += "_SFDBSettings.cfg";
-                String suggestedName = defaultName;
-                saveSettingsDialog.FileName = suggestedName;
+                saveSettingsDialog.FileName = defaultName;
                 DialogResult dialogResult = saveSettingsDialog.ShowDialog();
                 if (dialogResult == DialogResult.OK)
                 {
@@ -478,8 +475,7 @@ namespace WelneLix
                         {
                             content += "Yes";
                             content += "~";
-                            string value = txtFromFilter.Text.ToString();
-                            content += value.ToString();
+                            content += txtFromFilter.Text;
                             content += "~";
                         }
                         else
@@ -496,8 +492,7 @@ namespace WelneLix
                         {
                             content += "Yes";
                             content += "~";
-                            string value = txtToFilter.Text.ToString();
-                            content += value.ToString();
+                            content += txtToFilter.Text;
                             content += "~";
                         }
                         else
@@ -514,8 +509,7 @@ namespace WelneLix
                         {
                             content += "Yes";
                             content += "~";
-                            string value = txtSubjectFilter.Text.ToString();
-                            content += value.ToString();
+                            content += txtSubjectFilter.Text;
                             content += "~";
                         }
                         else
@@ -531,8 +525,7 @@ namespace WelneLix
                         {
                             content += "Yes";
                             content += "~";
-                            string value = txtFilter4.Text.ToString();
-                            content += value.ToString();
+                            content += txtFilter4.Text;
                             content += "~";
                         }
                         else
@@ -548,8 +541,7 @@ namespace WelneLix
                         {
                             content += "Yes";
                             content += "~";
-                            string value = txtFilter5.Text.ToString();
-                            content += value.ToString();
+                            content += txtFilter5.Text;
                             content += "~";
                         }
                         else
@@ -565,8 +557,7 @@ namespace WelneLix
                         {
                             content += "Yes";
                             content += "~";
-                            string value = txtFilter6.Text.ToString();
-                            content += value.ToString();
+                            content += txtFilter6.Text;
                             content += "~";
                         }
                         else
@@ -705,8 +696,7 @@ namespace WelneLix
                     }
 
                     // This message is shown once the file is written.
-                    string message = "Backup File Saved.";
-                    MessageBox.Show(message, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("Backup File Saved.", messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
             }
             catch { }
