@@ -142,8 +142,8 @@ namespace WelneLix
 				{
 					// Re-enters this same method on the UI thread. Invoke blocks until it
 					// finishes.
-					loadControlsEnabledStateDelegate al = new loadControlsEnabledStateDelegate(loadControlsEnabledState);
-					this.Invoke(al);
+					loadControlsEnabledStateDelegate resetOnUiThread = new loadControlsEnabledStateDelegate(loadControlsEnabledState);
+					this.Invoke(resetOnUiThread);
 				}
 			}
 			catch {}
@@ -175,14 +175,14 @@ namespace WelneLix
 				if(System.IO.File.Exists("credentials.json") == false)
 				{
 					btnStart.Text = "Select Your Office365 Account File";
-					OpenFileDialog ew = new OpenFileDialog();
-					ew.Title = "Kerio Migrator - Select Your Credentials File";
-					ew.Filter = "Credentials Files|*.json|All Files|*.*";
-					if(ew.ShowDialog() == DialogResult.OK)
+					OpenFileDialog credentialsDialog = new OpenFileDialog();
+					credentialsDialog.Title = "Kerio Migrator - Select Your Credentials File";
+					credentialsDialog.Filter = "Credentials Files|*.json|All Files|*.*";
+					if(credentialsDialog.ShowDialog() == DialogResult.OK)
 					{
-						System.IO.File.Copy(ew.FileName,"credentials.json");
+						System.IO.File.Copy(credentialsDialog.FileName,"credentials.json");
 						this.loadControlsEnabledState();
-						ew.Dispose();
+						credentialsDialog.Dispose();
 						return;
 					}
 					else
@@ -190,7 +190,7 @@ namespace WelneLix
 						this.loadControlsEnabledState();
 					}
 					// The OK path disposes the dialog before it returns.
-					ew.Dispose();
+					credentialsDialog.Dispose();
 				}
 				btnStart.Text = "Loading Office365 Account Information...";
 				// Marks the target folder as one to create for this run. loadControlsEnabledState
@@ -206,7 +206,7 @@ namespace WelneLix
 
 					// Scopes requested in one consent: mail read, label, modify, compose and send;
 					// contacts and profile; and Drive.
-					var x_API = new []{GmailService.Scope.GmailReadonly,
+					var apiScopes = new []{GmailService.Scope.GmailReadonly,
 					GmailService.Scope.GmailLabels,
 					GmailService.Scope.GmailModify,
 					GmailService.Scope.GmailCompose,
@@ -223,7 +223,7 @@ namespace WelneLix
 					// .Result blocks the UI thread until the browser sign-in completes or fails.
 					// If it fails, the exception reaches the outer catch and the form is reset.
 					credential = GoogleWebAuthorizationBroker.AuthorizeAsync(
-						GoogleClientSecrets.Load(stream).Secrets,x_API, "user", CancellationToken.None,
+						GoogleClientSecrets.Load(stream).Secrets,apiScopes, "user", CancellationToken.None,
 						new FileDataStore(credPath, true)).Result;
 				}
 
@@ -271,8 +271,8 @@ namespace WelneLix
 				}
 				else
 				{
-					startTransferThreadDelegate ab = new startTransferThreadDelegate(startTransferThread);
-					this.Invoke(ab);
+					startTransferThreadDelegate startOnUiThread = new startTransferThreadDelegate(startTransferThread);
+					this.Invoke(startOnUiThread);
 				}
 			}
 			catch {
@@ -292,7 +292,7 @@ namespace WelneLix
 				{
 					string msg = Thistool.ReturnString(22604);
 					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					DialogResult result = System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+					System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					loadControlsEnabledState();
 					return;
 				}
@@ -362,7 +362,7 @@ namespace WelneLix
 					{
 						string msg = Thistool.ReturnString(22799);
 						MessageBoxButtons buttons = MessageBoxButtons.OK;
-						DialogResult result = System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						System.Windows.Forms.MessageBox.Show(msg, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 						loadControlsEnabledState();
 						return;
 					}
@@ -431,8 +431,8 @@ namespace WelneLix
 				}
 				else
 				{
-					newUserCredFailDelegate ag = new newUserCredFailDelegate(newUserCredFail);
-					this.Invoke(ag);
+					newUserCredFailDelegate exchangeStartOnUiThread = new newUserCredFailDelegate(newUserCredFail);
+					this.Invoke(exchangeStartOnUiThread);
 				}
 			}
 			catch {
@@ -539,28 +539,28 @@ namespace WelneLix
 					imap.Ssl = true;
 					imap.Port = imapServerPort;
 					bool success = imap.Connect(imapServerName);
-					bool success1 = true;
+					bool lastStepOk = true;
 					
 					if (success)
 					{
-						success1 = imap.Login(userAccount, imapPassword);
+						lastStepOk = imap.Login(userAccount, imapPassword);
 						
-						if (success1)
+						if (lastStepOk)
 						{
 							
 							// When the folder cannot be created under the typed name, one retry is
 							// made with a prefix added. Only that prefixed name is stored as the
 							// destination. If the first attempt succeeds, the destination is not
 							// set here.
-							success1 = imap.CreateMailbox(IMAPDestinationFolder);
+							lastStepOk = imap.CreateMailbox(IMAPDestinationFolder);
 							
-							if (!success1)
+							if (!lastStepOk)
 							{
 								IMAPDestinationFolder = Thistool.ReturnString(23747) + IMAPDestinationFolder;
 								
-								success1 = imap.CreateMailbox(IMAPDestinationFolder);
+								lastStepOk = imap.CreateMailbox(IMAPDestinationFolder);
 								
-								if (success1)
+								if (lastStepOk)
 								{
 									SetIMAPDestination(IMAPDestinationFolder);
 									IMAPDestinationCreated = true;
@@ -570,21 +570,21 @@ namespace WelneLix
 						imap.Disconnect();
 					}
 					
-					if (!success || !success1)
+					if (!success || !lastStepOk)
 					{
 						MessageBoxButtons buttons = MessageBoxButtons.OK;
 						if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
 							System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23760), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 						else if (conversionTypeIndex == 26)
 						{
-							DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24200), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+							System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24200), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 							// For type 26, the failure message is followed by opening an external
 							// page.
 							Process.Start(Thistool.ReturnString(24706));
 						}
 						else if (conversionTypeIndex == 27)
 						{
-							DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+							System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 						}
 						check_google_gmail.Checked = false;
 						loadControlsEnabledState();
@@ -597,7 +597,7 @@ namespace WelneLix
 					MessageBoxButtons buttons = MessageBoxButtons.OK;
 					if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
 					{
-						DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23760), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(23760), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					}
 					else if (conversionTypeIndex == 26)
 					{
@@ -606,7 +606,7 @@ namespace WelneLix
 					}
 					else if (conversionTypeIndex == 27)
 					{
-						DialogResult result = System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+						System.Windows.Forms.MessageBox.Show(Thistool.ReturnString(24827), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
 					}
 					check_google_gmail.Checked = false;
 					loadControlsEnabledState();
