@@ -49,11 +49,11 @@ namespace WelneLix
 				// The output folder name gets a timestamp suffix only while strOutpath still holds
 				// the "opath" default; e.g. "opath\20240131094502". A custom strOutpath is used as
 				// is.
-				DateTime localDate = DateTime.Now; var localDateres = localDate.ToString("yyyyMMddHHmmss");
-				var txtf = string.Empty;
-				if (strOutpath != "opath") txtf = strOutpath;
-				else txtf = strOutpath + '\\' + localDateres;
-				openFileDialog.FileName = txtf; txtSourceFilePath.Text = txtSourceFilePath.Text + '\\' + txtf + "\\";
+				DateTime localDate = DateTime.Now; var localTimestamp = localDate.ToString("yyyyMMddHHmmss");
+				var outputName = string.Empty;
+				if (strOutpath != "opath") outputName = strOutpath;
+				else outputName = strOutpath + '\\' + localTimestamp;
+				openFileDialog.FileName = outputName; txtSourceFilePath.Text = txtSourceFilePath.Text + '\\' + outputName + "\\";
 				txtexportpathAll.Enabled = true; chkgroupmultipstoDestPSTorMBOX.Enabled = true; chksinglepstsource.Enabled = true;
 				chkdeletefiles.Enabled = false;
 				txtexportpathAll.Visible = true; chkgroupmultipstoDestPSTorMBOX.Visible = true; chksinglepstsource.Visible = true;
@@ -194,8 +194,8 @@ namespace WelneLix
 					}
 					// For these sources the text box is hidden and only carries a timestamp such
 					// as "20240131094502" (yyyyMMddHHmmss, 14 digits) for later use.
-					DateTime localDate = DateTime.Now; var localDateres = localDate.ToString("yyyyMMddHHmmss");
-					txtSourceFilePath.Text = localDateres;
+					DateTime localDate = DateTime.Now; var localTimestamp = localDate.ToString("yyyyMMddHHmmss");
+					txtSourceFilePath.Text = localTimestamp;
 					// Delete stays disabled unless the source is 21 or 23.
 					chkdeletefiles.Enabled = false;
 					if (conversionTypeIndex == 21) {
@@ -226,13 +226,13 @@ namespace WelneLix
 					cmdexport.Enabled = false; cmdexport.Visible = false; txtexport.Visible = false;
 					txtSourceFilePath.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 					openFileDialog.InitialDirectory = txtSourceFilePath.Text; strFolderName = "pstFiles";
-					DateTime localDate = DateTime.Now; var localDateres = localDate.ToString("yyyyMMddHHmmss");
-					var txtf = string.Empty;
-					if (strOutpath != "opath") txtf = strOutpath;
-					else txtf = strOutpath + '\\' + localDateres;
-					openFileDialog.FileName = txtf;
+					DateTime localDate = DateTime.Now; var localTimestamp = localDate.ToString("yyyyMMddHHmmss");
+					var outputName = string.Empty;
+					if (strOutpath != "opath") outputName = strOutpath;
+					else outputName = strOutpath + '\\' + localTimestamp;
+					openFileDialog.FileName = outputName;
 					openFileDialog.Filter = "Notes Database-Notes Storage Facility Files|*.nsf";
-					txtSourceFilePath.Text = txtSourceFilePath.Text + '\\' + txtf + "\\";
+					txtSourceFilePath.Text = txtSourceFilePath.Text + '\\' + outputName + "\\";
 					chkdeletefiles.Enabled = false;
 				} else {                                                       
 					cmdexport.Enabled = true; cmdexport.Visible = true; txtexport.Visible = true;
@@ -261,42 +261,42 @@ namespace WelneLix
 						// Profiles folder under the roaming AppData; if it is missing the handler
 						// returns early, leaving txtSourceFilePath empty and SetThunderDBXPath
 						// false.
-						string tpath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-						tpath = tpath + @"\Mozilla\Thunderbird\Profiles\";
-						var errmsg = ""; DialogResult result1;
-						if (!Directory.Exists(tpath)) {
+						string profilesPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+						profilesPath = profilesPath + @"\Mozilla\Thunderbird\Profiles\";
+						var errmsg = "";
+						if (!Directory.Exists(profilesPath)) {
 
 							errmsg = "Unable to locate Thunderbird Path: "; MessageBoxButtons buttons = MessageBoxButtons.OK;
-							result1 = System.Windows.Forms.MessageBox.Show(errmsg, messageBoxCaption, buttons, MessageBoxIcon.Warning);
+							System.Windows.Forms.MessageBox.Show(errmsg, messageBoxCaption, buttons, MessageBoxIcon.Warning);
 							return;
 						}
 
-						var strthunderdbpath = string.Empty;
-						StreamReader sr = null;
+						var profileFolderName = string.Empty;
+						StreamReader infoReader = null;
 						try {
-							string appdata = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-							appdata = appdata + @"\Mozilla\Thunderbird\profilinginfo.txt";
+							string profilingInfoPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+							profilingInfoPath = profilingInfoPath + @"\Mozilla\Thunderbird\profilinginfo.txt";
 							// The second line of profilinginfo.txt holds the profile folder name
 							// wrapped in a <thunderbirdpath> tag; the first line is read and
 							// ignored.
-							using (sr = new StreamReader(appdata)) {
-								var line = sr.ReadLine();
-								strthunderdbpath = sr.ReadLine();
-								strthunderdbpath = strthunderdbpath.Replace("<thunderbirdpath>", "").Replace("</thunderbirdpath>", "");
+							using (infoReader = new StreamReader(profilingInfoPath)) {
+								infoReader.ReadLine();
+								profileFolderName = infoReader.ReadLine();
+								profileFolderName = profileFolderName.Replace("<thunderbirdpath>", "").Replace("</thunderbirdpath>", "");
 							}
 						} catch { }
 						strFolderName = "opath";
-						var dir = new DirectoryInfo(tpath);
+						var dir = new DirectoryInfo(profilesPath);
 						var mozPath = string.Empty;
 						// Prefers the profile named in the file, but only if that folder still
 						// exists; otherwise takes the first directory ending in
 						// ".default-default".
-						if (!string.IsNullOrEmpty(strthunderdbpath) && Directory.Exists(tpath + '\\' + strthunderdbpath)) {
-							mozPath = tpath + '\\' + strthunderdbpath;
+						if (!string.IsNullOrEmpty(profileFolderName) && Directory.Exists(profilesPath + '\\' + profileFolderName)) {
+							mozPath = profilesPath + '\\' + profileFolderName;
 						} else {
-							foreach (DirectoryInfo d in dir.EnumerateDirectories()) {
-								if (d.Name.EndsWith(".default-default")) {
-									mozPath = d.FullName;
+							foreach (DirectoryInfo profileDir in dir.EnumerateDirectories()) {
+								if (profileDir.Name.EndsWith(".default-default")) {
+									mozPath = profileDir.FullName;
 									break;
 								}
 							}
@@ -308,7 +308,7 @@ namespace WelneLix
 							SetThunderDBXPath = true; mozPath = mozPath + "\\Mail\\Local Folders"; strThunderDBXPath = mozPath; txtSourceFilePath.Text = strThunderDBXPath;
 						} else {
 							errmsg = "Thunderbird Path could not be detected, please check that Thunderbird is installed and that you selected the right Windows User Profile";
-							result1 = System.Windows.Forms.MessageBox.Show(errmsg, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+							System.Windows.Forms.MessageBox.Show(errmsg, messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						}
 					} else {
 						// These sources have no export button and no incremental-delete option.
@@ -335,12 +335,12 @@ namespace WelneLix
 							strFolderName = "opath";
 							cmbOutputFormat.Enabled = false;
 						} else {
-							DateTime localDate = DateTime.Now; var localDateres = localDate.ToString("yyyyMMddHHmmss");
+							DateTime localDate = DateTime.Now; var localTimestamp = localDate.ToString("yyyyMMddHHmmss");
 							string outputPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 							// Unlike index 0 and 16, no trailing backslash is added here:
 							// Desktop\opath\20240131094502.
 							if (strOutpath != "opath") outputPath = outputPath + '\\' + strOutpath;
-							else outputPath = outputPath + '\\' + strOutpath + '\\' + localDateres;
+							else outputPath = outputPath + '\\' + strOutpath + '\\' + localTimestamp;
 							txtSourceFilePath.Text = outputPath;
 							strFolderName = "opath";
 						}
