@@ -66,7 +66,7 @@ namespace WelneLix
                     // it does not already exist.
                     if (!System.IO.Directory.Exists(strInstallationPath + @"\Output"))
                     {
-                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strInstallationPath + @"\Output");
+                        System.IO.Directory.CreateDirectory(strInstallationPath + @"\Output");
                     }
 
                     gmailservice = clsGmailAPI.GmailConnection(cliendID, EASIP, tenantID, environment, txtLoginName.Text, strInstallationPath, serialID, ref clientSecret, ref credential, strInstallationPath + @"\Output");
@@ -77,8 +77,7 @@ namespace WelneLix
                     {
 
                         legacyDN = clientSecret;
-                        string userLegacyDN = txtLoginName.Text;
-                        if (userLegacyDN.IndexOf('@') == -1)
+                        if (txtLoginName.Text.IndexOf('@') == -1)
                         {
                             emailCount.Add(txtLoginName.Text + "@gmail.com");
                             imapUserName = txtLoginName.Text + "@gmail.com";
@@ -113,9 +112,8 @@ namespace WelneLix
                         else if (conversionTypeIndex == 27)
                             message = "All compulsary fields have not been entered. Please enter 'Gmail ID'.";
 
-                        DialogResult dr;
                         MessageBoxButtons buttons = MessageBoxButtons.OK;
-                        dr = MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                         check_google_gmail.Checked = false;
                         loadControlsEnabledState();
                         return;
@@ -129,7 +127,7 @@ namespace WelneLix
                         ShowBusyState(-1);
 
                         string strDomain = string.Empty;
-                        string strName;
+                        string strLoginName;
 
                         if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
                         {
@@ -156,7 +154,7 @@ namespace WelneLix
                                     message = "All compulsary fields have not been entered. Please enter 'IMAP Port'.";
 
                                 MessageBoxButtons buttons = MessageBoxButtons.OK;
-                                DialogResult dr = MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                 check_google_gmail.Checked = false;
                                 loadControlsEnabledState();
                                 return;
@@ -171,16 +169,16 @@ namespace WelneLix
 
                         imapUserName = txtLoginName.Text;
                         imapPassword = txtLoginPassword.Text;
-                        strName = imapUserName;
+                        strLoginName = imapUserName;
 
                         if (imapUserName.ToLower().Trim().Contains(strDomain))
                         {
-                            client = new ImapClient(imapServerName, imapServerPort, strName, imapPassword);
+                            client = new ImapClient(imapServerName, imapServerPort, strLoginName, imapPassword);
                         }
                         else
                         {
-                            client = new ImapClient(imapServerName, imapServerPort, strName + strDomain, imapPassword);
-                            strName += strDomain;
+                            client = new ImapClient(imapServerName, imapServerPort, strLoginName + strDomain, imapPassword);
+                            strLoginName += strDomain;
                         }
 
                         // The timeout is in milliseconds, so this is 40 seconds; the retry below
@@ -189,7 +187,7 @@ namespace WelneLix
 
                         // The INBOX lookup is made only to force a login, so bad credentials throw
                         // here before any folder work.
-                        ImapFolderInfo inbox = client.GetFolderInfo("INBOX");
+                        client.GetFolderInfo("INBOX");
 
                         if (client.ExistFolder(strLabel) == false)
                         {
@@ -213,7 +211,7 @@ namespace WelneLix
                         client.Dispose();
                         // Stores the possibly domain-suffixed name, so later steps use the same
                         // login that just succeeded.
-                        imapUserName = strName;
+                        imapUserName = strLoginName;
                     }
 
                     catch
@@ -257,22 +255,21 @@ namespace WelneLix
                             catch
                             {
                             }
-                            DialogResult dr;
                             MessageBoxButtons buttons = MessageBoxButtons.OK;
                             if (conversionTypeIndex == 24 || conversionTypeIndex == 25)
                             {
-                                dr = MessageBox.Show("Invalid Gamil credential is provided. Please re-try", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                MessageBox.Show("Invalid Gamil credential is provided. Please re-try", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                             }
                             else if (conversionTypeIndex == 26)
                             {
-                                dr = MessageBox.Show("Invalid Yahoo! Mail credential is provided. Please re-try"+Environment.NewLine+ "Additionally please configure your Yahoo account by below process:'ref link' >> then Press 'Manage Apps password - >> 'Generate app password' for another app and use this password here" + Environment.NewLine+ "https://help.yahoo.com/kb/generate-third-party-passwords-sln15241.html", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                MessageBox.Show("Invalid Yahoo! Mail credential is provided. Please re-try"+Environment.NewLine+ "Additionally please configure your Yahoo account by below process:'ref link' >> then Press 'Manage Apps password - >> 'Generate app password' for another app and use this password here" + Environment.NewLine+ "https://help.yahoo.com/kb/generate-third-party-passwords-sln15241.html", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                 // Besides the message, this opens the Yahoo account security page
                                 // in the default browser so the user can create an app password.
                                 Process.Start("https://login.yahoo.com/account/security");
                             }
                             else if (conversionTypeIndex == 27)
                             {
-                                dr = MessageBox.Show("Invalid IMAP credential or a 'Custom-domain' is provided. Please re-try", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                MessageBox.Show("Invalid IMAP credential or a 'Custom-domain' is provided. Please re-try", messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                             }
 
                             check_google_gmail.Checked = false;
@@ -439,14 +436,14 @@ namespace WelneLix
 
                         // CreateDirectory does nothing when the folder already exists, so
                         // selecting the same place twice does not fail.
-                        DirectoryInfo di = Directory.CreateDirectory(fileLocation);
+                        Directory.CreateDirectory(fileLocation);
 
 
                         txtOutputPath.Text = fileLocation;
                     }
                     else
                     {
-                        DirectoryInfo di = Directory.CreateDirectory(strPath);
+                        Directory.CreateDirectory(strPath);
                         txtOutputPath.Text = strPath;
                         filePathUpdated = @"X";
                     }
