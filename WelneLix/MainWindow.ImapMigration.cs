@@ -19,15 +19,15 @@ namespace WelneLix
       {
         // This source-root length is kept so each file path can be cut down to its part below the
         // root. Paths must start with the root plus one separator or the Substring below throws.
-        int num1 = strSourceDirectory.Length;
+        int rootLength = strSourceDirectory.Length;
         // Only one client is live at a time. The Chilkat client is used when its checkbox is
         // ticked, otherwise the Aspose client. Cleanup at the end picks the same way.
-        Chilkat.Imap iMaps = (Chilkat.Imap) null;
-        ImapClient iMapClients = (ImapClient) null;
+        Chilkat.Imap chilkatImap = null;
+        ImapClient imapClient = null;
         // Starts true so the Chilkat branch still tries ReadFolderStructure when no login was
         // attempted. It becomes false after a failed Connect or Login, and that skips every file
         // until a later login succeeds.
-        bool flag1 = true;
+        bool isLoggedIn = true;
         // The single shared connection is opened only when not in per-mailbox mode. In that mode
         // the loop opens one per distinct login.
         if (!this.chkLoginPerMailbox.Checked || !this.chkLoginPerMailbox.Visible)
@@ -40,10 +40,10 @@ namespace WelneLix
             {
               try
               {
-                iMaps = new Chilkat.Imap();
+                chilkatImap = new Chilkat.Imap();
                 // Any exception here aborts the whole run before any file is touched, and the
                 // buttons are reset.
-                iMaps.UnlockComponent("CHILKAT_UNLOCK_CODE");
+                chilkatImap.UnlockComponent("CHILKAT_UNLOCK_CODE");
               }
               catch
               {
@@ -52,21 +52,21 @@ namespace WelneLix
                 return;
               }
               // SSL is always on, and the port comes from settings.
-              iMaps.Ssl = true;
-              iMaps.Port = this.imapServerPort;
-              if (iMaps.Connect(this.imapServerName))
+              chilkatImap.Ssl = true;
+              chilkatImap.Port = this.imapServerPort;
+              if (chilkatImap.Connect(this.imapServerName))
               {
-                // A failed Login does not stop the run. It clears flag1, which makes the Chilkat
+                // A failed Login does not stop the run. It clears isLoggedIn, which makes the Chilkat
                 // branch skip the files.
-                flag1 = iMaps.Login(this.imapUserName, this.imapPassword);
-                if (flag1)
+                isLoggedIn = chilkatImap.Login(this.imapUserName, this.imapPassword);
+                if (isLoggedIn)
                 {
                   try
                   {
                     // Deleting the target folder first is best-effort. A missing folder throws,
                     // and the catch swallows it.
                     if (this.chkDeleteTargetFolder.Checked)
-                      iMaps.DeleteMailbox(this.txtOutputPath.Text.ToString());
+                      chilkatImap.DeleteMailbox(this.txtOutputPath.Text);
                   }
                   catch
                   {
@@ -74,18 +74,18 @@ namespace WelneLix
                 }
               }
               else
-                flag1 = false;
+                isLoggedIn = false;
             }
             else
             {
-              iMapClients = new ImapClient(this.imapServerName, this.imapServerPort, this.imapUserName, this.imapPassword);
+              imapClient = new ImapClient(this.imapServerName, this.imapServerPort, this.imapUserName, this.imapPassword);
               // The timeout is in milliseconds: 400000 ms is 6 min 40 s, long enough for large
               // appends.
-              iMapClients.Timeout = 400000;
+              imapClient.Timeout = 400000;
               try
               {
                 if (this.chkDeleteTargetFolder.Checked)
-                  iMapClients.DeleteFolder(this.txtOutputPath.Text.ToString());
+                  imapClient.DeleteFolder(this.txtOutputPath.Text);
               }
               catch
               {
@@ -94,29 +94,28 @@ namespace WelneLix
           }
           try
           {
-            string str1 = string.Empty;
+            string domainSuffix = string.Empty;
             // Picks a domain suffix for the logged login name. For mode 27 the suffix is empty,
             // and every string contains the empty string, so the name is logged unchanged.
             if (this.conversionTypeIndex == 24 || this.conversionTypeIndex == 25)
-              str1 = "@tempmail.com";
+              domainSuffix = "@tempmail.com";
             else if (this.conversionTypeIndex == 26)
-              str1 = "@hotmail.com";
+              domainSuffix = "@hotmail.com";
             else if (this.conversionTypeIndex == 27)
-              str1 = "";
-            string str3 = !this.imapUserName.ToLower().Trim().Contains(str1) ? this.imapUserName + str1 : this.imapUserName;
-            string log = "Temporary login used is" + Environment.NewLine + str3;
+              domainSuffix = "";
+            string loggedLogin = !this.imapUserName.ToLower().Trim().Contains(domainSuffix) ? this.imapUserName + domainSuffix : this.imapUserName;
+            string log = "Temporary login used is" + Environment.NewLine + loggedLogin;
             AppendLogLine(log);
           }
           catch
           {
           }
         }
-        // str5 holds the login of the current connection. Comparing against it means a reconnect
+        // currentLogin holds the login of the current connection. Comparing against it means a reconnect
         // happens only when consecutive files map to a different login. With files A, A, B, A the
         // connection is made three times.
-        string str4 = string.Empty;
-        string str5 = string.Empty;
-        for (int num3 = 0; num3 < this.srcMboxFiles.Count; ++num3)
+        string currentLogin = string.Empty;
+        for (int fileIndex = 0; fileIndex < this.srcMboxFiles.Count; ++fileIndex)
         {
           if (this.chkLoginPerMailbox.Checked && this.chkLoginPerMailbox.Visible)
           {
@@ -125,15 +124,15 @@ namespace WelneLix
             {
               try
               {
-                string EmailID1 = string.Empty;
-                string tUserName = this.srcMboxFiles[num3].ToString();
+                string mappedLogin = string.Empty;
+                string tUserName = this.srcMboxFiles[fileIndex];
                 // The first path segment below the root is taken as the mailbox user name.
                 // Root\john\Inbox\x gives "john". A file lying directly in the root gives its file
                 // name instead.
                 tUserName = tUserName.Substring(strSourceDirectory.Length + 1);
-                int num2 = tUserName.IndexOf('\\');
-                if (num2 != -1)
-                  tUserName = tUserName.Substring(0, num2);
+                int separatorIndex = tUserName.IndexOf('\\');
+                if (separatorIndex != -1)
+                  tUserName = tUserName.Substring(0, separatorIndex);
                 // An empty segment means the path had a separator right after the root. The file
                 // is skipped.
                 if (tUserName == "")
@@ -148,7 +147,7 @@ namespace WelneLix
                     string email = this.sourceUserNames[index];
                     if (tUserName.ToLower().Equals(email.ToLower()))
                     {
-                      EmailID1 = this.destinationAccounts[index];
+                      mappedLogin = this.destinationAccounts[index];
                       break;
                     }
                   }
@@ -157,8 +156,8 @@ namespace WelneLix
                   }
                 }
                 // This marker value means the user has no usable login. The same marker is skipped
-                // for unmatched users only if it equals the empty string left in EmailID1.
-                if (EmailID1 == NoGlobalAdminInEmailID)
+                // for unmatched users only if it equals the empty string left in mappedLogin.
+                if (mappedLogin == NoGlobalAdminInEmailID)
                   continue;
                 try
                 {
@@ -168,7 +167,7 @@ namespace WelneLix
                   // credentials.
                   for (int index = 0; index < this.savedLogins.Count; ++index)
                   {
-                    if (EmailID1 == this.savedLogins[index])
+                    if (mappedLogin == this.savedLogins[index])
                     {
                       found = true;
                       this.imapUserName = this.savedLogins[index];
@@ -179,8 +178,8 @@ namespace WelneLix
                   // Files whose login has no stored password are skipped with no log entry.
                   if (!found)
                     continue;
-                  string login = EmailID1;
-                  if (login != str5)
+                  string login = mappedLogin;
+                  if (login != currentLogin)
                   {
                     if (login.Length > 0)
                     {
@@ -195,15 +194,14 @@ namespace WelneLix
                       {
                       }
                     }
-                    str4 = tUserName;
-                    str5 = login;
+                    currentLogin = login;
                     // The old connection is closed before a new one is made. Failures are ignored,
                     // because the client may be null or already closed.
                     if (this.chkOAuth.Checked)
                     {
                       try
                       {
-                        iMaps.Disconnect();
+                        chilkatImap.Disconnect();
                       }
                       catch
                       {
@@ -213,7 +211,7 @@ namespace WelneLix
                     {
                       try
                       {
-                        iMapClients.Dispose();
+                        imapClient.Dispose();
                       }
                       catch
                       {
@@ -223,8 +221,8 @@ namespace WelneLix
                     {
                       try
                       {
-                        iMaps = new Chilkat.Imap();
-                        iMaps.UnlockComponent("CHILKAT_UNLOCK_CODE");
+                        chilkatImap = new Chilkat.Imap();
+                        chilkatImap.UnlockComponent("CHILKAT_UNLOCK_CODE");
                       }
                       catch
                       {
@@ -232,17 +230,17 @@ namespace WelneLix
                         loadControlsEnabledState();
                         return;
                       }
-                      iMaps.Ssl = true;
-                      iMaps.Port = this.imapServerPort;
-                      if (iMaps.Connect(this.imapServerName))
+                      chilkatImap.Ssl = true;
+                      chilkatImap.Port = this.imapServerPort;
+                      if (chilkatImap.Connect(this.imapServerName))
                       {
-                        flag1 = iMaps.Login(this.imapUserName, this.imapPassword);
-                        if (flag1)
+                        isLoggedIn = chilkatImap.Login(this.imapUserName, this.imapPassword);
+                        if (isLoggedIn)
                         {
                           try
                           {
                             if (this.chkDeleteTargetFolder.Checked)
-                              iMaps.DeleteMailbox(this.txtOutputPath.Text.ToString());
+                              chilkatImap.DeleteMailbox(this.txtOutputPath.Text);
                           }
                           catch
                           {
@@ -250,16 +248,16 @@ namespace WelneLix
                         }
                       }
                       else
-                        flag1 = false;
+                        isLoggedIn = false;
                     }
                     else
                     {
-                      iMapClients = new ImapClient(this.imapServerName, this.imapServerPort, this.imapUserName, this.imapPassword);
-                      iMapClients.Timeout = 400000;
+                      imapClient = new ImapClient(this.imapServerName, this.imapServerPort, this.imapUserName, this.imapPassword);
+                      imapClient.Timeout = 400000;
                       try
                       {
                         if (this.chkDeleteTargetFolder.Checked)
-                          iMapClients.DeleteFolder(this.txtOutputPath.Text.ToString());
+                          imapClient.DeleteFolder(this.txtOutputPath.Text);
                       }
                       catch
                       {
@@ -282,32 +280,32 @@ namespace WelneLix
           }
           try
           {
-            string str1 = string.Empty;
-            int num2 = -1;
+            string targetFolderPath = string.Empty;
+            int separatorIndex = -1;
             // When the delete option is checked, the folder path starts at the account root.
             // Otherwise it starts under the target folder, followed by the source root's last
             // folder name.
             if (this.chkDeleteTargetFolder.Checked)
             {
-              str1 = string.Empty;
+              targetFolderPath = string.Empty;
             }
             else
             {
-              string str2 = string.Empty;
-              num2 = strSourceDirectory.ToString().LastIndexOf('\\');
-              if (num2 != -1)
+              string lastSegment = string.Empty;
+              separatorIndex = strSourceDirectory.LastIndexOf('\\');
+              if (separatorIndex != -1)
               {
-                str2 = strSourceDirectory.ToString().Substring(num2 + 1);
-                str1 = str2;
+                lastSegment = strSourceDirectory.Substring(separatorIndex + 1);
+                targetFolderPath = lastSegment;
                 try
                 {
-                  str1 = this.txtOutputPath.Text + MainFolderDelimiter + str1;
-                  if (str1.Length > 5)
+                  targetFolderPath = this.txtOutputPath.Text + MainFolderDelimiter + targetFolderPath;
+                  if (targetFolderPath.Length > 5)
                   {
                     // A fixed five-character ending is stripped when present. Replace removes
                     // every occurrence in the string, not only the trailing one.
-                    if (str1.Substring(str1.Length - 5, 5) == LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"))
-                      str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+                    if (targetFolderPath.Substring(targetFolderPath.Length - 5, 5) == LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"))
+                      targetFolderPath = targetFolderPath.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
                   }
                 }
                 catch
@@ -315,58 +313,58 @@ namespace WelneLix
                 }
               }
               else
-                str1 = this.txtOutputPath.Text;
+                targetFolderPath = this.txtOutputPath.Text;
             }
-            string str3 = string.Empty;
+            string relativePath = string.Empty;
             try
             {
-              str3 = this.srcMboxFiles[num3].ToString().Substring(num1 + 1);
+              relativePath = this.srcMboxFiles[fileIndex].Substring(rootLength + 1);
               // With exactly one mapped user in delete mode, the user segment is dropped, so that
               // mailbox's folders land at the root.
               if (this.sourceUserNames.Count == 1 && this.chkDeleteTargetFolder.Checked)
               {
-                num2 = str3.IndexOf('\\');
-                if (num2 != -1)
-                  str3 = str3.Substring(num2 + 1);
+                separatorIndex = relativePath.IndexOf('\\');
+                if (separatorIndex != -1)
+                  relativePath = relativePath.Substring(separatorIndex + 1);
               }
-              if (str3.Length > 5)
+              if (relativePath.Length > 5)
               {
-                if (str3.Substring(str3.Length - 5, 5) == LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"))
-                  str3 = str3.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+                if (relativePath.Substring(relativePath.Length - 5, 5) == LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"))
+                  relativePath = relativePath.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
               }
             }
             catch
             {
-              str3 = string.Empty;
+              relativePath = string.Empty;
             }
             // This loop runs only when the source root contains a separator. Each directory
             // segment below the root is cleaned and joined with MainFolderDelimiter. The final
             // file name is appended only if it ends with one of the listed extensions.
-            num2 = strSourceDirectory.ToString().LastIndexOf('\\');
-            if (num2 != -1)
+            separatorIndex = strSourceDirectory.LastIndexOf('\\');
+            if (separatorIndex != -1)
             {
-              while (num2 != -1)
+              while (separatorIndex != -1)
               {
-                num2 = str3.IndexOf('\\');
-                if (num2 != -1)
+                separatorIndex = relativePath.IndexOf('\\');
+                if (separatorIndex != -1)
                 {
-                  string s = str3.Substring(0, num2);
+                  string s = relativePath.Substring(0, separatorIndex);
                   CleanIndvFullFolderPath(ref s);
-                  if (str1.Length == 0)
-                    str1 += s;
+                  if (targetFolderPath.Length == 0)
+                    targetFolderPath += s;
                   else
-                    str1 = str1 + MainFolderDelimiter + s;
-                  str3 = str3.Remove(0, num2 + 1);
+                    targetFolderPath = targetFolderPath + MainFolderDelimiter + s;
+                  relativePath = relativePath.Remove(0, separatorIndex + 1);
                 }
                 else
                 {
-                  if (str3.ToLower().EndsWith(LicensingClass.H("80026be43e82e92e8386aa70ae67e044")) || str3.ToLower().EndsWith(LicensingClass.H("cf184fa597e28730e4e1ef15b68173a2")) || str3.ToLower().EndsWith(LicensingClass.H("b233abe056754f9653d4335f34186dfd")) || str3.ToLower().EndsWith(LicensingClass.H("527bce20fd95b55afcae100847642262")) || str3.ToLower().EndsWith(LicensingClass.H("2a21121b692265e3995dc61d7a03fb42")) || str3.ToLower().EndsWith(LicensingClass.H("4f9634b1c041f3f551bdb368c87cf06c")) || str3.ToLower().EndsWith(LicensingClass.H("5ba963ac6f69dbd5668b1ec2d6cdd25b")) || str3.ToLower().EndsWith(LicensingClass.H("8a099ab3aa33685054fa6082c839183f")) || str3.ToLower().EndsWith(LicensingClass.H("01eabe849c14c89f08ae4b81e7ff1822")) || str3.ToLower().EndsWith(LicensingClass.H("e3f33a6828c571a4c5ab0a7224a7e2d0")) || str3.ToLower().EndsWith(LicensingClass.H("6de0a930deee26b315adaee492ffe162")))
+                  if (relativePath.ToLower().EndsWith(LicensingClass.H("80026be43e82e92e8386aa70ae67e044")) || relativePath.ToLower().EndsWith(LicensingClass.H("cf184fa597e28730e4e1ef15b68173a2")) || relativePath.ToLower().EndsWith(LicensingClass.H("b233abe056754f9653d4335f34186dfd")) || relativePath.ToLower().EndsWith(LicensingClass.H("527bce20fd95b55afcae100847642262")) || relativePath.ToLower().EndsWith(LicensingClass.H("2a21121b692265e3995dc61d7a03fb42")) || relativePath.ToLower().EndsWith(LicensingClass.H("4f9634b1c041f3f551bdb368c87cf06c")) || relativePath.ToLower().EndsWith(LicensingClass.H("5ba963ac6f69dbd5668b1ec2d6cdd25b")) || relativePath.ToLower().EndsWith(LicensingClass.H("8a099ab3aa33685054fa6082c839183f")) || relativePath.ToLower().EndsWith(LicensingClass.H("01eabe849c14c89f08ae4b81e7ff1822")) || relativePath.ToLower().EndsWith(LicensingClass.H("e3f33a6828c571a4c5ab0a7224a7e2d0")) || relativePath.ToLower().EndsWith(LicensingClass.H("6de0a930deee26b315adaee492ffe162")))
                   {
-                    string str2 = str3;
-                    if (str1.Length == 0)
-                      str1 += str2;
+                    string lastSegment = relativePath;
+                    if (targetFolderPath.Length == 0)
+                      targetFolderPath += lastSegment;
                     else
-                      str1 = str1 + MainFolderDelimiter + str2;
+                      targetFolderPath = targetFolderPath + MainFolderDelimiter + lastSegment;
                   }
                   break;
                 }
@@ -378,18 +376,18 @@ namespace WelneLix
               break;
             if ((this.conversionTypeIndex == 24 || this.conversionTypeIndex == 25) && this.chkGmailAPI.Checked)
             {
-              str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
-              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.mailboxRootFolderInfo, null, null, null);
+              targetFolderPath = targetFolderPath.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+              ReadFolderStructure(fileIndex, (int)MailStorageType.IMAP, null, null, null, targetFolderPath, this.srcMboxFiles[fileIndex], "", this.mailboxRootFolderInfo, null, null, null);
             }
             else if (this.chkOAuth.Checked)
             {
-              if (flag1)
+              if (isLoggedIn)
               {
                 if (this.blStopRequested)
                   break;
-                this.activeChilkatImap = iMaps;
-                str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
-                ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", null, null, iMaps, null);
+                this.activeChilkatImap = chilkatImap;
+                targetFolderPath = targetFolderPath.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+                ReadFolderStructure(fileIndex, (int)MailStorageType.IMAP, null, null, null, targetFolderPath, this.srcMboxFiles[fileIndex], "", null, null, chilkatImap, null);
               }
             }
             else
@@ -400,16 +398,16 @@ namespace WelneLix
               {
                 // In non-delete mode the target folder is created if missing. Errors are ignored,
                 // and ReadFolderStructure still runs.
-                if (!this.chkDeleteTargetFolder.Checked && !iMapClients.ExistFolder(this.txtOutputPath.Text.ToString()))
-                  iMapClients.CreateFolder(this.txtOutputPath.Text.ToString());
+                if (!this.chkDeleteTargetFolder.Checked && !imapClient.ExistFolder(this.txtOutputPath.Text))
+                  imapClient.CreateFolder(this.txtOutputPath.Text);
               }
               catch
               {
               }
-              this.activeImapClient = iMapClients;
-              this.currentSourceFile = this.srcMboxFiles[num3].ToString();
-              str1 = str1.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
-              ReadFolderStructure(num3, 21, null, null, null, str1, this.srcMboxFiles[num3].ToString(), "", this.mailboxRootFolderInfo, iMapClients, null, null);
+              this.activeImapClient = imapClient;
+              this.currentSourceFile = this.srcMboxFiles[fileIndex];
+              targetFolderPath = targetFolderPath.Replace(LicensingClass.H("8e1ca12ed0e30c3067aa127cd4ce5488"), "");
+              ReadFolderStructure(fileIndex, (int)MailStorageType.IMAP, null, null, null, targetFolderPath, this.srcMboxFiles[fileIndex], "", this.mailboxRootFolderInfo, imapClient, null, null);
             }
           }
           catch (Exception ex)
@@ -419,9 +417,9 @@ namespace WelneLix
             try
             {
               if (this.chkOAuth.Checked)
-                iMaps.Disconnect();
+                chilkatImap.Disconnect();
               else
-                iMapClients.Dispose();
+                imapClient.Dispose();
             }
             catch
             {
@@ -437,7 +435,7 @@ namespace WelneLix
         {
           try
           {
-            iMaps.Disconnect();
+            chilkatImap.Disconnect();
           }
           catch
           {
@@ -447,46 +445,46 @@ namespace WelneLix
         {
           try
           {
-            iMapClients.Dispose();
+            imapClient.Dispose();
           }
           catch
           {
           }
         }
         string str6 = !this.blStopRequested ? "Migration completed" : "Migration canceled";
-        string str7 = this.txtOutputPath.Text.Trim();
+        string targetName = this.txtOutputPath.Text.Trim();
         if (this.chkDeleteTargetFolder.Checked)
         {
           // In delete mode the target name is cleared, so the message ends right after its label.
-          str7 = "";
+          targetName = "";
           if (this.conversionTypeIndex == 24)
-            str6 = str6 + " for profile " + str7;
+            str6 = str6 + " for profile " + targetName;
           else if (this.conversionTypeIndex == 25)
-            str6 = str6 + " for CSV file " + str7;
+            str6 = str6 + " for CSV file " + targetName;
           else if (this.conversionTypeIndex == 26)
-            str6 = str6 + " for PST file " + str7;
+            str6 = str6 + " for PST file " + targetName;
           else if (this.conversionTypeIndex == 27)
-            str6 = str6 + " for office 365 english profile " + str7;
+            str6 = str6 + " for office 365 english profile " + targetName;
         }
         else if (this.conversionTypeIndex == 24)
-          str6 = str6 + " for profile " + str7;
+          str6 = str6 + " for profile " + targetName;
         else if (this.conversionTypeIndex == 25)
-          str6 = str6 + " for CSV file " + str7;
+          str6 = str6 + " for CSV file " + targetName;
         else if (this.conversionTypeIndex == 26)
-          str6 = str6 + " for PST file " + str7;
+          str6 = str6 + " for PST file " + targetName;
         else if (this.conversionTypeIndex == 27)
-          str6 = str6 + " for office 365 english profile " + str7;
+          str6 = str6 + " for office 365 english profile " + targetName;
         try
         {
           string text = string.Empty;
           if (this.conversionTypeIndex == 24)
-            text = "Profile " + str7;
+            text = "Profile " + targetName;
           else if (this.conversionTypeIndex == 25)
-            text = "CSV " + str7;
+            text = "CSV " + targetName;
           else if (this.conversionTypeIndex == 26)
-            text = "PST " + str7;
+            text = "PST " + targetName;
           else if (this.conversionTypeIndex == 27)
-            text = "Office 365 english Profile " + str7;
+            text = "Office 365 english Profile " + targetName;
           AppendLogLine(text);
           if (this.blStopRequested)
             AppendLogLine("Migration canceled");
@@ -505,10 +503,10 @@ namespace WelneLix
           str6 = blFullTrialSaving ? "Your free version has been restricted to saving 100 items per folder only." : "Purchase full version to migrate all the items.";
           TopMostMessageBox.Show(str6, messageBoxCaption);
         }
-        string str8 = strInstallationPath + "\\" + AppBrowserExePath;
+        string appBrowserPath = strInstallationPath + "\\" + AppBrowserExePath;
         // The follow-up program starts only if its file exists under the installation path.
-        if (File.Exists(str8))
-          Process.Start(LicensingClass.H("7b25bea31fee67f41908169fc4fa0c29"), str8);
+        if (File.Exists(appBrowserPath))
+          Process.Start(LicensingClass.H("7b25bea31fee67f41908169fc4fa0c29"), appBrowserPath);
       }
       catch (Exception ex)
       {
