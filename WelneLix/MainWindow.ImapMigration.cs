@@ -125,17 +125,17 @@ namespace WelneLix
               try
               {
                 string mappedLogin = string.Empty;
-                string tUserName = this.srcMboxFiles[fileIndex];
+                string mailboxUserName = this.srcMboxFiles[fileIndex];
                 // The first path segment below the root is taken as the mailbox user name.
                 // Root\john\Inbox\x gives "john". A file lying directly in the root gives its file
                 // name instead.
-                tUserName = tUserName.Substring(strSourceDirectory.Length + 1);
-                int separatorIndex = tUserName.IndexOf('\\');
+                mailboxUserName = mailboxUserName.Substring(strSourceDirectory.Length + 1);
+                int separatorIndex = mailboxUserName.IndexOf('\\');
                 if (separatorIndex != -1)
-                  tUserName = tUserName.Substring(0, separatorIndex);
+                  mailboxUserName = mailboxUserName.Substring(0, separatorIndex);
                 // An empty segment means the path had a separator right after the root. The file
                 // is skipped.
-                if (tUserName == "")
+                if (mailboxUserName == "")
                   continue;
                 // The two lists are parallel. Index i in the first list, a user name, maps to
                 // index i in the second list, a login. The first match wins, and the match ignores
@@ -145,7 +145,7 @@ namespace WelneLix
                   try
                   {
                     string email = this.sourceUserNames[index];
-                    if (tUserName.ToLower().Equals(email.ToLower()))
+                    if (mailboxUserName.ToLower().Equals(email.ToLower()))
                     {
                       mappedLogin = this.destinationAccounts[index];
                       break;
@@ -185,7 +185,7 @@ namespace WelneLix
                     {
                       try
                       {
-                        string log = "Mailbox used is" + Environment.NewLine + tUserName;
+                        string log = "Mailbox used is" + Environment.NewLine + mailboxUserName;
                         AppendLogLine(log);
                         log = "Temporary login used is" + Environment.NewLine + login;
                         AppendLogLine(log);
