@@ -13,8 +13,6 @@ namespace WelneLix
     {
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            string message;
-            MessageBoxButtons buttons;
             if (migrationThread != null)
             {
                 // The migration thread is paused while the confirmation box is open, then resumed
@@ -24,9 +22,7 @@ namespace WelneLix
                 {
                     migrationThread.Suspend();
                 }
-                message = "Are you sure you want to cancel the process?";
-                buttons = MessageBoxButtons.YesNo;
-                DialogResult dialogResult = MessageBox.Show(message, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                DialogResult dialogResult = MessageBox.Show("Are you sure you want to cancel the process?", messageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
                 if (dialogResult == DialogResult.Yes)
                 {
                     blStopRequested = true;
@@ -38,9 +34,7 @@ namespace WelneLix
             }
             else
             {
-                string message2 = "You are running PST Migration, Are you sure you want to cancel it ?";
-                MessageBoxButtons buttons2 = MessageBoxButtons.YesNo;
-                DialogResult dialogResult = MessageBox.Show(message2, messageBoxCaption, buttons2, MessageBoxIcon.Question);
+                DialogResult dialogResult = MessageBox.Show("You are running PST Migration, Are you sure you want to cancel it ?", messageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dialogResult == DialogResult.Yes)
                 {
                     // Confirming sets the stop flag, as for a running thread.
@@ -67,10 +61,10 @@ namespace WelneLix
             // The empty child makes the node show an expand marker before its real children are
             // loaded.
             treeNode.Nodes.Add("");
-            int num = _rootNode.Nodes.Add(treeNode);
+            _rootNode.Nodes.Add(treeNode);
             // AddRootNodeToTreeView runs through Invoke so the tree is changed on the UI thread.
             // This also lets the method be called from a worker thread.
-            object obj = Invoke(new MethodInvoker(AddRootNodeToTreeView));
+            Invoke(new MethodInvoker(AddRootNodeToTreeView));
         }
 
         /// <summary>
@@ -89,8 +83,8 @@ namespace WelneLix
                     TreeNode treeNode = (TreeNode)obj;
                     if (treeNode.Checked)
                     {
-                        FileAttributes normal = FileAttributes.Normal;
-                        string str;
+                        FileAttributes itemAttributes = FileAttributes.Normal;
+                        string itemPath;
                         if (!_folderExportType)
                         {
                             // _paths is shared state and is cleared for each checked node. It
@@ -104,87 +98,82 @@ namespace WelneLix
                                 _paths.Add(parent.Tag.ToString());
                                 parent = parent.Parent;
                             }
-                            str = string.Empty;
+                            itemPath = string.Empty;
                             // Joins the collected tags from the root down with backslashes. The
                             // machine-name prefix from the root node is then stripped, so
                             // "HOST\C:\Mail" becomes "C:\Mail".
                             for (int i = _paths.Count - 1; i >= 0; i--)
                             {
-                                string text = _paths[i];
-                                str += text;
+                                itemPath += _paths[i];
                                 // Every segment but the leaf gets a backslash as a separator.
                                 if (i != 0)
                                 {
-                                    str += "\\";
+                                    itemPath += "\\";
                                 }
-                                string oldValue = Environment.MachineName + "\\";
-                                str = str.Replace(oldValue, "");
+                                string machinePrefix = Environment.MachineName + "\\";
+                                itemPath = itemPath.Replace(machinePrefix, "");
                             }
-                            if (Directory.Exists(str))
+                            if (Directory.Exists(itemPath))
                             {
-                                normal = File.GetAttributes(str);
+                                itemAttributes = File.GetAttributes(itemPath);
                             }
                         }
                         else
                         {
                             // In folder-export mode the display path is used instead of the Tags.
                             // Only checked entries that are not directories are returned.
-                            string oldValue2 = Environment.MachineName + "\\";
-                            string text2 = treeNode.FullPath.Replace(oldValue2, "");
-                            normal = File.GetAttributes(text2);
-                            str = text2;
+                            string machinePrefix = Environment.MachineName + "\\";
+                            string fullPath = treeNode.FullPath.Replace(machinePrefix, "");
+                            itemAttributes = File.GetAttributes(fullPath);
+                            itemPath = fullPath;
                         }
                         if (_folderExportType)
                         {
-                            bool flag3 = (normal & FileAttributes.Directory) == FileAttributes.Directory;
-                            bool flag4 = !flag3;
-                            if (flag4)
+                            bool isDirectory = (itemAttributes & FileAttributes.Directory) == FileAttributes.Directory;
+                            if (!isDirectory)
                             {
-                                list.Add(str);
+                                list.Add(itemPath);
                             }
                         }
                         else
                         {
-                            bool flag5 = false;
+                            bool isTextFile = false;
                             // A .txt or .text entry goes through the same checks as a directory,
                             // even though it may be a plain file.
-                            bool flag6 = str.ToLower().EndsWith(".txt") || str.ToLower().EndsWith(".text");
-                            if (flag6)
+                            if (itemPath.ToLower().EndsWith(".txt") || itemPath.ToLower().EndsWith(".text"))
                             {
-                                flag5 = true;
+                                isTextFile = true;
                             }
-                            bool flag7 = Directory.Exists(str) || flag5;
-                            if (flag7)
+                            if (Directory.Exists(itemPath) || isTextFile)
                             {
-                                bool flag8 = (normal & FileAttributes.Directory) == FileAttributes.Directory || flag5;
-                                if (flag8)
+                                if ((itemAttributes & FileAttributes.Directory) == FileAttributes.Directory || isTextFile)
                                 {
-                                    string path2 = str + "\\" + "checkpoint.txt";
-                                    string path3 = str + "\\" + "information.txt";
+                                    string checkpointPath = itemPath + "\\" + "checkpoint.txt";
+                                    string informationPath = itemPath + "\\" + "information.txt";
                                     // Known mail file extensions are accepted as they are, with no
                                     // content check.
-                                    bool isMailFile = str.ToLower().EndsWith(".msg") || str.ToLower().EndsWith(".eml") || str.ToLower().EndsWith(".mbox") || str.ToLower().EndsWith(".pst") || str.ToLower().EndsWith(".ost") || str.ToLower().EndsWith(".csv");
+                                    bool isMailFile = itemPath.ToLower().EndsWith(".msg") || itemPath.ToLower().EndsWith(".eml") || itemPath.ToLower().EndsWith(".mbox") || itemPath.ToLower().EndsWith(".pst") || itemPath.ToLower().EndsWith(".ost") || itemPath.ToLower().EndsWith(".csv");
                                     if (isMailFile)
                                     {
-                                        list.Add(str);
+                                        list.Add(itemPath);
                                     }
                                     else
                                     {
                                         // A .lst path, or a folder containing checkpoint.txt, is
                                         // treated as a list source.
-                                        bool isListSource = str.ToLower().EndsWith(".lst") || File.Exists(path2);
+                                        bool isListSource = itemPath.ToLower().EndsWith(".lst") || File.Exists(checkpointPath);
                                         if (isListSource)
                                         {
-                                            list.Add(str);
+                                            list.Add(itemPath);
                                         }
                                         else
                                         {
                                             // A .json or .nsf path, or a folder containing
                                             // information.txt, is treated as an export source.
-                                            bool isExportSource = str.ToLower().EndsWith(".json") || str.ToLower().EndsWith(".nsf") || File.Exists(path3);
+                                            bool isExportSource = itemPath.ToLower().EndsWith(".json") || itemPath.ToLower().EndsWith(".nsf") || File.Exists(informationPath);
                                             if (isExportSource)
                                             {
-                                                list.Add(str);
+                                                list.Add(itemPath);
                                             }
                                             else
                                             {
@@ -192,39 +181,39 @@ namespace WelneLix
                                                 // second pass checks the parent folder, cut at the
                                                 // last backslash, so "C:\a\b.txt" also checks
                                                 // "C:\a".
-                                                int num = 1;
-                                                if (flag5)
+                                                int passCount = 1;
+                                                if (isTextFile)
                                                 {
-                                                    num = 2;
+                                                    passCount = 2;
                                                 }
-                                                for (int j = 0; j < num; j++)
+                                                for (int j = 0; j < passCount; j++)
                                                 {
-                                                    string text3 = str;
+                                                    string folderToCheck = itemPath;
                                                     if (j == 1)
                                                     {
-                                                        int num2 = text3.LastIndexOf('\\');
-                                                        if (num2 != -1)
+                                                        int lastBackslash = folderToCheck.LastIndexOf('\\');
+                                                        if (lastBackslash != -1)
                                                         {
-                                                            text3 = text3.Substring(0, num2);
+                                                            folderToCheck = folderToCheck.Substring(0, lastBackslash);
                                                         }
                                                     }
                                                     string[] files = new string[0];
-                                                    if (Directory.Exists(text3))
+                                                    if (Directory.Exists(folderToCheck))
                                                     {
-                                                        files = Directory.GetFiles(text3, "*.txt", SearchOption.TopDirectoryOnly);
+                                                        files = Directory.GetFiles(folderToCheck, "*.txt", SearchOption.TopDirectoryOnly);
                                                     }
                                                     // A folder with no top-level .txt files is added
                                                     // with a trailing backslash.
                                                     if (files.Length == 0)
                                                     {
-                                                        list.Add(text3 + "\\");
+                                                        list.Add(folderToCheck + "\\");
                                                     }
                                                     else
                                                     {
-                                                        files = Directory.GetFiles(text3, "*.info", SearchOption.TopDirectoryOnly);
+                                                        files = Directory.GetFiles(folderToCheck, "*.info", SearchOption.TopDirectoryOnly);
                                                         if (files.Length != 0)
                                                         {
-                                                            list.Add(text3 + "\\");
+                                                            list.Add(folderToCheck + "\\");
                                                         }
                                                     }
                                                 }
@@ -283,7 +272,7 @@ namespace WelneLix
                         // If a folder with the same timestamp already exists, it is deleted and
                         // recreated so the run starts empty.
                         Directory.Delete(_tempLocation, true);
-                        DirectoryInfo directoryInfo = Directory.CreateDirectory(_tempLocation);
+                        Directory.CreateDirectory(_tempLocation);
                     }
                 }
                 catch
@@ -295,7 +284,7 @@ namespace WelneLix
             catch
             {
             }
-            bool isMigratingToOffice365 = IsMigratingToOffice365();
+            IsMigratingToOffice365();
             InitializeMigrationSettings();
             BypassCertificateError();
         }
