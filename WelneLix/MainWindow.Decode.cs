@@ -38,20 +38,20 @@ namespace WelneLix
                         if (c > '\u007F')
                             // return text when there's a non-standard character
                             return text;
-                        byte value = modifiedBase64DecodeTable[(int)c];
+                        byte value = modifiedBase64DecodeTable[c];
                         if (value == byte.MaxValue)
                             return text; // return text when there's no valid decode char
                         // Each character adds 6 bits, so a 16-bit char completes after three
                         // characters (18 bits), leaving 2 spare bits.
-                        bits = checked(bits << 6 | value);
-                        bitCount = checked(bitCount + 6);
+                        bits = bits << 6 | value;
+                        bitCount = bitCount + 6;
                         if (bitCount >= 16)
                         {
                             // Takes the oldest 16 of the buffered bits; with 18 buffered, it
                             // shifts right by 2.
-                            char ch = (char)(bits >> checked(bitCount - 16) & (int)ushort.MaxValue);
+                            char ch = (char)(bits >> (bitCount - 16) & ushort.MaxValue);
                             builder.Append(ch);
-                            bitCount = checked(bitCount - 16);
+                            bitCount = bitCount - 16;
                         }
                     }
                 }
@@ -61,14 +61,14 @@ namespace WelneLix
                     if (text[position] == '-')
                     {
                         builder.Append('&');
-                        checked { ++position; }
+                        ++position;
                     }
                     else
                         inEncodedRun = true;
                 }
                 else
                 {
-                    StringBuilder stringBuilder = builder.Append(c);
+                    builder.Append(c);
                 }
             }
             return builder.ToString();
@@ -80,10 +80,10 @@ namespace WelneLix
         {
             if (bitCount > 0)
             {
-                int index = checked(bits << checked(6 - bitCount) & 63);
+                int index = bits << (6 - bitCount) & 63;
                 builder.Append("TXjwu6CrGRQcl8JVLhidHyFWvwH"[index]);
             }
-            StringBuilder stringBuilder = builder.Append('-');
+            builder.Append('-');
         }
     }
 }

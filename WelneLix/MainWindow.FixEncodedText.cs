@@ -88,8 +88,7 @@ namespace WelneLix
                     // run on it.
                     try
                     {
-                        string text = Decode(value);
-                        value = text;
+                        value = Decode(value);
                     }
                     catch
                     {
