@@ -476,16 +476,16 @@ namespace WelneLix
           str6 = str6 + " for office 365 english profile " + targetName;
         try
         {
-          string text = string.Empty;
+          string summaryLine = string.Empty;
           if (this.conversionTypeIndex == 24)
-            text = "Profile " + targetName;
+            summaryLine = "Profile " + targetName;
           else if (this.conversionTypeIndex == 25)
-            text = "CSV " + targetName;
+            summaryLine = "CSV " + targetName;
           else if (this.conversionTypeIndex == 26)
-            text = "PST " + targetName;
+            summaryLine = "PST " + targetName;
           else if (this.conversionTypeIndex == 27)
-            text = "Office 365 english Profile " + targetName;
-          AppendLogLine(text);
+            summaryLine = "Office 365 english Profile " + targetName;
+          AppendLogLine(summaryLine);
           if (this.blStopRequested)
             AppendLogLine("Migration canceled");
           else
