@@ -19,26 +19,26 @@ namespace WelneLix
         {
             try
             {
-                bool flag = false;
+                bool blIgnoreAll = false;
                 // Derives the migration folder name as "<migration name>/<last segment of source
                 // directory>". For example, "Batch1" with "C:\Export\Mail" gives "Batch1/Mail".
                 // With no backslash in the source path, the result ends in "/".
                 string text = "" + this.txtMigrationName.Text.ToString();
                 string text2 = string.Empty;
-                int num = this.strSourceDirectory.ToString().LastIndexOf('\\');
-                if (num != -1)
+                int separatorIndex = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                if (separatorIndex != -1)
                 {
-                    text2 = this.strSourceDirectory.ToString().Substring(num + 1);
+                    text2 = this.strSourceDirectory.ToString().Substring(separatorIndex + 1);
                 }
                 text = text + "/" + text2;
                 this.migrationName = text;
                 // This length marks where each file's relative path starts inside srcMboxFiles
                 // entries. Every entry is expected to begin with strSourceDirectory.
-                int length = this.strSourceDirectory.Length;
-                // flag2 stays true only while every source file shares the first relative path
+                int rootLength = this.strSourceDirectory.Length;
+                // blSameFirstFolder stays true only while every source file shares the first relative path
                 // segment of the first file. Impersonation in the non-duplicate branches depends
                 // on it.
-                bool flag2 = true;
+                bool blSameFirstFolder = true;
                 string folderPath;
                 if (!this.rbDuplicateItems.Checked)
                 {
@@ -59,32 +59,32 @@ namespace WelneLix
                         try
                         {
                             folderPath = string.Empty;
-                            string text3 = string.Empty;
+                            string firstFolder = string.Empty;
                             // This is the consistency scan. The first file's leading segment, such
                             // as "alice" from "alice\Inbox", becomes the reference, and any later
-                            // file whose relative path does not start with it clears flag2.
-                            // Failures are ignored and leave flag2 as it was.
+                            // file whose relative path does not start with it clears blSameFirstFolder.
+                            // Failures are ignored and leave blSameFirstFolder as it was.
                             for (int i = 0; i < this.srcMboxFiles.Count; i++)
                             {
-                                num = this.srcMboxFiles[i].ToString().IndexOf('\\', length);
-                                if (num != -1)
+                                separatorIndex = this.srcMboxFiles[i].ToString().IndexOf('\\', rootLength);
+                                if (separatorIndex != -1)
                                 {
-                                    folderPath = this.srcMboxFiles[i].ToString().Substring(num + 1);
+                                    folderPath = this.srcMboxFiles[i].ToString().Substring(separatorIndex + 1);
                                     if (i > 0)
                                     {
-                                        if (folderPath.IndexOf(text3, 0) != 0)
+                                        if (folderPath.IndexOf(firstFolder, 0) != 0)
                                         {
-                                            flag2 = false;
+                                            blSameFirstFolder = false;
                                             break;
                                         }
                                     }
                                     else
                                     {
-                                        text3 = folderPath;
-                                        num = text3.IndexOf("\\");
-                                        if (num != -1)
+                                        firstFolder = folderPath;
+                                        separatorIndex = firstFolder.IndexOf("\\");
+                                        if (separatorIndex != -1)
                                         {
-                                            text3 = text3.Substring(0, num);
+                                            firstFolder = firstFolder.Substring(0, separatorIndex);
                                         }
                                     }
                                 }
@@ -104,8 +104,8 @@ namespace WelneLix
                         this.destinationFolderInfo = exchangeClient.CreateFolder(rootfolderUri, text);
                     }
                 }
-                string text4 = string.Empty;
-                string left2 = string.Empty;
+                string sourceMailbox = string.Empty;
+                string previousMailId = string.Empty;
                 // Set when a source file fails outside ReadFolderStructure; the summary then says so.
                 bool blFileFailed = false;
                 for (int j = 0; j < this.srcMboxFiles.Count; j++)
@@ -121,17 +121,17 @@ namespace WelneLix
                             {
                                 impersonateUser = true;
                                 string mailId = string.Empty;
-                                string value = this.srcMboxFiles[j].ToString();
+                                string mailboxName = this.srcMboxFiles[j].ToString();
                                 // The first relative segment names the source mailbox. For
                                 // example, "C:\Export\alice\Inbox" with source "C:\Export" gives
                                 // "alice". An empty segment skips the file.
-                                value = value.Substring(this.strSourceDirectory.Length + 1);
-                                num = value.IndexOf('\\');
-                                if (num != -1)
+                                mailboxName = mailboxName.Substring(this.strSourceDirectory.Length + 1);
+                                separatorIndex = mailboxName.IndexOf('\\');
+                                if (separatorIndex != -1)
                                 {
-                                    value = value.Substring(0, num);
+                                    mailboxName = mailboxName.Substring(0, separatorIndex);
                                 }
-                                if (value == "")
+                                if (mailboxName == "")
                                 {
                                     continue;
                                 }
@@ -145,7 +145,7 @@ namespace WelneLix
                                         // "alice" matches "Alice" but not "Alice2". The first
                                         // match wins, and destMailboxNames must be index-aligned
                                         // with srcMailboxNames.
-                                        if ((value.IndexOf(this.srcMailboxNames[i], 0, value.Length, StringComparison.OrdinalIgnoreCase) == 0 || this.srcMailboxNames[i].IndexOf(value, 0, value.Length, StringComparison.OrdinalIgnoreCase) == 0) && this.srcMailboxNames[i].Length == value.Length)
+                                        if ((mailboxName.IndexOf(this.srcMailboxNames[i], 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0 || this.srcMailboxNames[i].IndexOf(mailboxName, 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0) && this.srcMailboxNames[i].Length == mailboxName.Length)
                                         {
                                             mailId = this.destMailboxNames[i];
                                             break;
@@ -215,42 +215,42 @@ namespace WelneLix
                                         exchangeMailboxInfo = this.Client.GetMailboxInfo(mailId);
                                     }
                                     this.mailboxRootInfo = exchangeMailboxInfo;
-                                    string left3 = mailId;
+                                    string currentMailId = mailId;
                                     // The mailbox header is written to the log only when the
                                     // destination mailbox changes from the previous file, so
                                     // consecutive files of one user share a log section.
-                                    if (left3 != left2)
+                                    if (currentMailId != previousMailId)
                                     {
-                                        if (left3.Length > 0)
+                                        if (currentMailId.Length > 0)
                                         {
                                             try
                                             {
                                                 // This sets the per-mailbox log file prefix before
                                                 // the header lines are written. Log failures are
                                                 // swallowed so they cannot stop the migration.
-                                                this.strOutFileName = "Log_" + value + "_";
+                                                this.strOutFileName = "Log_" + mailboxName + "_";
                                                 string logText = string.Empty;
-                                                logText = "\nSource mailbox" + " - " + value;
+                                                logText = "\nSource mailbox" + " - " + mailboxName;
                                                 this.AppendLogLine(logText);
-                                                logText = "\nDestination mailbox" + " - " + left3;
+                                                logText = "\nDestination mailbox" + " - " + currentMailId;
                                                 this.AppendLogLine(logText);
                                             }
                                             catch
                                             {
                                             }
                                         }
-                                        // text4 and left2 remember the current source mailbox and
+                                        // sourceMailbox and previousMailId remember the current source mailbox and
                                         // destination address across loop iterations.
-                                        text4 = value;
-                                        left2 = left3;
+                                        sourceMailbox = mailboxName;
+                                        previousMailId = currentMailId;
                                     }
                                 }
                                 catch (Exception ex3)
                                 {
-                                    // Once the user picks Ignore, flag stays true for the rest of
+                                    // Once the user picks Ignore, blIgnoreAll stays true for the rest of
                                     // the run, so later impersonation failures skip their file
                                     // silently without another dialog.
-                                    if (!flag)
+                                    if (!blIgnoreAll)
                                     {
                                         MessageBoxButtons buttons = MessageBoxButtons.AbortRetryIgnore;
                                         string text5 = "Unable to impersonated user - " + mailId + "\n" + "Error - " + ex3.Message + "\n\nPlease select the appropriate option ";
@@ -264,7 +264,7 @@ namespace WelneLix
                                         }
                                         if (dialogResult == DialogResult.Ignore)
                                         {
-                                            flag = true;
+                                            blIgnoreAll = true;
                                             continue;
                                         }
                                         // Abort sets blStopRequested, so the summary and log
@@ -293,31 +293,31 @@ namespace WelneLix
                                 {
                                     try
                                     {
-                                        string text6 = string.Empty;
-                                        string text7 = string.Empty;
-                                        // This repeats the up-front consistency scan, so flag2 can
+                                        string relativePath = string.Empty;
+                                        string firstFolder = string.Empty;
+                                        // This repeats the up-front consistency scan, so blSameFirstFolder can
                                         // also be cleared here for the current user.
                                         for (int k = 0; k < this.srcMboxFiles.Count; k++)
                                         {
-                                            num = this.srcMboxFiles[k].ToString().IndexOf('\\', length);
-                                            if (num != -1)
+                                            separatorIndex = this.srcMboxFiles[k].ToString().IndexOf('\\', rootLength);
+                                            if (separatorIndex != -1)
                                             {
-                                                text6 = this.srcMboxFiles[k].ToString().Substring(num + 1);
+                                                relativePath = this.srcMboxFiles[k].ToString().Substring(separatorIndex + 1);
                                                 if (k > 0)
                                                 {
-                                                    if (text6.IndexOf(text7, 0) != 0)
+                                                    if (relativePath.IndexOf(firstFolder, 0) != 0)
                                                     {
-                                                        flag2 = false;
+                                                        blSameFirstFolder = false;
                                                         break;
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    text7 = text6;
-                                                    num = text7.IndexOf("\\");
-                                                    if (num != -1)
+                                                    firstFolder = relativePath;
+                                                    separatorIndex = firstFolder.IndexOf("\\");
+                                                    if (separatorIndex != -1)
                                                     {
-                                                        text7 = text7.Substring(0, num);
+                                                        firstFolder = firstFolder.Substring(0, separatorIndex);
                                                     }
                                                 }
                                             }
@@ -346,19 +346,19 @@ namespace WelneLix
                             }
                         }
                     }
-                    else if (this.blMultipleMailboxes & flag2)
+                    else if (this.blMultipleMailboxes & blSameFirstFolder)
                     {
-                        string text8 = this.srcMboxFiles[j].ToString();
-                        text8 = text8.Substring(this.strSourceDirectory.Length + 1);
-                        num = text8.IndexOf('\\');
-                        if (num != -1)
+                        string mailboxName = this.srcMboxFiles[j].ToString();
+                        mailboxName = mailboxName.Substring(this.strSourceDirectory.Length + 1);
+                        separatorIndex = mailboxName.IndexOf('\\');
+                        if (separatorIndex != -1)
                         {
-                            text8 = text8.Substring(0, num);
-                            text4 = text8;
+                            mailboxName = mailboxName.Substring(0, separatorIndex);
+                            sourceMailbox = mailboxName;
                             impersonateUser = true;
                         }
                     }
-                    else if (!this.blMultipleMailboxes & flag2)
+                    else if (!this.blMultipleMailboxes & blSameFirstFolder)
                     {
                         impersonateUser = true;
                     }
@@ -371,91 +371,91 @@ namespace WelneLix
                             break;
                         }
                         string folderFullName = string.Empty;
-                        bool flag5 = false;
-                        string text10 = string.Empty;
-                        bool flag6 = false;
-                        bool flag7 = false;
-                        bool flag8 = false;
-                        bool flag9 = false;
+                        bool blLotusImport = false;
+                        string relativePath = string.Empty;
+                        bool blCalendarFile = false;
+                        bool blTaskFile = false;
+                        bool blNotesFile = false;
+                        bool blContactsFile = false;
                         try
                         {
                             // This is the path relative to the source directory. It assumes the
                             // file path starts with strSourceDirectory followed by one separator.
                             // Any failure here leaves an empty string, which yields an empty
                             // folder path.
-                            text10 = this.srcMboxFiles[j].ToString().Substring(length + 1);
-                            if (text10.Length > 5)
+                            relativePath = this.srcMboxFiles[j].ToString().Substring(rootLength + 1);
+                            if (relativePath.Length > 5)
                             {
                                 // The marker text is stripped only from relative paths longer than
                                 // five characters.
-                                text10 = text10.Replace("_FullTrialVersion", "");
+                                relativePath = relativePath.Replace("_FullTrialVersion", "");
                             }
                         }
                         catch
                         {
-                            text10 = string.Empty;
+                            relativePath = string.Empty;
                         }
                         // A relative path starting with this prefix, in any case, marks the file
                         // for the Lotus import placement under NonIPM in merge mode.
-                        if (text10.Length > 0 && text10.IndexOf("_LotusNotesImport-", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                        if (relativePath.Length > 0 && relativePath.IndexOf("_LotusNotesImport-", 0, StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            flag5 = true;
+                            blLotusImport = true;
                         }
-                        // This loop runs only when the source directory contains a backslash. num
+                        // This loop runs only when the source directory contains a backslash. separatorIndex
                         // is reused as the loop variable, so the loop ends via break when no
                         // separator remains.
-                        num = this.strSourceDirectory.ToString().LastIndexOf('\\');
-                        if (num != -1)
+                        separatorIndex = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (separatorIndex != -1)
                         {
-                            while (num != -1)
+                            while (separatorIndex != -1)
                             {
-                                // Each pass peels one directory segment off text10 and normalizes
+                                // Each pass peels one directory segment off relativePath and normalizes
                                 // it. For example, "alice\Inbox\box.nsf" gives folderFullName
                                 // "alice\Inbox", and then "\box.nsf" is appended.
-                                num = text10.IndexOf('\\');
-                                if (num != -1)
+                                separatorIndex = relativePath.IndexOf('\\');
+                                if (separatorIndex != -1)
                                 {
-                                    string text11 = text10.Substring(0, num);
-                                    this.NormalizeFolderName(ref text11);
+                                    string folderSegment = relativePath.Substring(0, separatorIndex);
+                                    this.NormalizeFolderName(ref folderSegment);
                                     if (folderFullName.Length == 0)
                                     {
-                                        folderFullName += text11;
+                                        folderFullName += folderSegment;
                                     }
                                     else
                                     {
-                                        folderFullName = folderFullName + "\\" + text11;
+                                        folderFullName = folderFullName + "\\" + folderSegment;
                                     }
-                                    text10 = text10.Remove(0, num + 1);
+                                    relativePath = relativePath.Remove(0, separatorIndex + 1);
                                     continue;
                                 }
                                 // The leaf segment is appended only when its name ends with one of
                                 // these suffixes. Any other leaf is dropped, so folderFullName
                                 // holds just its parent directories. Leaf names are appended
                                 // as-is, without NormalizeFolderName.
-                                if (text10.ToLower().EndsWith("contacts") || text10.ToLower().EndsWith(".archive.pst") || text10.ToLower().EndsWith(".nsf") || text10.ToLower().EndsWith(".npf") || text10.ToLower().EndsWith(".ntf") || text10.ToLower().EndsWith(".nd2") || text10.ToLower().EndsWith("calendar") || text10.ToLower().EndsWith(".ns2") || text10.ToLower().EndsWith(".nso") || text10.ToLower().EndsWith(".nsg") || text10.ToLower().EndsWith(".ndl"))
+                                if (relativePath.ToLower().EndsWith("contacts") || relativePath.ToLower().EndsWith(".archive.pst") || relativePath.ToLower().EndsWith(".nsf") || relativePath.ToLower().EndsWith(".npf") || relativePath.ToLower().EndsWith(".ntf") || relativePath.ToLower().EndsWith(".nd2") || relativePath.ToLower().EndsWith("calendar") || relativePath.ToLower().EndsWith(".ns2") || relativePath.ToLower().EndsWith(".nso") || relativePath.ToLower().EndsWith(".nsg") || relativePath.ToLower().EndsWith(".ndl"))
                                 {
-                                    string text12 = text10;
+                                    string text12 = relativePath;
                                     folderFullName = folderFullName + "\\" + text12;
-                                    // The suffix groups set mutually exclusive flags. flag9 covers
-                                    // contacts/.archive.pst/.nsf/.npf/.ntf/.nd2, flag6 covers
-                                    // calendar/.ns2/.nso, flag8 covers .ndl, and flag7 covers
+                                    // The suffix groups set mutually exclusive flags. blContactsFile covers
+                                    // contacts/.archive.pst/.nsf/.npf/.ntf/.nd2, blCalendarFile covers
+                                    // calendar/.ns2/.nso, blNotesFile covers .ndl, and blTaskFile covers
                                     // .nsg. They are stored at 457-460 under the names shown
                                     // there.
-                                    if (text10.ToLower().EndsWith("contacts") || text10.ToLower().EndsWith(".archive.pst") || text10.ToLower().EndsWith(".nsf") || text10.ToLower().EndsWith(".npf") || text10.ToLower().EndsWith(".ntf") || text10.ToLower().EndsWith(".nd2"))
+                                    if (relativePath.ToLower().EndsWith("contacts") || relativePath.ToLower().EndsWith(".archive.pst") || relativePath.ToLower().EndsWith(".nsf") || relativePath.ToLower().EndsWith(".npf") || relativePath.ToLower().EndsWith(".ntf") || relativePath.ToLower().EndsWith(".nd2"))
                                     {
-                                        flag9 = true;
+                                        blContactsFile = true;
                                     }
-                                    else if (text10.ToLower().EndsWith("calendar") || text10.ToLower().EndsWith(".ns2") || text10.ToLower().EndsWith(".nso"))
+                                    else if (relativePath.ToLower().EndsWith("calendar") || relativePath.ToLower().EndsWith(".ns2") || relativePath.ToLower().EndsWith(".nso"))
                                     {
-                                        flag6 = true;
+                                        blCalendarFile = true;
                                     }
-                                    else if (text10.ToLower().EndsWith(".ndl"))
+                                    else if (relativePath.ToLower().EndsWith(".ndl"))
                                     {
-                                        flag8 = true;
+                                        blNotesFile = true;
                                     }
-                                    else if (text10.ToLower().EndsWith(".nsg"))
+                                    else if (relativePath.ToLower().EndsWith(".nsg"))
                                     {
-                                        flag7 = true;
+                                        blTaskFile = true;
                                     }
                                 }
                                 break;
@@ -463,37 +463,37 @@ namespace WelneLix
                         }
                         try
                         {
-                            string text13 = this.srcMboxFiles[j].ToString();
+                            string noteStorePath = this.srcMboxFiles[j].ToString();
                             // Directory sources may carry a NoteStore subfolder. Its first one or
                             // two files are inspected to re-derive the classification flags.
-                            text13 += "\\NoteStore";
+                            noteStorePath += "\\NoteStore";
                             try
                             {
-                                FileAttributes attributes = File.GetAttributes(text13);
+                                FileAttributes attributes = File.GetAttributes(noteStorePath);
                                 // Either test accepts a directory. The string test also accepts
                                 // combined attribute values such as "Directory, Archive". A
                                 // missing path throws, and the exception is swallowed here.
                                 if (attributes.ToString().IndexOf("Directory") != -1 || attributes == FileAttributes.Directory)
                                 {
-                                    string[] files = Directory.GetFiles(text13, "*.*", SearchOption.TopDirectoryOnly);
+                                    string[] files = Directory.GetFiles(noteStorePath, "*.*", SearchOption.TopDirectoryOnly);
                                     if (files.Length != 0)
                                     {
-                                        string path2 = files[0];
+                                        string noteStoreFile = files[0];
                                         // CheckFileRawLevel may set any of the four flags from the
                                         // first file. If that file set any flag and a second file
                                         // exists, the flags are cleared, and the second file's
                                         // result replaces the first.
-                                        this.CheckFileRawLevel(folderFullName, path2, ref flag9, ref flag6, ref flag8, ref flag7);
-                                        if (flag6 | flag9 | flag8 | flag7)
+                                        this.CheckFileRawLevel(folderFullName, noteStoreFile, ref blContactsFile, ref blCalendarFile, ref blNotesFile, ref blTaskFile);
+                                        if (blCalendarFile | blContactsFile | blNotesFile | blTaskFile)
                                         {
                                             if (files.Length >= 2)
                                             {
-                                                flag6 = false;
-                                                flag9 = false;
-                                                flag8 = false;
-                                                flag7 = false;
-                                                path2 = files[1];
-                                                this.CheckFileRawLevel(folderFullName, path2, ref flag9, ref flag6, ref flag8, ref flag7);
+                                                blCalendarFile = false;
+                                                blContactsFile = false;
+                                                blNotesFile = false;
+                                                blTaskFile = false;
+                                                noteStoreFile = files[1];
+                                                this.CheckFileRawLevel(folderFullName, noteStoreFile, ref blContactsFile, ref blCalendarFile, ref blNotesFile, ref blTaskFile);
                                             }
                                         }
                                     }
@@ -515,31 +515,31 @@ namespace WelneLix
                             {
                                 if (this.cbMail.Checked || this.cbAppointment.Checked || this.cbContact.Checked || this.cbTask.Checked || this.cbNotes.Checked)
                                 {
-                                    bool flag10 = false;
+                                    bool blCategoryMatches = false;
                                     // The journal box admits only unclassified files, where no
                                     // flag is set. Each other box admits exactly one
                                     // classification.
-                                    if (this.cbMail.Checked && !flag6 && !flag9 && !flag7 && !flag8)
+                                    if (this.cbMail.Checked && !blCalendarFile && !blContactsFile && !blTaskFile && !blNotesFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbAppointment.Checked && flag6)
+                                    if (this.cbAppointment.Checked && blCalendarFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbContact.Checked && flag9)
+                                    if (this.cbContact.Checked && blContactsFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbTask.Checked && flag7)
+                                    if (this.cbTask.Checked && blTaskFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbNotes.Checked && flag8)
+                                    if (this.cbNotes.Checked && blNotesFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (!flag10)
+                                    if (!blCategoryMatches)
                                     {
                                         // This continue leaves the outer try and moves on to the
                                         // next source file. The file is never passed to
@@ -559,23 +559,23 @@ namespace WelneLix
                         ExchangeFolderInfo exchangeFolderInfo = new ExchangeFolderInfo();
                         ExchangeFolderInfo exchangeFolderInfo2 = new ExchangeFolderInfo();
                         this.destionationFolderPath = folderFullName;
-                        this.sourceMailId = text4;
+                        this.sourceMailId = sourceMailbox;
                         this.impersonateUser = impersonateUser;
-                        this.importNameAndPath = flag5;
-                        this.isLotusMail = flag6;
-                        this.isLotusContacts = flag7;
-                        this.isLotusNotes = flag8;
-                        this.isLotusCalendar = flag9;
-                        // flag11 and num2 allow at most two attempts at resolving the destination
-                        // folder. A catch sets flag11 to request the second attempt, and the third
+                        this.importNameAndPath = blLotusImport;
+                        this.isLotusMail = blCalendarFile;
+                        this.isLotusContacts = blTaskFile;
+                        this.isLotusNotes = blNotesFile;
+                        this.isLotusCalendar = blContactsFile;
+                        // blRetry and attemptCount allow at most two attempts at resolving the destination
+                        // folder. A catch sets blRetry to request the second attempt, and the third
                         // pass breaks out.
-                        bool flag11 = true;
-                        int num2 = 0;
-                        while (flag11)
+                        bool blRetry = true;
+                        int attemptCount = 0;
+                        while (blRetry)
                         {
-                            flag11 = false;
-                            num2++;
-                            if (num2 > 2)
+                            blRetry = false;
+                            attemptCount++;
+                            if (attemptCount > 2)
                             {
                                 break;
                             }
@@ -588,16 +588,16 @@ namespace WelneLix
                                     // folders only when impersonating or when the file was
                                     // classified by extension. Otherwise the whole relative path
                                     // is recreated under the mailbox root (1063).
-                                    if (impersonateUser || flag9 || flag6 || flag8 || flag7)
+                                    if (impersonateUser || blContactsFile || blCalendarFile || blNotesFile || blTaskFile)
                                     {
-                                        if (text4.Length > 0)
+                                        if (sourceMailbox.Length > 0)
                                         {
                                             // This strips the source mailbox segment, so the path
                                             // is relative to the impersonated mailbox. For
-                                            // example, text4 "alice" turns "alice\Inbox\Projects"
+                                            // example, sourceMailbox "alice" turns "alice\Inbox\Projects"
                                             // into "Inbox\Projects". Replace removes every
                                             // occurrence of "alice\", not only the leading one.
-                                            destionationFolderPath = destionationFolderPath.Replace(text4 + "\\", "");
+                                            destionationFolderPath = destionationFolderPath.Replace(sourceMailbox + "\\", "");
                                             folderFullName = destionationFolderPath;
                                         }
                                         string deletedItemsStr = "deleted items";
@@ -617,9 +617,9 @@ namespace WelneLix
                                         }
                                         try
                                         {
-                                            string text14 = folderFullName;
-                                            bool flag12 = false;
-                                            if (flag5)
+                                            string folderPathToMatch = folderFullName;
+                                            bool blPlacedUnderNonIpm = false;
+                                            if (blLotusImport)
                                             {
                                                 try
                                                 {
@@ -636,7 +636,7 @@ namespace WelneLix
                                                         }
                                                         else
                                                         {
-                                                            // Inside the while loop, continue re-tests flag11,
+                                                            // Inside the while loop, continue re-tests blRetry,
                                                             // which was cleared at the top of the pass. The loop
                                                             // therefore ends, and the file reaches
                                                             // ReadFolderStructure with the blank
@@ -644,14 +644,14 @@ namespace WelneLix
                                                             continue;
                                                         }
                                                     }
-                                                    flag12 = true;
+                                                    blPlacedUnderNonIpm = true;
                                                     // Lotus import folders are placed under the
                                                     // mailbox's non-IPM subtree, not the visible folder
                                                     // tree. A failure anywhere in this block clears
-                                                    // flag12, so the well-known folder mapping below
+                                                    // blPlacedUnderNonIpm, so the well-known folder mapping below
                                                     // takes over.
                                                     exchangeFolderInfo2 = this.Client.GetFolderInfo("dav:/NonIPM");
-                                                    if (!flag6 && !flag9 && !flag8 && !flag7)
+                                                    if (!blCalendarFile && !blContactsFile && !blNotesFile && !blTaskFile)
                                                     {
                                                         string text15 = destionationFolderPath.Replace("\\", "/");
                                                         try
@@ -675,7 +675,7 @@ namespace WelneLix
                                                             }
                                                         }
                                                     }
-                                                    else if (flag9)
+                                                    else if (blContactsFile)
                                                     {
                                                         string text16 = destionationFolderPath.Replace("\\", "/");
                                                         try
@@ -708,7 +708,7 @@ namespace WelneLix
                                                             }
                                                         }
                                                     }
-                                                    else if (flag6)
+                                                    else if (blCalendarFile)
                                                     {
                                                         string text17 = destionationFolderPath.Replace("\\", "/");
                                                         try
@@ -735,7 +735,7 @@ namespace WelneLix
                                                             }
                                                         }
                                                     }
-                                                    else if (flag8)
+                                                    else if (blNotesFile)
                                                     {
                                                         string text18a = destionationFolderPath.Replace("\\", "/");
                                                         try
@@ -760,7 +760,7 @@ namespace WelneLix
                                                             }
                                                         }
                                                     }
-                                                    else if (flag7)
+                                                    else if (blTaskFile)
                                                     {
                                                         string text18 = destionationFolderPath.Replace("\\", "/");
                                                         try
@@ -791,7 +791,7 @@ namespace WelneLix
                                                 catch
                                                 {
                                                     this.Client.UseSlashAsFolderSeparator = true;
-                                                    flag12 = false;
+                                                    blPlacedUnderNonIpm = false;
                                                 }
                                             }
                                             // This runs when the Lotus import branch was not taken
@@ -799,49 +799,49 @@ namespace WelneLix
                                             // first match wins, so "inbox" is tested before the
                                             // path-based rules. A name ending in "sent" is also
                                             // routed to Sent Items.
-                                            if (!flag12)
+                                            if (!blPlacedUnderNonIpm)
                                             {
-                                                if (text14.ToLower().EndsWith(".ndl"))
+                                                if (folderPathToMatch.ToLower().EndsWith(".ndl"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.NotesUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith(".nsg"))
+                                                else if (folderPathToMatch.ToLower().EndsWith(".nsg"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.TasksUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("inbox"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("inbox"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.InboxUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("deleted items"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("deleted items"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.DeletedItemsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("drafts"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("drafts"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.DraftsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("sent items") || text14.ToLower().EndsWith("sent"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("sent items") || folderPathToMatch.ToLower().EndsWith("sent"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.SentItemsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("outbox"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("outbox"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.OutboxUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("journal"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("journal"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.JournalUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("junk e-mail"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("junk e-mail"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.JunkeMailsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("calendar") && !text14.ToLower().EndsWith(".archive.pst"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("calendar") && !folderPathToMatch.ToLower().EndsWith(".archive.pst"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.CalendarUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("contacts") && !text14.ToLower().EndsWith(".archive.ost"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("contacts") && !folderPathToMatch.ToLower().EndsWith(".archive.ost"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.ContactsUri);
                                                 }
@@ -1104,7 +1104,7 @@ namespace WelneLix
                                                         this.Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
-                                                else if (!flag6 && !flag9 && !flag8 && !flag7)
+                                                else if (!blCalendarFile && !blContactsFile && !blNotesFile && !blTaskFile)
                                                 {
                                                     string text33 = destionationFolderPath.Replace("\\", "/");
                                                     try
@@ -1126,7 +1126,7 @@ namespace WelneLix
                                                         }
                                                     }
                                                 }
-                                                else if (flag9)
+                                                else if (blContactsFile)
                                                 {
                                                     string text34 = destionationFolderPath.Replace("\\", "/");
                                                     try
@@ -1153,7 +1153,7 @@ namespace WelneLix
                                                         }
                                                     }
                                                 }
-                                                else if (flag6)
+                                                else if (blCalendarFile)
                                                 {
                                                     string text35 = destionationFolderPath.Replace("\\", "/");
                                                     try
@@ -1180,7 +1180,7 @@ namespace WelneLix
                                                         }
                                                     }
                                                 }
-                                                else if (flag8)
+                                                else if (blNotesFile)
                                                 {
                                                     string text36a = destionationFolderPath.Replace("\\", "/");
                                                     try
@@ -1205,7 +1205,7 @@ namespace WelneLix
                                                         }
                                                     }
                                                 }
-                                                else if (flag7)
+                                                else if (blTaskFile)
                                                 {
                                                     string text36 = destionationFolderPath.Replace("\\", "/");
                                                     try
@@ -1238,18 +1238,18 @@ namespace WelneLix
                                         {
                                             if (ex4.Message.IndexOf("(501)", 0) != -1 || ex4.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                             {
-                                                flag11 = true;
+                                                blRetry = true;
                                                 // On a 501, or on a 504 at thread count 21, the
                                                 // retry helper receives the state saved in the
                                                 // fields at 450-460, not the locals. Those locals
                                                 // may have been edited since, for example by the
-                                                // mailbox prefix removal at 480. flag11 still forces
+                                                // mailbox prefix removal at 480. blRetry still forces
                                                 // one more pass.
                                                 this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
                                             }
                                             else
                                             {
-                                                flag11 = true;
+                                                blRetry = true;
                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                 Thread.Sleep(5000);
                                             }
@@ -1282,7 +1282,7 @@ namespace WelneLix
                                         }
                                     }
                                 }
-                                else if (flag9)
+                                else if (blContactsFile)
                                 {
                                     string text38 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri = this.migrationName + "/" + text38;
@@ -1290,7 +1290,7 @@ namespace WelneLix
                                     exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, folderUri, ExchangeFolderType.Contact);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
-                                else if (flag6)
+                                else if (blCalendarFile)
                                 {
                                     string text39 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri2 = this.migrationName + "/" + text39;
@@ -1298,7 +1298,7 @@ namespace WelneLix
                                     exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, folderUri2, ExchangeFolderType.Appointment);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
-                                else if (flag8)
+                                else if (blNotesFile)
                                 {
                                     string text40 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri3 = this.migrationName + "/" + text40;
@@ -1306,7 +1306,7 @@ namespace WelneLix
                                     exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, folderUri3, ExchangeFolderType.Note);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
-                                else if (flag7)
+                                else if (blTaskFile)
                                 {
                                     string text41 = destionationFolderPath.Replace("\\", "/");
                                     string folderUri4 = this.migrationName + "/" + text41;
@@ -1334,14 +1334,14 @@ namespace WelneLix
                             {
                                 if (ex5.Message.IndexOf("(501)", 0) != -1 || ex5.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                 {
-                                    flag11 = true;
+                                    blRetry = true;
                                     // This mirrors the catch at 1049, but it covers the non-merge
                                     // branches and the non-impersonated merge path.
                                     this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
                                 }
                                 else
                                 {
-                                    flag11 = true;
+                                    blRetry = true;
                                     this.Client.UseSlashAsFolderSeparator = true;
                                     Thread.Sleep(5000);
                                 }
@@ -1413,10 +1413,10 @@ namespace WelneLix
                     DialogResult dialogResult3 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 }
                 // The statistics report opens in Notepad only when the log step produced the file.
-                string text44 = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
-                if (File.Exists(text44))
+                string reportPath = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
+                if (File.Exists(reportPath))
                 {
-                    Process process = Process.Start("notepad.exe", text44);
+                    Process process = Process.Start("notepad.exe", reportPath);
                 }
             }
             catch (Exception ex6)
