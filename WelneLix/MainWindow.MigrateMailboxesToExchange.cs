@@ -277,17 +277,17 @@ namespace WelneLix
                                         continue;
                                     }
                                 }
-                                IEWSClient exchangeClient2 = this.Client;
-                                string rootfolderUri2 = string.Empty;
+                                IEWSClient impersonatedClient = this.Client;
+                                string impersonatedRootUri = string.Empty;
                                 // The root is re-read from mailboxRootInfo here, because mailboxRootInfo
                                 // now belongs to the impersonated user.
                                 if (this.rbSelectCustomLocation.Checked)
                                 {
-                                    rootfolderUri2 = this.mailboxRootInfo.RootUri;
+                                    impersonatedRootUri = this.mailboxRootInfo.RootUri;
                                 }
                                 else
                                 {
-                                    rootfolderUri2 = "";
+                                    impersonatedRootUri = "";
                                 }
                                 if (this.checkBoxMergeMultipleUserOntoOne.Checked)
                                 {
@@ -326,18 +326,18 @@ namespace WelneLix
                                     catch
                                     {
                                     }
-                                    this.destinationFolderInfo = exchangeClient2.GetFolderInfo(rootfolderUri2);
+                                    this.destinationFolderInfo = impersonatedClient.GetFolderInfo(impersonatedRootUri);
                                 }
                                 else
                                 {
                                     // The existing folder is reused when FolderExists finds it. A
                                     // null result means it is missing, so it is created. This
                                     // keeps repeated runs from failing on duplicates.
-                                    bool flag3 = exchangeClient2.FolderExists(rootfolderUri2, text, out this.destinationFolderInfo);
+                                    bool flag3 = impersonatedClient.FolderExists(impersonatedRootUri, text, out this.destinationFolderInfo);
                                     bool flag4 = this.destinationFolderInfo == null;
                                     if (flag4)
                                     {
-                                        this.destinationFolderInfo = exchangeClient2.CreateFolder(rootfolderUri2, text);
+                                        this.destinationFolderInfo = impersonatedClient.CreateFolder(impersonatedRootUri, text);
                                     }
                                 }
                             }
@@ -557,7 +557,7 @@ namespace WelneLix
                         // RetryCreateDestinationFolder reads back after a 501 or 504.
                         this.folderPath = folderFullName;
                         ExchangeFolderInfo exchangeFolderInfo = new ExchangeFolderInfo();
-                        ExchangeFolderInfo exchangeFolderInfo2 = new ExchangeFolderInfo();
+                        ExchangeFolderInfo nonIpmFolderInfo = new ExchangeFolderInfo();
                         this.destionationFolderPath = folderFullName;
                         this.sourceMailId = sourceMailbox;
                         this.impersonateUser = impersonateUser;
@@ -650,17 +650,17 @@ namespace WelneLix
                                                     // tree. A failure anywhere in this block clears
                                                     // blPlacedUnderNonIpm, so the well-known folder mapping below
                                                     // takes over.
-                                                    exchangeFolderInfo2 = this.Client.GetFolderInfo("dav:/NonIPM");
+                                                    nonIpmFolderInfo = this.Client.GetFolderInfo("dav:/NonIPM");
                                                     if (!blCalendarFile && !blContactsFile && !blNotesFile && !blTaskFile)
                                                     {
-                                                        string text15 = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag13 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text15, out exchangeFolderInfo);
+                                                            bool flag13 = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
                                                             bool flag14 = exchangeFolderInfo == null;
                                                             if (flag14)
                                                             {
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text15);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath);
                                                             }
                                                         }
                                                         catch (Exception)
@@ -668,19 +668,19 @@ namespace WelneLix
                                                             // If the nested path cannot be created, items go to
                                                             // one shared fallback folder under NonIPM. That
                                                             // folder is reused if it already exists.
-                                                            bool flag15 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag15 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName);
                                                             }
                                                         }
                                                     }
                                                     else if (blContactsFile)
                                                     {
-                                                        string text16 = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag16 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text16, out exchangeFolderInfo);
+                                                            bool flag16 = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
                                                             bool flag17 = exchangeFolderInfo == null;
                                                             if (flag17)
                                                             {
@@ -691,98 +691,98 @@ namespace WelneLix
                                                                 // the create, and a catch after a failed create
                                                                 // restores it first.
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text16, ExchangeFolderType.Contact);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Contact);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag18 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag18 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             bool flag19 = exchangeFolderInfo == null;
                                                             if (flag19)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                     }
                                                     else if (blCalendarFile)
                                                     {
-                                                        string text17 = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag20 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text17, out exchangeFolderInfo);
+                                                            bool flag20 = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
                                                             bool flag21 = exchangeFolderInfo == null;
                                                             if (flag21)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text17, ExchangeFolderType.Appointment);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Appointment);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag22 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag22 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             bool flag23 = exchangeFolderInfo == null;
                                                             if (flag23)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                     }
                                                     else if (blNotesFile)
                                                     {
-                                                        string text18a = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag24a = this.Client.FolderExists(exchangeFolderInfo2.Uri, text18a, out exchangeFolderInfo);
+                                                            bool flag24a = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text18a, ExchangeFolderType.Note);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Note);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag25a = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag25a = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                     }
                                                     else if (blTaskFile)
                                                     {
-                                                        string text18 = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            this.Client.FolderExists(exchangeFolderInfo2.Uri, text18, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
                                                             bool flag24 = exchangeFolderInfo == null;
                                                             if (flag24)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text18, ExchangeFolderType.Task);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Task);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag25 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            bool flag25 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             bool flag26 = exchangeFolderInfo == null;
                                                             if (flag26)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -847,273 +847,273 @@ namespace WelneLix
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Data", StringComparison.OrdinalIgnoreCase) == 0)
                                                 {
-                                                    int num3 = destionationFolderPath.IndexOf("undefined", StringComparison.OrdinalIgnoreCase);
-                                                    if (num3 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("undefined", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        // Remove(num3, 8) deletes eight characters starting
+                                                        // Remove(matchIndex, 8) deletes eight characters starting
                                                         // at the match.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num3, 8);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 8);
                                                     }
-                                                    string text19 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag27 = this.Client.FolderExists("", text19, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag27 = this.Client.FolderExists("", slashedPath, out exchangeFolderInfo);
                                                     bool flag28 = exchangeFolderInfo == null;
                                                     if (flag28)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder("", text19);
+                                                        exchangeFolderInfo = this.Client.CreateFolder("", slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num4 = destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase);
-                                                    if (num4 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Six characters at the match are removed first. Any
                                                         // remaining "/Notes_Archived_Data" text is then
                                                         // stripped, and the rest is created under the Notes
                                                         // folder.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num4, 6);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 6);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Notes_Archived_Data", "");
-                                                    string text20 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxRootInfo.NotesUri, text20, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.NotesUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag29 = exchangeFolderInfo == null;
                                                     if (flag29)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, text20);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num5 = destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase);
-                                                    if (num5 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num5, 6);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 6);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Tasks_Archived_Data", "");
-                                                    string text21 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag30 = this.Client.FolderExists(this.mailboxRootInfo.TasksUri, text21, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag30 = this.Client.FolderExists(this.mailboxRootInfo.TasksUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag31 = exchangeFolderInfo == null;
                                                     if (flag31)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, text21);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num6 = destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num6 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // This removes the first localized "inbox\" segment,
                                                         // including its separator, so the remainder is
                                                         // created beneath Inbox instead of as Inbox\Inbox\….
                                                         // For example, "Inbox\Projects" becomes "Projects".
-                                                        destionationFolderPath = destionationFolderPath.Remove(num6, inboxStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, inboxStr.Length + 1);
                                                     }
-                                                    num6 = destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase);
-                                                    if (num6 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num6, 6);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 6);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Offline_Data", "");
-                                                    string text22 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxRootInfo.InboxUri, text22, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.InboxUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag32 = exchangeFolderInfo == null;
                                                     if (flag32)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.InboxUri, text22);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.InboxUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num7 = destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num7 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // The same prefix removal is applied for Deleted
                                                         // Items. For example, "deleted items\Old" becomes
                                                         // "Old" under DeletedItemsUri.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num7, deletedItemsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, deletedItemsStr.Length + 1);
                                                     }
-                                                    num7 = destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase);
-                                                    if (num7 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num7, 14);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 14);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Do_Not_Sync", "");
-                                                    string text23 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag33 = this.Client.FolderExists(this.mailboxRootInfo.DeletedItemsUri, text23, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag33 = this.Client.FolderExists(this.mailboxRootInfo.DeletedItemsUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag34 = exchangeFolderInfo == null;
                                                     if (flag34)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DeletedItemsUri, text23);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DeletedItemsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num9 = destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num9 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num9, draftsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, draftsStr.Length + 1);
                                                     }
-                                                    num9 = destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase);
-                                                    if (num9 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num9, 7);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 7);
                                                     }
                                                     // Replace is case-sensitive and removes every
                                                     // "Draft" substring, including inside subfolder
                                                     // names such as "MyDrafts".
                                                     destionationFolderPath = destionationFolderPath.Replace("Draft", "");
-                                                    string text25 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag37 = this.Client.FolderExists(this.mailboxRootInfo.DraftsUri, text25, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag37 = this.Client.FolderExists(this.mailboxRootInfo.DraftsUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag38 = exchangeFolderInfo == null;
                                                     if (flag38)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DraftsUri, text25);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DraftsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num8 = destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num8 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num8, sentItemsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, sentItemsStr.Length + 1);
                                                     }
-                                                    num8 = destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase);
-                                                    if (num8 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Eleven characters are removed at the first
                                                         // "Sent_Items" match, and five at the first "/Sent".
                                                         // A later Replace then clears any remaining
                                                         // "Sent_Items".
-                                                        destionationFolderPath = destionationFolderPath.Remove(num8, 11);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 11);
                                                     }
-                                                    num8 = destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase);
-                                                    if (num8 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num8, 5);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 5);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Sent_Items", "");
-                                                    string text24 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag35 = this.Client.FolderExists(this.mailboxRootInfo.SentItemsUri, text24, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag35 = this.Client.FolderExists(this.mailboxRootInfo.SentItemsUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag36 = exchangeFolderInfo == null;
                                                     if (flag36)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.SentItemsUri, text24);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.SentItemsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num10 = destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase);
-                                                    if (num10 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Seven characters are removed at the first
                                                         // case-insensitive "Outbox". Replace then removes
                                                         // the remaining case-sensitive occurrences.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num10, 7);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 7);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Outbox", "");
-                                                    string text26 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag39 = this.Client.FolderExists(this.mailboxRootInfo.OutboxUri, text26, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag39 = this.Client.FolderExists(this.mailboxRootInfo.OutboxUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag40 = exchangeFolderInfo == null;
                                                     if (flag40)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.OutboxUri, text26);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.OutboxUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num11 = destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase);
-                                                    if (num11 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num11, 8);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 8);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Journal", "");
-                                                    string text27 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag41 = this.Client.FolderExists(this.mailboxRootInfo.JournalUri, text27, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag41 = this.Client.FolderExists(this.mailboxRootInfo.JournalUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag42 = exchangeFolderInfo == null;
                                                     if (flag42)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JournalUri, text27);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JournalUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num12 = destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase);
-                                                    if (num12 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num12, 12);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 12);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Junk_E-mail", "");
-                                                    string text28 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag43 = this.Client.FolderExists(this.mailboxRootInfo.JunkeMailsUri, text28, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag43 = this.Client.FolderExists(this.mailboxRootInfo.JunkeMailsUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag44 = exchangeFolderInfo == null;
                                                     if (flag44)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JunkeMailsUri, text28);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JunkeMailsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num13 = destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num13 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num13, calendarStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, calendarStr.Length + 1);
                                                     }
-                                                    num13 = destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase);
-                                                    if (num13 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Nine characters are removed at the first
                                                         // "Calendar" match. The remainder is then created as
                                                         // an Appointment folder under CalendarUri.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num13, 9);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 9);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Calendar", "");
-                                                    string text29 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxRootInfo.CalendarUri, text29, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.CalendarUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag45 = exchangeFolderInfo == null;
                                                     if (flag45)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, text29, ExchangeFolderType.Appointment);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, slashedPath, ExchangeFolderType.Appointment);
                                                         this.Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num14 = destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num14 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num14, contactsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, contactsStr.Length + 1);
                                                     }
-                                                    num14 = destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase);
-                                                    if (num14 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Nine characters are removed at the first
                                                         // "Contacts" match. The remainder is then created as
                                                         // a Contact folder under ContactsUri.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num14, 9);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 9);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Contacts", "");
-                                                    string text30 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag46 = this.Client.FolderExists(this.mailboxRootInfo.ContactsUri, text30, out exchangeFolderInfo);
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    bool flag46 = this.Client.FolderExists(this.mailboxRootInfo.ContactsUri, slashedPath, out exchangeFolderInfo);
                                                     bool flag47 = exchangeFolderInfo == null;
                                                     if (flag47)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, text30, ExchangeFolderType.Contact);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, slashedPath, ExchangeFolderType.Contact);
                                                         this.Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
                                                 else if (!blCalendarFile && !blContactsFile && !blNotesFile && !blTaskFile)
                                                 {
-                                                    string text33 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag48 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text33, out exchangeFolderInfo);
+                                                        bool flag48 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                                         bool flag49 = exchangeFolderInfo == null;
                                                         if (flag49)
                                                         {
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text33);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath);
                                                         }
                                                     }
                                                     catch
@@ -1128,15 +1128,15 @@ namespace WelneLix
                                                 }
                                                 else if (blContactsFile)
                                                 {
-                                                    string text34 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag52 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text34, out exchangeFolderInfo);
+                                                        bool flag52 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                                         bool flag53 = exchangeFolderInfo == null;
                                                         if (flag53)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text34, ExchangeFolderType.Contact);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Contact);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1155,15 +1155,15 @@ namespace WelneLix
                                                 }
                                                 else if (blCalendarFile)
                                                 {
-                                                    string text35 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, text35, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                                         bool flag57 = exchangeFolderInfo == null;
                                                         if (flag57)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text35, ExchangeFolderType.Appointment);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Appointment);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1182,14 +1182,14 @@ namespace WelneLix
                                                 }
                                                 else if (blNotesFile)
                                                 {
-                                                    string text36a = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag60a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text36a, out exchangeFolderInfo);
+                                                        bool flag60a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text36a, ExchangeFolderType.Note);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Note);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1207,15 +1207,15 @@ namespace WelneLix
                                                 }
                                                 else if (blTaskFile)
                                                 {
-                                                    string text36 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, text36, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                                         bool flag60 = exchangeFolderInfo == null;
                                                         if (flag60)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text36, ExchangeFolderType.Task);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Task);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1261,14 +1261,14 @@ namespace WelneLix
                                         // unclassified files. The relative path is recreated under
                                         // the mailbox root, with the shared fallback folder used
                                         // if creation fails.
-                                        string text37 = destionationFolderPath.Replace("\\", "/");
+                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                         try
                                         {
-                                            bool flag63 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text37, out exchangeFolderInfo);
+                                            bool flag63 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                             bool flag64 = exchangeFolderInfo == null;
                                             if (flag64)
                                             {
-                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text37);
+                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath);
                                             }
                                         }
                                         catch
@@ -1284,40 +1284,40 @@ namespace WelneLix
                                 }
                                 else if (blContactsFile)
                                 {
-                                    string text38 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri = this.migrationName + "/" + text38;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, folderUri, ExchangeFolderType.Contact);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, migrationFolderPath, ExchangeFolderType.Contact);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (blCalendarFile)
                                 {
-                                    string text39 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri2 = this.migrationName + "/" + text39;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, folderUri2, ExchangeFolderType.Appointment);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, migrationFolderPath, ExchangeFolderType.Appointment);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (blNotesFile)
                                 {
-                                    string text40 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri3 = this.migrationName + "/" + text40;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, folderUri3, ExchangeFolderType.Note);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, migrationFolderPath, ExchangeFolderType.Note);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (blTaskFile)
                                 {
-                                    string text41 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri4 = this.migrationName + "/" + text41;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, folderUri4, ExchangeFolderType.Task);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, migrationFolderPath, ExchangeFolderType.Task);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
                                 {
-                                    string text42 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri5 = this.migrationName + "/" + text42;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     string rootFolderPath = string.Empty;
                                     if (this.rbSelectCustomLocation.Checked)
                                     {
@@ -1327,7 +1327,7 @@ namespace WelneLix
                                     {
                                         rootFolderPath = "";
                                     }
-                                    exchangeFolderInfo = this.Client.CreateFolder(rootFolderPath, folderUri5);
+                                    exchangeFolderInfo = this.Client.CreateFolder(rootFolderPath, migrationFolderPath);
                                 }
                             }
                             catch (Exception ex5)
