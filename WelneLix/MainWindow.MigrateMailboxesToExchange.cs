@@ -23,12 +23,12 @@ namespace WelneLix
                 // Derives the migration folder name as "<migration name>/<last segment of source
                 // directory>". For example, "Batch1" with "C:\Export\Mail" gives "Batch1/Mail".
                 // With no backslash in the source path, the result ends in "/".
-                string text = "" + this.txtMigrationName.Text.ToString();
+                string text = "" + this.txtMigrationName.Text;
                 string text2 = string.Empty;
-                int separatorIndex = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                int separatorIndex = this.strSourceDirectory.LastIndexOf('\\');
                 if (separatorIndex != -1)
                 {
-                    text2 = this.strSourceDirectory.ToString().Substring(separatorIndex + 1);
+                    text2 = this.strSourceDirectory.Substring(separatorIndex + 1);
                 }
                 text = text + "/" + text2;
                 this.migrationName = text;
@@ -66,10 +66,10 @@ namespace WelneLix
                             // Failures are ignored and leave blSameFirstFolder as it was.
                             for (int i = 0; i < this.srcMboxFiles.Count; i++)
                             {
-                                separatorIndex = this.srcMboxFiles[i].ToString().IndexOf('\\', rootLength);
+                                separatorIndex = this.srcMboxFiles[i].IndexOf('\\', rootLength);
                                 if (separatorIndex != -1)
                                 {
-                                    folderPath = this.srcMboxFiles[i].ToString().Substring(separatorIndex + 1);
+                                    folderPath = this.srcMboxFiles[i].Substring(separatorIndex + 1);
                                     if (i > 0)
                                     {
                                         if (folderPath.IndexOf(firstFolder, 0) != 0)
@@ -121,7 +121,7 @@ namespace WelneLix
                             {
                                 impersonateUser = true;
                                 string mailId = string.Empty;
-                                string mailboxName = this.srcMboxFiles[j].ToString();
+                                string mailboxName = this.srcMboxFiles[j];
                                 // The first relative segment names the source mailbox. For
                                 // example, "C:\Export\alice\Inbox" with source "C:\Export" gives
                                 // "alice". An empty segment skips the file.
@@ -253,8 +253,7 @@ namespace WelneLix
                                     if (!blIgnoreAll)
                                     {
                                         MessageBoxButtons buttons = MessageBoxButtons.AbortRetryIgnore;
-                                        string text5 = "Unable to impersonated user - " + mailId + "\n" + "Error - " + ex3.Message + "\n\nPlease select the appropriate option ";
-                                        DialogResult dialogResult = MessageBox.Show(text5, MainWindow.messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                        DialogResult dialogResult = MessageBox.Show("Unable to impersonated user - " + mailId + "\n" + "Error - " + ex3.Message + "\n\nPlease select the appropriate option ", MainWindow.messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                         if (dialogResult == DialogResult.Retry)
                                         {
                                             // Retry steps j back, so the same source file is
@@ -299,10 +298,10 @@ namespace WelneLix
                                         // also be cleared here for the current user.
                                         for (int k = 0; k < this.srcMboxFiles.Count; k++)
                                         {
-                                            separatorIndex = this.srcMboxFiles[k].ToString().IndexOf('\\', rootLength);
+                                            separatorIndex = this.srcMboxFiles[k].IndexOf('\\', rootLength);
                                             if (separatorIndex != -1)
                                             {
-                                                relativePath = this.srcMboxFiles[k].ToString().Substring(separatorIndex + 1);
+                                                relativePath = this.srcMboxFiles[k].Substring(separatorIndex + 1);
                                                 if (k > 0)
                                                 {
                                                     if (relativePath.IndexOf(firstFolder, 0) != 0)
@@ -333,9 +332,8 @@ namespace WelneLix
                                     // The existing folder is reused when FolderExists finds it. A
                                     // null result means it is missing, so it is created. This
                                     // keeps repeated runs from failing on duplicates.
-                                    bool flag3 = impersonatedClient.FolderExists(impersonatedRootUri, text, out this.destinationFolderInfo);
-                                    bool flag4 = this.destinationFolderInfo == null;
-                                    if (flag4)
+                                    impersonatedClient.FolderExists(impersonatedRootUri, text, out this.destinationFolderInfo);
+                                    if (this.destinationFolderInfo == null)
                                     {
                                         this.destinationFolderInfo = impersonatedClient.CreateFolder(impersonatedRootUri, text);
                                     }
@@ -348,7 +346,7 @@ namespace WelneLix
                     }
                     else if (this.blMultipleMailboxes & blSameFirstFolder)
                     {
-                        string mailboxName = this.srcMboxFiles[j].ToString();
+                        string mailboxName = this.srcMboxFiles[j];
                         mailboxName = mailboxName.Substring(this.strSourceDirectory.Length + 1);
                         separatorIndex = mailboxName.IndexOf('\\');
                         if (separatorIndex != -1)
@@ -383,7 +381,7 @@ namespace WelneLix
                             // file path starts with strSourceDirectory followed by one separator.
                             // Any failure here leaves an empty string, which yields an empty
                             // folder path.
-                            relativePath = this.srcMboxFiles[j].ToString().Substring(rootLength + 1);
+                            relativePath = this.srcMboxFiles[j].Substring(rootLength + 1);
                             if (relativePath.Length > 5)
                             {
                                 // The marker text is stripped only from relative paths longer than
@@ -404,7 +402,7 @@ namespace WelneLix
                         // This loop runs only when the source directory contains a backslash. separatorIndex
                         // is reused as the loop variable, so the loop ends via break when no
                         // separator remains.
-                        separatorIndex = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                        separatorIndex = this.strSourceDirectory.LastIndexOf('\\');
                         if (separatorIndex != -1)
                         {
                             while (separatorIndex != -1)
@@ -434,8 +432,7 @@ namespace WelneLix
                                 // as-is, without NormalizeFolderName.
                                 if (relativePath.ToLower().EndsWith("contacts") || relativePath.ToLower().EndsWith(".archive.pst") || relativePath.ToLower().EndsWith(".nsf") || relativePath.ToLower().EndsWith(".npf") || relativePath.ToLower().EndsWith(".ntf") || relativePath.ToLower().EndsWith(".nd2") || relativePath.ToLower().EndsWith("calendar") || relativePath.ToLower().EndsWith(".ns2") || relativePath.ToLower().EndsWith(".nso") || relativePath.ToLower().EndsWith(".nsg") || relativePath.ToLower().EndsWith(".ndl"))
                                 {
-                                    string text12 = relativePath;
-                                    folderFullName = folderFullName + "\\" + text12;
+                                    folderFullName = folderFullName + "\\" + relativePath;
                                     // The suffix groups set mutually exclusive flags. blContactsFile covers
                                     // contacts/.archive.pst/.nsf/.npf/.ntf/.nd2, blCalendarFile covers
                                     // calendar/.ns2/.nso, blNotesFile covers .ndl, and blTaskFile covers
@@ -463,7 +460,7 @@ namespace WelneLix
                         }
                         try
                         {
-                            string noteStorePath = this.srcMboxFiles[j].ToString();
+                            string noteStorePath = this.srcMboxFiles[j];
                             // Directory sources may carry a NoteStore subfolder. Its first one or
                             // two files are inspected to re-derive the classification flags.
                             noteStorePath += "\\NoteStore";
@@ -1245,7 +1242,7 @@ namespace WelneLix
                                                 // may have been edited since, for example by the
                                                 // mailbox prefix removal at 480. blRetry still forces
                                                 // one more pass.
-                                                this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                                this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
                                             }
                                             else
                                             {
@@ -1337,7 +1334,7 @@ namespace WelneLix
                                     blRetry = true;
                                     // This mirrors the catch at 1049, but it covers the non-merge
                                     // branches and the non-impersonated merge path.
-                                    this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                    this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
                                 }
                                 else
                                 {
@@ -1350,11 +1347,11 @@ namespace WelneLix
                         // This runs after the retry loop however it ended. If no folder could be
                         // resolved, it receives the blank ExchangeFolderInfo instance rather than
                         // null.
-                        this.ReadFolderStructure(j, 11, null, null, null, folderFullName, this.srcMboxFiles[j].ToString(), "", null, null, null, exchangeFolderInfo);
+                        this.ReadFolderStructure(j, (int)MailStorageType.Exchange365, null, null, null, folderFullName, this.srcMboxFiles[j], "", null, null, null, exchangeFolderInfo);
                     }
                     catch (Exception ex7)
                     {
-                        this.AppendLogLine("\nError - " + this.srcMboxFiles[j].ToString() + " - " + ex7.Message);
+                        this.AppendLogLine("\nError - " + this.srcMboxFiles[j] + " - " + ex7.Message);
                         blFileFailed = true;
                     }
                 }
@@ -1382,8 +1379,7 @@ namespace WelneLix
                 text = text + ".\n\nDestination folder created - " + createdFolderName;
                 try
                 {
-                    string text43 = "\nDestination folder created - " + createdFolderName;
-                    this.AppendLogLine(text43);
+                    this.AppendLogLine("\nDestination folder created - " + createdFolderName);
                     if (this.blStopRequested)
                     {
                         this.AppendLogLine("\nMigration to Exchange was cancelled");
@@ -1399,7 +1395,7 @@ namespace WelneLix
                 // The log files are combined before the summary dialog, so the report exists when
                 // it is opened below.
                 this.WriteRunReport();
-                DialogResult dialogResult2 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
+                MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 if (this.flagRate)
                 {
                     if (MainWindow.blFullTrialSaving)
@@ -1410,20 +1406,20 @@ namespace WelneLix
                     {
                         text = "Thank you for using this software. Our competitors have denied access to export the statistics of the conversion.\n\nIf you have any questions or feedback then please report to our support team at https://support.product.example/\n\nFor more information, please visit our website https://www.product.example/";
                     }
-                    DialogResult dialogResult3 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
+                    MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 }
                 // The statistics report opens in Notepad only when the log step produced the file.
                 string reportPath = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
                 if (File.Exists(reportPath))
                 {
-                    Process process = Process.Start("notepad.exe", reportPath);
+                    Process.Start("notepad.exe", reportPath);
                 }
             }
             catch (Exception ex6)
             {
                 // Any failure outside the per-file handlers ends the whole run. The message is
                 // shown, and the logs are still combined.
-                DialogResult dialogResult4 = MessageBox.Show(ex6.Message);
+                MessageBox.Show(ex6.Message);
                 this.WriteRunReport();
             }
         }
