@@ -24,13 +24,13 @@ namespace WelneLix
                 // directory>". For example, "Batch1" with "C:\Export\Mail" gives "Batch1/Mail".
                 // With no backslash in the source path, the result ends in "/".
                 string text = "" + this.txtMigrationName.Text;
-                string text2 = string.Empty;
+                string sourceFolderName = string.Empty;
                 int separatorIndex = this.strSourceDirectory.LastIndexOf('\\');
                 if (separatorIndex != -1)
                 {
-                    text2 = this.strSourceDirectory.Substring(separatorIndex + 1);
+                    sourceFolderName = this.strSourceDirectory.Substring(separatorIndex + 1);
                 }
-                text = text + "/" + text2;
+                text = text + "/" + sourceFolderName;
                 this.migrationName = text;
                 // This length marks where each file's relative path starts inside srcMboxFiles
                 // entries. Every entry is expected to begin with strSourceDirectory.
