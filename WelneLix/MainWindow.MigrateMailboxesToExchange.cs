@@ -653,9 +653,8 @@ namespace WelneLix
                                                         string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag13 = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
-                                                            bool flag14 = exchangeFolderInfo == null;
-                                                            if (flag14)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath);
                                                             }
@@ -665,7 +664,7 @@ namespace WelneLix
                                                             // If the nested path cannot be created, items go to
                                                             // one shared fallback folder under NonIPM. That
                                                             // folder is reused if it already exists.
-                                                            bool flag15 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName);
@@ -677,9 +676,8 @@ namespace WelneLix
                                                         string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag16 = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
-                                                            bool flag17 = exchangeFolderInfo == null;
-                                                            if (flag17)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 // Typed CreateFolder calls are bracketed by
                                                                 // switching the slash separator off and back on.
@@ -695,9 +693,8 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag18 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                            bool flag19 = exchangeFolderInfo == null;
-                                                            if (flag19)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
                                                                 exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
@@ -710,9 +707,8 @@ namespace WelneLix
                                                         string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag20 = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
-                                                            bool flag21 = exchangeFolderInfo == null;
-                                                            if (flag21)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
                                                                 exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Appointment);
@@ -722,9 +718,8 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag22 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                            bool flag23 = exchangeFolderInfo == null;
-                                                            if (flag23)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
                                                                 exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
@@ -737,7 +732,7 @@ namespace WelneLix
                                                         string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag24a = this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
@@ -748,7 +743,7 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag25a = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
@@ -763,8 +758,7 @@ namespace WelneLix
                                                         try
                                                         {
                                                             this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
-                                                            bool flag24 = exchangeFolderInfo == null;
-                                                            if (flag24)
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
                                                                 exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Task);
@@ -774,9 +768,8 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag25 = this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                            bool flag26 = exchangeFolderInfo == null;
-                                                            if (flag26)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
                                                                 exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
@@ -852,9 +845,8 @@ namespace WelneLix
                                                         destionationFolderPath = destionationFolderPath.Remove(matchIndex, 8);
                                                     }
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag27 = this.Client.FolderExists("", slashedPath, out exchangeFolderInfo);
-                                                    bool flag28 = exchangeFolderInfo == null;
-                                                    if (flag28)
+                                                    this.Client.FolderExists("", slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder("", slashedPath);
                                                     }
@@ -873,8 +865,7 @@ namespace WelneLix
                                                     destionationFolderPath = destionationFolderPath.Replace("/Notes_Archived_Data", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     this.Client.FolderExists(this.mailboxRootInfo.NotesUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag29 = exchangeFolderInfo == null;
-                                                    if (flag29)
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, slashedPath);
                                                     }
@@ -888,9 +879,8 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Tasks_Archived_Data", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag30 = this.Client.FolderExists(this.mailboxRootInfo.TasksUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag31 = exchangeFolderInfo == null;
-                                                    if (flag31)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.TasksUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, slashedPath);
                                                     }
@@ -914,8 +904,7 @@ namespace WelneLix
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Offline_Data", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     this.Client.FolderExists(this.mailboxRootInfo.InboxUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag32 = exchangeFolderInfo == null;
-                                                    if (flag32)
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.InboxUri, slashedPath);
                                                     }
@@ -937,9 +926,8 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Do_Not_Sync", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag33 = this.Client.FolderExists(this.mailboxRootInfo.DeletedItemsUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag34 = exchangeFolderInfo == null;
-                                                    if (flag34)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.DeletedItemsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DeletedItemsUri, slashedPath);
                                                     }
@@ -961,9 +949,8 @@ namespace WelneLix
                                                     // names such as "MyDrafts".
                                                     destionationFolderPath = destionationFolderPath.Replace("Draft", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag37 = this.Client.FolderExists(this.mailboxRootInfo.DraftsUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag38 = exchangeFolderInfo == null;
-                                                    if (flag38)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.DraftsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DraftsUri, slashedPath);
                                                     }
@@ -991,9 +978,8 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Sent_Items", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag35 = this.Client.FolderExists(this.mailboxRootInfo.SentItemsUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag36 = exchangeFolderInfo == null;
-                                                    if (flag36)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.SentItemsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.SentItemsUri, slashedPath);
                                                     }
@@ -1010,9 +996,8 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Outbox", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag39 = this.Client.FolderExists(this.mailboxRootInfo.OutboxUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag40 = exchangeFolderInfo == null;
-                                                    if (flag40)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.OutboxUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.OutboxUri, slashedPath);
                                                     }
@@ -1026,9 +1011,8 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Journal", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag41 = this.Client.FolderExists(this.mailboxRootInfo.JournalUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag42 = exchangeFolderInfo == null;
-                                                    if (flag42)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.JournalUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JournalUri, slashedPath);
                                                     }
@@ -1042,9 +1026,8 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Junk_E-mail", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag43 = this.Client.FolderExists(this.mailboxRootInfo.JunkeMailsUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag44 = exchangeFolderInfo == null;
-                                                    if (flag44)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.JunkeMailsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JunkeMailsUri, slashedPath);
                                                     }
@@ -1067,8 +1050,7 @@ namespace WelneLix
                                                     destionationFolderPath = destionationFolderPath.Replace("Calendar", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     this.Client.FolderExists(this.mailboxRootInfo.CalendarUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag45 = exchangeFolderInfo == null;
-                                                    if (flag45)
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, slashedPath, ExchangeFolderType.Appointment);
@@ -1092,9 +1074,8 @@ namespace WelneLix
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Contacts", "");
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag46 = this.Client.FolderExists(this.mailboxRootInfo.ContactsUri, slashedPath, out exchangeFolderInfo);
-                                                    bool flag47 = exchangeFolderInfo == null;
-                                                    if (flag47)
+                                                    this.Client.FolderExists(this.mailboxRootInfo.ContactsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
                                                         exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, slashedPath, ExchangeFolderType.Contact);
@@ -1106,18 +1087,16 @@ namespace WelneLix
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag48 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
-                                                        bool flag49 = exchangeFolderInfo == null;
-                                                        if (flag49)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath);
                                                         }
                                                     }
                                                     catch
                                                     {
-                                                        bool flag50 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag51 = exchangeFolderInfo == null;
-                                                        if (flag51)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
                                                         }
@@ -1128,9 +1107,8 @@ namespace WelneLix
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag52 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
-                                                        bool flag53 = exchangeFolderInfo == null;
-                                                        if (flag53)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Contact);
@@ -1140,9 +1118,8 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag54 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag55 = exchangeFolderInfo == null;
-                                                        if (flag55)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
@@ -1156,8 +1133,7 @@ namespace WelneLix
                                                     try
                                                     {
                                                         this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
-                                                        bool flag57 = exchangeFolderInfo == null;
-                                                        if (flag57)
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Appointment);
@@ -1167,9 +1143,8 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag58 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag59 = exchangeFolderInfo == null;
-                                                        if (flag59)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
@@ -1182,7 +1157,7 @@ namespace WelneLix
                                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag60a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
@@ -1193,7 +1168,7 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag61a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
@@ -1208,8 +1183,7 @@ namespace WelneLix
                                                     try
                                                     {
                                                         this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
-                                                        bool flag60 = exchangeFolderInfo == null;
-                                                        if (flag60)
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Task);
@@ -1219,9 +1193,8 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag61 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag62 = exchangeFolderInfo == null;
-                                                        if (flag62)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
@@ -1261,18 +1234,16 @@ namespace WelneLix
                                         string slashedPath = destionationFolderPath.Replace("\\", "/");
                                         try
                                         {
-                                            bool flag63 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
-                                            bool flag64 = exchangeFolderInfo == null;
-                                            if (flag64)
+                                            this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                            if (exchangeFolderInfo == null)
                                             {
                                                 exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath);
                                             }
                                         }
                                         catch
                                         {
-                                            bool flag65 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                            bool flag66 = exchangeFolderInfo == null;
-                                            if (flag66)
+                                            this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                            if (exchangeFolderInfo == null)
                                             {
                                                 exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
                                             }
