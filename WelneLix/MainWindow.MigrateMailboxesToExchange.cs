@@ -1377,7 +1377,7 @@ namespace WelneLix
                     {
                         text = "Thank you for using this software. Our competitors have denied access to export the statistics of the conversion.\n\nIf you have any questions or feedback then please report to our support team at https://support.product.example/\n\nFor more information, please visit our website https://www.product.example/";
                     }
-                    MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
+                    DialogResult dialogResult3 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 }
                 // The statistics report opens in Notepad only when the log step produced the file.
                 string reportPath = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
