@@ -19,26 +19,26 @@ namespace WelneLix
         {
             try
             {
-                bool flag = false;
+                bool blIgnoreAll = false;
                 // Derives the migration folder name as "<migration name>/<last segment of source
                 // directory>". For example, "Batch1" with "C:\Export\Mail" gives "Batch1/Mail".
                 // With no backslash in the source path, the result ends in "/".
-                string text = "" + this.txtMigrationName.Text.ToString();
-                string text2 = string.Empty;
-                int num = this.strSourceDirectory.ToString().LastIndexOf('\\');
-                if (num != -1)
+                string text = "" + this.txtMigrationName.Text;
+                string sourceFolderName = string.Empty;
+                int separatorIndex = this.strSourceDirectory.LastIndexOf('\\');
+                if (separatorIndex != -1)
                 {
-                    text2 = this.strSourceDirectory.ToString().Substring(num + 1);
+                    sourceFolderName = this.strSourceDirectory.Substring(separatorIndex + 1);
                 }
-                text = text + "/" + text2;
+                text = text + "/" + sourceFolderName;
                 this.migrationName = text;
                 // This length marks where each file's relative path starts inside srcMboxFiles
                 // entries. Every entry is expected to begin with strSourceDirectory.
-                int length = this.strSourceDirectory.Length;
-                // flag2 stays true only while every source file shares the first relative path
+                int rootLength = this.strSourceDirectory.Length;
+                // blSameFirstFolder stays true only while every source file shares the first relative path
                 // segment of the first file. Impersonation in the non-duplicate branches depends
                 // on it.
-                bool flag2 = true;
+                bool blSameFirstFolder = true;
                 string folderPath;
                 if (!this.rbDuplicateItems.Checked)
                 {
@@ -59,32 +59,32 @@ namespace WelneLix
                         try
                         {
                             folderPath = string.Empty;
-                            string text3 = string.Empty;
+                            string firstFolder = string.Empty;
                             // This is the consistency scan. The first file's leading segment, such
                             // as "alice" from "alice\Inbox", becomes the reference, and any later
-                            // file whose relative path does not start with it clears flag2.
-                            // Failures are ignored and leave flag2 as it was.
+                            // file whose relative path does not start with it clears blSameFirstFolder.
+                            // Failures are ignored and leave blSameFirstFolder as it was.
                             for (int i = 0; i < this.srcMboxFiles.Count; i++)
                             {
-                                num = this.srcMboxFiles[i].ToString().IndexOf('\\', length);
-                                if (num != -1)
+                                separatorIndex = this.srcMboxFiles[i].IndexOf('\\', rootLength);
+                                if (separatorIndex != -1)
                                 {
-                                    folderPath = this.srcMboxFiles[i].ToString().Substring(num + 1);
+                                    folderPath = this.srcMboxFiles[i].Substring(separatorIndex + 1);
                                     if (i > 0)
                                     {
-                                        if (folderPath.IndexOf(text3, 0) != 0)
+                                        if (folderPath.IndexOf(firstFolder, 0) != 0)
                                         {
-                                            flag2 = false;
+                                            blSameFirstFolder = false;
                                             break;
                                         }
                                     }
                                     else
                                     {
-                                        text3 = folderPath;
-                                        num = text3.IndexOf("\\");
-                                        if (num != -1)
+                                        firstFolder = folderPath;
+                                        separatorIndex = firstFolder.IndexOf("\\");
+                                        if (separatorIndex != -1)
                                         {
-                                            text3 = text3.Substring(0, num);
+                                            firstFolder = firstFolder.Substring(0, separatorIndex);
                                         }
                                     }
                                 }
@@ -104,8 +104,8 @@ namespace WelneLix
                         this.destinationFolderInfo = exchangeClient.CreateFolder(rootfolderUri, text);
                     }
                 }
-                string text4 = string.Empty;
-                string left2 = string.Empty;
+                string sourceMailbox = string.Empty;
+                string previousMailId = string.Empty;
                 // Set when a source file fails outside ReadFolderStructure; the summary then says so.
                 bool blFileFailed = false;
                 for (int j = 0; j < this.srcMboxFiles.Count; j++)
@@ -121,17 +121,17 @@ namespace WelneLix
                             {
                                 impersonateUser = true;
                                 string mailId = string.Empty;
-                                string value = this.srcMboxFiles[j].ToString();
+                                string mailboxName = this.srcMboxFiles[j];
                                 // The first relative segment names the source mailbox. For
                                 // example, "C:\Export\alice\Inbox" with source "C:\Export" gives
                                 // "alice". An empty segment skips the file.
-                                value = value.Substring(this.strSourceDirectory.Length + 1);
-                                num = value.IndexOf('\\');
-                                if (num != -1)
+                                mailboxName = mailboxName.Substring(this.strSourceDirectory.Length + 1);
+                                separatorIndex = mailboxName.IndexOf('\\');
+                                if (separatorIndex != -1)
                                 {
-                                    value = value.Substring(0, num);
+                                    mailboxName = mailboxName.Substring(0, separatorIndex);
                                 }
-                                if (value == "")
+                                if (mailboxName == "")
                                 {
                                     continue;
                                 }
@@ -145,7 +145,7 @@ namespace WelneLix
                                         // "alice" matches "Alice" but not "Alice2". The first
                                         // match wins, and destMailboxNames must be index-aligned
                                         // with srcMailboxNames.
-                                        if ((value.IndexOf(this.srcMailboxNames[i], 0, value.Length, StringComparison.OrdinalIgnoreCase) == 0 || this.srcMailboxNames[i].IndexOf(value, 0, value.Length, StringComparison.OrdinalIgnoreCase) == 0) && this.srcMailboxNames[i].Length == value.Length)
+                                        if ((mailboxName.IndexOf(this.srcMailboxNames[i], 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0 || this.srcMailboxNames[i].IndexOf(mailboxName, 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0) && this.srcMailboxNames[i].Length == mailboxName.Length)
                                         {
                                             mailId = this.destMailboxNames[i];
                                             break;
@@ -215,46 +215,45 @@ namespace WelneLix
                                         exchangeMailboxInfo = this.Client.GetMailboxInfo(mailId);
                                     }
                                     this.mailboxRootInfo = exchangeMailboxInfo;
-                                    string left3 = mailId;
+                                    string currentMailId = mailId;
                                     // The mailbox header is written to the log only when the
                                     // destination mailbox changes from the previous file, so
                                     // consecutive files of one user share a log section.
-                                    if (left3 != left2)
+                                    if (currentMailId != previousMailId)
                                     {
-                                        if (left3.Length > 0)
+                                        if (currentMailId.Length > 0)
                                         {
                                             try
                                             {
                                                 // This sets the per-mailbox log file prefix before
                                                 // the header lines are written. Log failures are
                                                 // swallowed so they cannot stop the migration.
-                                                this.strOutFileName = "Log_" + value + "_";
+                                                this.strOutFileName = "Log_" + mailboxName + "_";
                                                 string logText = string.Empty;
-                                                logText = "\nSource mailbox" + " - " + value;
+                                                logText = "\nSource mailbox" + " - " + mailboxName;
                                                 this.AppendLogLine(logText);
-                                                logText = "\nDestination mailbox" + " - " + left3;
+                                                logText = "\nDestination mailbox" + " - " + currentMailId;
                                                 this.AppendLogLine(logText);
                                             }
                                             catch
                                             {
                                             }
                                         }
-                                        // text4 and left2 remember the current source mailbox and
+                                        // sourceMailbox and previousMailId remember the current source mailbox and
                                         // destination address across loop iterations.
-                                        text4 = value;
-                                        left2 = left3;
+                                        sourceMailbox = mailboxName;
+                                        previousMailId = currentMailId;
                                     }
                                 }
                                 catch (Exception ex3)
                                 {
-                                    // Once the user picks Ignore, flag stays true for the rest of
+                                    // Once the user picks Ignore, blIgnoreAll stays true for the rest of
                                     // the run, so later impersonation failures skip their file
                                     // silently without another dialog.
-                                    if (!flag)
+                                    if (!blIgnoreAll)
                                     {
                                         MessageBoxButtons buttons = MessageBoxButtons.AbortRetryIgnore;
-                                        string text5 = "Unable to impersonated user - " + mailId + "\n" + "Error - " + ex3.Message + "\n\nPlease select the appropriate option ";
-                                        DialogResult dialogResult = MessageBox.Show(text5, MainWindow.messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                        DialogResult dialogResult = MessageBox.Show("Unable to impersonated user - " + mailId + "\n" + "Error - " + ex3.Message + "\n\nPlease select the appropriate option ", MainWindow.messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                         if (dialogResult == DialogResult.Retry)
                                         {
                                             // Retry steps j back, so the same source file is
@@ -264,7 +263,7 @@ namespace WelneLix
                                         }
                                         if (dialogResult == DialogResult.Ignore)
                                         {
-                                            flag = true;
+                                            blIgnoreAll = true;
                                             continue;
                                         }
                                         // Abort sets blStopRequested, so the summary and log
@@ -277,47 +276,47 @@ namespace WelneLix
                                         continue;
                                     }
                                 }
-                                IEWSClient exchangeClient2 = this.Client;
-                                string rootfolderUri2 = string.Empty;
+                                IEWSClient impersonatedClient = this.Client;
+                                string impersonatedRootUri = string.Empty;
                                 // The root is re-read from mailboxRootInfo here, because mailboxRootInfo
                                 // now belongs to the impersonated user.
                                 if (this.rbSelectCustomLocation.Checked)
                                 {
-                                    rootfolderUri2 = this.mailboxRootInfo.RootUri;
+                                    impersonatedRootUri = this.mailboxRootInfo.RootUri;
                                 }
                                 else
                                 {
-                                    rootfolderUri2 = "";
+                                    impersonatedRootUri = "";
                                 }
                                 if (this.checkBoxMergeMultipleUserOntoOne.Checked)
                                 {
                                     try
                                     {
-                                        string text6 = string.Empty;
-                                        string text7 = string.Empty;
-                                        // This repeats the up-front consistency scan, so flag2 can
+                                        string relativePath = string.Empty;
+                                        string firstFolder = string.Empty;
+                                        // This repeats the up-front consistency scan, so blSameFirstFolder can
                                         // also be cleared here for the current user.
                                         for (int k = 0; k < this.srcMboxFiles.Count; k++)
                                         {
-                                            num = this.srcMboxFiles[k].ToString().IndexOf('\\', length);
-                                            if (num != -1)
+                                            separatorIndex = this.srcMboxFiles[k].IndexOf('\\', rootLength);
+                                            if (separatorIndex != -1)
                                             {
-                                                text6 = this.srcMboxFiles[k].ToString().Substring(num + 1);
+                                                relativePath = this.srcMboxFiles[k].Substring(separatorIndex + 1);
                                                 if (k > 0)
                                                 {
-                                                    if (text6.IndexOf(text7, 0) != 0)
+                                                    if (relativePath.IndexOf(firstFolder, 0) != 0)
                                                     {
-                                                        flag2 = false;
+                                                        blSameFirstFolder = false;
                                                         break;
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    text7 = text6;
-                                                    num = text7.IndexOf("\\");
-                                                    if (num != -1)
+                                                    firstFolder = relativePath;
+                                                    separatorIndex = firstFolder.IndexOf("\\");
+                                                    if (separatorIndex != -1)
                                                     {
-                                                        text7 = text7.Substring(0, num);
+                                                        firstFolder = firstFolder.Substring(0, separatorIndex);
                                                     }
                                                 }
                                             }
@@ -326,18 +325,17 @@ namespace WelneLix
                                     catch
                                     {
                                     }
-                                    this.destinationFolderInfo = exchangeClient2.GetFolderInfo(rootfolderUri2);
+                                    this.destinationFolderInfo = impersonatedClient.GetFolderInfo(impersonatedRootUri);
                                 }
                                 else
                                 {
                                     // The existing folder is reused when FolderExists finds it. A
                                     // null result means it is missing, so it is created. This
                                     // keeps repeated runs from failing on duplicates.
-                                    bool flag3 = exchangeClient2.FolderExists(rootfolderUri2, text, out this.destinationFolderInfo);
-                                    bool flag4 = this.destinationFolderInfo == null;
-                                    if (flag4)
+                                    impersonatedClient.FolderExists(impersonatedRootUri, text, out this.destinationFolderInfo);
+                                    if (this.destinationFolderInfo == null)
                                     {
-                                        this.destinationFolderInfo = exchangeClient2.CreateFolder(rootfolderUri2, text);
+                                        this.destinationFolderInfo = impersonatedClient.CreateFolder(impersonatedRootUri, text);
                                     }
                                 }
                             }
@@ -346,19 +344,19 @@ namespace WelneLix
                             }
                         }
                     }
-                    else if (this.blMultipleMailboxes & flag2)
+                    else if (this.blMultipleMailboxes & blSameFirstFolder)
                     {
-                        string text8 = this.srcMboxFiles[j].ToString();
-                        text8 = text8.Substring(this.strSourceDirectory.Length + 1);
-                        num = text8.IndexOf('\\');
-                        if (num != -1)
+                        string mailboxName = this.srcMboxFiles[j];
+                        mailboxName = mailboxName.Substring(this.strSourceDirectory.Length + 1);
+                        separatorIndex = mailboxName.IndexOf('\\');
+                        if (separatorIndex != -1)
                         {
-                            text8 = text8.Substring(0, num);
-                            text4 = text8;
+                            mailboxName = mailboxName.Substring(0, separatorIndex);
+                            sourceMailbox = mailboxName;
                             impersonateUser = true;
                         }
                     }
-                    else if (!this.blMultipleMailboxes & flag2)
+                    else if (!this.blMultipleMailboxes & blSameFirstFolder)
                     {
                         impersonateUser = true;
                     }
@@ -371,91 +369,90 @@ namespace WelneLix
                             break;
                         }
                         string folderFullName = string.Empty;
-                        bool flag5 = false;
-                        string text10 = string.Empty;
-                        bool flag6 = false;
-                        bool flag7 = false;
-                        bool flag8 = false;
-                        bool flag9 = false;
+                        bool blLotusImport = false;
+                        string relativePath = string.Empty;
+                        bool blCalendarFile = false;
+                        bool blTaskFile = false;
+                        bool blNotesFile = false;
+                        bool blContactsFile = false;
                         try
                         {
                             // This is the path relative to the source directory. It assumes the
                             // file path starts with strSourceDirectory followed by one separator.
                             // Any failure here leaves an empty string, which yields an empty
                             // folder path.
-                            text10 = this.srcMboxFiles[j].ToString().Substring(length + 1);
-                            if (text10.Length > 5)
+                            relativePath = this.srcMboxFiles[j].Substring(rootLength + 1);
+                            if (relativePath.Length > 5)
                             {
                                 // The marker text is stripped only from relative paths longer than
                                 // five characters.
-                                text10 = text10.Replace("_FullTrialVersion", "");
+                                relativePath = relativePath.Replace("_FullTrialVersion", "");
                             }
                         }
                         catch
                         {
-                            text10 = string.Empty;
+                            relativePath = string.Empty;
                         }
                         // A relative path starting with this prefix, in any case, marks the file
                         // for the Lotus import placement under NonIPM in merge mode.
-                        if (text10.Length > 0 && text10.IndexOf("_LotusNotesImport-", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                        if (relativePath.Length > 0 && relativePath.IndexOf("_LotusNotesImport-", 0, StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            flag5 = true;
+                            blLotusImport = true;
                         }
-                        // This loop runs only when the source directory contains a backslash. num
+                        // This loop runs only when the source directory contains a backslash. separatorIndex
                         // is reused as the loop variable, so the loop ends via break when no
                         // separator remains.
-                        num = this.strSourceDirectory.ToString().LastIndexOf('\\');
-                        if (num != -1)
+                        separatorIndex = this.strSourceDirectory.LastIndexOf('\\');
+                        if (separatorIndex != -1)
                         {
-                            while (num != -1)
+                            while (separatorIndex != -1)
                             {
-                                // Each pass peels one directory segment off text10 and normalizes
+                                // Each pass peels one directory segment off relativePath and normalizes
                                 // it. For example, "alice\Inbox\box.nsf" gives folderFullName
                                 // "alice\Inbox", and then "\box.nsf" is appended.
-                                num = text10.IndexOf('\\');
-                                if (num != -1)
+                                separatorIndex = relativePath.IndexOf('\\');
+                                if (separatorIndex != -1)
                                 {
-                                    string text11 = text10.Substring(0, num);
-                                    this.NormalizeFolderName(ref text11);
+                                    string folderSegment = relativePath.Substring(0, separatorIndex);
+                                    this.NormalizeFolderName(ref folderSegment);
                                     if (folderFullName.Length == 0)
                                     {
-                                        folderFullName += text11;
+                                        folderFullName += folderSegment;
                                     }
                                     else
                                     {
-                                        folderFullName = folderFullName + "\\" + text11;
+                                        folderFullName = folderFullName + "\\" + folderSegment;
                                     }
-                                    text10 = text10.Remove(0, num + 1);
+                                    relativePath = relativePath.Remove(0, separatorIndex + 1);
                                     continue;
                                 }
                                 // The leaf segment is appended only when its name ends with one of
                                 // these suffixes. Any other leaf is dropped, so folderFullName
                                 // holds just its parent directories. Leaf names are appended
                                 // as-is, without NormalizeFolderName.
-                                if (text10.ToLower().EndsWith("contacts") || text10.ToLower().EndsWith(".archive.pst") || text10.ToLower().EndsWith(".nsf") || text10.ToLower().EndsWith(".npf") || text10.ToLower().EndsWith(".ntf") || text10.ToLower().EndsWith(".nd2") || text10.ToLower().EndsWith("calendar") || text10.ToLower().EndsWith(".ns2") || text10.ToLower().EndsWith(".nso") || text10.ToLower().EndsWith(".nsg") || text10.ToLower().EndsWith(".ndl"))
+                                if (relativePath.ToLower().EndsWith("contacts") || relativePath.ToLower().EndsWith(".archive.pst") || relativePath.ToLower().EndsWith(".nsf") || relativePath.ToLower().EndsWith(".npf") || relativePath.ToLower().EndsWith(".ntf") || relativePath.ToLower().EndsWith(".nd2") || relativePath.ToLower().EndsWith("calendar") || relativePath.ToLower().EndsWith(".ns2") || relativePath.ToLower().EndsWith(".nso") || relativePath.ToLower().EndsWith(".nsg") || relativePath.ToLower().EndsWith(".ndl"))
                                 {
-                                    string text12 = text10;
-                                    folderFullName = folderFullName + "\\" + text12;
-                                    // The suffix groups set mutually exclusive flags. flag9 covers
-                                    // contacts/.archive.pst/.nsf/.npf/.ntf/.nd2, flag6 covers
-                                    // calendar/.ns2/.nso, flag8 covers .ndl, and flag7 covers
+                                    folderFullName = folderFullName + "\\" + relativePath;
+                                    // The suffix groups set mutually exclusive flags. blContactsFile covers
+                                    // contacts/.archive.pst/.nsf/.npf/.ntf/.nd2, blCalendarFile covers
+                                    // calendar/.ns2/.nso, blNotesFile covers .ndl, and blTaskFile covers
                                     // .nsg. They are stored at 457-460 under the names shown
                                     // there.
-                                    if (text10.ToLower().EndsWith("contacts") || text10.ToLower().EndsWith(".archive.pst") || text10.ToLower().EndsWith(".nsf") || text10.ToLower().EndsWith(".npf") || text10.ToLower().EndsWith(".ntf") || text10.ToLower().EndsWith(".nd2"))
+                                    if (relativePath.ToLower().EndsWith("contacts") || relativePath.ToLower().EndsWith(".archive.pst") || relativePath.ToLower().EndsWith(".nsf") || relativePath.ToLower().EndsWith(".npf") || relativePath.ToLower().EndsWith(".ntf") || relativePath.ToLower().EndsWith(".nd2"))
                                     {
-                                        flag9 = true;
+                                        blContactsFile = true;
                                     }
-                                    else if (text10.ToLower().EndsWith("calendar") || text10.ToLower().EndsWith(".ns2") || text10.ToLower().EndsWith(".nso"))
+                                    else if (relativePath.ToLower().EndsWith("calendar") || relativePath.ToLower().EndsWith(".ns2") || relativePath.ToLower().EndsWith(".nso"))
                                     {
-                                        flag6 = true;
+                                        blCalendarFile = true;
                                     }
-                                    else if (text10.ToLower().EndsWith(".ndl"))
+                                    else if (relativePath.ToLower().EndsWith(".ndl"))
                                     {
-                                        flag8 = true;
+                                        blNotesFile = true;
                                     }
-                                    else if (text10.ToLower().EndsWith(".nsg"))
+                                    else if (relativePath.ToLower().EndsWith(".nsg"))
                                     {
-                                        flag7 = true;
+                                        blTaskFile = true;
                                     }
                                 }
                                 break;
@@ -463,37 +460,37 @@ namespace WelneLix
                         }
                         try
                         {
-                            string text13 = this.srcMboxFiles[j].ToString();
+                            string noteStorePath = this.srcMboxFiles[j];
                             // Directory sources may carry a NoteStore subfolder. Its first one or
                             // two files are inspected to re-derive the classification flags.
-                            text13 += "\\NoteStore";
+                            noteStorePath += "\\NoteStore";
                             try
                             {
-                                FileAttributes attributes = File.GetAttributes(text13);
+                                FileAttributes attributes = File.GetAttributes(noteStorePath);
                                 // Either test accepts a directory. The string test also accepts
                                 // combined attribute values such as "Directory, Archive". A
                                 // missing path throws, and the exception is swallowed here.
                                 if (attributes.ToString().IndexOf("Directory") != -1 || attributes == FileAttributes.Directory)
                                 {
-                                    string[] files = Directory.GetFiles(text13, "*.*", SearchOption.TopDirectoryOnly);
+                                    string[] files = Directory.GetFiles(noteStorePath, "*.*", SearchOption.TopDirectoryOnly);
                                     if (files.Length != 0)
                                     {
-                                        string path2 = files[0];
+                                        string noteStoreFile = files[0];
                                         // CheckFileRawLevel may set any of the four flags from the
                                         // first file. If that file set any flag and a second file
                                         // exists, the flags are cleared, and the second file's
                                         // result replaces the first.
-                                        this.CheckFileRawLevel(folderFullName, path2, ref flag9, ref flag6, ref flag8, ref flag7);
-                                        if (flag6 | flag9 | flag8 | flag7)
+                                        this.CheckFileRawLevel(folderFullName, noteStoreFile, ref blContactsFile, ref blCalendarFile, ref blNotesFile, ref blTaskFile);
+                                        if (blCalendarFile | blContactsFile | blNotesFile | blTaskFile)
                                         {
                                             if (files.Length >= 2)
                                             {
-                                                flag6 = false;
-                                                flag9 = false;
-                                                flag8 = false;
-                                                flag7 = false;
-                                                path2 = files[1];
-                                                this.CheckFileRawLevel(folderFullName, path2, ref flag9, ref flag6, ref flag8, ref flag7);
+                                                blCalendarFile = false;
+                                                blContactsFile = false;
+                                                blNotesFile = false;
+                                                blTaskFile = false;
+                                                noteStoreFile = files[1];
+                                                this.CheckFileRawLevel(folderFullName, noteStoreFile, ref blContactsFile, ref blCalendarFile, ref blNotesFile, ref blTaskFile);
                                             }
                                         }
                                     }
@@ -515,31 +512,31 @@ namespace WelneLix
                             {
                                 if (this.cbMail.Checked || this.cbAppointment.Checked || this.cbContact.Checked || this.cbTask.Checked || this.cbNotes.Checked)
                                 {
-                                    bool flag10 = false;
+                                    bool blCategoryMatches = false;
                                     // The journal box admits only unclassified files, where no
                                     // flag is set. Each other box admits exactly one
                                     // classification.
-                                    if (this.cbMail.Checked && !flag6 && !flag9 && !flag7 && !flag8)
+                                    if (this.cbMail.Checked && !blCalendarFile && !blContactsFile && !blTaskFile && !blNotesFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbAppointment.Checked && flag6)
+                                    if (this.cbAppointment.Checked && blCalendarFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbContact.Checked && flag9)
+                                    if (this.cbContact.Checked && blContactsFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbTask.Checked && flag7)
+                                    if (this.cbTask.Checked && blTaskFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (this.cbNotes.Checked && flag8)
+                                    if (this.cbNotes.Checked && blNotesFile)
                                     {
-                                        flag10 = true;
+                                        blCategoryMatches = true;
                                     }
-                                    if (!flag10)
+                                    if (!blCategoryMatches)
                                     {
                                         // This continue leaves the outer try and moves on to the
                                         // next source file. The file is never passed to
@@ -557,25 +554,25 @@ namespace WelneLix
                         // RetryCreateDestinationFolder reads back after a 501 or 504.
                         this.folderPath = folderFullName;
                         ExchangeFolderInfo exchangeFolderInfo = new ExchangeFolderInfo();
-                        ExchangeFolderInfo exchangeFolderInfo2 = new ExchangeFolderInfo();
+                        ExchangeFolderInfo nonIpmFolderInfo = new ExchangeFolderInfo();
                         this.destionationFolderPath = folderFullName;
-                        this.sourceMailId = text4;
+                        this.sourceMailId = sourceMailbox;
                         this.impersonateUser = impersonateUser;
-                        this.importNameAndPath = flag5;
-                        this.isLotusMail = flag6;
-                        this.isLotusContacts = flag7;
-                        this.isLotusNotes = flag8;
-                        this.isLotusCalendar = flag9;
-                        // flag11 and num2 allow at most two attempts at resolving the destination
-                        // folder. A catch sets flag11 to request the second attempt, and the third
+                        this.importNameAndPath = blLotusImport;
+                        this.isLotusMail = blCalendarFile;
+                        this.isLotusContacts = blTaskFile;
+                        this.isLotusNotes = blNotesFile;
+                        this.isLotusCalendar = blContactsFile;
+                        // blRetry and attemptCount allow at most two attempts at resolving the destination
+                        // folder. A catch sets blRetry to request the second attempt, and the third
                         // pass breaks out.
-                        bool flag11 = true;
-                        int num2 = 0;
-                        while (flag11)
+                        bool blRetry = true;
+                        int attemptCount = 0;
+                        while (blRetry)
                         {
-                            flag11 = false;
-                            num2++;
-                            if (num2 > 2)
+                            blRetry = false;
+                            attemptCount++;
+                            if (attemptCount > 2)
                             {
                                 break;
                             }
@@ -588,16 +585,16 @@ namespace WelneLix
                                     // folders only when impersonating or when the file was
                                     // classified by extension. Otherwise the whole relative path
                                     // is recreated under the mailbox root (1063).
-                                    if (impersonateUser || flag9 || flag6 || flag8 || flag7)
+                                    if (impersonateUser || blContactsFile || blCalendarFile || blNotesFile || blTaskFile)
                                     {
-                                        if (text4.Length > 0)
+                                        if (sourceMailbox.Length > 0)
                                         {
                                             // This strips the source mailbox segment, so the path
                                             // is relative to the impersonated mailbox. For
-                                            // example, text4 "alice" turns "alice\Inbox\Projects"
+                                            // example, sourceMailbox "alice" turns "alice\Inbox\Projects"
                                             // into "Inbox\Projects". Replace removes every
                                             // occurrence of "alice\", not only the leading one.
-                                            destionationFolderPath = destionationFolderPath.Replace(text4 + "\\", "");
+                                            destionationFolderPath = destionationFolderPath.Replace(sourceMailbox + "\\", "");
                                             folderFullName = destionationFolderPath;
                                         }
                                         string deletedItemsStr = "deleted items";
@@ -617,9 +614,9 @@ namespace WelneLix
                                         }
                                         try
                                         {
-                                            string text14 = folderFullName;
-                                            bool flag12 = false;
-                                            if (flag5)
+                                            string folderPathToMatch = folderFullName;
+                                            bool blPlacedUnderNonIpm = false;
+                                            if (blLotusImport)
                                             {
                                                 try
                                                 {
@@ -636,7 +633,7 @@ namespace WelneLix
                                                         }
                                                         else
                                                         {
-                                                            // Inside the while loop, continue re-tests flag11,
+                                                            // Inside the while loop, continue re-tests blRetry,
                                                             // which was cleared at the top of the pass. The loop
                                                             // therefore ends, and the file reaches
                                                             // ReadFolderStructure with the blank
@@ -644,23 +641,22 @@ namespace WelneLix
                                                             continue;
                                                         }
                                                     }
-                                                    flag12 = true;
+                                                    blPlacedUnderNonIpm = true;
                                                     // Lotus import folders are placed under the
                                                     // mailbox's non-IPM subtree, not the visible folder
                                                     // tree. A failure anywhere in this block clears
-                                                    // flag12, so the well-known folder mapping below
+                                                    // blPlacedUnderNonIpm, so the well-known folder mapping below
                                                     // takes over.
-                                                    exchangeFolderInfo2 = this.Client.GetFolderInfo("dav:/NonIPM");
-                                                    if (!flag6 && !flag9 && !flag8 && !flag7)
+                                                    nonIpmFolderInfo = this.Client.GetFolderInfo("dav:/NonIPM");
+                                                    if (!blCalendarFile && !blContactsFile && !blNotesFile && !blTaskFile)
                                                     {
-                                                        string text15 = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag13 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text15, out exchangeFolderInfo);
-                                                            bool flag14 = exchangeFolderInfo == null;
-                                                            if (flag14)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text15);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath);
                                                             }
                                                         }
                                                         catch (Exception)
@@ -668,21 +664,20 @@ namespace WelneLix
                                                             // If the nested path cannot be created, items go to
                                                             // one shared fallback folder under NonIPM. That
                                                             // folder is reused if it already exists.
-                                                            bool flag15 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName);
                                                             }
                                                         }
                                                     }
-                                                    else if (flag9)
+                                                    else if (blContactsFile)
                                                     {
-                                                        string text16 = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            bool flag16 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text16, out exchangeFolderInfo);
-                                                            bool flag17 = exchangeFolderInfo == null;
-                                                            if (flag17)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 // Typed CreateFolder calls are bracketed by
                                                                 // switching the slash separator off and back on.
@@ -691,98 +686,93 @@ namespace WelneLix
                                                                 // the create, and a catch after a failed create
                                                                 // restores it first.
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text16, ExchangeFolderType.Contact);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Contact);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag18 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                            bool flag19 = exchangeFolderInfo == null;
-                                                            if (flag19)
-                                                            {
-                                                                this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
-                                                                this.Client.UseSlashAsFolderSeparator = true;
-                                                            }
-                                                        }
-                                                    }
-                                                    else if (flag6)
-                                                    {
-                                                        string text17 = destionationFolderPath.Replace("\\", "/");
-                                                        try
-                                                        {
-                                                            bool flag20 = this.Client.FolderExists(exchangeFolderInfo2.Uri, text17, out exchangeFolderInfo);
-                                                            bool flag21 = exchangeFolderInfo == null;
-                                                            if (flag21)
-                                                            {
-                                                                this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text17, ExchangeFolderType.Appointment);
-                                                                this.Client.UseSlashAsFolderSeparator = true;
-                                                            }
-                                                        }
-                                                        catch
-                                                        {
-                                                            this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag22 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                            bool flag23 = exchangeFolderInfo == null;
-                                                            if (flag23)
-                                                            {
-                                                                this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
-                                                                this.Client.UseSlashAsFolderSeparator = true;
-                                                            }
-                                                        }
-                                                    }
-                                                    else if (flag8)
-                                                    {
-                                                        string text18a = destionationFolderPath.Replace("\\", "/");
-                                                        try
-                                                        {
-                                                            bool flag24a = this.Client.FolderExists(exchangeFolderInfo2.Uri, text18a, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text18a, ExchangeFolderType.Note);
-                                                                this.Client.UseSlashAsFolderSeparator = true;
-                                                            }
-                                                        }
-                                                        catch
-                                                        {
-                                                            this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag25a = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                            if (exchangeFolderInfo == null)
-                                                            {
-                                                                this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                     }
-                                                    else if (flag7)
+                                                    else if (blCalendarFile)
                                                     {
-                                                        string text18 = destionationFolderPath.Replace("\\", "/");
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                         try
                                                         {
-                                                            this.Client.FolderExists(exchangeFolderInfo2.Uri, text18, out exchangeFolderInfo);
-                                                            bool flag24 = exchangeFolderInfo == null;
-                                                            if (flag24)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, text18, ExchangeFolderType.Task);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Appointment);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            bool flag25 = this.Client.FolderExists(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                            bool flag26 = exchangeFolderInfo == null;
-                                                            if (flag26)
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(exchangeFolderInfo2.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (blNotesFile)
+                                                    {
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                        try
+                                                        {
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Note);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                        catch
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (blTaskFile)
+                                                    {
+                                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                        try
+                                                        {
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, slashedPath, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, slashedPath, ExchangeFolderType.Task);
+                                                                this.Client.UseSlashAsFolderSeparator = true;
+                                                            }
+                                                        }
+                                                        catch
+                                                        {
+                                                            this.Client.UseSlashAsFolderSeparator = true;
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            if (exchangeFolderInfo == null)
+                                                            {
+                                                                this.Client.UseSlashAsFolderSeparator = false;
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -791,7 +781,7 @@ namespace WelneLix
                                                 catch
                                                 {
                                                     this.Client.UseSlashAsFolderSeparator = true;
-                                                    flag12 = false;
+                                                    blPlacedUnderNonIpm = false;
                                                 }
                                             }
                                             // This runs when the Lotus import branch was not taken
@@ -799,353 +789,337 @@ namespace WelneLix
                                             // first match wins, so "inbox" is tested before the
                                             // path-based rules. A name ending in "sent" is also
                                             // routed to Sent Items.
-                                            if (!flag12)
+                                            if (!blPlacedUnderNonIpm)
                                             {
-                                                if (text14.ToLower().EndsWith(".ndl"))
+                                                if (folderPathToMatch.ToLower().EndsWith(".ndl"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.NotesUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith(".nsg"))
+                                                else if (folderPathToMatch.ToLower().EndsWith(".nsg"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.TasksUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("inbox"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("inbox"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.InboxUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("deleted items"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("deleted items"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.DeletedItemsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("drafts"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("drafts"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.DraftsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("sent items") || text14.ToLower().EndsWith("sent"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("sent items") || folderPathToMatch.ToLower().EndsWith("sent"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.SentItemsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("outbox"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("outbox"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.OutboxUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("journal"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("journal"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.JournalUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("junk e-mail"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("junk e-mail"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.JunkeMailsUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("calendar") && !text14.ToLower().EndsWith(".archive.pst"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("calendar") && !folderPathToMatch.ToLower().EndsWith(".archive.pst"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.CalendarUri);
                                                 }
-                                                else if (text14.ToLower().EndsWith("contacts") && !text14.ToLower().EndsWith(".archive.ost"))
+                                                else if (folderPathToMatch.ToLower().EndsWith("contacts") && !folderPathToMatch.ToLower().EndsWith(".archive.ost"))
                                                 {
                                                     exchangeFolderInfo = this.Client.GetFolderInfo(this.mailboxRootInfo.ContactsUri);
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Data", StringComparison.OrdinalIgnoreCase) == 0)
                                                 {
-                                                    int num3 = destionationFolderPath.IndexOf("undefined", StringComparison.OrdinalIgnoreCase);
-                                                    if (num3 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("undefined", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        // Remove(num3, 8) deletes eight characters starting
+                                                        // Remove(matchIndex, 8) deletes eight characters starting
                                                         // at the match.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num3, 8);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 8);
                                                     }
-                                                    string text19 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag27 = this.Client.FolderExists("", text19, out exchangeFolderInfo);
-                                                    bool flag28 = exchangeFolderInfo == null;
-                                                    if (flag28)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists("", slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder("", text19);
+                                                        exchangeFolderInfo = this.Client.CreateFolder("", slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num4 = destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase);
-                                                    if (num4 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("/Notes_Archived_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Six characters at the match are removed first. Any
                                                         // remaining "/Notes_Archived_Data" text is then
                                                         // stripped, and the rest is created under the Notes
                                                         // folder.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num4, 6);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 6);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Notes_Archived_Data", "");
-                                                    string text20 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxRootInfo.NotesUri, text20, out exchangeFolderInfo);
-                                                    bool flag29 = exchangeFolderInfo == null;
-                                                    if (flag29)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.NotesUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, text20);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num5 = destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase);
-                                                    if (num5 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("/Tasks_Archived_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num5, 6);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 6);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Tasks_Archived_Data", "");
-                                                    string text21 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag30 = this.Client.FolderExists(this.mailboxRootInfo.TasksUri, text21, out exchangeFolderInfo);
-                                                    bool flag31 = exchangeFolderInfo == null;
-                                                    if (flag31)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.TasksUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, text21);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num6 = destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num6 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(inboxStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // This removes the first localized "inbox\" segment,
                                                         // including its separator, so the remainder is
                                                         // created beneath Inbox instead of as Inbox\Inbox\….
                                                         // For example, "Inbox\Projects" becomes "Projects".
-                                                        destionationFolderPath = destionationFolderPath.Remove(num6, inboxStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, inboxStr.Length + 1);
                                                     }
-                                                    num6 = destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase);
-                                                    if (num6 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Outlook_Offline_Data", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num6, 6);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 6);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Offline_Data", "");
-                                                    string text22 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxRootInfo.InboxUri, text22, out exchangeFolderInfo);
-                                                    bool flag32 = exchangeFolderInfo == null;
-                                                    if (flag32)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.InboxUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.InboxUri, text22);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.InboxUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num7 = destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num7 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(deletedItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // The same prefix removal is applied for Deleted
                                                         // Items. For example, "deleted items\Old" becomes
                                                         // "Old" under DeletedItemsUri.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num7, deletedItemsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, deletedItemsStr.Length + 1);
                                                     }
-                                                    num7 = destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase);
-                                                    if (num7 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Outlook_Do_Not_Sync", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num7, 14);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 14);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("/Outlook_Do_Not_Sync", "");
-                                                    string text23 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag33 = this.Client.FolderExists(this.mailboxRootInfo.DeletedItemsUri, text23, out exchangeFolderInfo);
-                                                    bool flag34 = exchangeFolderInfo == null;
-                                                    if (flag34)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.DeletedItemsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DeletedItemsUri, text23);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DeletedItemsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num9 = destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num9 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(draftsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num9, draftsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, draftsStr.Length + 1);
                                                     }
-                                                    num9 = destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase);
-                                                    if (num9 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Draft/", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num9, 7);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 7);
                                                     }
                                                     // Replace is case-sensitive and removes every
                                                     // "Draft" substring, including inside subfolder
                                                     // names such as "MyDrafts".
                                                     destionationFolderPath = destionationFolderPath.Replace("Draft", "");
-                                                    string text25 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag37 = this.Client.FolderExists(this.mailboxRootInfo.DraftsUri, text25, out exchangeFolderInfo);
-                                                    bool flag38 = exchangeFolderInfo == null;
-                                                    if (flag38)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.DraftsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DraftsUri, text25);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.DraftsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num8 = destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num8 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(sentItemsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num8, sentItemsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, sentItemsStr.Length + 1);
                                                     }
-                                                    num8 = destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase);
-                                                    if (num8 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("Sent_Items", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Eleven characters are removed at the first
                                                         // "Sent_Items" match, and five at the first "/Sent".
                                                         // A later Replace then clears any remaining
                                                         // "Sent_Items".
-                                                        destionationFolderPath = destionationFolderPath.Remove(num8, 11);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 11);
                                                     }
-                                                    num8 = destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase);
-                                                    if (num8 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("/Sent", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num8, 5);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 5);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Sent_Items", "");
-                                                    string text24 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag35 = this.Client.FolderExists(this.mailboxRootInfo.SentItemsUri, text24, out exchangeFolderInfo);
-                                                    bool flag36 = exchangeFolderInfo == null;
-                                                    if (flag36)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.SentItemsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.SentItemsUri, text24);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.SentItemsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num10 = destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase);
-                                                    if (num10 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("Outbox", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Seven characters are removed at the first
                                                         // case-insensitive "Outbox". Replace then removes
                                                         // the remaining case-sensitive occurrences.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num10, 7);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 7);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Outbox", "");
-                                                    string text26 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag39 = this.Client.FolderExists(this.mailboxRootInfo.OutboxUri, text26, out exchangeFolderInfo);
-                                                    bool flag40 = exchangeFolderInfo == null;
-                                                    if (flag40)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.OutboxUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.OutboxUri, text26);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.OutboxUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num11 = destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase);
-                                                    if (num11 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("Journal", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num11, 8);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 8);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Journal", "");
-                                                    string text27 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag41 = this.Client.FolderExists(this.mailboxRootInfo.JournalUri, text27, out exchangeFolderInfo);
-                                                    bool flag42 = exchangeFolderInfo == null;
-                                                    if (flag42)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.JournalUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JournalUri, text27);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JournalUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num12 = destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase);
-                                                    if (num12 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf("Junk_E-mail", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num12, 12);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 12);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Junk_E-mail", "");
-                                                    string text28 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag43 = this.Client.FolderExists(this.mailboxRootInfo.JunkeMailsUri, text28, out exchangeFolderInfo);
-                                                    bool flag44 = exchangeFolderInfo == null;
-                                                    if (flag44)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.JunkeMailsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JunkeMailsUri, text28);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.JunkeMailsUri, slashedPath);
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num13 = destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num13 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(calendarStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num13, calendarStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, calendarStr.Length + 1);
                                                     }
-                                                    num13 = destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase);
-                                                    if (num13 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("Calendar", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Nine characters are removed at the first
                                                         // "Calendar" match. The remainder is then created as
                                                         // an Appointment folder under CalendarUri.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num13, 9);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 9);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Calendar", "");
-                                                    string text29 = destionationFolderPath.Replace("\\", "/");
-                                                    this.Client.FolderExists(this.mailboxRootInfo.CalendarUri, text29, out exchangeFolderInfo);
-                                                    bool flag45 = exchangeFolderInfo == null;
-                                                    if (flag45)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.CalendarUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, text29, ExchangeFolderType.Appointment);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, slashedPath, ExchangeFolderType.Appointment);
                                                         this.Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
                                                 else if (destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase) != -1 || destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase) != -1)
                                                 {
-                                                    int num14 = destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase);
-                                                    if (num14 != -1)
+                                                    int matchIndex = destionationFolderPath.IndexOf(contactsStr + "\\", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
-                                                        destionationFolderPath = destionationFolderPath.Remove(num14, contactsStr.Length + 1);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, contactsStr.Length + 1);
                                                     }
-                                                    num14 = destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase);
-                                                    if (num14 != -1)
+                                                    matchIndex = destionationFolderPath.IndexOf("Contacts", StringComparison.OrdinalIgnoreCase);
+                                                    if (matchIndex != -1)
                                                     {
                                                         // Nine characters are removed at the first
                                                         // "Contacts" match. The remainder is then created as
                                                         // a Contact folder under ContactsUri.
-                                                        destionationFolderPath = destionationFolderPath.Remove(num14, 9);
+                                                        destionationFolderPath = destionationFolderPath.Remove(matchIndex, 9);
                                                     }
                                                     destionationFolderPath = destionationFolderPath.Replace("Contacts", "");
-                                                    string text30 = destionationFolderPath.Replace("\\", "/");
-                                                    bool flag46 = this.Client.FolderExists(this.mailboxRootInfo.ContactsUri, text30, out exchangeFolderInfo);
-                                                    bool flag47 = exchangeFolderInfo == null;
-                                                    if (flag47)
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                                    this.Client.FolderExists(this.mailboxRootInfo.ContactsUri, slashedPath, out exchangeFolderInfo);
+                                                    if (exchangeFolderInfo == null)
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = false;
-                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, text30, ExchangeFolderType.Contact);
+                                                        exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, slashedPath, ExchangeFolderType.Contact);
                                                         this.Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
-                                                else if (!flag6 && !flag9 && !flag8 && !flag7)
+                                                else if (!blCalendarFile && !blContactsFile && !blNotesFile && !blTaskFile)
                                                 {
-                                                    string text33 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag48 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text33, out exchangeFolderInfo);
-                                                        bool flag49 = exchangeFolderInfo == null;
-                                                        if (flag49)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text33);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath);
                                                         }
                                                     }
                                                     catch
                                                     {
-                                                        bool flag50 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag51 = exchangeFolderInfo == null;
-                                                        if (flag51)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
                                                         }
                                                     }
                                                 }
-                                                else if (flag9)
+                                                else if (blContactsFile)
                                                 {
-                                                    string text34 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag52 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text34, out exchangeFolderInfo);
-                                                        bool flag53 = exchangeFolderInfo == null;
-                                                        if (flag53)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text34, ExchangeFolderType.Contact);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Contact);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag54 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag55 = exchangeFolderInfo == null;
-                                                        if (flag55)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
@@ -1153,26 +1127,24 @@ namespace WelneLix
                                                         }
                                                     }
                                                 }
-                                                else if (flag6)
+                                                else if (blCalendarFile)
                                                 {
-                                                    string text35 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, text35, out exchangeFolderInfo);
-                                                        bool flag57 = exchangeFolderInfo == null;
-                                                        if (flag57)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text35, ExchangeFolderType.Appointment);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Appointment);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag58 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag59 = exchangeFolderInfo == null;
-                                                        if (flag59)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
@@ -1180,23 +1152,23 @@ namespace WelneLix
                                                         }
                                                     }
                                                 }
-                                                else if (flag8)
+                                                else if (blNotesFile)
                                                 {
-                                                    string text36a = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        bool flag60a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text36a, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text36a, ExchangeFolderType.Note);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Note);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag61a = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
@@ -1205,26 +1177,24 @@ namespace WelneLix
                                                         }
                                                     }
                                                 }
-                                                else if (flag7)
+                                                else if (blTaskFile)
                                                 {
-                                                    string text36 = destionationFolderPath.Replace("\\", "/");
+                                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
                                                     try
                                                     {
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, text36, out exchangeFolderInfo);
-                                                        bool flag60 = exchangeFolderInfo == null;
-                                                        if (flag60)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text36, ExchangeFolderType.Task);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath, ExchangeFolderType.Task);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        bool flag61 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                                        bool flag62 = exchangeFolderInfo == null;
-                                                        if (flag62)
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
                                                             exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
@@ -1238,18 +1208,18 @@ namespace WelneLix
                                         {
                                             if (ex4.Message.IndexOf("(501)", 0) != -1 || ex4.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                             {
-                                                flag11 = true;
+                                                blRetry = true;
                                                 // On a 501, or on a 504 at thread count 21, the
                                                 // retry helper receives the state saved in the
                                                 // fields at 450-460, not the locals. Those locals
                                                 // may have been edited since, for example by the
-                                                // mailbox prefix removal at 480. flag11 still forces
+                                                // mailbox prefix removal at 480. blRetry still forces
                                                 // one more pass.
-                                                this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                                this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
                                             }
                                             else
                                             {
-                                                flag11 = true;
+                                                blRetry = true;
                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                 Thread.Sleep(5000);
                                             }
@@ -1261,63 +1231,61 @@ namespace WelneLix
                                         // unclassified files. The relative path is recreated under
                                         // the mailbox root, with the shared fallback folder used
                                         // if creation fails.
-                                        string text37 = destionationFolderPath.Replace("\\", "/");
+                                        string slashedPath = destionationFolderPath.Replace("\\", "/");
                                         try
                                         {
-                                            bool flag63 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, text37, out exchangeFolderInfo);
-                                            bool flag64 = exchangeFolderInfo == null;
-                                            if (flag64)
+                                            this.Client.FolderExists(this.mailboxRootInfo.RootUri, slashedPath, out exchangeFolderInfo);
+                                            if (exchangeFolderInfo == null)
                                             {
-                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, text37);
+                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, slashedPath);
                                             }
                                         }
                                         catch
                                         {
-                                            bool flag65 = this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
-                                            bool flag66 = exchangeFolderInfo == null;
-                                            if (flag66)
+                                            this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                            if (exchangeFolderInfo == null)
                                             {
                                                 exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
                                             }
                                         }
                                     }
                                 }
-                                else if (flag9)
+                                else if (blContactsFile)
                                 {
-                                    string text38 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri = this.migrationName + "/" + text38;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, folderUri, ExchangeFolderType.Contact);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.ContactsUri, migrationFolderPath, ExchangeFolderType.Contact);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
-                                else if (flag6)
+                                else if (blCalendarFile)
                                 {
-                                    string text39 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri2 = this.migrationName + "/" + text39;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, folderUri2, ExchangeFolderType.Appointment);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.CalendarUri, migrationFolderPath, ExchangeFolderType.Appointment);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
-                                else if (flag8)
+                                else if (blNotesFile)
                                 {
-                                    string text40 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri3 = this.migrationName + "/" + text40;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, folderUri3, ExchangeFolderType.Note);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.NotesUri, migrationFolderPath, ExchangeFolderType.Note);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
-                                else if (flag7)
+                                else if (blTaskFile)
                                 {
-                                    string text41 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri4 = this.migrationName + "/" + text41;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     this.Client.UseSlashAsFolderSeparator = false;
-                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, folderUri4, ExchangeFolderType.Task);
+                                    exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.TasksUri, migrationFolderPath, ExchangeFolderType.Task);
                                     this.Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
                                 {
-                                    string text42 = destionationFolderPath.Replace("\\", "/");
-                                    string folderUri5 = this.migrationName + "/" + text42;
+                                    string slashedPath = destionationFolderPath.Replace("\\", "/");
+                                    string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     string rootFolderPath = string.Empty;
                                     if (this.rbSelectCustomLocation.Checked)
                                     {
@@ -1327,21 +1295,21 @@ namespace WelneLix
                                     {
                                         rootFolderPath = "";
                                     }
-                                    exchangeFolderInfo = this.Client.CreateFolder(rootFolderPath, folderUri5);
+                                    exchangeFolderInfo = this.Client.CreateFolder(rootFolderPath, migrationFolderPath);
                                 }
                             }
                             catch (Exception ex5)
                             {
                                 if (ex5.Message.IndexOf("(501)", 0) != -1 || ex5.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                 {
-                                    flag11 = true;
+                                    blRetry = true;
                                     // This mirrors the catch at 1049, but it covers the non-merge
                                     // branches and the non-impersonated merge path.
-                                    this.RetryCreateDestinationFolder(11, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                    this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
                                 }
                                 else
                                 {
-                                    flag11 = true;
+                                    blRetry = true;
                                     this.Client.UseSlashAsFolderSeparator = true;
                                     Thread.Sleep(5000);
                                 }
@@ -1350,11 +1318,11 @@ namespace WelneLix
                         // This runs after the retry loop however it ended. If no folder could be
                         // resolved, it receives the blank ExchangeFolderInfo instance rather than
                         // null.
-                        this.ReadFolderStructure(j, 11, null, null, null, folderFullName, this.srcMboxFiles[j].ToString(), "", null, null, null, exchangeFolderInfo);
+                        this.ReadFolderStructure(j, (int)MailStorageType.Exchange365, null, null, null, folderFullName, this.srcMboxFiles[j], "", null, null, null, exchangeFolderInfo);
                     }
                     catch (Exception ex7)
                     {
-                        this.AppendLogLine("\nError - " + this.srcMboxFiles[j].ToString() + " - " + ex7.Message);
+                        this.AppendLogLine("\nError - " + this.srcMboxFiles[j] + " - " + ex7.Message);
                         blFileFailed = true;
                     }
                 }
@@ -1382,8 +1350,7 @@ namespace WelneLix
                 text = text + ".\n\nDestination folder created - " + createdFolderName;
                 try
                 {
-                    string text43 = "\nDestination folder created - " + createdFolderName;
-                    this.AppendLogLine(text43);
+                    this.AppendLogLine("\nDestination folder created - " + createdFolderName);
                     if (this.blStopRequested)
                     {
                         this.AppendLogLine("\nMigration to Exchange was cancelled");
@@ -1399,7 +1366,7 @@ namespace WelneLix
                 // The log files are combined before the summary dialog, so the report exists when
                 // it is opened below.
                 this.WriteRunReport();
-                DialogResult dialogResult2 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
+                MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 if (this.flagRate)
                 {
                     if (MainWindow.blFullTrialSaving)
@@ -1413,17 +1380,17 @@ namespace WelneLix
                     DialogResult dialogResult3 = MainWindow.TopMostMessageBox.Show(text, MainWindow.messageBoxCaption);
                 }
                 // The statistics report opens in Notepad only when the log step produced the file.
-                string text44 = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
-                if (File.Exists(text44))
+                string reportPath = this.strInstallationPath + "\\Logs\\Statistical_Report.txt";
+                if (File.Exists(reportPath))
                 {
-                    Process process = Process.Start("notepad.exe", text44);
+                    Process.Start("notepad.exe", reportPath);
                 }
             }
             catch (Exception ex6)
             {
                 // Any failure outside the per-file handlers ends the whole run. The message is
                 // shown, and the logs are still combined.
-                DialogResult dialogResult4 = MessageBox.Show(ex6.Message);
+                MessageBox.Show(ex6.Message);
                 this.WriteRunReport();
             }
         }
