@@ -24,18 +24,18 @@ namespace WelneLix
         /// Reads one source: an mbox file (Thunderbird's extension-less ones too), an .eml, .msg,
         /// .vcf or .vcs/.ics file, or a folder of them (top level only). Each item that passes the
         /// filters goes to the target of code: 0 the PST folder; 3 PDF, 4 TXT, 9 MSG files in
-        /// folder; 21 the IMAP folder through imap or chilkat, else the Gmail label, else f9;
-        /// 11 and 23 the Exchange folder f12. Stops between items on the cancel flag; logs one line
-        /// per source. extra is an opaque tag.
+        /// folder; 21 the IMAP folder through imap or chilkat, else the Gmail label, else
+        /// fallbackFolder; 11 and 23 the Exchange folder exchangeFolder. Stops between items on
+        /// the cancel flag; logs one line per source. extra is an opaque tag.
         /// </summary>
-        private void ReadFolderStructure(int index, int code, object unused3, object unused4, FolderInfo pstFolder, string folder, string source, string extra, ExchangeFolderInfo f9, ImapClient imap, Chilkat.Imap chilkat, ExchangeFolderInfo f12)
+        private void ReadFolderStructure(int index, int code, object unused3, object unused4, FolderInfo pstFolder, string folder, string source, string extra, ExchangeFolderInfo fallbackFolder, ImapClient imap, Chilkat.Imap chilkat, ExchangeFolderInfo exchangeFolder)
         {
             int iWritten = 0;
             int iSkipped = 0;
             string strTarget = folder;
             string strSourcePath = source.TrimEnd('\\', '/');
             string strSourceName = GetSourceFileName(strSourcePath);
-            ExchangeFolderInfo exFolder = (f12 != null) ? f12 : f9;
+            ExchangeFolderInfo exFolder = (exchangeFolder != null) ? exchangeFolder : fallbackFolder;
             string strGmailLabelId = null;
             string strCsvPath = string.Empty;
 
