@@ -36,9 +36,9 @@ namespace WelneLix
 
                 // Length of the source root, used to cut each mailbox path down to the part
                 // relative to it.
-                int lStartLen = strSourceDirectory.Length;
+                int sourceRootLength = strSourceDirectory.Length;
 
-                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                for (int fileIndex = 0; fileIndex < srcMboxFiles.Count; fileIndex++)
                 {
                     try
                     {
@@ -49,10 +49,10 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].ToString().LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].ToString().Substring(index + 1);
 
                             index = filenameWithoutExtension.ToString().LastIndexOf('.');
                             if (index != -1)
@@ -96,14 +96,14 @@ namespace WelneLix
                             // the separator after strSourceDirectory. A file that does not start
                             // with that path, or is shorter, throws here and leaves the name
                             // empty.
-                            FolderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+                            FolderName = srcMboxFiles[fileIndex].ToString().Substring(sourceRootLength + 1);
 
                             // Only a trailing ".data" is cut off, so a folder such as
                             // "x.data\y.data" keeps its first one.
                             if (FolderName.Length > 5)
                             {
-                                string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
-                                if (strbkkk == ".data")
+                                string strTail = FolderName.Substring(FolderName.Length - 5, 5);
+                                if (strTail == ".data")
                                     FolderName = FolderName.Substring(0, FolderName.Length - 5);
                             }
                         }
@@ -125,20 +125,20 @@ namespace WelneLix
                                 index = FolderName.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    string fol = FolderName.Substring(0, index);
+                                    string folderSegment = FolderName.Substring(0, index);
 
                                     // Only intermediate folder segments pass through
                                     // CorrectingFolderName; the final file-name segment is used as
                                     // it stands.
-                                    CorrectingFolderName(ref fol);
+                                    CorrectingFolderName(ref folderSegment);
 
-                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
                                         System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
 
                                     // Drops the segment just handled plus its separator, so
                                     // "A\B\box.mbox" becomes "B\box.mbox" and then "box.mbox".
@@ -179,13 +179,13 @@ namespace WelneLix
 
                         // The second argument selects the output format for ReadFolderStructure;
                         // this method passes 4, the MSG method 9 and the PDF method 3.
-                        ReadFolderStructure(mboxs, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(),"",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex].ToString(),"",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -216,9 +216,9 @@ namespace WelneLix
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + txtOutputPath.Text.Trim();
+                    string strDestinationLine = "Destination Path: " + txtOutputPath.Text.Trim();
 
-                    AppendLogLine(strSaveError1);
+                    AppendLogLine(strDestinationLine);
                     if (blStopRequested == true)
                         AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
@@ -247,11 +247,11 @@ namespace WelneLix
 
 
                 // The log is read from the installation folder, not from the destination.
-                string strDestFileExplorer2 = strInstallationPath + @"\log.txt";
+                string strLogFilePath = strInstallationPath + @"\log.txt";
 
-                if (File.Exists(strDestFileExplorer2))
+                if (File.Exists(strLogFilePath))
                 {
-                    Process.Start("notepad.exe", strDestFileExplorer2);
+                    Process.Start("notepad.exe", strLogFilePath);
                 }
 
 
@@ -291,9 +291,9 @@ namespace WelneLix
 
                 bool blPrintLog = false;
 
-                int lStartLen = strSourceDirectory.Length;
+                int sourceRootLength = strSourceDirectory.Length;
 
-                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                for (int fileIndex = 0; fileIndex < srcMboxFiles.Count; fileIndex++)
                 {
                     try
                     {
@@ -302,10 +302,10 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].ToString().LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].ToString().Substring(index + 1);
 
                             index = filenameWithoutExtension.ToString().LastIndexOf('.');
                             if (index != -1)
@@ -341,12 +341,12 @@ namespace WelneLix
 
                         try
                         {
-                            folderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+                            folderName = srcMboxFiles[fileIndex].ToString().Substring(sourceRootLength + 1);
 
                             if (folderName.Length > 5)
                             {
-                                string strbkkk = folderName.Substring(folderName.Length - 5, 5);
-                                if (strbkkk == ".data")
+                                string strTail = folderName.Substring(folderName.Length - 5, 5);
+                                if (strTail == ".data")
                                     folderName = folderName.Substring(0, folderName.Length - 5);
                             }
                         }
@@ -357,25 +357,25 @@ namespace WelneLix
 
 
                         index = strSourceDirectory.ToString().LastIndexOf('\\');
-                        string strSet1 = folderName;//dt:04-12-2016
+                        string strParentPath = folderName;//dt:04-12-2016
                         try
                         {
                             // When the parent segment itself ends in a mailbox extension (for
                             // example "Archive.mbox\messages" gives "Archive.mbox"), the file sits
                             // inside a mailbox package and the package name is used as the folder
                             // instead of the inner file.
-                            int lenLimitPath = strSet1.LastIndexOf('\\');
+                            int lenLimitPath = strParentPath.LastIndexOf('\\');
                             if (lenLimitPath != -1)
                             {
-                                strSet1 = strSet1.Substring(0, lenLimitPath);
+                                strParentPath = strParentPath.Substring(0, lenLimitPath);
                             }
 
-                            if (strSet1.ToLower().EndsWith(".mbox") || strSet1.ToLower().EndsWith(".data") || strSet1.ToLower().EndsWith(".mbx") ||
-                                    strSet1.ToLower().EndsWith(".pst") || strSet1.ToLower().EndsWith(".ost") || strSet1.ToLower().EndsWith(".msg")
-                                    || strSet1.ToLower().EndsWith(".eml") || strSet1.ToLower().EndsWith(".edb") || strSet1.ToLower().EndsWith(".emlx")
-                                    || strSet1.ToLower().EndsWith(".olm") || strSet1.ToLower().EndsWith(".nsf"))
+                            if (strParentPath.ToLower().EndsWith(".mbox") || strParentPath.ToLower().EndsWith(".data") || strParentPath.ToLower().EndsWith(".mbx") ||
+                                    strParentPath.ToLower().EndsWith(".pst") || strParentPath.ToLower().EndsWith(".ost") || strParentPath.ToLower().EndsWith(".msg")
+                                    || strParentPath.ToLower().EndsWith(".eml") || strParentPath.ToLower().EndsWith(".edb") || strParentPath.ToLower().EndsWith(".emlx")
+                                    || strParentPath.ToLower().EndsWith(".olm") || strParentPath.ToLower().EndsWith(".nsf"))
                             {
-                                folderName = strSet1;
+                                folderName = strParentPath;
                             }
                         }
                         catch
@@ -393,17 +393,17 @@ namespace WelneLix
                                 index = folderName.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    string fol = folderName.Substring(0, index);
+                                    string folderSegment = folderName.Substring(0, index);
 
-                                    CorrectingFolderName(ref fol);
+                                    CorrectingFolderName(ref folderSegment);
 
-                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
                                         System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
 
                                     folderName = folderName.Remove(0, index + 1);
                                 }
@@ -444,13 +444,13 @@ namespace WelneLix
                         }
 
                         // Format code 9 is passed to ReadFolderStructure here.
-                        ReadFolderStructure(mboxs, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex].ToString(), "",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -519,9 +519,9 @@ namespace WelneLix
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + finalDest;
+                    string strDestinationLine = "Destination Path: " + finalDest;
 
-                    AppendLogLine(strSaveError1);
+                    AppendLogLine(strDestinationLine);
                     if (blStopRequested == true)
                         AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
@@ -548,11 +548,11 @@ namespace WelneLix
                     TopMostMessageBox.Show(strMessage, messageBoxCaption);
                 }
 
-                string strDestFileExplorer3 = strInstallationPath + @"\log.txt";
+                string strLogFilePath = strInstallationPath + @"\log.txt";
 
-                if (File.Exists(strDestFileExplorer3))
+                if (File.Exists(strLogFilePath))
                 {
-                    Process.Start("notepad.exe", strDestFileExplorer3);
+                    Process.Start("notepad.exe", strLogFilePath);
                 }
 
 
@@ -590,9 +590,9 @@ namespace WelneLix
 
                 bool blPrintLog = false;
 
-                int lStartLen = strSourceDirectory.Length;
+                int sourceRootLength = strSourceDirectory.Length;
 
-                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                for (int fileIndex = 0; fileIndex < srcMboxFiles.Count; fileIndex++)
                 {
                     try
                     {
@@ -601,10 +601,10 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].ToString().LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].ToString().Substring(index + 1);
 
                             index = filenameWithoutExtension.ToString().LastIndexOf('.');
                             if (index != -1)
@@ -640,12 +640,12 @@ namespace WelneLix
 
                         try
                         {
-                            FolderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+                            FolderName = srcMboxFiles[fileIndex].ToString().Substring(sourceRootLength + 1);
 
                             if (FolderName.Length > 5)
                             {
-                                string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
-                                if (strbkkk == ".data")
+                                string strTail = FolderName.Substring(FolderName.Length - 5, 5);
+                                if (strTail == ".data")
                                     FolderName = FolderName.Substring(0, FolderName.Length - 5);
                             }
                         }
@@ -664,17 +664,17 @@ namespace WelneLix
                                 index = FolderName.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    string fol = FolderName.Substring(0, index);
+                                    string folderSegment = FolderName.Substring(0, index);
 
-                                    CorrectingFolderName(ref fol);
+                                    CorrectingFolderName(ref folderSegment);
 
-                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
                                         System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
 
                                     FolderName = FolderName.Remove(0, index + 1);
                                 }
@@ -709,13 +709,13 @@ namespace WelneLix
                         }
 
                         // Format code 3 is passed to ReadFolderStructure here.
-                        ReadFolderStructure(mboxs, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex].ToString(), "",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex].ToString() + " - " + ex.Message);
                     }
 
                 }
@@ -736,9 +736,9 @@ namespace WelneLix
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + txtOutputPath.Text.Trim();
+                    string strDestinationLine = "Destination Path: " + txtOutputPath.Text.Trim();
 
-                    AppendLogLine(strSaveError1);
+                    AppendLogLine(strDestinationLine);
                     if (blStopRequested == true)
                         AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
@@ -767,11 +767,11 @@ namespace WelneLix
                     TopMostMessageBox.Show(strMessage, messageBoxCaption);
                 }
 
-                string strDestFileExplorer1 = strInstallationPath + @"\log.txt";
+                string strLogFilePath = strInstallationPath + @"\log.txt";
 
-                if (File.Exists(strDestFileExplorer1))
+                if (File.Exists(strLogFilePath))
                 {
-                    Process.Start("notepad.exe", strDestFileExplorer1);
+                    Process.Start("notepad.exe", strLogFilePath);
                 }
 
                 if (Directory.Exists(finalDest))
