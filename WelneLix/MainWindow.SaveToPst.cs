@@ -28,9 +28,9 @@ namespace WelneLix
                 string mbxFileSaveSubName = string.Empty;
                 string msgFileName;
                 string bis;
-                string spcStrngToShow;
+                string strOutputLocation;
                 int lastSlshPos;
-                string newMboxFileSavePath;
+                string strFolderToOpen;
                 DirectoryInfo objSourceDir;
                 // Single-store mode opens the store once here. In per-backup mode no store is
                 // opened yet; each one is opened when a new backup name first shows up in the
@@ -82,7 +82,7 @@ namespace WelneLix
                             // Reset for each file because the branches below may move the base
                             // past a backup-name segment for this path only.
                             intBasePathLength = strSourceDirectory.Length;
-                            bool bln2 = false;
+                            bool blOutlookFilesFound = false;
                             int backUpStartIndex = -1;
                             // In this layout the first path segment after the source directory is
                             // the backup name. If a second separator follows it, the base moves
@@ -90,11 +90,11 @@ namespace WelneLix
                             if (blFirstLevelIsUser == true)
                             {
                                 backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
-                                int backUpStartIndex1 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
-                                if (backUpStartIndex1 != -1)
+                                int backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
+                                if (backUpEndIndex != -1)
                                 {
                                     blIsFullPath = true;
-                                    intBasePathLength = backUpStartIndex1;
+                                    intBasePathLength = backUpEndIndex;
                                 }
                                 if (backUpStartIndex != -1)
                                     backUpStartIndex++;
@@ -120,11 +120,11 @@ namespace WelneLix
                                         backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex, StringComparison.CurrentCultureIgnoreCase);
                                         if (backUpStartIndex != -1)
                                         {
-                                            int backUpStartIndex2 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
-                                            if (backUpStartIndex2 != -1)
+                                            int backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
+                                            if (backUpEndIndex != -1)
                                             {
                                                 blIsFullPath = true;
-                                                intBasePathLength = backUpStartIndex2;
+                                                intBasePathLength = backUpEndIndex;
                                             }
                                         }
                                     }
@@ -149,17 +149,17 @@ namespace WelneLix
 
                                 }
                                 else
-                                    bln2 = true;
+                                    blOutlookFilesFound = true;
 
                             }
                             if (backUpStartIndex != -1)
                             {
-                                if (!bln2)
+                                if (!blOutlookFilesFound)
                                 {
-                                    var bckFilDrctAftrBaPath = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
-                                    if (bckFilDrctAftrBaPath != -1)
+                                    var backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
+                                    if (backUpEndIndex != -1)
                                     {
-                                        mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex, bckFilDrctAftrBaPath - backUpStartIndex);
+                                        mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex, backUpEndIndex - backUpStartIndex);
                                     }
                                     else
                                     {
@@ -172,27 +172,27 @@ namespace WelneLix
                                     // backUpStartIndex is already on the separator after the
                                     // marker. The segment after that separator becomes the backup
                                     // name, and the base is set to the separator that ends it.
-                                    int backUpStartIndex1 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
+                                    int backUpNameStart = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
 
-                                    if (backUpStartIndex1 != -1)
+                                    if (backUpNameStart != -1)
                                     {
-                                        backUpStartIndex1++;
+                                        backUpNameStart++;
 
-                                        var backUpStartIndex2 = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex1);
+                                        var backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpNameStart);
 
 
-                                        if (backUpStartIndex2 != -1)
+                                        if (backUpEndIndex != -1)
                                         {
                                             blIsFullPath = true;
-                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex1, backUpStartIndex2 - backUpStartIndex1);
-                                            // This simplifies to backUpStartIndex2, the separator
+                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpNameStart, backUpEndIndex - backUpNameStart);
+                                            // This simplifies to backUpEndIndex, the separator
                                             // right after the backup name.
-                                            intBasePathLength = backUpStartIndex1 + backUpStartIndex2 - backUpStartIndex1;
+                                            intBasePathLength = backUpNameStart + backUpEndIndex - backUpNameStart;
                                         }
                                         else
                                         {
 
-                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex1, srcMboxFiles[i].ToString().Length - backUpStartIndex1);
+                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpNameStart, srcMboxFiles[i].ToString().Length - backUpNameStart);
                                         }
                                     }
                                 }
@@ -225,7 +225,7 @@ namespace WelneLix
                         }
 
                         FolderInfo fldrInfo = null;
-                        string strWizardType = string.Empty;
+                        string strTopFolderName = string.Empty;
                         c2d0b2a4ce4e282249dda78e5130a1656 = string.Empty;
 
                         // Full-path files are placed under the store root. Any error while getting
@@ -252,79 +252,79 @@ namespace WelneLix
                             slashPos = strSourceDirectory.ToString().LastIndexOf('\\');
                             if (slashPos != -1)
                             {
-                                strWizardType = strSourceDirectory.ToString().Substring(slashPos + 1);
+                                strTopFolderName = strSourceDirectory.ToString().Substring(slashPos + 1);
                                 try
                                 {
                                     // Only ".olm" at the very end is matched, but Replace removes
                                     // every ".olm" in the name.
-                                    if (strWizardType.Length > 5)
+                                    if (strTopFolderName.Length > 5)
                                     {
-                                        string extStr = strWizardType.Substring(strWizardType.Length - 4, 4);
-                                        if (extStr == ".olm")
-                                            strWizardType = strWizardType.Replace(".olm", "");
+                                        string strTail = strTopFolderName.Substring(strTopFolderName.Length - 4, 4);
+                                        if (strTail == ".olm")
+                                            strTopFolderName = strTopFolderName.Replace(".olm", "");
                                     }
                                     string strOriName = string.Empty;
                                     if (chkDecodeFolderNames.Checked == true)
                                     {
-                                        strOriName = GetOriginalFolderName(ref strWizardType);
+                                        strOriName = GetOriginalFolderName(ref strTopFolderName);
                                     }
 
                                     // The extension is taken from the name before GetOriginalFolderName may
                                     // swap it for strOriName. The substituted name is used only as
                                     // the folder's display name.
-                                    string extStr1 = strWizardType;
+                                    string strRawName = strTopFolderName;
                                     if (strOriName.Length > 0)
-                                        strWizardType = strOriName;
+                                        strTopFolderName = strOriName;
 
-                                    if (extStr1.ToLower().EndsWith(".pab"))
+                                    if (strRawName.ToLower().EndsWith(".pab"))
                                     {
                                         try
                                         {
-                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Contacts);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strTopFolderName, StandardIpmFolder.Contacts);
                                         }
                                         catch
                                         {
                                             fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Contacts);
                                         }
                                     }
-                                    else if (extStr1.ToLower().EndsWith(".ost") || extStr1.ToLower().EndsWith(".nsf"))
+                                    else if (strRawName.ToLower().EndsWith(".ost") || strRawName.ToLower().EndsWith(".nsf"))
                                     {
                                         try
                                         {
-                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Notes);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strTopFolderName, StandardIpmFolder.Notes);
                                         }
                                         catch
                                         {
                                             fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Notes);
                                         }
                                     }
-                                    else if (extStr1.ToLower().EndsWith(".dir"))
+                                    else if (strRawName.ToLower().EndsWith(".dir"))
                                     {
                                         try
                                         {
-                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.SentItems);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strTopFolderName, StandardIpmFolder.SentItems);
                                         }
                                         catch
                                         {
                                             fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.SentItems);
                                         }
                                     }
-                                    else if (extStr1.ToLower().EndsWith(".msg"))
+                                    else if (strRawName.ToLower().EndsWith(".msg"))
                                     {
                                         try
                                         {
-                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Unspecified);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strTopFolderName, StandardIpmFolder.Unspecified);
                                         }
                                         catch
                                         {
                                             fldrInfo = pstStore.GetPredefinedFolder(StandardIpmFolder.Unspecified);
                                         }
                                     }
-                                    else if (extStr1.ToLower().EndsWith(".vcf") || extStr1.ToLower().EndsWith(".vcard") || extStr1.ToLower().EndsWith(".wab") || extStr1.ToLower().EndsWith(".mbox") || extStr1.ToLower().EndsWith(".eml") || (extStr1.ToLower().EndsWith(".ics") && icsAsMailMode == 1))
+                                    else if (strRawName.ToLower().EndsWith(".vcf") || strRawName.ToLower().EndsWith(".vcard") || strRawName.ToLower().EndsWith(".wab") || strRawName.ToLower().EndsWith(".mbox") || strRawName.ToLower().EndsWith(".eml") || (strRawName.ToLower().EndsWith(".ics") && icsAsMailMode == 1))
                                     {
                                         try
                                         {
-                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strTopFolderName, StandardIpmFolder.Inbox);
                                         }
                                         catch
                                         {
@@ -332,11 +332,11 @@ namespace WelneLix
                                         }
 
                                     }
-                                    else if (extStr1.ToLower().EndsWith(".ics") || extStr1.ToLower().EndsWith(".ical") || extStr1.ToLower().EndsWith(".vcs"))
+                                    else if (strRawName.ToLower().EndsWith(".ics") || strRawName.ToLower().EndsWith(".ical") || strRawName.ToLower().EndsWith(".vcs"))
                                     {
                                         try
                                         {
-                                            fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Appointments);
+                                            fldrInfo = pstStore.CreatePredefinedFolder(strTopFolderName, StandardIpmFolder.Appointments);
                                         }
                                         catch
                                         {
@@ -346,7 +346,7 @@ namespace WelneLix
                                     }
                                     else
                                     {
-                                        fldrInfo = pstStore.CreatePredefinedFolder(strWizardType, StandardIpmFolder.Inbox);
+                                        fldrInfo = pstStore.CreatePredefinedFolder(strTopFolderName, StandardIpmFolder.Inbox);
                                     }
                                 }
                                 catch
@@ -376,8 +376,8 @@ namespace WelneLix
                             tempPortion = srcMboxFiles[i].ToString().Substring(intBasePathLength + 1);
                             if (tempPortion.Length > 5)
                             {
-                                string extStr1 = tempPortion.Substring(tempPortion.Length - 4, 4);
-                                if (extStr1 == ".olm")
+                                string strTail = tempPortion.Substring(tempPortion.Length - 4, 4);
+                                if (strTail == ".olm")
                                     tempPortion = tempPortion.Replace(".olm", "");
                             }
                         }
@@ -448,10 +448,10 @@ namespace WelneLix
                         if (slashPos != -1)
                         {
 
-                            var soFCof = srcMboxFiles[i].ToString().LastIndexOf('\\');
-                            if (soFCof != -1)
+                            var fileSlashPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                            if (fileSlashPos != -1)
                             {
-                                var newSoFName1 = srcMboxFiles[i].ToString().Substring(soFCof + 1);
+                                var strFileName = srcMboxFiles[i].ToString().Substring(fileSlashPos + 1);
                             }
 
                             // This loop takes one path segment at a time. Each segment reuses the
@@ -473,7 +473,7 @@ namespace WelneLix
                                         strTemp = GetOriginalFolderName(ref folderName);
                                     }
 
-                                    string extStr2 = folderName;
+                                    string strRawName = folderName;
                                     if (strTemp.Length > 0)
                                         folderName = strTemp;
                                     ValidateFolderNames(ref folderName);
@@ -482,10 +482,10 @@ namespace WelneLix
                                     // extension.
                                     if (fldrInfo == null)
                                     {
-                                        if (extStr2.ToLower().EndsWith(".dir"))
+                                        if (strRawName.ToLower().EndsWith(".dir"))
                                             fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                   StandardIpmFolder.SentItems);
-                                        else if (extStr2.ToLower().EndsWith(".msg"))
+                                        else if (strRawName.ToLower().EndsWith(".msg"))
                                             fldrInfo = pstStore.CreatePredefinedFolder(folderName,
                                                                                   StandardIpmFolder.Unspecified);
                                         else
@@ -536,7 +536,7 @@ namespace WelneLix
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Task");
                                             }
-                                            else if (extStr2.ToLower().EndsWith(".eml"))
+                                            else if (strRawName.ToLower().EndsWith(".eml"))
                                             {
                                                 if (fldrInfo == pstStore.RootFolder)
                                                     fldrInfo = pstStore.CreatePredefinedFolder(folderName,
@@ -544,7 +544,7 @@ namespace WelneLix
                                                 else
                                                     fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
-                                            else if (extStr2.ToLower().EndsWith(".pab"))
+                                            else if (strRawName.ToLower().EndsWith(".pab"))
                                             {
                                                 if (fldrInfo == pstStore.RootFolder)
                                                 {
@@ -564,7 +564,7 @@ namespace WelneLix
                                                 else
                                                     fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Contact");
                                             }
-                                            else if (extStr2.ToLower().EndsWith(".ics"))
+                                            else if (strRawName.ToLower().EndsWith(".ics"))
                                             {
                                                 if (fldrInfo == pstStore.RootFolder)
                                                     fldrInfo = pstStore.CreatePredefinedFolder(folderName,
@@ -572,7 +572,7 @@ namespace WelneLix
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Appointment");
                                             }
-                                            else if (extStr2.ToLower().EndsWith(".nsf") || extStr2.ToLower().EndsWith(".ost"))
+                                            else if (strRawName.ToLower().EndsWith(".nsf") || strRawName.ToLower().EndsWith(".ost"))
                                             {
                                                 if (fldrInfo == pstStore.RootFolder)
                                                     fldrInfo = pstStore.CreatePredefinedFolder(folderName,
@@ -580,7 +580,7 @@ namespace WelneLix
                                                 else
                                                 fldrInfo = fldrInfo.AddSubFolder(folderName, "IPF.Note");
                                             }
-                                            else if (extStr2.ToLower().EndsWith(".vcf"))
+                                            else if (strRawName.ToLower().EndsWith(".vcf"))
                                             {
                                                 if (fldrInfo == pstStore.RootFolder)
                                                     fldrInfo = pstStore.CreatePredefinedFolder(folderName,
@@ -603,16 +603,16 @@ namespace WelneLix
                                 }
                                 else if (tempPortion.Length > 0)
                                 {
-                                    string extStr2 = string.Empty;
+                                    string strDecodedName = string.Empty;
                                     if (chkDecodeFolderNames.Checked == true)
                                     {
-                                        extStr2 = GetOriginalFolderName(ref tempPortion);
+                                        strDecodedName = GetOriginalFolderName(ref tempPortion);
                                     }
                                     // existingFolderOriginalName keeps the name from before any
                                     // substitution.
                                     string existingFolderOriginalName = tempPortion;
-                                    if ((extStr2.Length > 0))
-                                        tempPortion = extStr2;
+                                    if ((strDecodedName.Length > 0))
+                                        tempPortion = strDecodedName;
 
                                     // When none of the type flags is set, the last segment is not
                                     // added and fldrInfo stays on its parent folder.
@@ -677,19 +677,19 @@ namespace WelneLix
                 else
                     bis = "Task Completed";
 
-                spcStrngToShow = txtOutputPath.Text.Trim();
+                strOutputLocation = txtOutputPath.Text.Trim();
                 if ((chkPstPerBackup.Checked == true))
                 {
-                    spcStrngToShow = spcStrngToShow.Substring(0, spcStrngToShow.Length);
+                    strOutputLocation = strOutputLocation.Substring(0, strOutputLocation.Length);
                     // In per-backup mode the reported location gets "\Password" added to the
                     // output directory.
-                    spcStrngToShow = spcStrngToShow + @"\Password";
+                    strOutputLocation = strOutputLocation + @"\Password";
                 }
-                bis = bis + "  " + spcStrngToShow;
+                bis = bis + "  " + strOutputLocation;
 
                 try
                 {
-                    string CreateUserNamePassText = @"" + spcStrngToShow;
+                    string CreateUserNamePassText = @"" + strOutputLocation;
                     // The output location is written first, then the task status. Failures here
                     // are ignored so the result is still shown.
                     CreateMailAddressConfigFile(CreateUserNamePassText);
@@ -702,7 +702,7 @@ namespace WelneLix
                 {
                 }
 
-                newMboxFileSavePath = string.Empty;
+                strFolderToOpen = string.Empty;
                 lastSlshPos = txtOutputPath.Text.LastIndexOf('\\');
                 if (lastSlshPos != -1)
                 {
@@ -711,12 +711,12 @@ namespace WelneLix
                         // Substring(0) gives the whole text, which in per-backup mode is the
                         // output directory. In single-store mode the text is cut after its last
                         // separator, leaving the directory that holds the PST.
-                        newMboxFileSavePath = txtOutputPath.Text.Substring(0);
+                        strFolderToOpen = txtOutputPath.Text.Substring(0);
                     }
                     else
                     {
-                        newMboxFileSavePath = txtOutputPath.Text.Substring(0);
-                        newMboxFileSavePath = newMboxFileSavePath.Remove(lastSlshPos + 1);
+                        strFolderToOpen = txtOutputPath.Text.Substring(0);
+                        strFolderToOpen = strFolderToOpen.Remove(lastSlshPos + 1);
                     }
                 }
                 // Source resources are released before the blocking message boxes.
@@ -739,9 +739,9 @@ namespace WelneLix
                 // output directory is skipped without an error.
                 if (File.Exists(configPath))
                     Process.Start("notepad.exe", configPath);
-                if (Directory.Exists(newMboxFileSavePath))
+                if (Directory.Exists(strFolderToOpen))
                 {
-                    var globalOpen = Process.Start("explorer.exe", newMboxFileSavePath);
+                    var globalOpen = Process.Start("explorer.exe", strFolderToOpen);
                 }
             }
             catch (Exception ex)
