@@ -49,14 +49,14 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[fileIndex].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[fileIndex].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].Substring(index + 1);
 
-                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            index = filenameWithoutExtension.LastIndexOf('.');
                             if (index != -1)
-                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                                filenameWithoutExtension = filenameWithoutExtension.Substring(0, index);
                         }
 
                         string SaveFolderNameCreation = string.Empty;
@@ -65,12 +65,12 @@ namespace WelneLix
                         // The last segment of the source folder becomes the top folder under the
                         // destination; with no separator, output goes straight into the
                         // destination.
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
 
                         if (index != -1)
                         {
-                            finalFolder = strSourceDirectory.ToString().Substring(index + 1);
+                            finalFolder = strSourceDirectory.Substring(index + 1);
 
                             SaveFolderNameCreation = finalFolder;
                             try
@@ -96,7 +96,7 @@ namespace WelneLix
                             // the separator after strSourceDirectory. A file that does not start
                             // with that path, or is shorter, throws here and leaves the name
                             // empty.
-                            FolderName = srcMboxFiles[fileIndex].ToString().Substring(sourceRootLength + 1);
+                            FolderName = srcMboxFiles[fileIndex].Substring(sourceRootLength + 1);
 
                             // Only a trailing ".data" is cut off, so a folder such as
                             // "x.data\y.data" keeps its first one.
@@ -116,7 +116,7 @@ namespace WelneLix
                         // This index only gates entry into the loop; inside, it is reused for the
                         // separator position in FolderName, so the loop runs once per path segment
                         // and stops at the last one.
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
@@ -179,13 +179,13 @@ namespace WelneLix
 
                         // The second argument selects the output format for ReadFolderStructure;
                         // this method passes 4, the MSG method 9 and the PDF method 3.
-                        ReadFolderStructure(fileIndex, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex].ToString(),"",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex],"",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex] + " - " + ex.Message);
                     }
 
                 }
@@ -302,24 +302,24 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[fileIndex].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[fileIndex].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].Substring(index + 1);
 
-                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            index = filenameWithoutExtension.LastIndexOf('.');
                             if (index != -1)
-                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                                filenameWithoutExtension = filenameWithoutExtension.Substring(0, index);
                         }
 
                         string SaveFolderNameCreation = string.Empty;
                         string onlyTopFolderName = string.Empty;
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
-                            onlyTopFolderName = strSourceDirectory.ToString().Substring(index + 1);
+                            onlyTopFolderName = strSourceDirectory.Substring(index + 1);
 
                             SaveFolderNameCreation = onlyTopFolderName;
                             try
@@ -341,7 +341,7 @@ namespace WelneLix
 
                         try
                         {
-                            folderName = srcMboxFiles[fileIndex].ToString().Substring(sourceRootLength + 1);
+                            folderName = srcMboxFiles[fileIndex].Substring(sourceRootLength + 1);
 
                             if (folderName.Length > 5)
                             {
@@ -356,7 +356,7 @@ namespace WelneLix
                         }
 
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
                         string strParentPath = folderName;//dt:04-12-2016
                         try
                         {
@@ -444,13 +444,13 @@ namespace WelneLix
                         }
 
                         // Format code 9 is passed to ReadFolderStructure here.
-                        ReadFolderStructure(fileIndex, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex].ToString(), "",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex], "",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex] + " - " + ex.Message);
                     }
 
                 }
@@ -601,24 +601,24 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[fileIndex].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[fileIndex].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].Substring(index + 1);
 
-                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            index = filenameWithoutExtension.LastIndexOf('.');
                             if (index != -1)
-                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                                filenameWithoutExtension = filenameWithoutExtension.Substring(0, index);
                         }
 
                         string SaveFolderNameCreation = string.Empty;
                         string finalFolder = string.Empty;
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
-                            finalFolder = strSourceDirectory.ToString().Substring(index + 1);
+                            finalFolder = strSourceDirectory.Substring(index + 1);
 
                             SaveFolderNameCreation = finalFolder;
                             try
@@ -640,7 +640,7 @@ namespace WelneLix
 
                         try
                         {
-                            FolderName = srcMboxFiles[fileIndex].ToString().Substring(sourceRootLength + 1);
+                            FolderName = srcMboxFiles[fileIndex].Substring(sourceRootLength + 1);
 
                             if (FolderName.Length > 5)
                             {
@@ -655,7 +655,7 @@ namespace WelneLix
                         }
 
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
@@ -709,13 +709,13 @@ namespace WelneLix
                         }
 
                         // Format code 3 is passed to ReadFolderStructure here.
-                        ReadFolderStructure(fileIndex, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex].ToString(), "",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex], "",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex] + " - " + ex.Message);
                     }
 
                 }
