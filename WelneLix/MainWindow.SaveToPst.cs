@@ -89,8 +89,8 @@ namespace WelneLix
                             // past that segment so the backup name is not rebuilt as a folder.
                             if (blFirstLevelIsUser == true)
                             {
-                                backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
-                                int backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
+                                backUpStartIndex = srcMboxFiles[i].IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
+                                int backUpEndIndex = srcMboxFiles[i].IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
                                 if (backUpEndIndex != -1)
                                 {
                                     blIsFullPath = true;
@@ -105,22 +105,22 @@ namespace WelneLix
                                 // are searched for. backUpStartIndex ends up on the separator
                                 // after the marker, or moves past it, so the next segment becomes
                                 // the backup name.
-                                backUpStartIndex = srcMboxFiles[i].ToString().IndexOf("Outlook files", 0, StringComparison.CurrentCultureIgnoreCase);
+                                backUpStartIndex = srcMboxFiles[i].IndexOf("Outlook files", 0, StringComparison.CurrentCultureIgnoreCase);
                                 if (backUpStartIndex != -1)
                                 {
-                                    backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex, StringComparison.CurrentCultureIgnoreCase);
+                                    backUpStartIndex = srcMboxFiles[i].IndexOf(@"\", backUpStartIndex, StringComparison.CurrentCultureIgnoreCase);
                                 }
                                 if (backUpStartIndex == -1)
                                 {
-                                    backUpStartIndex = srcMboxFiles[i].ToString().IndexOf("Ost files", 0, StringComparison.CurrentCultureIgnoreCase);
+                                    backUpStartIndex = srcMboxFiles[i].IndexOf("Ost files", 0, StringComparison.CurrentCultureIgnoreCase);
                                     if (backUpStartIndex == -1)
-                                        backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
+                                        backUpStartIndex = srcMboxFiles[i].IndexOf(@"\", strSourceDirectory.Length, StringComparison.CurrentCultureIgnoreCase);
                                     else
                                     {
-                                        backUpStartIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex, StringComparison.CurrentCultureIgnoreCase);
+                                        backUpStartIndex = srcMboxFiles[i].IndexOf(@"\", backUpStartIndex, StringComparison.CurrentCultureIgnoreCase);
                                         if (backUpStartIndex != -1)
                                         {
-                                            int backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
+                                            int backUpEndIndex = srcMboxFiles[i].IndexOf(@"\", backUpStartIndex + 1, StringComparison.CurrentCultureIgnoreCase);
                                             if (backUpEndIndex != -1)
                                             {
                                                 blIsFullPath = true;
@@ -156,14 +156,14 @@ namespace WelneLix
                             {
                                 if (!blOutlookFilesFound)
                                 {
-                                    var backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
+                                    var backUpEndIndex = srcMboxFiles[i].IndexOf(@"\", backUpStartIndex);
                                     if (backUpEndIndex != -1)
                                     {
-                                        mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex, backUpEndIndex - backUpStartIndex);
+                                        mbxFileSaveSubName = srcMboxFiles[i].Substring(backUpStartIndex, backUpEndIndex - backUpStartIndex);
                                     }
                                     else
                                     {
-                                        mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpStartIndex, srcMboxFiles[i].ToString().Length - backUpStartIndex);
+                                        mbxFileSaveSubName = srcMboxFiles[i].Substring(backUpStartIndex, srcMboxFiles[i].Length - backUpStartIndex);
                                     }
                                 }
                                 else
@@ -172,19 +172,19 @@ namespace WelneLix
                                     // backUpStartIndex is already on the separator after the
                                     // marker. The segment after that separator becomes the backup
                                     // name, and the base is set to the separator that ends it.
-                                    int backUpNameStart = srcMboxFiles[i].ToString().IndexOf(@"\", backUpStartIndex);
+                                    int backUpNameStart = srcMboxFiles[i].IndexOf(@"\", backUpStartIndex);
 
                                     if (backUpNameStart != -1)
                                     {
                                         backUpNameStart++;
 
-                                        var backUpEndIndex = srcMboxFiles[i].ToString().IndexOf(@"\", backUpNameStart);
+                                        var backUpEndIndex = srcMboxFiles[i].IndexOf(@"\", backUpNameStart);
 
 
                                         if (backUpEndIndex != -1)
                                         {
                                             blIsFullPath = true;
-                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpNameStart, backUpEndIndex - backUpNameStart);
+                                            mbxFileSaveSubName = srcMboxFiles[i].Substring(backUpNameStart, backUpEndIndex - backUpNameStart);
                                             // This simplifies to backUpEndIndex, the separator
                                             // right after the backup name.
                                             intBasePathLength = backUpNameStart + backUpEndIndex - backUpNameStart;
@@ -192,7 +192,7 @@ namespace WelneLix
                                         else
                                         {
 
-                                            mbxFileSaveSubName = srcMboxFiles[i].ToString().Substring(backUpNameStart, srcMboxFiles[i].ToString().Length - backUpNameStart);
+                                            mbxFileSaveSubName = srcMboxFiles[i].Substring(backUpNameStart, srcMboxFiles[i].Length - backUpNameStart);
                                         }
                                     }
                                 }
@@ -249,10 +249,10 @@ namespace WelneLix
                             // the predefined folder type. Each create is wrapped in a try because
                             // it can fail, for example when the folder already exists, and the
                             // existing predefined folder is then used.
-                            slashPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                            slashPos = strSourceDirectory.LastIndexOf('\\');
                             if (slashPos != -1)
                             {
-                                strTopFolderName = strSourceDirectory.ToString().Substring(slashPos + 1);
+                                strTopFolderName = strSourceDirectory.Substring(slashPos + 1);
                                 try
                                 {
                                     // Only ".olm" at the very end is matched, but Replace removes
@@ -373,7 +373,7 @@ namespace WelneLix
                             // If the base runs past the end of the path, Substring throws.
                             // tempPortion then becomes empty and no subfolders are built for this
                             // entry.
-                            tempPortion = srcMboxFiles[i].ToString().Substring(intBasePathLength + 1);
+                            tempPortion = srcMboxFiles[i].Substring(intBasePathLength + 1);
                             if (tempPortion.Length > 5)
                             {
                                 string strTail = tempPortion.Substring(tempPortion.Length - 4, 4);
@@ -388,7 +388,7 @@ namespace WelneLix
 
                         try
                         {
-                            var fldrPth = srcMboxFiles[i].ToString();
+                            var fldrPth = srcMboxFiles[i];
                             // A trailing separator is added so GetAttributes and GetFiles treat
                             // the entry as a directory. For a plain file the call fails, the error
                             // is swallowed, and all type flags stay false.
@@ -443,15 +443,15 @@ namespace WelneLix
 
                         ValidateFolderNames(ref tempPortion);
 
-                        slashPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        slashPos = strSourceDirectory.LastIndexOf('\\');
 
                         if (slashPos != -1)
                         {
 
-                            var fileSlashPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                            var fileSlashPos = srcMboxFiles[i].LastIndexOf('\\');
                             if (fileSlashPos != -1)
                             {
-                                var strFileName = srcMboxFiles[i].ToString().Substring(fileSlashPos + 1);
+                                var strFileName = srcMboxFiles[i].Substring(fileSlashPos + 1);
                             }
 
                             // This loop takes one path segment at a time. Each segment reuses the
@@ -655,12 +655,12 @@ namespace WelneLix
                         }
 
                         // The file's items go into the innermost folder reached above.
-                        ReadFolderStructure(i, 0, null, null, fldrInfo, "", srcMboxFiles[i].ToString(), "", null, null, null, null);
+                        ReadFolderStructure(i, 0, null, null, fldrInfo, "", srcMboxFiles[i], "", null, null, null, null);
 
                     }
                     catch (System.Exception ex)
                     {
-                        AppendLogLine("Error - " + srcMboxFiles[i].ToString() + " - " + ex.Message);
+                        AppendLogLine("Error - " + srcMboxFiles[i] + " - " + ex.Message);
                         blFileFailed = true;
                     }
                 }
