@@ -78,7 +78,7 @@ namespace WelneLix
                                 SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                 }
                             }
                             catch { }
@@ -135,7 +135,7 @@ namespace WelneLix
                                     if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
@@ -167,7 +167,7 @@ namespace WelneLix
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + finalFolderName))//dt:03-11-2016
                                         {
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                         else
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
@@ -234,7 +234,7 @@ namespace WelneLix
 
                 AppendStrProductName();
 
-                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
+                TopMostMessageBox.Show(strMessage, messageBoxCaption);
 
                 if (ForTrialVersion == true)
                 {
@@ -327,7 +327,7 @@ namespace WelneLix
                                 SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                 }
                             }
                             catch { }
@@ -400,7 +400,7 @@ namespace WelneLix
                                     if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
@@ -417,7 +417,7 @@ namespace WelneLix
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + strOnlyTheFileName))//dt:03-11-2016
                                         {
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTheFileName;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                         else
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTheFileName;
@@ -434,7 +434,7 @@ namespace WelneLix
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTopFolder;
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016
                                         {
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                     }
 
@@ -536,7 +536,7 @@ namespace WelneLix
 
                 AppendStrProductName();
 
-                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
+                TopMostMessageBox.Show(strMessage, messageBoxCaption);
 
                 if (ForTrialVersion == true)
                 {
@@ -626,7 +626,7 @@ namespace WelneLix
                                 SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                 }
                             }
                             catch { }
@@ -671,7 +671,7 @@ namespace WelneLix
                                     if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
@@ -698,7 +698,7 @@ namespace WelneLix
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + finalFolderName))//dt:03-11-2016
                                         {
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                         else
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
@@ -792,7 +792,7 @@ namespace WelneLix
             catch (System.Exception ex)
             {
                 // The result of the dialog is unused; it only reports the exception text.
-                System.Windows.Forms.DialogResult dr = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
 
         }
