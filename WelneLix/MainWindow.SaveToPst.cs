@@ -31,7 +31,6 @@ namespace WelneLix
                 string strOutputLocation;
                 int lastSlshPos;
                 string strFolderToOpen;
-                DirectoryInfo objSourceDir;
                 // Single-store mode opens the store once here. In per-backup mode no store is
                 // opened yet; each one is opened when a new backup name first shows up in the
                 // loop.
@@ -49,7 +48,7 @@ namespace WelneLix
                 }
                 else
                 {
-                    objSourceDir = System.IO.Directory.CreateDirectory(txtOutputPath.Text.Trim());
+                    System.IO.Directory.CreateDirectory(txtOutputPath.Text.Trim());
                 }
 
                 msgFileName = string.Empty;
@@ -689,10 +688,9 @@ namespace WelneLix
 
                 try
                 {
-                    string CreateUserNamePassText = @"" + strOutputLocation;
                     // The output location is written first, then the task status. Failures here
                     // are ignored so the result is still shown.
-                    CreateMailAddressConfigFile(CreateUserNamePassText);
+                    CreateMailAddressConfigFile(strOutputLocation);
                     if (blStopRequested)
                         CreateMailAddressConfigFile(@"Task Cancelled");
                     else
@@ -721,7 +719,7 @@ namespace WelneLix
                 }
                 // Source resources are released before the blocking message boxes.
                 ReleaseSourceResources();
-                DialogResult myPopResult = TopMostMessageBox.Show(bis, messageBoxCaption);
+                TopMostMessageBox.Show(bis, messageBoxCaption);
                 // The trial notices appear only when c169e499c7cc5fd8d7487bb26333a4ddc is true.
                 // blFullTrialSaving chooses between the record-limit text and the general upgrade
                 // text.
@@ -741,7 +739,7 @@ namespace WelneLix
                     Process.Start("notepad.exe", configPath);
                 if (Directory.Exists(strFolderToOpen))
                 {
-                    var globalOpen = Process.Start("explorer.exe", strFolderToOpen);
+                    Process.Start("explorer.exe", strFolderToOpen);
                 }
             }
             catch (Exception ex)
