@@ -26,7 +26,6 @@ namespace WelneLix
                 int intBasePathLength = -1;
                 string strOldSubName = string.Empty;
                 string mbxFileSaveSubName = string.Empty;
-                string msgFileName;
                 string bis;
                 string strOutputLocation;
                 int lastSlshPos;
@@ -51,8 +50,6 @@ namespace WelneLix
                     System.IO.Directory.CreateDirectory(txtOutputPath.Text.Trim());
                 }
 
-                msgFileName = string.Empty;
-                bool blBreakCondition = false;
                 // Set to false once a path fits none of the recognised backup layouts. From then
                 // on the per-backup block is skipped for every remaining file, and everything goes
                 // into the single fallback store opened there.
