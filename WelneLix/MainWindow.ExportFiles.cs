@@ -36,9 +36,9 @@ namespace WelneLix
 
                 // Length of the source root, used to cut each mailbox path down to the part
                 // relative to it.
-                int lStartLen = strSourceDirectory.Length;
+                int sourceRootLength = strSourceDirectory.Length;
 
-                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                for (int fileIndex = 0; fileIndex < srcMboxFiles.Count; fileIndex++)
                 {
                     try
                     {
@@ -49,14 +49,14 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].Substring(index + 1);
 
-                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            index = filenameWithoutExtension.LastIndexOf('.');
                             if (index != -1)
-                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                                filenameWithoutExtension = filenameWithoutExtension.Substring(0, index);
                         }
 
                         string SaveFolderNameCreation = string.Empty;
@@ -65,12 +65,12 @@ namespace WelneLix
                         // The last segment of the source folder becomes the top folder under the
                         // destination; with no separator, output goes straight into the
                         // destination.
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
 
                         if (index != -1)
                         {
-                            finalFolder = strSourceDirectory.ToString().Substring(index + 1);
+                            finalFolder = strSourceDirectory.Substring(index + 1);
 
                             SaveFolderNameCreation = finalFolder;
                             try
@@ -78,7 +78,7 @@ namespace WelneLix
                                 SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                 }
                             }
                             catch { }
@@ -96,14 +96,14 @@ namespace WelneLix
                             // the separator after strSourceDirectory. A file that does not start
                             // with that path, or is shorter, throws here and leaves the name
                             // empty.
-                            FolderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+                            FolderName = srcMboxFiles[fileIndex].Substring(sourceRootLength + 1);
 
                             // Only a trailing ".data" is cut off, so a folder such as
                             // "x.data\y.data" keeps its first one.
                             if (FolderName.Length > 5)
                             {
-                                string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
-                                if (strbkkk == ".data")
+                                string strTail = FolderName.Substring(FolderName.Length - 5, 5);
+                                if (strTail == ".data")
                                     FolderName = FolderName.Substring(0, FolderName.Length - 5);
                             }
                         }
@@ -116,7 +116,7 @@ namespace WelneLix
                         // This index only gates entry into the loop; inside, it is reused for the
                         // separator position in FolderName, so the loop runs once per path segment
                         // and stops at the last one.
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
@@ -125,20 +125,20 @@ namespace WelneLix
                                 index = FolderName.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    string fol = FolderName.Substring(0, index);
+                                    string folderSegment = FolderName.Substring(0, index);
 
                                     // Only intermediate folder segments pass through
                                     // CorrectingFolderName; the final file-name segment is used as
                                     // it stands.
-                                    CorrectingFolderName(ref fol);
+                                    CorrectingFolderName(ref folderSegment);
 
-                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
+                                        System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
 
                                     // Drops the segment just handled plus its separator, so
                                     // "A\B\box.mbox" becomes "B\box.mbox" and then "box.mbox".
@@ -167,7 +167,7 @@ namespace WelneLix
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + finalFolderName))//dt:03-11-2016
                                         {
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                         else
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
@@ -179,13 +179,13 @@ namespace WelneLix
 
                         // The second argument selects the output format for ReadFolderStructure;
                         // this method passes 4, the MSG method 9 and the PDF method 3.
-                        ReadFolderStructure(mboxs, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(),"",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 4, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex],"",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex] + " - " + ex.Message);
                     }
 
                 }
@@ -216,9 +216,9 @@ namespace WelneLix
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + txtOutputPath.Text.Trim();
+                    string strDestinationLine = "Destination Path: " + txtOutputPath.Text.Trim();
 
-                    AppendLogLine(strSaveError1);
+                    AppendLogLine(strDestinationLine);
                     if (blStopRequested == true)
                         AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
@@ -234,7 +234,7 @@ namespace WelneLix
 
                 AppendStrProductName();
 
-                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
+                TopMostMessageBox.Show(strMessage, messageBoxCaption);
 
                 if (ForTrialVersion == true)
                 {
@@ -247,11 +247,11 @@ namespace WelneLix
 
 
                 // The log is read from the installation folder, not from the destination.
-                string strDestFileExplorer2 = strInstallationPath + @"\log.txt";
+                string strLogFilePath = strInstallationPath + @"\log.txt";
 
-                if (File.Exists(strDestFileExplorer2))
+                if (File.Exists(strLogFilePath))
                 {
-                    Process.Start("notepad.exe", strDestFileExplorer2);
+                    Process.Start("notepad.exe", strLogFilePath);
                 }
 
 
@@ -291,9 +291,9 @@ namespace WelneLix
 
                 bool blPrintLog = false;
 
-                int lStartLen = strSourceDirectory.Length;
+                int sourceRootLength = strSourceDirectory.Length;
 
-                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                for (int fileIndex = 0; fileIndex < srcMboxFiles.Count; fileIndex++)
                 {
                     try
                     {
@@ -302,24 +302,24 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].Substring(index + 1);
 
-                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            index = filenameWithoutExtension.LastIndexOf('.');
                             if (index != -1)
-                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                                filenameWithoutExtension = filenameWithoutExtension.Substring(0, index);
                         }
 
                         string SaveFolderNameCreation = string.Empty;
                         string onlyTopFolderName = string.Empty;
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
-                            onlyTopFolderName = strSourceDirectory.ToString().Substring(index + 1);
+                            onlyTopFolderName = strSourceDirectory.Substring(index + 1);
 
                             SaveFolderNameCreation = onlyTopFolderName;
                             try
@@ -327,7 +327,7 @@ namespace WelneLix
                                 SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                 }
                             }
                             catch { }
@@ -341,12 +341,12 @@ namespace WelneLix
 
                         try
                         {
-                            folderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+                            folderName = srcMboxFiles[fileIndex].Substring(sourceRootLength + 1);
 
                             if (folderName.Length > 5)
                             {
-                                string strbkkk = folderName.Substring(folderName.Length - 5, 5);
-                                if (strbkkk == ".data")
+                                string strTail = folderName.Substring(folderName.Length - 5, 5);
+                                if (strTail == ".data")
                                     folderName = folderName.Substring(0, folderName.Length - 5);
                             }
                         }
@@ -356,26 +356,26 @@ namespace WelneLix
                         }
 
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
-                        string strSet1 = folderName;//dt:04-12-2016
+                        index = strSourceDirectory.LastIndexOf('\\');
+                        string strParentPath = folderName;//dt:04-12-2016
                         try
                         {
                             // When the parent segment itself ends in a mailbox extension (for
                             // example "Archive.mbox\messages" gives "Archive.mbox"), the file sits
                             // inside a mailbox package and the package name is used as the folder
                             // instead of the inner file.
-                            int lenLimitPath = strSet1.LastIndexOf('\\');
+                            int lenLimitPath = strParentPath.LastIndexOf('\\');
                             if (lenLimitPath != -1)
                             {
-                                strSet1 = strSet1.Substring(0, lenLimitPath);
+                                strParentPath = strParentPath.Substring(0, lenLimitPath);
                             }
 
-                            if (strSet1.ToLower().EndsWith(".mbox") || strSet1.ToLower().EndsWith(".data") || strSet1.ToLower().EndsWith(".mbx") ||
-                                    strSet1.ToLower().EndsWith(".pst") || strSet1.ToLower().EndsWith(".ost") || strSet1.ToLower().EndsWith(".msg")
-                                    || strSet1.ToLower().EndsWith(".eml") || strSet1.ToLower().EndsWith(".edb") || strSet1.ToLower().EndsWith(".emlx")
-                                    || strSet1.ToLower().EndsWith(".olm") || strSet1.ToLower().EndsWith(".nsf"))
+                            if (strParentPath.ToLower().EndsWith(".mbox") || strParentPath.ToLower().EndsWith(".data") || strParentPath.ToLower().EndsWith(".mbx") ||
+                                    strParentPath.ToLower().EndsWith(".pst") || strParentPath.ToLower().EndsWith(".ost") || strParentPath.ToLower().EndsWith(".msg")
+                                    || strParentPath.ToLower().EndsWith(".eml") || strParentPath.ToLower().EndsWith(".edb") || strParentPath.ToLower().EndsWith(".emlx")
+                                    || strParentPath.ToLower().EndsWith(".olm") || strParentPath.ToLower().EndsWith(".nsf"))
                             {
-                                folderName = strSet1;
+                                folderName = strParentPath;
                             }
                         }
                         catch
@@ -393,17 +393,17 @@ namespace WelneLix
                                 index = folderName.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    string fol = folderName.Substring(0, index);
+                                    string folderSegment = folderName.Substring(0, index);
 
-                                    CorrectingFolderName(ref fol);
+                                    CorrectingFolderName(ref folderSegment);
 
-                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
+                                        System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
 
                                     folderName = folderName.Remove(0, index + 1);
                                 }
@@ -417,7 +417,7 @@ namespace WelneLix
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + strOnlyTheFileName))//dt:03-11-2016
                                         {
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTheFileName;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                         else
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTheFileName;
@@ -434,7 +434,7 @@ namespace WelneLix
                                         SaveFolderNameCreation = SaveFolderNameCreation + @"\" + strOnlyTopFolder;
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016
                                         {
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                     }
 
@@ -444,13 +444,13 @@ namespace WelneLix
                         }
 
                         // Format code 9 is passed to ReadFolderStructure here.
-                        ReadFolderStructure(mboxs, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 9, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex], "",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex] + " - " + ex.Message);
                     }
 
                 }
@@ -519,9 +519,9 @@ namespace WelneLix
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + finalDest;
+                    string strDestinationLine = "Destination Path: " + finalDest;
 
-                    AppendLogLine(strSaveError1);
+                    AppendLogLine(strDestinationLine);
                     if (blStopRequested == true)
                         AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
@@ -536,7 +536,7 @@ namespace WelneLix
 
                 AppendStrProductName();
 
-                System.Windows.Forms.DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
+                TopMostMessageBox.Show(strMessage, messageBoxCaption);
 
                 if (ForTrialVersion == true)
                 {
@@ -548,11 +548,11 @@ namespace WelneLix
                     TopMostMessageBox.Show(strMessage, messageBoxCaption);
                 }
 
-                string strDestFileExplorer3 = strInstallationPath + @"\log.txt";
+                string strLogFilePath = strInstallationPath + @"\log.txt";
 
-                if (File.Exists(strDestFileExplorer3))
+                if (File.Exists(strLogFilePath))
                 {
-                    Process.Start("notepad.exe", strDestFileExplorer3);
+                    Process.Start("notepad.exe", strLogFilePath);
                 }
 
 
@@ -590,9 +590,9 @@ namespace WelneLix
 
                 bool blPrintLog = false;
 
-                int lStartLen = strSourceDirectory.Length;
+                int sourceRootLength = strSourceDirectory.Length;
 
-                for (int mboxs = 0; mboxs < srcMboxFiles.Count; mboxs++)
+                for (int fileIndex = 0; fileIndex < srcMboxFiles.Count; fileIndex++)
                 {
                     try
                     {
@@ -601,24 +601,24 @@ namespace WelneLix
 
                         string filenameWithoutExtension = string.Empty;
 
-                        int index = srcMboxFiles[mboxs].ToString().LastIndexOf('\\');
+                        int index = srcMboxFiles[fileIndex].LastIndexOf('\\');
                         if (index != -1)
                         {
-                            filenameWithoutExtension = srcMboxFiles[mboxs].ToString().Substring(index + 1);
+                            filenameWithoutExtension = srcMboxFiles[fileIndex].Substring(index + 1);
 
-                            index = filenameWithoutExtension.ToString().LastIndexOf('.');
+                            index = filenameWithoutExtension.LastIndexOf('.');
                             if (index != -1)
-                                filenameWithoutExtension = filenameWithoutExtension.ToString().Substring(0, index);
+                                filenameWithoutExtension = filenameWithoutExtension.Substring(0, index);
                         }
 
                         string SaveFolderNameCreation = string.Empty;
                         string finalFolder = string.Empty;
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
-                            finalFolder = strSourceDirectory.ToString().Substring(index + 1);
+                            finalFolder = strSourceDirectory.Substring(index + 1);
 
                             SaveFolderNameCreation = finalFolder;
                             try
@@ -626,7 +626,7 @@ namespace WelneLix
                                 SaveFolderNameCreation = this.txtOutputPath.Text + @"\" + SaveFolderNameCreation;//dt:08-12-2016
                                 if (!System.IO.Directory.Exists(SaveFolderNameCreation))//dt:03-11-2016 for check if save directory exists
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                    System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                 }
                             }
                             catch { }
@@ -640,12 +640,12 @@ namespace WelneLix
 
                         try
                         {
-                            FolderName = srcMboxFiles[mboxs].ToString().Substring(lStartLen + 1);
+                            FolderName = srcMboxFiles[fileIndex].Substring(sourceRootLength + 1);
 
                             if (FolderName.Length > 5)
                             {
-                                string strbkkk = FolderName.Substring(FolderName.Length - 5, 5);
-                                if (strbkkk == ".data")
+                                string strTail = FolderName.Substring(FolderName.Length - 5, 5);
+                                if (strTail == ".data")
                                     FolderName = FolderName.Substring(0, FolderName.Length - 5);
                             }
                         }
@@ -655,7 +655,7 @@ namespace WelneLix
                         }
 
 
-                        index = strSourceDirectory.ToString().LastIndexOf('\\');
+                        index = strSourceDirectory.LastIndexOf('\\');
 
                         if (index != -1)
                         {
@@ -664,17 +664,17 @@ namespace WelneLix
                                 index = FolderName.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    string fol = FolderName.Substring(0, index);
+                                    string folderSegment = FolderName.Substring(0, index);
 
-                                    CorrectingFolderName(ref fol);
+                                    CorrectingFolderName(ref folderSegment);
 
-                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + fol))
+                                    if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + folderSegment))
                                     {
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
+                                        System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                     }
                                     else
-                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + fol;
+                                        SaveFolderNameCreation = SaveFolderNameCreation + @"\" + folderSegment;
 
                                     FolderName = FolderName.Remove(0, index + 1);
                                 }
@@ -698,7 +698,7 @@ namespace WelneLix
                                         if (!System.IO.Directory.Exists(SaveFolderNameCreation + @"\" + finalFolderName))//dt:03-11-2016
                                         {
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
+                                            System.IO.Directory.CreateDirectory(SaveFolderNameCreation);//dt:03-11-2016
                                         }
                                         else
                                             SaveFolderNameCreation = SaveFolderNameCreation + @"\" + finalFolderName;
@@ -709,13 +709,13 @@ namespace WelneLix
                         }
 
                         // Format code 3 is passed to ReadFolderStructure here.
-                        ReadFolderStructure(mboxs, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[mboxs].ToString(), "",null,null,null,null);
+                        ReadFolderStructure(fileIndex, 3, null, null, null, SaveFolderNameCreation, srcMboxFiles[fileIndex], "",null,null,null,null);
                     }
                     catch (System.Exception ex)
                     {
                         // The file is logged as not converted, and the result says so.
                         blPrintLog = true;
-                        AppendLogLine("Internal Error - " + srcMboxFiles[mboxs].ToString() + " - " + ex.Message);
+                        AppendLogLine("Internal Error - " + srcMboxFiles[fileIndex] + " - " + ex.Message);
                     }
 
                 }
@@ -736,9 +736,9 @@ namespace WelneLix
 
                 try
                 {
-                    string strSaveError1 = "Destination Path: " + txtOutputPath.Text.Trim();
+                    string strDestinationLine = "Destination Path: " + txtOutputPath.Text.Trim();
 
-                    AppendLogLine(strSaveError1);
+                    AppendLogLine(strDestinationLine);
                     if (blStopRequested == true)
                         AppendLogLine("Internal Error - Convert process has been stopped by the user.");
                     else if (blPrintLog)
@@ -767,11 +767,11 @@ namespace WelneLix
                     TopMostMessageBox.Show(strMessage, messageBoxCaption);
                 }
 
-                string strDestFileExplorer1 = strInstallationPath + @"\log.txt";
+                string strLogFilePath = strInstallationPath + @"\log.txt";
 
-                if (File.Exists(strDestFileExplorer1))
+                if (File.Exists(strLogFilePath))
                 {
-                    Process.Start("notepad.exe", strDestFileExplorer1);
+                    Process.Start("notepad.exe", strLogFilePath);
                 }
 
                 if (Directory.Exists(finalDest))
@@ -792,7 +792,7 @@ namespace WelneLix
             catch (System.Exception ex)
             {
                 // The result of the dialog is unused; it only reports the exception text.
-                System.Windows.Forms.DialogResult dr = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
 
         }
