@@ -78,8 +78,8 @@ namespace WelneLix
                     System.Collections.ArrayList alAttendees = new System.Collections.ArrayList();
 
                     // Creation time parts taken from the index 0 date line. They start at -1 and
-                    // are reset to 0 by each BEGIN:VCAL. With either value the DateTime built at
-                    // 715 throws, so the creation time is only written when a date line was
+                    // are reset to 0 by each BEGIN:VCAL. With either value the DateTime built from
+                    // them throws, so the creation time is only written when a date line was
                     // actually parsed.
                     int iYear = -1;
                     int iMonth = -1;
@@ -159,7 +159,7 @@ namespace WelneLix
 
                                     // The header line itself can also carry RELATED-TO, ATTACH and
                                     // AALARM values, so it is searched in full rather than by its
-                                    // 9-character prefix.
+                                    // 10-character prefix.
                                     sTestLine = sLine;
 
                                     int iResultPos = 0;

@@ -217,7 +217,7 @@ namespace WelneLix
 
                 try
                 {
-                    // The business phone and the home phone at 324 are written to separate marker
+                    // The business phone and the home phone further down are written to separate marker
                     // pairs.
                     string strPhoneNumber =
                         currentContact.Telephones.BusinessTelephoneNumber;

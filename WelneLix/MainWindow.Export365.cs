@@ -195,8 +195,7 @@ namespace WelneLix
                                                     // creates so that the name is taken as a single
                                                     // folder, then turned back on. If CreateFolder
                                                     // throws, the flag stays false until the catch
-                                                    // branch restores it or the next call sets it again
-                                                    // at line 42.
+                                                    // branch restores it or the next call sets it again.
                                                     Client.UseSlashAsFolderSeparator = false;
                                                     newFolder = Client.CreateFolder(folderInfo.Uri, newFullName, ExchangeFolderType.Contacts);
                                                     Client.UseSlashAsFolderSeparator = true;

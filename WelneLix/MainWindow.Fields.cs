@@ -108,7 +108,7 @@ namespace WelneLix
         // Written by the upload for its retry and its report
         private string migrationName, strMessageUploadRoot, sImpersonatedUser, folderPath, destionationFolderPath, sourceMailId;
         private string strOutFileName, strReportFolderName, strRelativePathGlobal;
-        private bool impersonateUser, importNameAndPath, isLotusMail, isLotusContacts, isLotusNotes, isLotusCalendar;
+        private bool impersonateUser, importNameAndPath, retryCalendarFile, retryTaskFile, retryNotesFile, retryContactsFile;
 
         // PST and file outputs
         private PersonalStorage pstStore;

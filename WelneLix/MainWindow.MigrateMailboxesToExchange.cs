@@ -173,7 +173,7 @@ namespace WelneLix
                                     catch (Exception ex)
                                     {
                                         // && binds tighter than ||, so any "(501)" message
-                                        // reconnects the client whatever the thread count, while
+                                        // reconnects the client whatever the type, while
                                         // "(504)" reconnects only when conversionTypeIndex is 21. Every
                                         // other failure just waits five seconds before the second
                                         // attempt.
@@ -436,8 +436,8 @@ namespace WelneLix
                                     // The suffix groups set mutually exclusive flags. blContactsFile covers
                                     // contacts/.archive.pst/.nsf/.npf/.ntf/.nd2, blCalendarFile covers
                                     // calendar/.ns2/.nso, blNotesFile covers .ndl, and blTaskFile covers
-                                    // .nsg. They are stored at 457-460 under the names shown
-                                    // there.
+                                    // .nsg. They are kept for the retry in the retry*File fields further
+                                    // down.
                                     if (relativePath.ToLower().EndsWith("contacts") || relativePath.ToLower().EndsWith(".archive.pst") || relativePath.ToLower().EndsWith(".nsf") || relativePath.ToLower().EndsWith(".npf") || relativePath.ToLower().EndsWith(".ntf") || relativePath.ToLower().EndsWith(".nd2"))
                                     {
                                         blContactsFile = true;
@@ -559,10 +559,10 @@ namespace WelneLix
                         this.sourceMailId = sourceMailbox;
                         this.impersonateUser = impersonateUser;
                         this.importNameAndPath = blLotusImport;
-                        this.isLotusMail = blCalendarFile;
-                        this.isLotusContacts = blTaskFile;
-                        this.isLotusNotes = blNotesFile;
-                        this.isLotusCalendar = blContactsFile;
+                        this.retryCalendarFile = blCalendarFile;
+                        this.retryTaskFile = blTaskFile;
+                        this.retryNotesFile = blNotesFile;
+                        this.retryContactsFile = blContactsFile;
                         // blRetry and attemptCount allow at most two attempts at resolving the destination
                         // folder. A catch sets blRetry to request the second attempt, and the third
                         // pass breaks out.
@@ -1209,13 +1209,13 @@ namespace WelneLix
                                             if (ex4.Message.IndexOf("(501)", 0) != -1 || ex4.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                             {
                                                 blRetry = true;
-                                                // On a 501, or on a 504 at thread count 21, the
+                                                // On a 501, or on a 504 for type 21, the
                                                 // retry helper receives the state saved in the
-                                                // fields at 450-460, not the locals. Those locals
+                                                // fields set before the upload, not the locals. Those locals
                                                 // may have been edited since, for example by the
-                                                // mailbox prefix removal at 480. blRetry still forces
+                                                // mailbox prefix removal. blRetry still forces
                                                 // one more pass.
-                                                this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                                this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.retryContactsFile, this.retryCalendarFile, this.retryNotesFile, this.retryTaskFile, this.importNameAndPath);
                                             }
                                             else
                                             {
@@ -1303,9 +1303,9 @@ namespace WelneLix
                                 if (ex5.Message.IndexOf("(501)", 0) != -1 || ex5.Message.IndexOf("(504)", 0) != -1 && this.conversionTypeIndex == 21)
                                 {
                                     blRetry = true;
-                                    // This mirrors the catch at 1049, but it covers the non-merge
+                                    // This mirrors the catch of the merge path, but it covers the non-merge
                                     // branches and the non-impersonated merge path.
-                                    this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.isLotusCalendar, this.isLotusMail, this.isLotusNotes, this.isLotusContacts, this.importNameAndPath);
+                                    this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.retryContactsFile, this.retryCalendarFile, this.retryNotesFile, this.retryTaskFile, this.importNameAndPath);
                                 }
                                 else
                                 {
