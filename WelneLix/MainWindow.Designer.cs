@@ -26,7 +26,7 @@ namespace WelneLix
         private Label lblPstFilePath, lblexportRecoveryPath, lbldownloadpath, lblSourceConOpt, lblMigrationName, lblFilterTo, lblMapMode, lblThunderbird;
         private Label lblMapStatus, lblMapHint;
         private TextBox tbPST, txtOutputPath, txtSourceFilePath, txtLoginName, txtLoginPassword, txtServerName, txtServerPort, txtFileName;
-        private TextBox txtcontactname, txtproviderkey, txtexportRecoveryPath, txtexportpathAll, txtexport, txtMigrationName;
+        private TextBox txtcontactname, txtproviderkey, txtexportRecoveryPath, txtexportpathAll, txtexport, txtUploadFolderName;
         private TextBox txtSubjectFilter, txtFromFilter, txtToFilter;
         private TextBox txtFilter4, txtFilter5, txtFilter6;
         private ComboBox cmbConversionType, cmbOutputFormat, comboConnectType, comboProfile, cmbLabel, cmbScheduleType, cmbSourceCon, cmbexportoptions;
@@ -37,13 +37,13 @@ namespace WelneLix
         private CheckBox chkdeletefiles, chkenablerecoverymode, chkautoduplicateremoval, chkenableccmode, chkDeleteIncrementalFiles;
         private CheckBox chkPrintCalSummary, chkPrintContactSummary, chkPrintTaskSummary, chkPrintNoteSummary;
         private CheckBox chkgroupmultipstoDestPSTorMBOX, chksinglepstsource, chkexportfilter;
-        private CheckBox checkBoxMergeMultipleUserOntoOne, cbChangeSplFolder, importItemNamesCheckBox, cbMail, cbAppointment, cbContact, cbTask, cbNotes, cbCreateFolderAttr;
+        private CheckBox chkMergeIntoStandardFolders, cbChangeSplFolder, importItemNamesCheckBox, cbMail, cbAppointment, cbContact, cbTask, cbNotes, cbCreateFolderAttr;
         private CheckBox chkDateFilter, chkSubjectFilter, chkFromFilter, chkToFilter;
         private CheckBox chkFilter4, chkFilter5, chkFilter6;
         private CheckBox chkOption1, chkOption2, chkOption3, chkOption4;
         private CheckBox chkOption5, chkOption6, chkOption7, chkOption8;
         private CheckBox chkMapAccounts;
-        private RadioButton rbDuplicateItems, rbSingleMailbox, rbSelectCustomLocation, rbDefaultLocation, rbTargetPlatform, rbOwnMailbox;
+        private RadioButton rbMailboxPerUser, rbSingleMailbox, rbUnderMailboxRoot, rbDefaultLocation, rbTargetPlatform, rbOwnMailbox;
         private DateTimePicker dtpFromDate, dtpToDate;
 
         public MainWindow()
@@ -184,19 +184,19 @@ namespace WelneLix
             // Exchange page: upload options; each radio choice has its alternative beside it
             TabPage x = this.tabExchange;
             this.lblMigrationName = Put(x, new Label(), "lblMigrationName", "Migration folder:", 10, 16, 0);
-            this.txtMigrationName = Put(x, new TextBox(), "txtMigrationName", "", 170, 12, 300);
+            this.txtUploadFolderName = Put(x, new TextBox(), "txtUploadFolderName", "", 170, 12, 300);
             this.pnlUsers = Put(x, new Panel(), "pnlUsers", "", 10, 40, 840);
             this.pnlRoot = Put(x, new Panel(), "pnlRoot", "", 10, 68, 840);
             this.pnlTarget = Put(x, new Panel(), "pnlTarget", "", 10, 190, 840);
             this.pnlUsers.Height = this.pnlRoot.Height = this.pnlTarget.Height = 26;
-            this.rbDuplicateItems = Put(pnlUsers, new RadioButton(), "rbDuplicateItems", "One mailbox per user folder", 0, 3, 0);
+            this.rbMailboxPerUser = Put(pnlUsers, new RadioButton(), "rbMailboxPerUser", "One mailbox per user folder", 0, 3, 0);
             this.rbSingleMailbox = Put(pnlUsers, new RadioButton(), "rbSingleMailbox", "All into the signed-in mailbox", 300, 3, 0);
-            this.rbSelectCustomLocation = Put(pnlRoot, new RadioButton(), "rbSelectCustomLocation", "Under the mailbox root", 0, 3, 0);
+            this.rbUnderMailboxRoot = Put(pnlRoot, new RadioButton(), "rbUnderMailboxRoot", "Under the mailbox root", 0, 3, 0);
             this.rbDefaultLocation = Put(pnlRoot, new RadioButton(), "rbDefaultLocation", "At the default location", 300, 3, 0);
             this.rbTargetPlatform = Put(pnlTarget, new RadioButton(), "rbTargetPlatform", "Office 365: into the mapped user's mailbox", 0, 3, 0);
             this.rbOwnMailbox = Put(pnlTarget, new RadioButton(), "rbOwnMailbox", "Into the signed-in mailbox", 300, 3, 0);
             this.rbSingleMailbox.Checked = this.rbDefaultLocation.Checked = this.rbOwnMailbox.Checked = true;
-            this.checkBoxMergeMultipleUserOntoOne = Put(x, new CheckBox(), "checkBoxMergeMultipleUserOntoOne", "Merge into the standard folders", 10, 104, 0);
+            this.chkMergeIntoStandardFolders = Put(x, new CheckBox(), "chkMergeIntoStandardFolders", "Merge into the standard folders", 10, 104, 0);
             this.cbChangeSplFolder = Put(x, new CheckBox(), "cbChangeSplFolder", "Use localized standard folder names", 10, 130, 0);
             this.importItemNamesCheckBox = Put(x, new CheckBox(), "importItemNamesCheckBox", "Selected item types only:", 10, 156, 0);
             this.cbMail = Put(x, new CheckBox(), "cbMail", "Mail", 220, 156, 0);

@@ -111,7 +111,7 @@ namespace WelneLix
                         {
                             // This may rewrite these marker strings through ref before any path
                             // matching below uses them.
-                            RemoveFolderNameDuplicates(ref strTopLevelFolderDeletedItems, ref strTopLevelFolderInbox, ref strTopLevelFolderOutBox, ref strTopLevelFolderDrafts, ref strTopLevelFolderSentItems, ref strTopLevelFolderCalendar, ref strTopLevelFolderContacts);
+                            GetSplFolderNames(ref strTopLevelFolderDeletedItems, ref strTopLevelFolderInbox, ref strTopLevelFolderOutBox, ref strTopLevelFolderDrafts, ref strTopLevelFolderSentItems, ref strTopLevelFolderCalendar, ref strTopLevelFolderContacts);
                         }
 
                         try
@@ -176,9 +176,9 @@ namespace WelneLix
                                             // being dropped. If this attempt fails as well, the
                                             // exception reaches the outer catch and
                                             // bAttrFolderCreated goes back to false.
-                                            Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                            Client.FolderExists(folderInfo.Uri, strDefaultFolder, out newFolder);
                                             if (newFolder == null)
-                                                newFolder = Client.CreateFolder(folderInfo.Uri, strFallbackFolderName);
+                                                newFolder = Client.CreateFolder(folderInfo.Uri, strDefaultFolder);
                                         }
                                     }
                                     else
@@ -204,11 +204,11 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strDefaultFolder, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
-                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strFallbackFolderName, ExchangeFolderType.Contacts);
+                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strDefaultFolder, ExchangeFolderType.Contacts);
                                                     Client.UseSlashAsFolderSeparator = true;
                                                 }
                                             }
@@ -230,11 +230,11 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strDefaultFolder, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
-                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strFallbackFolderName, ExchangeFolderType.Calendar);
+                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strDefaultFolder, ExchangeFolderType.Calendar);
                                                     Client.UseSlashAsFolderSeparator = true;
                                                 }
                                             }
@@ -257,11 +257,11 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strDefaultFolder, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
-                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strFallbackFolderName, ExchangeFolderType.Notes);
+                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strDefaultFolder, ExchangeFolderType.Notes);
                                                     Client.UseSlashAsFolderSeparator = true;
                                                 }
                                             }
@@ -284,11 +284,11 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                Client.FolderExists(folderInfo.Uri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(folderInfo.Uri, strDefaultFolder, out newFolder);
                                                 if (newFolder == null)
                                                 {
                                                     Client.UseSlashAsFolderSeparator = false;
-                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strFallbackFolderName, ExchangeFolderType.Tasks);
+                                                    newFolder = Client.CreateFolder(folderInfo.Uri, strDefaultFolder, ExchangeFolderType.Tasks);
                                                     Client.UseSlashAsFolderSeparator = true;
                                                 }
                                             }
@@ -581,9 +581,9 @@ namespace WelneLix
                                             }
                                             catch
                                             {
-                                                Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out newFolder);
                                                 if (newFolder == null)
-                                                    newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName);
+                                                    newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder);
                                             }
                                         }
                                         else
@@ -603,11 +603,11 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Contacts);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Contacts);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -627,11 +627,11 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Calendar);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Calendar);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -651,11 +651,11 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Notes);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Notes);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -675,11 +675,11 @@ namespace WelneLix
                                                 }
                                                 catch
                                                 {
-                                                    Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                                                    Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out newFolder);
                                                     if (newFolder == null)
                                                     {
                                                         Client.UseSlashAsFolderSeparator = false;
-                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName, ExchangeFolderType.Tasks);
+                                                        newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Tasks);
                                                         Client.UseSlashAsFolderSeparator = true;
                                                     }
                                                 }
@@ -707,9 +707,9 @@ namespace WelneLix
                         }
                         catch
                         {
-                            Client.FolderExists(mailboxRootInfo.RootUri, strFallbackFolderName, out newFolder);
+                            Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out newFolder);
                             if (newFolder == null)
-                                newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strFallbackFolderName);
+                                newFolder = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder);
                         }
                     }
                 }

@@ -14,8 +14,8 @@ using Microsoft.Identity.Client;
 namespace WelneLix
 {
     /// <summary>
-    /// The form's state. The files name one thing under several names: each is declared once and
-    /// the other names are properties that read and write it.
+    /// The form's state. The trial flag is read under several names: it is declared once and the
+    /// other names are properties that read and write it.
     /// </summary>
     public partial class MainWindow : Form
     {
@@ -55,9 +55,7 @@ namespace WelneLix
         private string strInbox, strDeletedItemsFolderName, strDraftsFolderName, strSentItemsFolderName, strSentmailFolderName;
         private string strOutboxFolderName, strJournalFolderName, strJunkEMailFolderName, strCalendarFolderName, strContactsFolderName;
         private string strNotesFolderName, strTasksFolderName, strTopLevelFolderNotes, strTopLevelFolderTasks, strFolderNamePrefix;
-        private string strDefaultFolderName;
-        private string temp_NonIPM_FolderName { get { return strDefaultFolderName; } set { strDefaultFolderName = value; } }
-        private string strFallbackFolderName { get { return strDefaultFolderName; } set { strDefaultFolderName = value; } }
+        private string strDefaultFolder;
         // Wizard step whose page texts GetPersonalFoldersControlStrings gives
         private int wizardStep;
 
@@ -99,12 +97,9 @@ namespace WelneLix
         private OAuthNetworkCredential oauthCredential;
         private string ewsServiceUrl;
         private ExchangeFolderInfo mailboxRootFolderInfo, destinationFolderInfo, rptRootFolderInfo;
-        private bool blMultipleMailboxes;
-        private bool blRootFolder { get { return blMultipleMailboxes; } set { blMultipleMailboxes = value; } }
-        private List<string> srcMailboxNames = new List<string>();
-        private List<string> userFolders { get { return srcMailboxNames; } set { srcMailboxNames = value; } }
-        private List<string> destMailboxNames = new List<string>();
-        private List<string> userEmailAddrs { get { return destMailboxNames; } set { destMailboxNames = value; } }
+        private bool blMailboxPerUser;
+        private List<string> mappedUserFolders = new List<string>();
+        private List<string> mappedUserMailboxes = new List<string>();
         // Written by the upload for its retry and its report
         private string migrationName, strMessageUploadRoot, sImpersonatedUser, folderPath, destionationFolderPath, sourceMailId;
         private string strOutFileName, strReportFolderName, strRelativePathGlobal;
@@ -117,11 +112,5 @@ namespace WelneLix
         // The TXT export's shared MboxStorageWriter, made by the first item written
         private object mboxStorageWriter;
         private string strFilePathToSaveTarGzFile;
-
-        // The same options under their names in the two Exchange uploads
-        private TextBox tbUploadFolderName { get { return txtMigrationName; } }
-        private RadioButton rdoLS { get { return rbDuplicateItems; } }
-        private RadioButton rdoUploadToMailbox { get { return rbSelectCustomLocation; } }
-        private CheckBox rdoUploadToRootFolder { get { return checkBoxMergeMultipleUserOntoOne; } }
     }
 }

@@ -103,11 +103,6 @@ namespace WelneLix
             }
         }
 
-        private void NormalizeFolderName(ref string name)
-        {
-            CleanFolderName(ref name);
-        }
-
         /// <summary>
         /// Cleans one IMAP folder name: an encoded name is decoded and repaired, the folder
         /// delimiter inside the name becomes '_', control characters and outer spaces go.
@@ -173,16 +168,6 @@ namespace WelneLix
             if (strCurrent != null && strCurrent.Trim(' ', '\\').Length > 0)
                 return strCurrent;
             return strPrefix + strDefault;
-        }
-
-        private void LocalizeFolderNames(ref string deletedItems, ref string inbox, ref string outbox, ref string drafts, ref string sentItems, ref string calendar, ref string contacts)
-        {
-            GetSplFolderNames(ref deletedItems, ref inbox, ref outbox, ref drafts, ref sentItems, ref calendar, ref contacts);
-        }
-
-        private void RemoveFolderNameDuplicates(ref string deletedItems, ref string inbox, ref string outbox, ref string drafts, ref string sentItems, ref string calendar, ref string contacts)
-        {
-            GetSplFolderNames(ref deletedItems, ref inbox, ref outbox, ref drafts, ref sentItems, ref calendar, ref contacts);
         }
 
         /// <summary>

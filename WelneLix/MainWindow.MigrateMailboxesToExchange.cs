@@ -23,7 +23,7 @@ namespace WelneLix
                 // Derives the migration folder name as "<migration name>/<last segment of source
                 // directory>". For example, "Batch1" with "C:\Export\Mail" gives "Batch1/Mail".
                 // With no backslash in the source path, the result ends in "/".
-                string text = "" + this.txtMigrationName.Text;
+                string text = "" + this.txtUploadFolderName.Text;
                 string sourceFolderName = string.Empty;
                 int separatorIndex = this.strSourceDirectory.LastIndexOf('\\');
                 if (separatorIndex != -1)
@@ -40,13 +40,13 @@ namespace WelneLix
                 // on it.
                 bool blSameFirstFolder = true;
                 string folderPath;
-                if (!this.rbDuplicateItems.Checked)
+                if (!this.rbMailboxPerUser.Checked)
                 {
                     // This branch is not duplicate mode, so one destination is prepared up front
                     // using the current, non-impersonated client.
                     IEWSClient exchangeClient = this.Client;
                     string rootfolderUri = string.Empty;
-                    if (this.rbSelectCustomLocation.Checked)
+                    if (this.rbUnderMailboxRoot.Checked)
                     {
                         rootfolderUri = this.mailboxRootInfo.RootUri;
                     }
@@ -54,7 +54,7 @@ namespace WelneLix
                     {
                         rootfolderUri = "";
                     }
-                    if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                    if (this.chkMergeIntoStandardFolders.Checked)
                     {
                         try
                         {
@@ -113,9 +113,9 @@ namespace WelneLix
                     bool impersonateUser = false;
                     // Duplicate mode with multiple mailboxes impersonates the target user for each
                     // file before creating folders.
-                    if (this.rbDuplicateItems.Checked)
+                    if (this.rbMailboxPerUser.Checked)
                     {
-                        if (this.blMultipleMailboxes)
+                        if (this.blMailboxPerUser)
                         {
                             try
                             {
@@ -136,18 +136,18 @@ namespace WelneLix
                                     continue;
                                 }
                                 int i = 0;
-                                while (i < this.srcMailboxNames.Count)
+                                while (i < this.mappedUserFolders.Count)
                                 {
                                     try
                                     {
                                         // The length check combined with the prefix test amounts
                                         // to a case-insensitive equality test. For example,
                                         // "alice" matches "Alice" but not "Alice2". The first
-                                        // match wins, and destMailboxNames must be index-aligned
-                                        // with srcMailboxNames.
-                                        if ((mailboxName.IndexOf(this.srcMailboxNames[i], 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0 || this.srcMailboxNames[i].IndexOf(mailboxName, 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0) && this.srcMailboxNames[i].Length == mailboxName.Length)
+                                        // match wins, and mappedUserMailboxes must be index-aligned
+                                        // with mappedUserFolders.
+                                        if ((mailboxName.IndexOf(this.mappedUserFolders[i], 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0 || this.mappedUserFolders[i].IndexOf(mailboxName, 0, mailboxName.Length, StringComparison.OrdinalIgnoreCase) == 0) && this.mappedUserFolders[i].Length == mailboxName.Length)
                                         {
-                                            mailId = this.destMailboxNames[i];
+                                            mailId = this.mappedUserMailboxes[i];
                                             break;
                                         }
                                     }
@@ -280,7 +280,7 @@ namespace WelneLix
                                 string impersonatedRootUri = string.Empty;
                                 // The root is re-read from mailboxRootInfo here, because mailboxRootInfo
                                 // now belongs to the impersonated user.
-                                if (this.rbSelectCustomLocation.Checked)
+                                if (this.rbUnderMailboxRoot.Checked)
                                 {
                                     impersonatedRootUri = this.mailboxRootInfo.RootUri;
                                 }
@@ -288,7 +288,7 @@ namespace WelneLix
                                 {
                                     impersonatedRootUri = "";
                                 }
-                                if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                                if (this.chkMergeIntoStandardFolders.Checked)
                                 {
                                     try
                                     {
@@ -344,7 +344,7 @@ namespace WelneLix
                             }
                         }
                     }
-                    else if (this.blMultipleMailboxes & blSameFirstFolder)
+                    else if (this.blMailboxPerUser & blSameFirstFolder)
                     {
                         string mailboxName = this.srcMboxFiles[j];
                         mailboxName = mailboxName.Substring(this.strSourceDirectory.Length + 1);
@@ -356,7 +356,7 @@ namespace WelneLix
                             impersonateUser = true;
                         }
                     }
-                    else if (!this.blMultipleMailboxes & blSameFirstFolder)
+                    else if (!this.blMailboxPerUser & blSameFirstFolder)
                     {
                         impersonateUser = true;
                     }
@@ -414,7 +414,7 @@ namespace WelneLix
                                 if (separatorIndex != -1)
                                 {
                                     string folderSegment = relativePath.Substring(0, separatorIndex);
-                                    this.NormalizeFolderName(ref folderSegment);
+                                    this.CleanFolderName(ref folderSegment);
                                     if (folderFullName.Length == 0)
                                     {
                                         folderFullName += folderSegment;
@@ -429,7 +429,7 @@ namespace WelneLix
                                 // The leaf segment is appended only when its name ends with one of
                                 // these suffixes. Any other leaf is dropped, so folderFullName
                                 // holds just its parent directories. Leaf names are appended
-                                // as-is, without NormalizeFolderName.
+                                // as-is, without CleanFolderName.
                                 if (relativePath.ToLower().EndsWith("contacts") || relativePath.ToLower().EndsWith(".archive.pst") || relativePath.ToLower().EndsWith(".nsf") || relativePath.ToLower().EndsWith(".npf") || relativePath.ToLower().EndsWith(".ntf") || relativePath.ToLower().EndsWith(".nd2") || relativePath.ToLower().EndsWith("calendar") || relativePath.ToLower().EndsWith(".ns2") || relativePath.ToLower().EndsWith(".nso") || relativePath.ToLower().EndsWith(".nsg") || relativePath.ToLower().EndsWith(".ndl"))
                                 {
                                     folderFullName = folderFullName + "\\" + relativePath;
@@ -549,7 +549,7 @@ namespace WelneLix
                             {
                             }
                         }
-                        this.NormalizeFolderName(ref folderFullName);
+                        this.CleanFolderName(ref folderFullName);
                         // These fields snapshot the per-file state that
                         // RetryCreateDestinationFolder reads back after a 501 or 504.
                         this.folderPath = folderFullName;
@@ -579,7 +579,7 @@ namespace WelneLix
                             try
                             {
                                 string destionationFolderPath = folderFullName;
-                                if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                                if (this.chkMergeIntoStandardFolders.Checked)
                                 {
                                     // In merge mode, folders are mapped onto well-known mailbox
                                     // folders only when impersonating or when the file was
@@ -610,7 +610,7 @@ namespace WelneLix
                                         // checked too.
                                         if (this.cbChangeSplFolder.Checked)
                                         {
-                                            this.LocalizeFolderNames(ref deletedItemsStr, ref inboxStr, ref outboxStr, ref draftsStr, ref sentItemsStr, ref calendarStr, ref contactsStr);
+                                            this.GetSplFolderNames(ref deletedItemsStr, ref inboxStr, ref outboxStr, ref draftsStr, ref sentItemsStr, ref calendarStr, ref contactsStr);
                                         }
                                         try
                                         {
@@ -664,10 +664,10 @@ namespace WelneLix
                                                             // If the nested path cannot be created, items go to
                                                             // one shared fallback folder under NonIPM. That
                                                             // folder is reused if it already exists.
-                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.strDefaultFolder, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
-                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.strDefaultFolder);
                                                             }
                                                         }
                                                     }
@@ -693,11 +693,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.strDefaultFolder, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.strDefaultFolder, ExchangeFolderType.Contact);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -718,11 +718,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.strDefaultFolder, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.strDefaultFolder, ExchangeFolderType.Appointment);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -743,11 +743,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.strDefaultFolder, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.strDefaultFolder, ExchangeFolderType.Note);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -768,11 +768,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = true;
-                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                            this.Client.FolderExists(nonIpmFolderInfo.Uri, this.strDefaultFolder, out exchangeFolderInfo);
                                                             if (exchangeFolderInfo == null)
                                                             {
                                                                 this.Client.UseSlashAsFolderSeparator = false;
-                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
+                                                                exchangeFolderInfo = this.Client.CreateFolder(nonIpmFolderInfo.Uri, this.strDefaultFolder, ExchangeFolderType.Task);
                                                                 this.Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -1095,10 +1095,10 @@ namespace WelneLix
                                                     }
                                                     catch
                                                     {
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.strDefaultFolder, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.strDefaultFolder);
                                                         }
                                                     }
                                                 }
@@ -1118,11 +1118,11 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.strDefaultFolder, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Contact);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.strDefaultFolder, ExchangeFolderType.Contact);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1143,11 +1143,11 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.strDefaultFolder, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Appointment);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.strDefaultFolder, ExchangeFolderType.Appointment);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1168,11 +1168,11 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.strDefaultFolder, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Note);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.strDefaultFolder, ExchangeFolderType.Note);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1193,11 +1193,11 @@ namespace WelneLix
                                                     catch
                                                     {
                                                         this.Client.UseSlashAsFolderSeparator = true;
-                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                                        this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.strDefaultFolder, out exchangeFolderInfo);
                                                         if (exchangeFolderInfo == null)
                                                         {
                                                             this.Client.UseSlashAsFolderSeparator = false;
-                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, ExchangeFolderType.Task);
+                                                            exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.strDefaultFolder, ExchangeFolderType.Task);
                                                             this.Client.UseSlashAsFolderSeparator = true;
                                                         }
                                                     }
@@ -1242,10 +1242,10 @@ namespace WelneLix
                                         }
                                         catch
                                         {
-                                            this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName, out exchangeFolderInfo);
+                                            this.Client.FolderExists(this.mailboxRootInfo.RootUri, this.strDefaultFolder, out exchangeFolderInfo);
                                             if (exchangeFolderInfo == null)
                                             {
-                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.temp_NonIPM_FolderName);
+                                                exchangeFolderInfo = this.Client.CreateFolder(this.mailboxRootInfo.RootUri, this.strDefaultFolder);
                                             }
                                         }
                                     }
@@ -1287,7 +1287,7 @@ namespace WelneLix
                                     string slashedPath = destionationFolderPath.Replace("\\", "/");
                                     string migrationFolderPath = this.migrationName + "/" + slashedPath;
                                     string rootFolderPath = string.Empty;
-                                    if (this.rbSelectCustomLocation.Checked)
+                                    if (this.rbUnderMailboxRoot.Checked)
                                     {
                                         rootFolderPath = this.mailboxRootInfo.RootUri;
                                     }
@@ -1340,10 +1340,10 @@ namespace WelneLix
                 {
                     text = "\nMigration to Exchange completed";
                 }
-                string createdFolderName = this.txtMigrationName.Text.Trim();
+                string createdFolderName = this.txtUploadFolderName.Text.Trim();
                 // In merge mode no migration folder was created, so the reported folder name is
                 // empty.
-                if (this.checkBoxMergeMultipleUserOntoOne.Checked)
+                if (this.chkMergeIntoStandardFolders.Checked)
                 {
                     createdFolderName = string.Empty;
                 }

@@ -24,7 +24,7 @@ namespace WelneLix
         /// <summary>
         /// Uploads every file in srcMboxFiles to Exchange. Each file gets a target folder: a folder
         /// under the upload root, or, in root mode, the matching well-known mailbox folder. Its
-        /// items are then read and uploaded through ReadFolderStructure. When rdoLS is checked,
+        /// items are then read and uploaded through ReadFolderStructure. When rbMailboxPerUser is checked,
         /// each top-level source folder is mapped to a user and that user's mailbox is impersonated
         /// first.
         /// </summary>
@@ -34,7 +34,7 @@ namespace WelneLix
             {
                 bool blIgnoreAll = false;
 
-                string strUploadRoot = tbUploadFolderName.Text;
+                string strUploadRoot = txtUploadFolderName.Text;
                 string strSourceFolderName = string.Empty;
 
                 // Takes the last segment of the source directory as the name of the upload root.
@@ -61,7 +61,7 @@ namespace WelneLix
 
                 // In per-user mode the server root is resolved inside the loop, once each user's
                 // mailbox is known. This block serves only the single-mailbox case.
-                if (!rdoLS.Checked)
+                if (!rbMailboxPerUser.Checked)
                 {
                     //create the folder structure on the server
                     IEWSClient client = Client;
@@ -69,7 +69,7 @@ namespace WelneLix
 
                     // Uploading to the mailbox anchors at the mailbox root URI. Otherwise the
                     // message folder root resource is used.
-                    if (rdoUploadToMailbox.Checked)
+                    if (rbUnderMailboxRoot.Checked)
                     {
                         strMainFolderLoc = mailboxRootInfo.RootUri;
                     }
@@ -80,7 +80,7 @@ namespace WelneLix
 
                     // Root mode reuses the existing root folder. The other mode creates a folder
                     // named strUploadRoot under it.
-                    if (rdoUploadToRootFolder.Checked)
+                    if (chkMergeIntoStandardFolders.Checked)
                     {
                         try
                         {
@@ -146,11 +146,11 @@ namespace WelneLix
                 {
                     bool blSkip = false;
 
-                    // Per-user mode. Each file's first-level folder is looked up in userFolders to
+                    // Per-user mode. Each file's first-level folder is looked up in mappedUserFolders to
                     // find which mailbox receives it.
-                    if (rdoLS.Checked)
+                    if (rbMailboxPerUser.Checked)
                     {
-                        if (blRootFolder)
+                        if (blMailboxPerUser)
                         {
                             try
                             {
@@ -179,20 +179,20 @@ namespace WelneLix
                                     continue;
                                 }
 
-                                for (int nUserInfoCtr = 0; nUserInfoCtr < userFolders.Count; nUserInfoCtr++)
+                                for (int nUserInfoCtr = 0; nUserInfoCtr < mappedUserFolders.Count; nUserInfoCtr++)
                                 {
                                     try
                                     {
                                         // Together with the equal-length check, this is a
                                         // case-insensitive equality test between the user folder
                                         // and the first path segment.
-                                        if ((strPath.IndexOf(userFolders[nUserInfoCtr], 0, strPath.Length, StringComparison.OrdinalIgnoreCase) == 0
-                                            || userFolders[nUserInfoCtr].IndexOf(strPath, 0, strPath.Length, StringComparison.OrdinalIgnoreCase) == 0) &&
-                                       userFolders[nUserInfoCtr].Length == strPath.Length)
+                                        if ((strPath.IndexOf(mappedUserFolders[nUserInfoCtr], 0, strPath.Length, StringComparison.OrdinalIgnoreCase) == 0
+                                            || mappedUserFolders[nUserInfoCtr].IndexOf(strPath, 0, strPath.Length, StringComparison.OrdinalIgnoreCase) == 0) &&
+                                       mappedUserFolders[nUserInfoCtr].Length == strPath.Length)
                                         {
-                                            // userFolders and userEmailAddrs are parallel lists,
+                                            // mappedUserFolders and mappedUserMailboxes are parallel lists,
                                             // so index n in one must match index n in the other.
-                                            strUserEmailAddr = userEmailAddrs[nUserInfoCtr];
+                                            strUserEmailAddr = mappedUserMailboxes[nUserInfoCtr];
                                             break;
                                         }
                                     }
@@ -294,7 +294,7 @@ namespace WelneLix
                                 IEWSClient userClient = Client;
                                 string strMainFolderLoc = string.Empty;
 
-                                if (rdoUploadToMailbox.Checked)
+                                if (rbUnderMailboxRoot.Checked)
                                 {
                                     strMainFolderLoc = mailboxRootInfo.RootUri;
                                 }
@@ -303,7 +303,7 @@ namespace WelneLix
                                     strMainFolderLoc = ArchiveMigratorHelper.Properties.Resources.MsgFolderRoot;
                                 }
 
-                                if (rdoUploadToRootFolder.Checked)
+                                if (chkMergeIntoStandardFolders.Checked)
                                 {
                                     try
                                     {
@@ -359,7 +359,7 @@ namespace WelneLix
                             }
                         }
                     }
-                    else if (blRootFolder && blFolderStructure)
+                    else if (blMailboxPerUser && blFolderStructure)
                     {
                         // Root mode with one common folder. The first path segment is remembered
                         // so it can be stripped from the target path below.
@@ -378,7 +378,7 @@ namespace WelneLix
                             blSkip = true;
                         }
                     }
-                    else if (!blRootFolder && blFolderStructure)
+                    else if (!blMailboxPerUser && blFolderStructure)
                     {
                         // Without a root folder, every file is mapped to well-known folders
                         // whenever the common structure holds.
@@ -633,7 +633,7 @@ namespace WelneLix
                         {
                             string strRelativePath = strLoc;
 
-                            if (rdoUploadToRootFolder.Checked)
+                            if (chkMergeIntoStandardFolders.Checked)
                             {
                                 // Typed folders are always mapped to well-known folders, even
                                 // without a common structure.
@@ -713,9 +713,9 @@ namespace WelneLix
                                                     }
                                                     catch (Exception)
                                                     {
-                                                        Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                        Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolder, out subFolderInfo);
                                                         if (subFolderInfo == null)
-                                                            subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolderName);
+                                                            subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolder);
                                                     }
                                                 }
                                                 else
@@ -739,11 +739,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolder, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
-                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolderName, ExchangeFolderType.Contacts);
+                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolder, ExchangeFolderType.Contacts);
                                                                 Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -764,11 +764,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolder, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
-                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolderName, ExchangeFolderType.Calendar);
+                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolder, ExchangeFolderType.Calendar);
                                                                 Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -791,11 +791,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolder, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
-                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolderName, ExchangeFolderType.Inbox);
+                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolder, ExchangeFolderType.Inbox);
                                                                 Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -816,11 +816,11 @@ namespace WelneLix
                                                         catch
                                                         {
                                                             Client.UseSlashAsFolderSeparator = true;
-                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(exFolderInfofreeBusy.Uri, strDefaultFolder, out subFolderInfo);
                                                             if (subFolderInfo == null)
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = false;
-                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolderName, ExchangeFolderType.Tasks);
+                                                                subFolderInfo = Client.CreateFolder(exFolderInfofreeBusy.Uri, strDefaultFolder, ExchangeFolderType.Tasks);
                                                                 Client.UseSlashAsFolderSeparator = true;
                                                             }
                                                         }
@@ -1137,9 +1137,9 @@ namespace WelneLix
                                                         }
                                                         catch
                                                         {
-                                                            Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                            Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out subFolderInfo);
                                                             if (subFolderInfo == null)
-                                                                subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
+                                                                subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder);
                                                         }
                                                     }
                                                     else
@@ -1160,11 +1160,11 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Contacts);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Contacts);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1185,11 +1185,11 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Calendar);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Calendar);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1210,11 +1210,11 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Inbox);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Inbox);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1235,11 +1235,11 @@ namespace WelneLix
                                                             catch
                                                             {
                                                                 Client.UseSlashAsFolderSeparator = true;
-                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                                                Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out subFolderInfo);
                                                                 if (subFolderInfo == null)
                                                                 {
                                                                     Client.UseSlashAsFolderSeparator = false;
-                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName, ExchangeFolderType.Tasks);
+                                                                    subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder, ExchangeFolderType.Tasks);
                                                                     Client.UseSlashAsFolderSeparator = true;
                                                                 }
                                                             }
@@ -1267,9 +1267,9 @@ namespace WelneLix
                                     }
                                     catch
                                     {
-                                        Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolderName, out subFolderInfo);
+                                        Client.FolderExists(mailboxRootInfo.RootUri, strDefaultFolder, out subFolderInfo);
                                         if (subFolderInfo == null)
-                                            subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolderName);
+                                            subFolderInfo = Client.CreateFolder(mailboxRootInfo.RootUri, strDefaultFolder);
                                     }
                                 }
                             }
@@ -1321,7 +1321,7 @@ namespace WelneLix
 
                                     // Mail goes under the same base that was used for the upload
                                     // root, so the path nests beneath the root created earlier.
-                                    if (rdoUploadToMailbox.Checked)
+                                    if (rbUnderMailboxRoot.Checked)
                                     {
                                         strParentFolder = mailboxRootInfo.RootUri;
                                     }
@@ -1358,11 +1358,11 @@ namespace WelneLix
                 else
                     strShowDets = ArchiveMigratorHelper.Properties.Resources.Report3;
 
-                string strLocationName = tbUploadFolderName.Text.Trim();
+                string strLocationName = txtUploadFolderName.Text.Trim();
 
                 // In root mode items land in the standard folders, so no location name is
                 // reported.
-                if (rdoUploadToRootFolder.Checked)
+                if (chkMergeIntoStandardFolders.Checked)
                     strLocationName = string.Empty;
 
                 strShowDets += ArchiveMigratorHelper.Properties.Resources.Location + strLocationName;

@@ -75,8 +75,8 @@ namespace WelneLix
             try
             {
                 // Per-user mode: each mapped source folder goes to the mailbox chosen in the grid
-                userFolders.Clear();
-                userEmailAddrs.Clear();
+                mappedUserFolders.Clear();
+                mappedUserMailboxes.Clear();
                 foreach (DataGridViewRow row in gridMapping.Rows)
                 {
                     try
@@ -84,12 +84,12 @@ namespace WelneLix
                         string strAccount = row.Cells[1].Value.ToString().Trim();
                         string strFolder = row.Cells[0].Value.ToString();
                         // An entry reads "name address"; "Select" is an unmapped row
-                        userEmailAddrs.Add(strAccount == "Select" || strAccount == "" ? ArchiveMigratorHelper.Properties.Resources.NotAvailable : strAccount.Substring(strAccount.LastIndexOf(' ') + 1));
-                        userFolders.Add(strFolder);
+                        mappedUserMailboxes.Add(strAccount == "Select" || strAccount == "" ? ArchiveMigratorHelper.Properties.Resources.NotAvailable : strAccount.Substring(strAccount.LastIndexOf(' ') + 1));
+                        mappedUserFolders.Add(strFolder);
                     }
                     catch { }
                 }
-                blRootFolder = rdoLS.Checked;
+                blMailboxPerUser = rbMailboxPerUser.Checked;
                 if (conversionTypeIndex == 23)
                 {
                     mailboxRootInfo = Client.GetMailboxInfo();
@@ -151,8 +151,8 @@ namespace WelneLix
         {
             try
             {
-                if (txtMigrationName.Text.Trim() == string.Empty)
-                    txtMigrationName.Text = SAVEANDSHARE + "_" + GMailStorage.on_dateToStr(DateTime.Now);
+                if (txtUploadFolderName.Text.Trim() == string.Empty)
+                    txtUploadFolderName.Text = SAVEANDSHARE + "_" + GMailStorage.on_dateToStr(DateTime.Now);
             }
             catch { }
         }

@@ -36,7 +36,7 @@ namespace WelneLix
             colon = @"\:";
             semicolon = @"\;";
             MainFolderDelimiter = "/";
-            strDefaultFolderName = "Migrated Items";
+            strDefaultFolder = "Migrated Items";
             // The Office 365 folder mapping compares paths with the English folder names.
             strInbox = "Inbox";
             strDeletedItemsFolderName = "Deleted Items";

@@ -73,7 +73,7 @@ namespace WelneLix.Tests
                 dir.Write(@"src\Inbox\Inbox.mbox", Samples.Mbox("First", "Second"));
                 dir.Write(@"src\Sent\Sent.mbox", Samples.Mbox("Third"));
                 app.PickType(23);
-                app.Ui(() => app.Control<TextBox>("txtMigrationName").Text = "Batch1");
+                app.Ui(() => app.Control<TextBox>("txtUploadFolderName").Text = "Batch1");
                 Start(app, dir["src"], "admin@contoso.test", "pw", "", "", "");
                 Assert.Contains("[22604]", app.BoxText);
                 Start(app, dir["src"], "admin@contoso.test", "pw", "ews.contoso.test", "", "");
@@ -128,7 +128,7 @@ namespace WelneLix.Tests
                     dir.Write(@"users\alice\Inbox.mbox", Samples.Mbox("Third"));
                     app.Ui(() =>
                     {
-                        app.Control<RadioButton>("rbDuplicateItems").Checked = true;
+                        app.Control<RadioButton>("rbMailboxPerUser").Checked = true;
                         app.Control<DataGridView>("gridMapping").Rows.Add("alice", "ghost ghost@contoso.test");
                     });
                     app.Answer = form =>
