@@ -101,7 +101,7 @@ namespace WelneLix
         private List<string> mappedUserFolders = new List<string>();
         private List<string> mappedUserMailboxes = new List<string>();
         // Written by the upload for its retry and its report
-        private string migrationName, strMessageUploadRoot, sImpersonatedUser, folderPath, destionationFolderPath, sourceMailId;
+        private string migrationName, strMessageUploadRoot, sImpersonatedUser, folderPath, destinationFolderPath, sourceMailId;
         private string strOutFileName, strReportFolderName, strRelativePathGlobal;
         private bool impersonateUser, importNameAndPath, retryCalendarFile, retryTaskFile, retryNotesFile, retryContactsFile;
 

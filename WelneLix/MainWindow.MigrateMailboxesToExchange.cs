@@ -555,7 +555,7 @@ namespace WelneLix
                         this.folderPath = folderFullName;
                         ExchangeFolderInfo exchangeFolderInfo = new ExchangeFolderInfo();
                         ExchangeFolderInfo nonIpmFolderInfo = new ExchangeFolderInfo();
-                        this.destionationFolderPath = folderFullName;
+                        this.destinationFolderPath = folderFullName;
                         this.sourceMailId = sourceMailbox;
                         this.impersonateUser = impersonateUser;
                         this.importNameAndPath = blLotusImport;
@@ -1215,7 +1215,7 @@ namespace WelneLix
                                                 // may have been edited since, for example by the
                                                 // mailbox prefix removal. blRetry still forces
                                                 // one more pass.
-                                                this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.retryContactsFile, this.retryCalendarFile, this.retryNotesFile, this.retryTaskFile, this.importNameAndPath);
+                                                this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destinationFolderPath, this.sourceMailId, this.impersonateUser, this.retryContactsFile, this.retryCalendarFile, this.retryNotesFile, this.retryTaskFile, this.importNameAndPath);
                                             }
                                             else
                                             {
@@ -1305,7 +1305,7 @@ namespace WelneLix
                                     blRetry = true;
                                     // This mirrors the catch of the merge path, but it covers the non-merge
                                     // branches and the non-impersonated merge path.
-                                    this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destionationFolderPath, this.sourceMailId, this.impersonateUser, this.retryContactsFile, this.retryCalendarFile, this.retryNotesFile, this.retryTaskFile, this.importNameAndPath);
+                                    this.RetryCreateDestinationFolder((int)MailStorageType.Exchange365, this.sImpersonatedUser, ref exchangeFolderInfo, this.destinationFolderPath, this.sourceMailId, this.impersonateUser, this.retryContactsFile, this.retryCalendarFile, this.retryNotesFile, this.retryTaskFile, this.importNameAndPath);
                                 }
                                 else
                                 {
