@@ -26,6 +26,10 @@ namespace WelneLix.Tests
         private readonly System.Threading.Timer watcher;
         // One UI thread for every window the tests open, as the program has one
         private static Form host;
+        // What the UI thread's messages threw. Mono closes every window at one nothing handles;
+        // its own painting, racing the program's worker threads that change controls, can throw,
+        // and that is let pass: any other fails the test
+        private static readonly List<Exception> uiErrors = new List<Exception>();
 
         public App()
         {
@@ -36,6 +40,12 @@ namespace WelneLix.Tests
                     ManualResetEvent ready = new ManualResetEvent(false);
                     Thread ui = new Thread(() =>
                     {
+                        Application.ThreadException += (s, e) =>
+                        {
+                            if (!e.Exception.StackTrace.Contains("WmPaint"))
+                                lock (uiErrors)
+                                    uiErrors.Add(e.Exception);
+                        };
                         host = new Form { ShowInTaskbar = false, Opacity = 0 };
                         host.Shown += (s, e) => ready.Set();
                         Application.Run(host);
@@ -227,6 +237,13 @@ namespace WelneLix.Tests
             }
             catch { }
             Home.Dispose();
+            lock (uiErrors)
+            {
+                Exception[] errors = uiErrors.ToArray();
+                uiErrors.Clear();
+                if (errors.Length > 0)
+                    throw new AggregateException("the UI thread threw", errors);
+            }
         }
     }
 
